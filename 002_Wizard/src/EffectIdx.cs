@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// EffectMgrのインデックスをいれるクラス
+/// </summary>
+public class EffectIdx: MonoBehaviour {
+}

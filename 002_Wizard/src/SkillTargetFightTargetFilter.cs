@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using Wizard.Battle;
+
+
+public class SkillTargetFightTargetFilter : ISkillTargetFilter {
+
+    private readonly IReadOnlyBattleCardInfo _ownerCard;
+
+    public SkillTargetFightTargetFilter(IReadOnlyBattleCardInfo ownerCard) {
+        _ownerCard = ownerCard;
+    }
+
+
+
+
+    /// <summary>
+    /// Gives the owner's opponent in the fight: the defender if the owner attacked, otherwise the
+    /// attacker. The checked sides are not consulted.
+    /// </summary>
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IBattlePlayerReadOnlyInfo> battlePlayerInfos, SkillConditionCheckerOption option) {
+        var cardList = new List<IReadOnlyBattleCardInfo>();
+
+        // Empty only when both cards are missing.
+        if (option.AttackTargetCard == null && option.AttackerCard == null)
+            return cardList;
+
+        //攻撃関連
+        cardList.Add(_ownerCard == option.AttackerCard ? option.AttackTargetCard : option.AttackerCard);
+
+        return cardList;
+
+
+
+    }
+}

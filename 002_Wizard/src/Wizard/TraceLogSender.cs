@@ -1,0 +1,26 @@
+using Cute;
+
+using Cute.Toolbox.SoundManager;
+using Cute.Toolbox.SceneManager;
+using Cute.Toolbox;
+
+namespace Wizard
+{
+	namespace Title
+	{
+		/// <summary>
+		/// Finishes when SendTraceLog calls back. It never reports cancellation.
+		/// </summary>
+		public class TraceLogSender : ITitleProc
+		{
+			public bool IsFinished { get; private set; }
+
+			public bool IsCanceled { get { return false; } }
+
+			public void Start()
+			{
+				LocalLog.SendTraceLog( () => { IsFinished = true; } );
+			}
+		}
+	}
+}

@@ -1,0 +1,1 @@
+public class BootTests { [Xunit.Fact] public void Builds() { } }

@@ -1,0 +1,250 @@
+// Stand-in for the Unity engine's Application, SystemInfo, PlayerPrefs and Random. Paths lie
+// under a temp folder; OpenURL records the URL (OpenedUrls) and logs it; Quit sends
+// OnApplicationQuit and, unless a receiver calls CancelQuit, sets HasQuit for the start.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13
+	}
+
+	public enum SystemLanguage
+	{
+		Chinese = 6,
+		English = 10,
+		French = 14,
+		German = 15,
+		Italian = 21,
+		Japanese = 22,
+		Korean = 23,
+		Portuguese = 28,
+		Russian = 30,
+		Spanish = 34,
+		ChineseSimplified = 40,
+		ChineseTraditional = 41,
+		Unknown = 42
+	}
+
+	public enum NetworkReachability
+	{
+		NotReachable,
+		ReachableViaCarrierDataNetwork,
+		ReachableViaLocalAreaNetwork
+	}
+
+	public static class Application
+	{
+		static string s_root;
+		static bool s_cancelQuit;
+
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		public static event LogCallback logMessageReceived;
+
+		/// <summary>Every URL that OpenURL was given, in order.</summary>
+		public static readonly List<string> OpenedUrls = new List<string>();
+
+		/// <summary>Set when Application.Quit went through (no receiver cancelled it).</summary>
+		public static bool HasQuit { get; private set; }
+
+		public static bool isPlaying => true;
+		public static bool isEditor => false;
+		public static bool isMobilePlatform => false;
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static string version { get; set; } = "1.0.0";
+		public static string unityVersion => "5.6.0f3";
+		public static string productName { get; set; } = "Wizard";
+		public static string identifier { get; set; } = "jp.co.example.wizard";
+
+		/// <summary>The folder that holds the persistent and cache folders (default: a temp folder).</summary>
+		public static string DataRoot
+		{
+			get
+			{
+				if (s_root == null)
+				{
+					s_root = Path.Combine(Path.GetTempPath(), "wizard-engine");
+				}
+				return s_root;
+			}
+			set { s_root = value; }
+		}
+
+		static string Dir(string name)
+		{
+			string p = Path.Combine(DataRoot, name);
+			Directory.CreateDirectory(p);
+			return p.Replace('\\', '/');
+		}
+
+		public static string persistentDataPath => Dir("persistent");
+		public static string temporaryCachePath => Dir("cache");
+		public static string dataPath => Resources.DataRoot.Replace('\\', '/');
+		public static string streamingAssetsPath => Path.Combine(Resources.DataRoot, "StreamingAssets").Replace('\\', '/');
+
+		public static void OpenURL(string url)
+		{
+			OpenedUrls.Add(url);
+			Debug.Log("OpenURL: " + url);
+		}
+
+		/// <summary>Sends OnApplicationQuit to every behaviour; a CancelQuit there keeps the game running.</summary>
+		public static void Quit()
+		{
+			s_cancelQuit = false;
+			Engine.SendToAll("OnApplicationQuit");
+			if (!s_cancelQuit)
+			{
+				HasQuit = true;
+				Debug.Log("Application.Quit");
+			}
+		}
+
+		public static void CancelQuit()
+		{
+			s_cancelQuit = true;
+		}
+
+		public static void CaptureScreenshot(string filename)
+		{
+		}
+
+		public static void CaptureScreenshot(string filename, int superSize)
+		{
+		}
+
+		internal static void RaiseLog(string condition, string stackTrace, LogType type)
+		{
+			logMessageReceived?.Invoke(condition, stackTrace, type);
+		}
+
+		internal static void Reset()
+		{
+			HasQuit = false;
+			OpenedUrls.Clear();
+		}
+	}
+
+	public static class SystemInfo
+	{
+		public static string operatingSystem => Environment.OSVersion.ToString();
+		public static string deviceModel => "PC";
+		public static string deviceName => Environment.MachineName;
+		public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
+		public static string graphicsDeviceName => "Null Device";
+		public static int graphicsMemorySize => 1024;
+		public static int systemMemorySize => 8192;
+		public static int processorCount => Environment.ProcessorCount;
+	}
+
+	/// <summary>An in-memory preference store; Save writes it to <see cref="SavePath"/> when one is set.</summary>
+	public static class PlayerPrefs
+	{
+		static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
+		static string s_path;
+
+		/// <summary>A file that Save writes and that is read when set; null keeps the prefs in memory only.</summary>
+		public static string SavePath
+		{
+			get { return s_path; }
+			set
+			{
+				s_path = value;
+				s_values.Clear();
+				if (s_path != null && File.Exists(s_path))
+				{
+					foreach (string line in File.ReadAllLines(s_path))
+					{
+						string[] parts = line.Split('\t');
+						if (parts.Length == 3)
+						{
+							string v = Encoding.UTF8.GetString(Convert.FromBase64String(parts[2]));
+							s_values[Encoding.UTF8.GetString(Convert.FromBase64String(parts[0]))] =
+								parts[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) :
+								parts[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+						}
+					}
+				}
+			}
+		}
+
+		public static void SetInt(string key, int value) => s_values[key] = value;
+		public static void SetFloat(string key, float value) => s_values[key] = value;
+		public static void SetString(string key, string value) => s_values[key] = value;
+
+		public static int GetInt(string key, int defaultValue = 0) => s_values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+		public static float GetFloat(string key, float defaultValue = 0f) => s_values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+		public static string GetString(string key, string defaultValue = "") => s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+
+		public static bool HasKey(string key) => s_values.ContainsKey(key);
+		public static void DeleteKey(string key) => s_values.Remove(key);
+		public static void DeleteAll() => s_values.Clear();
+
+		public static void Save()
+		{
+			if (s_path == null)
+			{
+				return;
+			}
+			StringBuilder sb = new StringBuilder();
+			foreach (var kv in s_values)
+			{
+				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+				string v = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				sb.Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(kv.Key))).Append('\t').Append(type).Append('\t')
+					.Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(v))).Append('\n');
+			}
+			File.WriteAllText(s_path, sb.ToString());
+		}
+	}
+
+	public static class Random
+	{
+		static System.Random s_rng = new System.Random(0);
+
+		public static int seed
+		{
+			set { InitState(value); }
+		}
+
+		public static void InitState(int seed)
+		{
+			s_rng = new System.Random(seed);
+		}
+
+		/// <summary>A float in [0, 1] (both ends included).</summary>
+		public static float value => (float)(s_rng.Next(0, 16777217) / 16777216.0);
+
+		/// <summary>An int in [min, max) (max excluded; min when max &lt;= min).</summary>
+		public static int Range(int min, int max) => max <= min ? min : s_rng.Next(min, max);
+
+		/// <summary>A float in [min, max] (both included).</summary>
+		public static float Range(float min, float max) => min + (max - min) * value;
+
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				double a = s_rng.NextDouble() * 2 * Math.PI;
+				double r = Math.Sqrt(s_rng.NextDouble());
+				return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)));
+			}
+		}
+	}
+}

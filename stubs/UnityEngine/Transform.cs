@@ -1,0 +1,369 @@
+// Stand-in for the Unity engine's Transform: the object tree and local/world position, rotation
+// and scale through the parent chain.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space
+	{
+		World,
+		Self
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform m_parent;
+		internal readonly List<Transform> m_children = new List<Transform>();
+		Vector3 m_localPosition = Vector3.zero;
+		Quaternion m_localRotation = Quaternion.identity;
+		Vector3 m_localScale = Vector3.one;
+
+		internal Transform()
+		{
+		}
+
+		public Vector3 localPosition
+		{
+			get { return m_localPosition; }
+			set { m_localPosition = value; }
+		}
+
+		public Quaternion localRotation
+		{
+			get { return m_localRotation; }
+			set { m_localRotation = value; }
+		}
+
+		public Vector3 localScale
+		{
+			get { return m_localScale; }
+			set { m_localScale = value; }
+		}
+
+		public Vector3 position
+		{
+			get { return m_parent is null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
+			set { m_localPosition = m_parent is null ? value : m_parent.InverseTransformPoint(value); }
+		}
+
+		public Quaternion rotation
+		{
+			get { return m_parent is null ? m_localRotation : m_parent.rotation * m_localRotation; }
+			set { m_localRotation = m_parent is null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return m_parent is null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return m_localRotation.eulerAngles; }
+			set { m_localRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 right
+		{
+			get { return rotation * Vector3.right; }
+		}
+
+		public Vector3 up
+		{
+			get { return rotation * Vector3.up; }
+		}
+
+		public Vector3 forward
+		{
+			get { return rotation * Vector3.forward; }
+			set { rotation = Quaternion.LookRotation(value); }
+		}
+
+		public Transform parent
+		{
+			get { return m_parent; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root
+		{
+			get
+			{
+				Transform t = this;
+				while (!(t.m_parent is null))
+				{
+					t = t.m_parent;
+				}
+				return t;
+			}
+		}
+
+		public int childCount
+		{
+			get { return m_children.Count; }
+		}
+
+		public Transform GetChild(int index)
+		{
+			return m_children[index];
+		}
+
+		public void SetParent(Transform p)
+		{
+			SetParent(p, true);
+		}
+
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (ReferenceEquals(p, m_parent))
+			{
+				return;
+			}
+			Vector3 pos = position;
+			Quaternion rot = rotation;
+			Vector3 scale = lossyScale;
+			m_parent?.m_children.Remove(this);
+			m_parent = p;
+			p?.m_children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+				Vector3 ps = p is null ? Vector3.one : p.lossyScale;
+				m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			Engine.SyncTree(m_go);
+		}
+
+		static float Div(float a, float b)
+		{
+			return b == 0f ? a : a / b;
+		}
+
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; !(t is null); t = t.m_parent)
+			{
+				if (ReferenceEquals(t, parent))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Finds a descendant by a relative path of child names ("a/b").</summary>
+		public Transform Find(string n)
+		{
+			Transform t = this;
+			foreach (string part in n.Split('/'))
+			{
+				if (part.Length == 0)
+				{
+					continue;
+				}
+				Transform next = null;
+				foreach (Transform c in t.m_children)
+				{
+					if (c.m_go.name == part)
+					{
+						next = c;
+						break;
+					}
+				}
+				if (next is null)
+				{
+					return null;
+				}
+				t = next;
+			}
+			return t;
+		}
+
+		public Transform FindChild(string n)
+		{
+			return Find(n);
+		}
+
+		public void DetachChildren()
+		{
+			foreach (Transform c in m_children.ToArray())
+			{
+				c.SetParent(null, true);
+			}
+		}
+
+		public int GetSiblingIndex()
+		{
+			return m_parent is null ? 0 : m_parent.m_children.IndexOf(this);
+		}
+
+		public void SetSiblingIndex(int index)
+		{
+			if (m_parent is null)
+			{
+				return;
+			}
+			List<Transform> list = m_parent.m_children;
+			list.Remove(this);
+			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+		}
+
+		public void SetAsFirstSibling()
+		{
+			SetSiblingIndex(0);
+		}
+
+		public void SetAsLastSibling()
+		{
+			SetSiblingIndex(int.MaxValue);
+		}
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 local = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
+			return m_parent is null ? local : m_parent.TransformPoint(local);
+		}
+
+		public Vector3 TransformPoint(float x, float y, float z)
+		{
+			return TransformPoint(new Vector3(x, y, z));
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 local = m_parent is null ? p : m_parent.InverseTransformPoint(p);
+			Vector3 v = Quaternion.Inverse(m_localRotation) * (local - m_localPosition);
+			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
+		}
+
+		public Vector3 InverseTransformPoint(float x, float y, float z)
+		{
+			return InverseTransformPoint(new Vector3(x, y, z));
+		}
+
+		public Vector3 TransformDirection(Vector3 d)
+		{
+			return rotation * d;
+		}
+
+		public Vector3 InverseTransformDirection(Vector3 d)
+		{
+			return Quaternion.Inverse(rotation) * d;
+		}
+
+		public void Translate(Vector3 translation)
+		{
+			Translate(translation, Space.Self);
+		}
+
+		public void Translate(Vector3 translation, Space relativeTo)
+		{
+			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+		}
+
+		public void Translate(float x, float y, float z)
+		{
+			Translate(new Vector3(x, y, z), Space.Self);
+		}
+
+		public void Translate(float x, float y, float z, Space relativeTo)
+		{
+			Translate(new Vector3(x, y, z), relativeTo);
+		}
+
+		public void Rotate(Vector3 eulers)
+		{
+			Rotate(eulers, Space.Self);
+		}
+
+		public void Rotate(Vector3 eulers, Space relativeTo)
+		{
+			Quaternion q = Quaternion.Euler(eulers);
+			if (relativeTo == Space.Self)
+			{
+				m_localRotation = m_localRotation * q;
+			}
+			else
+			{
+				rotation = q * rotation;
+			}
+		}
+
+		public void Rotate(float x, float y, float z)
+		{
+			Rotate(new Vector3(x, y, z), Space.Self);
+		}
+
+		public void Rotate(float x, float y, float z, Space relativeTo)
+		{
+			Rotate(new Vector3(x, y, z), relativeTo);
+		}
+
+		public void Rotate(Vector3 axis, float angle)
+		{
+			Rotate(axis, angle, Space.Self);
+		}
+
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			if (relativeTo == Space.Self)
+			{
+				m_localRotation = m_localRotation * q;
+			}
+			else
+			{
+				rotation = q * rotation;
+			}
+		}
+
+		public void LookAt(Transform target)
+		{
+			LookAt(target.position, Vector3.up);
+		}
+
+		public void LookAt(Transform target, Vector3 worldUp)
+		{
+			LookAt(target.position, worldUp);
+		}
+
+		public void LookAt(Vector3 worldPosition)
+		{
+			LookAt(worldPosition, Vector3.up);
+		}
+
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			Vector3 dir = worldPosition - position;
+			if (dir.sqrMagnitude > 0f)
+			{
+				rotation = Quaternion.LookRotation(dir, worldUp);
+			}
+		}
+
+		internal IEnumerable<Transform> SelfAndDescendants()
+		{
+			yield return this;
+			foreach (Transform c in m_children.ToArray())
+			{
+				foreach (Transform d in c.SelfAndDescendants())
+				{
+					yield return d;
+				}
+			}
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return m_children.ToArray().GetEnumerator();
+		}
+	}
+}

@@ -19,6 +19,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> s_pendingDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static int s_endOfFramePass;
+		static List<MonoBehaviour> s_deferred;
 
 		/// <summary>The length of one frame in seconds (unscaled).</summary>
 		public static float FrameTime = 1f / 60f;
@@ -86,6 +87,7 @@ namespace UnityEngine
 			Input.Reset();
 			SceneManagement.SceneManager.Reset();
 			Application.Reset();
+			Resources.ClearCache();
 		}
 
 		internal static void Register(GameObject go)
@@ -205,6 +207,14 @@ namespace UnityEngine
 			{
 				return;
 			}
+			if (s_deferred != null)
+			{
+				if (!s_deferred.Contains(mb))
+				{
+					s_deferred.Add(mb);
+				}
+				return;
+			}
 			bool active = go.activeInHierarchy;
 			if (active && !mb.m_awoken)
 			{
@@ -231,6 +241,39 @@ namespace UnityEngine
 			{
 				mb.StopAllCoroutines();
 			}
+		}
+
+		/// <summary>
+		/// Builds objects as a scene load does: Awake/OnEnable of the behaviours added or activated in
+		/// <paramref name="build"/> run after it, so the builder can set their fields first.
+		/// </summary>
+		public static void Build(Action build)
+		{
+			if (s_deferred != null)
+			{
+				build();
+				return;
+			}
+			s_deferred = new List<MonoBehaviour>();
+			try
+			{
+				build();
+			}
+			finally
+			{
+				List<MonoBehaviour> list = s_deferred;
+				s_deferred = null;
+				foreach (MonoBehaviour mb in list)
+				{
+					Sync(mb);
+				}
+			}
+		}
+
+		/// <summary>A new scene object whose added components get blank placeholders in their serialized fields (as a loaded prefab's do).</summary>
+		public static GameObject NewPlaceholder(string name)
+		{
+			return new GameObject(name) { m_placeholderDepth = 0 };
 		}
 
 		internal static void SyncTree(GameObject root)
@@ -372,6 +415,14 @@ namespace UnityEngine
 					if (co.m_stack.Count == 0)
 					{
 						co.Stop();
+						// Coroutines that wait for this one go on in the same frame.
+						foreach (Coroutine waiting in s_coroutines.ToArray())
+						{
+							if (!waiting.m_done && waiting.m_wait == co)
+							{
+								Advance(waiting);
+							}
+						}
 						return;
 					}
 					continue;

@@ -35,7 +35,7 @@ namespace UnityEngine
 			}
 			if (m_go is null || !m_go.activeInHierarchy || m_destroyed)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			Coroutine co = new Coroutine(this, routine, methodName);

@@ -1,8 +1,9 @@
 // Blank placeholders for the assets that can't be had (prefabs, textures, sounds, movies): a
 // placeholder GameObject gets the component that the code asks of it (GetComponent on it adds the
 // component), and a component added to one gets blank objects in its serialized fields, named
-// after the field (GameObjects and components as children of the owner, a few levels deep), so
-// a screen opens with nothing drawn.
+// after the field (GameObjects and components as children of the owner, a few levels deep; a
+// field named "...prefab..." gets an object outside the scene, as a prefab is), so a screen opens
+// with nothing drawn.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -86,9 +87,14 @@ namespace UnityEngine
 					{
 						return null;
 					}
-					GameObject child = new GameObject(name, owner.m_isAsset) { m_placeholderDepth = owner.m_placeholderDepth + 1 };
-					child.m_transform.m_parent = owner.m_transform;
-					owner.m_transform.m_children.Add(child.m_transform);
+					// A field named as a prefab gets an object outside the scene (like a loaded prefab); others a child.
+					bool prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+					GameObject child = new GameObject(name, owner.m_isAsset || prefab) { m_placeholderDepth = owner.m_placeholderDepth + 1 };
+					if (!prefab)
+					{
+						child.m_transform.m_parent = owner.m_transform;
+						owner.m_transform.m_children.Add(child.m_transform);
+					}
 					return type == typeof(GameObject) ? (object)child : child.GetComponent(type);
 				}
 				return CreateAsset(type, name);

@@ -122,7 +122,7 @@ namespace UnityEngine
 				return cached;
 			}
 			Object asset = null;
-			if (type.IsAssignableFrom(typeof(TextAsset)) || type == typeof(TextAsset))
+			if (type.IsAssignableFrom(typeof(TextAsset)))
 			{
 				string file = FindFile(path);
 				if (file != null)
@@ -167,6 +167,11 @@ namespace UnityEngine
 				result[i] = Load(rel, typeof(TextAsset));
 			}
 			return result;
+		}
+
+		internal static void ClearCache()
+		{
+			s_cache.Clear();
 		}
 
 		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));

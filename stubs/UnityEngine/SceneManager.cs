@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's UnityEngine.SceneManagement. A scene is built in code: the start
 // registers a builder per scene name (RegisterScene); a load runs it at the start of the next frame.
-// A single-mode load first destroys every object not marked DontDestroyOnLoad.
+// A single-mode load first destroys every object not marked DontDestroyOnLoad. As in the engine,
+// the scene's behaviours get Awake/OnEnable after the whole scene is built.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -169,7 +170,7 @@ namespace UnityEngine.SceneManagement
 				s_active = scene;
 				try
 				{
-					s_builders[BuildIndex(p.name)].Value();
+					Engine.Build(s_builders[BuildIndex(p.name)].Value);
 				}
 				catch (Exception e)
 				{

@@ -59,6 +59,13 @@ namespace UnityEngine
 				t.position = position.Value;
 				t.rotation = rotation.Value;
 			}
+			else
+			{
+				// A copy made without a parent stands where the original stands in the world.
+				t.localPosition = srcRoot.m_transform.position;
+				t.localRotation = srcRoot.m_transform.rotation;
+				t.localScale = srcRoot.m_transform.lossyScale;
+			}
 			foreach (var kv in pairs)
 			{
 				if (kv.Value is MonoBehaviour mb)

@@ -34,6 +34,13 @@ public static class NGUITools
 		return comp;
 	}
 
+	/// <summary>The first component of type T already on the object; unlike GetComponent, never adds one to a placeholder.</summary>
+	internal static T Existing<T>(GameObject go) where T : class
+	{
+		T[] found = go.GetComponents<T>();
+		return found.Length > 0 ? found[0] : null;
+	}
+
 	/// <summary>Detaches every child and destroys it (at the end of the frame).</summary>
 	public static void DestroyChildren(this Transform t)
 	{

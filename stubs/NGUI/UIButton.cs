@@ -56,7 +56,7 @@ public class UIButtonColor : MonoBehaviour
 			return;
 		}
 		mInitDone = true;
-		mWidget = GetComponent<UIWidget>();
+		mWidget = NGUITools.Existing<UIWidget>(gameObject);
 		if (mWidget != null)
 		{
 			mDefaultColor = mWidget.color;
@@ -110,25 +110,34 @@ public class UIButton : UIButtonColor
 
 	[SerializeField]
 	string mNormalSprite;
-	UISprite mSprite;
-	bool mSpriteInit;
 	bool mEnabled = true;
+
+	/// <summary>The button's own sprite, if it has one; its first name is the normal sprite.</summary>
+	UISprite FindSprite()
+	{
+		UISprite sprite = NGUITools.Existing<UISprite>(gameObject);
+		if (sprite != null && mNormalSprite == null)
+		{
+			mNormalSprite = sprite.spriteName;
+		}
+		return sprite;
+	}
 
 	/// <summary>The sprite of the normal state; taken from the sprite at first use.</summary>
 	public string normalSprite
 	{
 		get
 		{
-			InitSprite();
+			FindSprite();
 			return mNormalSprite;
 		}
 		set
 		{
-			InitSprite();
+			UISprite sprite = FindSprite();
 			mNormalSprite = value;
-			if (mSprite != null && mState == State.Normal)
+			if (sprite != null && mState == State.Normal)
 			{
-				mSprite.spriteName = value;
+				sprite.spriteName = value;
 			}
 		}
 	}
@@ -142,12 +151,12 @@ public class UIButton : UIButtonColor
 			{
 				return false;
 			}
-			Collider col = GetComponent<Collider>();
+			Collider col = NGUITools.Existing<Collider>(gameObject);
 			return col != null ? col.enabled : mEnabled;
 		}
 		set
 		{
-			Collider col = GetComponent<Collider>();
+			Collider col = NGUITools.Existing<Collider>(gameObject);
 			if (col != null)
 			{
 				col.enabled = value;
@@ -157,40 +166,27 @@ public class UIButton : UIButtonColor
 		}
 	}
 
-	void InitSprite()
-	{
-		if (mSpriteInit)
-		{
-			return;
-		}
-		mSpriteInit = true;
-		mSprite = GetComponent<UISprite>();
-		if (mSprite != null && mNormalSprite == null)
-		{
-			mNormalSprite = mSprite.spriteName;
-		}
-	}
-
+	/// <summary>Also shows the state's sprite: pressed or disabled when set, else the normal one.</summary>
 	public override void SetState(State state, bool instant)
 	{
-		InitSprite();
+		UISprite sprite = FindSprite();
 		base.SetState(state, instant);
-		if (mSprite == null)
+		if (sprite == null)
 		{
 			return;
 		}
-		string sprite = mNormalSprite;
+		string name = mNormalSprite;
 		if (mState == State.Pressed && !string.IsNullOrEmpty(pressedSprite))
 		{
-			sprite = pressedSprite;
+			name = pressedSprite;
 		}
 		else if (mState == State.Disabled && !string.IsNullOrEmpty(disabledSprite))
 		{
-			sprite = disabledSprite;
+			name = disabledSprite;
 		}
-		if (!string.IsNullOrEmpty(sprite))
+		if (!string.IsNullOrEmpty(name))
 		{
-			mSprite.spriteName = sprite;
+			sprite.spriteName = name;
 		}
 	}
 

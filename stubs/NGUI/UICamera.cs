@@ -60,7 +60,7 @@ public class UICamera : MonoBehaviour
 		{
 			return false;
 		}
-		Collider col = go.GetComponent<Collider>();
+		Collider col = NGUITools.Existing<Collider>(go);
 		if (col != null && !col.enabled)
 		{
 			return false;

@@ -91,6 +91,9 @@ public class UILabel : UIWidget
 	[SerializeField]
 	NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
 
+	/// <summary>Most lines the text prints on; 0 is no limit.</summary>
+	public int maxLineCount;
+
 	public Color effectColor = Color.black;
 	public Color gradientTop = Color.white;
 	public Color gradientBottom = new Color(0.7f, 0.7f, 0.7f);
@@ -139,7 +142,15 @@ public class UILabel : UIWidget
 	/// <summary>The estimated size of the text as printed.</summary>
 	public Vector2 printedSize
 	{
-		get { return NGUIText.Layout(mText, mFontSize, WrapWidth, null); }
+		get
+		{
+			Vector2 size = NGUIText.Layout(mText, mFontSize, WrapWidth, null);
+			if (maxLineCount > 0)
+			{
+				size.y = Mathf.Min(size.y, maxLineCount * mFontSize);
+			}
+			return size;
+		}
 	}
 
 	/// <summary>Labels that resize to their text take the printed size.</summary>

@@ -169,7 +169,7 @@ public class TweenAlpha : UITweener
 			return;
 		}
 		mCached = true;
-		mRect = GetComponent<UIRect>();
+		mRect = NGUITools.Existing<UIRect>(gameObject);
 		if (mRect == null)
 		{
 			mRect = GetComponentInChildren<UIRect>();
@@ -226,7 +226,7 @@ public class TweenColor : UITweener
 			return;
 		}
 		mCached = true;
-		mWidget = GetComponent<UIWidget>();
+		mWidget = NGUITools.Existing<UIWidget>(gameObject);
 		if (mWidget == null)
 		{
 			mWidget = GetComponentInChildren<UIWidget>();

@@ -96,6 +96,23 @@ public class UIWidget : UIRect
 		set { mHeight = value; }
 	}
 
+	/// <summary>The panel that holds the widget: the nearest one on it or above it.</summary>
+	public UIPanel panel
+	{
+		get
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				UIPanel p = NGUITools.Existing<UIPanel>(t.gameObject);
+				if (p != null)
+				{
+					return p;
+				}
+			}
+			return null;
+		}
+	}
+
 	public Vector2 localSize
 	{
 		get { return new Vector2(width, height); }

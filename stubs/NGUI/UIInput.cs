@@ -83,7 +83,7 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	public void Submit()
+	void Submit()
 	{
 		Run(onSubmit);
 	}

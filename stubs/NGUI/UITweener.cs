@@ -17,9 +17,6 @@ namespace AnimationOrTween
 
 public abstract class UITweener : MonoBehaviour
 {
-	/// <summary>The tween whose onFinished delegates are running.</summary>
-	public static UITweener current;
-
 	public float delay;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -61,16 +58,7 @@ public abstract class UITweener : MonoBehaviour
 		if (done)
 		{
 			enabled = false;
-			UITweener prev = current;
-			current = this;
-			try
-			{
-				EventDelegate.Execute(onFinished);
-			}
-			finally
-			{
-				current = prev;
-			}
+			EventDelegate.Execute(onFinished);
 		}
 	}
 

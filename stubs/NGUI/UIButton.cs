@@ -116,7 +116,7 @@ public class UIButton : UIButtonColor
 	UISprite FindSprite()
 	{
 		UISprite sprite = NGUITools.Existing<UISprite>(gameObject);
-		if (sprite != null && mNormalSprite == null)
+		if (sprite != null && string.IsNullOrEmpty(mNormalSprite))
 		{
 			mNormalSprite = sprite.spriteName;
 		}

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using QuestMaster;
 using Wizard;
-using Cute.Toolbox;
+using Cute;
 
 public class AreaSelInfo : MonoBehaviour
 {

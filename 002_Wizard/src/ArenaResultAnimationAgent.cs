@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using Cute;
 using Wizard;
 using ExitGames.Client.Photon;
 

@@ -2,10 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using Wizard;
 using Cute;
-using Cute.Toolbox;
 using Wizard.Battle.UI;
 using Wizard.RoomMatch;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 using AssetLoadPathType = Cute.ResourcesManager.AssetLoadPathType;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.SleevePurchase;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Wizard;
-using Cute.Toolbox;
+using Cute;
 
 /// <summary>
 /// Serializable so each slot's widgets are assigned in the inspector as an element of AreaSelInfo's

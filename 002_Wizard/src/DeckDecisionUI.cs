@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Wizard.Dialog.Setting;
-using Cute.Toolbox;
+using Cute;
 
 using Button = UIButton;
 using Label = UILabel;

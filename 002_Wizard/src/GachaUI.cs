@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.ToolboxGame;
 /*
  * ガチャ画面
  */

@@ -6,7 +6,6 @@ using Wizard;
 
 
 using Cute;
-using Cute.Toolbox;
 
 
 /// <summary>

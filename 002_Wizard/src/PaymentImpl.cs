@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using System;
 using System.Collections.Generic;
 #if UNITY_ANDROID

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Wizard;
 using Cute;
-using Cute.Toolbox;
 
 /// <summary>
 /// Make purchase.

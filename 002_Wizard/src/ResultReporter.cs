@@ -3,7 +3,6 @@ using LitJson;
 using Cute;
 using Wizard;
 using Wizard.Quest;
-using Cute.Toolbox;
 
 /// <summary>
 /// Arena mode. Sets up the mission, home and retry buttons, with retry returning to TwoPick. The

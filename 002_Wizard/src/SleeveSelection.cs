@@ -1,5 +1,5 @@
 using UnityEngine;
-using Cute.Toolbox;
+using Cute;
 using Wizard;
 
 public class SleeveSelection : UIBase {

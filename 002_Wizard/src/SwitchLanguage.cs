@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using Wizard;
-using Wizard.ToolboxGame;
 using UnityEngine;
 
 /// <summary>
@@ -188,7 +186,7 @@ public class SwitchLanguage : MonoBehaviour
                     CustomPreference.SetSoundLanguage(SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString()));
 
                     SavedataManager.SetString("LANG_FIRST_SET", "1");   // 言語が変更されたという情報をセーブデータに記録する
-                    SetUp.InitFrameWorkSettings();
+                    ToolboxGame.SetUp.InitFrameWorkSettings();
                     CustomPreference.createResourcePath();
                     Data.Initialize();
                     Data.SystemText.Initialize();

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Wizard;
-using Cute.Toolbox.SoundManager;
 
 /// <summary>
 /// Content placed inside TitleUI's menu dialog. ParentObject must be set before a cache clear is

@@ -1,7 +1,4 @@
 using Cute;
-using Cute.Toolbox;
-using Cute.Toolbox.SceneManager;
-using Cute.Toolbox.SoundManager;
 using Tellalin.Extensions;
 using System;
 using System.Collections;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using Wizard;
 
 /// <summary>

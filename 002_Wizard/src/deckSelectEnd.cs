@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Wizard.ToolboxGame;
 using Wizard.DeckCardEdit;
 
 /// <summary>

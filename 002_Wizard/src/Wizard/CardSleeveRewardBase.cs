@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Cute.Toolbox;
+using Cute;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.SleevePurchase;
 using UnityEngine;

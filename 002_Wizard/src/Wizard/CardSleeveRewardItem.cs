@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using Cute;
 using UnityEngine;
 
 namespace Wizard

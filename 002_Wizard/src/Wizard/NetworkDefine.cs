@@ -14,6 +14,11 @@ namespace Wizard
         public const int RC_OK = 1;
 
         /// <summary>
+        /// The same success code, as the tasks that compare against a normal response name it.
+        /// </summary>
+        public const int NORMAL_API_RESPONSE = 1;
+
+        /// <summary>
         /// Codes for features that go into maintenance on their own. The values are not in numeric
         /// order, so check by value, not by position, when adding one. The same number can appear
         /// in closeDialogErrorCode with a different meaning, for example 2001.

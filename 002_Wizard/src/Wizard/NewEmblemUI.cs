@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Cute.Toolbox;
+using Cute;
 
 namespace Wizard
 {

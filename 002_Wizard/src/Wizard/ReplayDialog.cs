@@ -4,7 +4,6 @@ namespace Wizard
     using System.Collections;
     using System.Collections.Generic;
     using Cute;
-    using Cute.Toolbox;
     using UnityEngine;
 
     /// <summary>

@@ -4,12 +4,10 @@ using Cute;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Cute.Toolbox;
 using LitJson;
 using System.Text;
 using System;
 using Wizard.ErrorDialog;
-using Cute.Toolbox.SceneManager;
 using Wizard;
 
 
@@ -61,7 +59,7 @@ namespace Wizard
 
 			InitGameManger();
 
-			yield return StartCoroutine( FontChanger.FontTryChangePersistant() );
+			yield return StartCoroutine( FontChanger.FontTryChangePersistant(null) );
 		
 			SceneChangeParameter.KeepAssets = true;
 		}

@@ -1,5 +1,5 @@
 using System;
-using Cute.Toolbox;
+using Cute;
 using Wizard.Data;
 
 namespace Wizard

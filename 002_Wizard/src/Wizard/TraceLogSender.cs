@@ -1,8 +1,5 @@
 using Cute;
 
-using Cute.Toolbox.SoundManager;
-using Cute.Toolbox.SceneManager;
-using Cute.Toolbox;
 
 namespace Wizard
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cute;
 using Wizard;
-using Cute.Toolbox;
 namespace Wizard
 {
   /// <summary>

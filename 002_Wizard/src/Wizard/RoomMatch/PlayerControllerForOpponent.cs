@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

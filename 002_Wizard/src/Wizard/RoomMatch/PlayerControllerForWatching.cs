@@ -1,6 +1,5 @@
 using Cute;
 using Cute.Network;
-using Cute.Toolbox;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System.Collections;
-using Cute.Toolbox;
+using Cute;
 using Wizard.Battle.Recovery;
 using Wizard.BattleMgr;
 

@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using Cute;
 
 namespace Wizard.Title
 {

@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using Wizard.Battle.Recovery;
 using Wizard.Data;
 

@@ -1,7 +1,7 @@
 using System;
 
 using Wizard.Battle.View.Vfx;
-using Cute.Toolbox;
+using Cute;
 
 namespace Wizard.Battle.Sound
 {

@@ -4,7 +4,7 @@ namespace Wizard.Battle.View
     using UI;
     using Battle.View.Vfx;
 	using Cute;
-	using ResourcesManager = Cute.Toolbox.ResourcesManager;
+	using ResourcesManager = Cute.ResourcesManager;
 
     /// <summary>スペルカード表示ビュー</summary>
     public class SpellBattleCardView : BattleCardView

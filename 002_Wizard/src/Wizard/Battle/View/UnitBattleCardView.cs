@@ -6,7 +6,7 @@ namespace Wizard.Battle.View
     using UI;
     using Battle.View.Vfx;
 	using Cute;
-	using ResourcesManager = Cute.Toolbox.ResourcesManager;
+	using ResourcesManager = Cute.ResourcesManager;
 
     /// <summary>表示ビュー</summary>
     public class UnitBattleCardView : BattleCardView

@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 using System;
 using System.Collections;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using ToolboxGame;
 using System.IO;
 using Wizard.Battle.Mulligan;
 using Wizard;

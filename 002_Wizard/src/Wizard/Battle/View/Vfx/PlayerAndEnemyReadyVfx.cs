@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Xml.Serialization;
-using ToolboxGame;
+using static Wizard.ToolboxGame;
 
 namespace Wizard.Battle.View.Vfx
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Cute.Toolbox;
+using Cute;
 using UnityEngine;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase

@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase

@@ -1,0 +1,143 @@
+// Stands in for the game server's account transfer APIs: the transition code (a password the
+// player sets to move the account to another device), links to social service accounts and the
+// birth date.
+using LitJson;
+
+namespace GameServerHandlers
+{
+	public static class AccountApi
+	{
+		private const int RC_TRANSITION_CODE_NODATA_ERROR = 513;
+		private const int RC_TRANSITION_CODE_PUBLIC_ERROR = 514;
+
+		private const int CONNECT_TYPE_LINK = 1;
+		private const int CONNECT_TYPE_UNLINK = 2;
+
+		/// <summary>Sets the transition code's password.</summary>
+		[GameApi("account/publish_transition_code")]
+		public static JsonData PublishTransitionCode(GameApiRequest request)
+		{
+			string password = request.GetString("password");
+			if (password.Length == 0)
+			{
+				throw new GameApiException(RC_TRANSITION_CODE_PUBLIC_ERROR);
+			}
+			request.State["transition_code_password"] = password;
+			request.Save();
+			return GameJson.Object();
+		}
+
+		/// <summary>The account a transition code (viewer id and password) opens.</summary>
+		[GameApi("account/get_game_data_by_transition_code")]
+		public static JsonData GetGameDataByTransitionCode(GameApiRequest request)
+		{
+			CheckTransitionCode(request);
+			JsonData data = AccountSummary(request.State);
+			data["password"] = request.GetString("password");
+			data["now_name"] = GameJson.GetString(request.State["user_info"], "name");
+			data["now_rank"] = GameJson.GetString(request.State["user_rank"], "rank_name");
+			return data;
+		}
+
+		/// <summary>Moves the account a transition code opens to this device.</summary>
+		[GameApi("account/migrate_by_transition_code")]
+		public static JsonData MigrateByTransitionCode(GameApiRequest request)
+		{
+			CheckTransitionCode(request);
+			request.State["udid"] = request.Udid;
+			request.State["transition_code_password"] = string.Empty;
+			request.Save();
+			JsonData data = GameJson.Object();
+			data["chained_viewer_id"] = GameJson.GetInt(request.State, "viewer_id");
+			return data;
+		}
+
+		/// <summary>
+		/// Links (connect_type 1) or unlinks (2) a social service account.
+		/// </summary>
+		[GameApi("account/update_social_account")]
+		public static JsonData UpdateSocialAccount(GameApiRequest request)
+		{
+			int connectType = request.GetInt("connect_type");
+			int accountType = request.GetInt("social_account_type");
+			JsonData links = GameJson.List(request.State, "social_account_list");
+			JsonData types = GameJson.List(request.State, "social_account_type_list");
+			JsonData keptLinks = GameJson.Array();
+			JsonData keptTypes = GameJson.Array();
+			for (int i = 0; i < links.Count; i++)
+			{
+				if (GameJson.GetInt(links[i], "social_account_type") != accountType)
+				{
+					keptLinks.Add(links[i]);
+					keptTypes.Add(GameJson.GetInt(links[i], "social_account_type"));
+				}
+			}
+			if (connectType == CONNECT_TYPE_LINK)
+			{
+				JsonData link = GameJson.Object();
+				link["social_account_type"] = accountType;
+				link["social_account_id"] = request.GetString("social_account_id");
+				keptLinks.Add(link);
+				keptTypes.Add(accountType);
+			}
+			request.State["social_account_list"] = keptLinks;
+			request.State["social_account_type_list"] = keptTypes;
+			request.Save();
+
+			JsonData achieved = GameJson.Object();
+			achieved["achievement_list"] = GameJson.Array();
+			achieved["mission_list"] = GameJson.Array();
+			achieved["reward_list"] = GameJson.Array();
+			JsonData data = GameJson.Object();
+			data["chained_viewer_id"] = string.Empty;
+			data["connect_type"] = connectType;
+			data["social_account_type"] = accountType;
+			data["achieved_info"] = achieved;
+			data["user_crystal_count"] = GameJson.Copy(request.State["user_crystal_count"]);
+			return data;
+		}
+
+		/// <summary>The account a social service account is linked to; nothing when none is.</summary>
+		[GameApi("account/get_game_data_by_social_account")]
+		public static JsonData GetGameDataBySocialAccount(GameApiRequest request)
+		{
+			int accountType = GameJson.GetInt(request.Params, "social_account_type");
+			string accountId = request.GetString("social_account_id");
+			JsonData links = GameJson.List(request.State, "social_account_list");
+			for (int i = 0; i < links.Count; i++)
+			{
+				if (GameJson.GetInt(links[i], "social_account_type") == accountType && GameJson.GetString(links[i], "social_account_id") == accountId)
+				{
+					return AccountSummary(request.State);
+				}
+			}
+			return GameJson.Object();
+		}
+
+		[GameApi("account/update_birth")]
+		public static JsonData UpdateBirth(GameApiRequest request)
+		{
+			GameJson.Child(request.State, "user_info")["birth"] = request.GetString("birth");
+			request.Save();
+			return GameJson.Object();
+		}
+
+		private static void CheckTransitionCode(GameApiRequest request)
+		{
+			string password = GameJson.GetString(request.State, "transition_code_password");
+			if (password.Length == 0 || request.GetString("input_viewer_id") != GameJson.GetInt(request.State, "viewer_id").ToString() || request.GetString("password") != password)
+			{
+				throw new GameApiException(RC_TRANSITION_CODE_NODATA_ERROR);
+			}
+		}
+
+		private static JsonData AccountSummary(JsonData state)
+		{
+			JsonData data = GameJson.Object();
+			data["chained_viewer_id"] = GameJson.GetInt(state, "viewer_id").ToString();
+			data["name"] = GameJson.GetString(state["user_info"], "name");
+			data["rank"] = GameJson.GetString(state["user_rank"], "rank_name");
+			return data;
+		}
+	}
+}

@@ -9,17 +9,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
-	}
-
 	public enum SystemLanguage
 	{
 		Chinese = 6,
@@ -35,13 +24,6 @@ namespace UnityEngine
 		ChineseSimplified = 40,
 		ChineseTraditional = 41,
 		Unknown = 42
-	}
-
-	public enum NetworkReachability
-	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
 	}
 
 	public static class Application
@@ -60,19 +42,10 @@ namespace UnityEngine
 		public static bool HasQuit { get; private set; }
 
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => false;
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string version { get; set; } = "1.0.0";
-		public static string unityVersion => "5.6.0f3";
-		public static string productName { get; set; } = "Wizard";
-		public static string identifier { get; set; } = "jp.co.example.wizard";
 
-		/// <summary>The folder that holds the persistent and cache folders (default: a temp folder).</summary>
+		/// <summary>The folder that holds the persistent data folder (default: a temp folder).</summary>
 		public static string DataRoot
 		{
 			get
@@ -94,8 +67,6 @@ namespace UnityEngine
 		}
 
 		public static string persistentDataPath => Dir("persistent");
-		public static string temporaryCachePath => Dir("cache");
-		public static string dataPath => Resources.DataRoot.Replace('\\', '/');
 		public static string streamingAssetsPath => Path.Combine(Resources.DataRoot, "StreamingAssets").Replace('\\', '/');
 
 		public static void OpenURL(string url)
@@ -125,10 +96,6 @@ namespace UnityEngine
 		{
 		}
 
-		public static void CaptureScreenshot(string filename, int superSize)
-		{
-		}
-
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
 			logMessageReceived?.Invoke(condition, stackTrace, type);
@@ -144,13 +111,7 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string operatingSystem => Environment.OSVersion.ToString();
-		public static string deviceModel => "PC";
-		public static string deviceName => Environment.MachineName;
-		public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
 		public static string graphicsDeviceName => "Null Device";
-		public static int graphicsMemorySize => 1024;
-		public static int systemMemorySize => 8192;
-		public static int processorCount => Environment.ProcessorCount;
 	}
 
 	/// <summary>An in-memory preference store; Save writes it to <see cref="SavePath"/> when one is set.</summary>
@@ -218,11 +179,6 @@ namespace UnityEngine
 	{
 		static System.Random s_rng = new System.Random(0);
 
-		public static int seed
-		{
-			set { InitState(value); }
-		}
-
 		public static void InitState(int seed)
 		{
 			s_rng = new System.Random(seed);
@@ -236,15 +192,5 @@ namespace UnityEngine
 
 		/// <summary>A float in [min, max] (both included).</summary>
 		public static float Range(float min, float max) => min + (max - min) * value;
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				double a = s_rng.NextDouble() * 2 * Math.PI;
-				double r = Math.Sqrt(s_rng.NextDouble());
-				return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)));
-			}
-		}
 	}
 }

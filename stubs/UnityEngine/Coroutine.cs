@@ -52,10 +52,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	/// <summary>A yield that holds its coroutine while <see cref="keepWaiting"/> is true.</summary>
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -91,62 +87,14 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			m_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !m_predicate(); }
-		}
-	}
-
 	/// <summary>An operation that completes over frames (scene and resource loads); yield it to wait.</summary>
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool m_isDone;
-		Action<AsyncOperation> m_completed;
-
-		public bool isDone
-		{
-			get { return m_isDone; }
-		}
-
-		public float progress
-		{
-			get { return m_isDone ? 1f : 0f; }
-		}
-
-		public bool allowSceneActivation { get; set; } = true;
-
-		public int priority { get; set; }
-
-		public event Action<AsyncOperation> completed
-		{
-			add
-			{
-				if (m_isDone)
-				{
-					value(this);
-				}
-				else
-				{
-					m_completed += value;
-				}
-			}
-			remove { m_completed -= value; }
-		}
+		public bool isDone { get; private set; }
 
 		internal void Complete()
 		{
-			m_isDone = true;
-			m_completed?.Invoke(this);
-			m_completed = null;
+			isDone = true;
 		}
 	}
 }

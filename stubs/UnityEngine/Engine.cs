@@ -1,5 +1,5 @@
 // The frame loop that the Unity engine runs and the start drives here: life cycle messages
-// (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), coroutine
+// (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutine
 // steps, Invoke timers, scene loads and Destroy at the end of a frame. One Step() is one frame of
 // a fixed 1/60 s.
 using System;
@@ -32,8 +32,6 @@ namespace UnityEngine
 			WWW.WaitPending();
 			SceneManagement.SceneManager.ProcessPending();
 			RunStarts();
-			CallAll("FixedUpdate");
-			RunCoroutines(typeof(WaitForFixedUpdate));
 			CallAll("Update");
 			RunCoroutines(null);
 			RunInvokes();
@@ -340,7 +338,7 @@ namespace UnityEngine
 			Advance(co);
 		}
 
-		/// <summary>Resumes the coroutines whose wait is over; <paramref name="phase"/> picks the fixed or end-of-frame waits.</summary>
+		/// <summary>Resumes the coroutines whose wait is over; <paramref name="phase"/> picks the end-of-frame waits.</summary>
 		static void RunCoroutines(Type phase)
 		{
 			foreach (Coroutine co in s_coroutines.ToArray())
@@ -360,7 +358,7 @@ namespace UnityEngine
 				{
 					ready = phase.IsInstanceOfType(w) && (phase != typeof(WaitForEndOfFrame) || co.m_yieldFrame < s_endOfFramePass);
 				}
-				else if (w is WaitForEndOfFrame || w is WaitForFixedUpdate)
+				else if (w is WaitForEndOfFrame)
 				{
 					ready = false;
 				}

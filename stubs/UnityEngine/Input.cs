@@ -1,26 +1,13 @@
-// Stand-in for the Unity engine's Input: keys, mouse buttons and touches are a state that the
-// start sets (PressKey, HoldKey, PressMouseButton, SetMousePosition); a press shows as "down"
-// for one frame.
+// Stand-in for the Unity engine's Input: keys, mouse buttons, touches and typed text are a state
+// that the start sets (PressKey, HoldKey, PressMouseButton, SetMousePosition, TypeText); a press
+// shows as "down" for one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase
-	{
-		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
-	}
-
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -30,11 +17,10 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static readonly List<KeyValuePair<KeyCode, bool>> s_queued = new List<KeyValuePair<KeyCode, bool>>();
 		static readonly List<Touch> s_touches = new List<Touch>();
+		static string s_typed = "";
 
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector2 mouseScrollDelta { get; private set; }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported => false;
 		public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
 
 		/// <summary>Presses a key for the next frame: GetKeyDown and GetKey that frame, GetKeyUp the one after.</summary>
@@ -75,6 +61,8 @@ namespace UnityEngine
 
 		internal static void BeginFrame()
 		{
+			inputString = s_typed;
+			s_typed = "";
 			s_down.Clear();
 			s_up.Clear();
 			// One press or release per key and frame; the rest waits for the next frames.
@@ -105,6 +93,7 @@ namespace UnityEngine
 			s_up.Clear();
 			s_queued.Clear();
 			s_touches.Clear();
+			s_typed = inputString = "";
 			mousePosition = Vector3.zero;
 			mouseScrollDelta = Vector2.zero;
 		}
@@ -119,8 +108,15 @@ namespace UnityEngine
 		public static bool anyKeyDown => s_down.Count > 0;
 		public static int touchCount => s_touches.Count;
 		public static Touch GetTouch(int index) => s_touches[index];
-		public static Touch[] touches => s_touches.ToArray();
-		public static string inputString => "";
+
+		/// <summary>The characters typed this frame (TypeText sets them).</summary>
+		public static string inputString { get; private set; } = "";
+
+		/// <summary>Types text: it shows in inputString for the next frame.</summary>
+		public static void TypeText(string text)
+		{
+			s_typed += text;
+		}
 	}
 
 	public enum KeyCode
@@ -186,9 +182,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
-
-		public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
 	}
 
 	/// <summary>The screen: 1920x1080 unless SetResolution changes it.</summary>
@@ -197,20 +190,17 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static bool fullScreen { get; set; }
-		public static float dpi => 96f;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
 
-		public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+		public static Resolution currentResolution => new Resolution { width = 1920, height = 1080 };
 
 		public static Resolution[] resolutions => new[]
 		{
-			new Resolution { width = 1280, height = 720, refreshRate = 60 },
-			new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+			new Resolution { width = 1280, height = 720 },
+			new Resolution { width = 1920, height = 1080 }
 		};
 
 		public static void SetResolution(int w, int h, bool fullscreen)
@@ -218,11 +208,6 @@ namespace UnityEngine
 			width = w;
 			height = h;
 			fullScreen = fullscreen;
-		}
-
-		public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate)
-		{
-			SetResolution(w, h, fullscreen);
 		}
 	}
 }

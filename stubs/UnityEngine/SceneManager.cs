@@ -20,21 +20,12 @@ namespace UnityEngine.SceneManagement
 		internal string m_name;
 
 		public string name => m_name;
-		public int handle => m_handle;
-		public int buildIndex => SceneManager.BuildIndex(m_name);
-		public bool IsValid() => m_handle != 0;
-		public bool isLoaded => m_handle != 0 && SceneManager.IsLoaded(this);
 
-		public GameObject[] GetRootGameObjects()
+		internal GameObject[] GetRootGameObjects()
 		{
 			int h = m_handle;
 			return Engine.LiveObjects().Where(o => o.m_transform.m_parent is null && o.m_scene.m_handle == h).ToArray();
 		}
-
-		public static bool operator ==(Scene a, Scene b) => a.m_handle == b.m_handle;
-		public static bool operator !=(Scene a, Scene b) => a.m_handle != b.m_handle;
-		public override bool Equals(object other) => other is Scene s && s.m_handle == m_handle;
-		public override int GetHashCode() => m_handle;
 	}
 
 	public static class SceneManager
@@ -52,10 +43,6 @@ namespace UnityEngine.SceneManagement
 			public AsyncOperation op;
 		}
 
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-		public static event Action<Scene> sceneUnloaded;
-
 		/// <summary>Registers the code that builds a scene (its objects) when the scene is loaded.</summary>
 		public static void RegisterScene(string name, Action build)
 		{
@@ -63,54 +50,24 @@ namespace UnityEngine.SceneManagement
 			s_builders.Add(new KeyValuePair<string, Action>(name, build));
 		}
 
-		/// <summary>Makes the first scene active (where new objects go) without building anything.</summary>
-		public static Scene CreateScene(string name)
-		{
-			Scene s = new Scene { m_handle = ++s_nextHandle, m_name = name };
-			s_loaded.Add(s);
-			if (s_active.m_handle == 0)
-			{
-				s_active = s;
-			}
-			return s;
-		}
+		static int BuildIndex(string name) => s_builders.FindIndex(kv => kv.Key == name);
 
-		internal static int BuildIndex(string name) => s_builders.FindIndex(kv => kv.Key == name);
+		static bool IsLoaded(Scene s) => s_loaded.Any(l => l.m_handle == s.m_handle);
 
-		internal static bool IsLoaded(Scene s) => s_loaded.Any(l => l.m_handle == s.m_handle);
-
-		public static int sceneCount => s_loaded.Count;
-
+		/// <summary>The scene new objects go to; before any load, a first scene named "Main".</summary>
 		public static Scene GetActiveScene()
 		{
 			if (s_active.m_handle == 0)
 			{
-				CreateScene("Main");
+				s_active = new Scene { m_handle = ++s_nextHandle, m_name = "Main" };
+				s_loaded.Add(s_active);
 			}
 			return s_active;
 		}
 
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!IsLoaded(scene))
-			{
-				return false;
-			}
-			s_active = scene;
-			return true;
-		}
-
-		public static Scene GetSceneByName(string name) => s_loaded.LastOrDefault(s => s.m_name == name);
-
-		public static Scene GetSceneAt(int index) => s_loaded[index];
-
 		public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-
-		public static void LoadScene(int sceneBuildIndex) => LoadScene(s_builders[sceneBuildIndex].Key);
-
-		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
 		/// <summary>Queues a load; the scene is built at the start of the next frame, and then the operation is done.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
@@ -125,18 +82,6 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			Scene s = GetSceneByName(sceneName);
-			AsyncOperation op = new AsyncOperation();
-			if (s.IsValid())
-			{
-				Unload(s);
-			}
-			op.Complete();
-			return op;
-		}
-
 		static void Unload(Scene s)
 		{
 			foreach (GameObject go in s.GetRootGameObjects())
@@ -147,7 +92,6 @@ namespace UnityEngine.SceneManagement
 				}
 			}
 			s_loaded.RemoveAll(l => l.m_handle == s.m_handle);
-			sceneUnloaded?.Invoke(s);
 		}
 
 		internal static void ProcessPending()
@@ -180,9 +124,7 @@ namespace UnityEngine.SceneManagement
 				{
 					s_active = previous;
 				}
-				Time.MarkLevelLoad();
 				Debug.Log("Scene loaded: " + p.name + " (" + p.mode + ")");
-				sceneLoaded?.Invoke(scene, p.mode);
 				p.op.Complete();
 			}
 		}

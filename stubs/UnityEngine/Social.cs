@@ -63,12 +63,7 @@ namespace UnityEngine
 	public class TouchScreenKeyboard
 	{
 		public string text { get; set; } = "";
-		public bool active { get; set; }
-		public bool done => true;
 		public bool wasCanceled => true;
-		public static bool visible => false;
-		public static bool hideInput { get; set; }
-		public static bool isSupported => false;
 
 		public static TouchScreenKeyboard Open(string text)
 		{
@@ -79,8 +74,6 @@ namespace UnityEngine
 	public static class Caching
 	{
 		public static bool ready => true;
-
-		public static bool CleanCache() => true;
 	}
 }
 

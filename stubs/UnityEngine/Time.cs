@@ -13,10 +13,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime => deltaTime;
-		public static float timeSinceLevelLoad => time - s_levelLoadTime;
-		static float s_levelLoadTime;
 
 		/// <summary>Time since the start in unscaled frame time (deterministic, not the wall clock).</summary>
 		public static float realtimeSinceStartup => unscaledTime;
@@ -36,15 +32,10 @@ namespace UnityEngine
 			time += deltaTime;
 		}
 
-		internal static void MarkLevelLoad()
-		{
-			s_levelLoadTime = time;
-		}
-
 		internal static void Reset()
 		{
 			frameCount = 0;
-			time = deltaTime = unscaledTime = unscaledDeltaTime = s_levelLoadTime = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
 			s_timeScale = 1f;
 		}
 	}
@@ -73,17 +64,10 @@ namespace UnityEngine
 			Application.RaiseLog(message, stackTrace, type);
 		}
 
-		public static bool isDebugBuild => true;
-
 		public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", "");
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", "");
-		public static void LogWarning(object message, Object context) => LogWarning(message);
-		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", "");
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
 		public static void LogException(Exception exception)
 		{
@@ -93,8 +77,6 @@ namespace UnityEngine
 				Console.Out.WriteLine(exception.StackTrace);
 			}
 		}
-
-		public static void LogException(Exception exception, Object context) => LogException(exception);
 
 		public static void Assert(bool condition)
 		{
@@ -110,26 +92,6 @@ namespace UnityEngine
 			{
 				Write(LogType.Assert, message?.ToString() ?? "Assertion failed", "");
 			}
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-		{
-		}
-
-		public static void Break()
-		{
 		}
 	}
 }

@@ -44,11 +44,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize()
-		{
-			this = normalized;
-		}
-
 		public void Set(float newX, float newY)
 		{
 			x = newX;
@@ -149,12 +144,7 @@ namespace UnityEngine
 
 		public Vector3 normalized => Normalize(this);
 
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
-		public static Vector3 Normalize(Vector3 v)
+		static Vector3 Normalize(Vector3 v)
 		{
 			float m = v.magnitude;
 			return m > 1e-5f ? v / m : zero;
@@ -170,7 +160,6 @@ namespace UnityEngine
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static float Magnitude(Vector3 v) => v.magnitude;
 
 		public static float Angle(Vector3 from, Vector3 to)
 		{
@@ -199,12 +188,6 @@ namespace UnityEngine
 			x *= s.x;
 			y *= s.y;
 			z *= s.z;
-		}
-
-		public static Vector3 Project(Vector3 v, Vector3 onNormal)
-		{
-			float sq = Dot(onNormal, onNormal);
-			return sq < Mathf.Epsilon ? zero : onNormal * Dot(v, onNormal) / sq;
 		}
 
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));

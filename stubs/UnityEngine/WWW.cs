@@ -144,8 +144,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone => m_task.IsCompleted;
-		public float progress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
 		public override bool keepWaiting => !isDone;
 
 		public string error
@@ -165,8 +163,6 @@ namespace UnityEngine
 				return m_bytes;
 			}
 		}
-
-		public int bytesDownloaded => bytes.Length;
 
 		public string text
 		{
@@ -207,8 +203,6 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
-
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace('+', ' '));
 
 		public void Dispose()
 		{

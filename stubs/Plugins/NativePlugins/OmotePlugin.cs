@@ -15,8 +15,10 @@ public class OmotePlugin : MonoBehaviour
 		public string Message { get; private set; }
 	}
 
-	/// <summary>Raised when a push notification arrives while the game runs.</summary>
+	/// <summary>Raised when a push notification arrives while the game runs (none arrives here).</summary>
+#pragma warning disable CS0067
 	public event EventHandler<PushNotificationEventArgs> OnReceivedPushNotification;
+#pragma warning restore CS0067
 
 	/// <summary>The region code reports go out under.</summary>
 	public string country = string.Empty;

@@ -99,6 +99,7 @@ namespace BestHTTP.SocketIO
 			{
 				return;
 			}
+			HTTPManager.Setup();
 			State = States.Opening;
 			ReconnectAttempts = 0;
 			_epoch++;

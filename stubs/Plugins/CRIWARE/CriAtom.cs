@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 public static class CriAtom
 {
-	private static readonly HashSet<int> s_analyzedBuses = new HashSet<int>();
-	private static bool s_busAnalyzer;
+	/// <summary>Whether the bus level meters are on.</summary>
+	public static bool BusAnalyzer { get; private set; }
 
 	/// <summary>The DSP bus setting last attached.</summary>
 	public static string DspBusSetting { get; private set; }
@@ -19,13 +19,13 @@ public static class CriAtom
 	/// <summary>Turns the level meters of the buses on or off.</summary>
 	public static void SetBusAnalyzer(bool sw)
 	{
-		s_busAnalyzer = sw;
+		BusAnalyzer = sw;
 	}
 
 	/// <summary>The levels of a bus: all silent, since nothing is played out loud.</summary>
 	public static CriAtomExAsr.BusAnalyzerInfo GetBusAnalyzerInfo(int bus)
 	{
-		return new CriAtomExAsr.BusAnalyzerInfo(s_busAnalyzer);
+		return new CriAtomExAsr.BusAnalyzerInfo(8);
 	}
 
 	public static void SetCategoryVolume(string name, float volume)
@@ -79,11 +79,11 @@ public static class CriAtomExAsr
 		/// <summary>RMS level of each channel (0 = silence).</summary>
 		public float[] rmsLevels;
 
-		internal BusAnalyzerInfo(bool enabled)
+		internal BusAnalyzerInfo(int channels)
 		{
-			numChannels = 8;
-			peakLevels = new float[8];
-			rmsLevels = new float[8];
+			numChannels = channels;
+			peakLevels = new float[channels];
+			rmsLevels = new float[channels];
 		}
 	}
 }

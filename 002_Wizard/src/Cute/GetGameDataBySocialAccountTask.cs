@@ -10,6 +10,11 @@ namespace Cute
 	{
 		public static GetGameDataByTransitionCode.ChainedPlayData ChainedPlayData { get; private set; }
 
+		/// <summary>Name and rank of the account now on this device, for the confirmation.</summary>
+		public static string NowUserName { get; private set; }
+
+		public static string NowUserRank { get; private set; }
+
 		public GetGameDataBySocialAccountTask()
 		{
 			ChainedPlayData = new GetGameDataByTransitionCode.ChainedPlayData();
@@ -45,6 +50,8 @@ namespace Cute
 			ChainedPlayData.ChainedViewerId = ReadText(data, "chained_viewer_id", string.Empty);
 			ChainedPlayData.UserName = ReadText(data, "name", " - ");
 			ChainedPlayData.UserRank = ReadText(data, "rank", " - ");
+			NowUserName = ReadText(data, "now_name", " - ");
+			NowUserRank = ReadText(data, "now_rank", " - ");
 			return result;
 		}
 

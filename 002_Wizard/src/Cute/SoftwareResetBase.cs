@@ -3,11 +3,14 @@ using UnityEngine;
 namespace Cute
 {
 	/// <summary>
-	/// Restarts the game without quitting: the framework's part clears the managers' registry and
-	/// loads the first scene again; the game registers what else it must reset first.
+	/// Restarts the game without quitting: the game's own reset work runs, then the first scene
+	/// (the one the framework booted in) loads again.
 	/// </summary>
 	public class SoftwareResetBase
 	{
+		/// <summary>The scene the game starts in; BootSystem records it at boot.</summary>
+		internal static string FirstSceneName;
+
 		private static bool _isSoftwareReset;
 		private static System.Action _beforeReset;
 
@@ -24,14 +27,14 @@ namespace Cute
 		}
 
 		/// <summary>
-		/// Resets: runs the game's reset work, then loads the first scene (scene 0) again.
+		/// Resets: runs the game's reset work, then loads the first scene again.
 		/// </summary>
 		protected static void Execute(System.Action onReset)
 		{
 			_isSoftwareReset = true;
 			EventExtension.Call(_beforeReset);
 			EventExtension.Call(onReset);
-			UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+			UnityEngine.SceneManagement.SceneManager.LoadScene(FirstSceneName);
 			_isSoftwareReset = false;
 		}
 	}

@@ -11,7 +11,7 @@ namespace GameServerHandlers
 		private const int RC_TRANSITION_CODE_PUBLIC_ERROR = 514;
 
 		private const int CONNECT_TYPE_LINK = 1;
-		private const int CONNECT_TYPE_UNLINK = 2;
+		private const int CONNECT_TYPE_MIGRATE = 3;
 
 		/// <summary>Sets the transition code's password.</summary>
 		[GameApi("account/publish_transition_code")]
@@ -34,8 +34,6 @@ namespace GameServerHandlers
 			CheckTransitionCode(request);
 			JsonData data = AccountSummary(request.State);
 			data["password"] = request.GetString("password");
-			data["now_name"] = GameJson.GetString(request.State["user_info"], "name");
-			data["now_rank"] = GameJson.GetString(request.State["user_rank"], "rank_name");
 			return data;
 		}
 
@@ -53,13 +51,25 @@ namespace GameServerHandlers
 		}
 
 		/// <summary>
-		/// Links (connect_type 1) or unlinks (2) a social service account.
+		/// Links (connect_type 1) or unlinks (2) a social service account, or moves the account
+		/// linked to it to this device (3).
 		/// </summary>
 		[GameApi("account/update_social_account")]
 		public static JsonData UpdateSocialAccount(GameApiRequest request)
 		{
 			int connectType = request.GetInt("connect_type");
 			int accountType = request.GetInt("social_account_type");
+			JsonData data = GameJson.Object();
+			if (connectType == CONNECT_TYPE_MIGRATE)
+			{
+				request.State["udid"] = request.Udid;
+				request.Save();
+				data["chained_viewer_id"] = GameJson.GetInt(request.State, "viewer_id").ToString();
+				data["connect_type"] = connectType;
+				data["social_account_type"] = accountType;
+				data["achieved_info"] = EmptyAchievedInfo();
+				return data;
+			}
 			JsonData links = GameJson.List(request.State, "social_account_list");
 			JsonData types = GameJson.List(request.State, "social_account_type_list");
 			JsonData keptLinks = GameJson.Array();
@@ -84,15 +94,10 @@ namespace GameServerHandlers
 			request.State["social_account_type_list"] = keptTypes;
 			request.Save();
 
-			JsonData achieved = GameJson.Object();
-			achieved["achievement_list"] = GameJson.Array();
-			achieved["mission_list"] = GameJson.Array();
-			achieved["reward_list"] = GameJson.Array();
-			JsonData data = GameJson.Object();
 			data["chained_viewer_id"] = string.Empty;
 			data["connect_type"] = connectType;
 			data["social_account_type"] = accountType;
-			data["achieved_info"] = achieved;
+			data["achieved_info"] = EmptyAchievedInfo();
 			data["user_crystal_count"] = GameJson.Copy(request.State["user_crystal_count"]);
 			return data;
 		}
@@ -131,13 +136,25 @@ namespace GameServerHandlers
 			}
 		}
 
+		/// <summary>The account's id, name and rank, and the name and rank of the one on this device.</summary>
 		private static JsonData AccountSummary(JsonData state)
 		{
 			JsonData data = GameJson.Object();
 			data["chained_viewer_id"] = GameJson.GetInt(state, "viewer_id").ToString();
 			data["name"] = GameJson.GetString(state["user_info"], "name");
 			data["rank"] = GameJson.GetString(state["user_rank"], "rank_name");
+			data["now_name"] = data["name"];
+			data["now_rank"] = data["rank"];
 			return data;
+		}
+
+		private static JsonData EmptyAchievedInfo()
+		{
+			JsonData achieved = GameJson.Object();
+			achieved["achievement_list"] = GameJson.Array();
+			achieved["mission_list"] = GameJson.Array();
+			achieved["reward_list"] = GameJson.Array();
+			return achieved;
 		}
 	}
 }

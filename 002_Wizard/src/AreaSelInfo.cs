@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using QuestMaster;
+using static QuestMaster;
 using Wizard;
 using Cute;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// バトル中の説明UIリスト管理クラス
@@ -39,7 +39,7 @@ public class BattleKeywordInfoListMgr : MonoBehaviour {
 		// with a null or empty name falls back to a system text.
 		for(int i = 0; i < baseCardID.Count; i++) {
 			if(CardMaster.GetInstance().GetCardParameterFromId(baseCardID[i]).CardName == null || CardMaster.GetInstance().GetCardParameterFromId(baseCardID[i]).CardName == string.Empty) {
-				cardName = SystemText.Get("BattleLog_0097");
+				cardName = Data.SystemText.Get("BattleLog_0097");
 			} else {
 				cardName = CardMaster.GetInstance().GetCardParameterFromId(baseCardID[i]).CardName;
 			}
@@ -127,7 +127,7 @@ public class BattleKeywordInfoListMgr : MonoBehaviour {
 
 			// KEYWORDに値がある場合
 			string keyword	= "Battle_keyword_" + string.Format("{0:D4}", keywordIdx + 1);
-			desc			= Master.BattleKeyWordDic[keyword];
+			desc			= Data.Master.BattleKeyWordDic[keyword];
 			desc			= desc.Trim();
 		}
 

@@ -10,7 +10,7 @@ using Wizard.Logic;
 using Wizard.Zone;
 using Wizard.Cineraria;
 using Wizard.CardGame.Events;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.BattleMgr;
 
 public class NetworkReplayBattleMgr : NetworkWatchBattleMgr {

@@ -7,7 +7,7 @@ using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.BattleMgr;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Extensions;
 using Wizard.Log;
 using Wizard.RoomMatch;

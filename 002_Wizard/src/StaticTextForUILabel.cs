@@ -1,4 +1,4 @@
-using Wizard.Data;
+using static Wizard.Data;
 using UnityEngine;
 
 public class StaticTextForUILabel : MonoBehaviour 

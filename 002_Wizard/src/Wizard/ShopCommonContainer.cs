@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard
 {

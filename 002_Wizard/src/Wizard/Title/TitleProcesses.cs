@@ -1,6 +1,6 @@
 using Cute;
 using Wizard.Battle.Recovery;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard.Title {
     /// <summary>
@@ -146,7 +146,7 @@ namespace Wizard.Title {
                 dialog.SetSize(DialogBase.Size.S);
                 dialog.SetText( Wizard.Data.SystemText.Get("Title_0019"), false);
                 dialog.SetButtonLayout( DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-                dialog.SetButtonText(SystemText.Get("Title_0020"), SystemText.Get("Title_0021"));
+                dialog.SetButtonText(Data.SystemText.Get("Title_0020"), Data.SystemText.Get("Title_0021"));
 
                 // Resume first fetches recovery data; the step finishes only inside that request's
                 // callback.
@@ -164,7 +164,7 @@ namespace Wizard.Title {
                 DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
                 dialog.SetText(Wizard.Data.SystemText.Get("Title_0019"), false);
                 dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
-                dialog.SetButtonText(SystemText.Get("Title_0020"), SystemText.Get("Title_0021"));
+                dialog.SetButtonText(Data.SystemText.Get("Title_0020"), Data.SystemText.Get("Title_0021"));
 
                 dialog.onPushButton1 = Recovery;
                 dialog.onPushButton2 = Cancel;

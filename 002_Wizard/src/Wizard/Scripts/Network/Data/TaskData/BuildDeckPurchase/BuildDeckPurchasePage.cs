@@ -5,7 +5,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
     using System.Linq;
     using Cute;
     using UnityEngine;
-    using Wizard.Data;
+    using static Wizard.Data;
 
     public class BuildDeckPurchasePage : UIBase
     {
@@ -198,21 +198,21 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
                 // Start on the series from the last purchase. If it is not found, use
                 // DEFAULT_SERIES_ID. If that is also missing, use the first series.
                 var lastSeriesId = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_PURCHASE_DECK_SERIES_ID);
-                var seriesIndex = BuildDeckPurchaseInfo.seriesList.FindIndex(data => data._seriesId == lastSeriesId);
+                var seriesIndex = Wizard.Data.BuildDeckPurchaseInfo.seriesList.FindIndex(data => data._seriesId == lastSeriesId);
                 if (seriesIndex < 0)
                 {
-                    seriesIndex = BuildDeckPurchaseInfo.seriesList.FindIndex(data => data._seriesId == DEFAULT_SERIES_ID);
+                    seriesIndex = Wizard.Data.BuildDeckPurchaseInfo.seriesList.FindIndex(data => data._seriesId == DEFAULT_SERIES_ID);
                     if (seriesIndex < 0)
                     {
                         seriesIndex = 0;
                     }
                 }
 
-                var dispNew = new List<bool>(BuildDeckPurchaseInfo.seriesList.Count);
+                var dispNew = new List<bool>(Wizard.Data.BuildDeckPurchaseInfo.seriesList.Count);
                 
-                for (int i = 0; i < BuildDeckPurchaseInfo.seriesList.Count; i++)
+                for (int i = 0; i < Wizard.Data.BuildDeckPurchaseInfo.seriesList.Count; i++)
                 {
-                    dispNew.Add(BuildDeckPurchaseInfo.seriesList[i]._isNew);
+                    dispNew.Add(Wizard.Data.BuildDeckPurchaseInfo.seriesList[i]._isNew);
                 }
 
                 StartCoroutine(_drumrollManager.CreateDrumrollScroll_Coroutine(
@@ -242,7 +242,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
         {
             // リソースロード
             var assetList = new List<string>();
-            var seriesList = BuildDeckPurchaseInfo.seriesList;
+            var seriesList = Wizard.Data.BuildDeckPurchaseInfo.seriesList;
             for (int i = 0; i < seriesList.Count; ++i)
             {
                 assetList.Add(Toolbox.ResourcesManager.GetAssetTypePath(
@@ -289,7 +289,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
         /// </summary>
         private void onSelectSeries(int seriesIndex, System.Action onFinish)
         {
-            _selectSeriesInfo = BuildDeckPurchaseInfo.seriesList[seriesIndex];
+            _selectSeriesInfo = Wizard.Data.BuildDeckPurchaseInfo.seriesList[seriesIndex];
             _titleLogoTexture.mainTexture = _seriesTitleImageList[seriesIndex];
             _labelSeriesDescription.text = _selectSeriesInfo._introduction;
 
@@ -343,7 +343,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
             var deleteAssetPathList = new List<string>();
             // The cache index does not match the seriesList index, so the series is looked up by
             // its id.
-            var seriesInfo = BuildDeckPurchaseInfo.seriesList.Find(m => m._seriesId == _cacheSeriesIdList[cacheIndex]);
+            var seriesInfo = Wizard.Data.BuildDeckPurchaseInfo.seriesList.Find(m => m._seriesId == _cacheSeriesIdList[cacheIndex]);
             if (seriesInfo != null)
             {
                 for (int i = 0; i < seriesInfo.productList.Count; ++i)
@@ -691,12 +691,12 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 
             // A copy is taken so the old order can still be compared after the request refills
             // BuildDeckPurchaseInfo.seriesList.
-            var oldSeriesList = new List<BuildDeckSeriesPurchaseInfo>(BuildDeckPurchaseInfo.seriesList);
+            var oldSeriesList = new List<BuildDeckSeriesPurchaseInfo>(Wizard.Data.BuildDeckPurchaseInfo.seriesList);
 
             this.StartGetBuildDeckInfo(e =>
             {
                 var dispNew = false;
-                var currentSeriesList = BuildDeckPurchaseInfo.seriesList;
+                var currentSeriesList = Wizard.Data.BuildDeckPurchaseInfo.seriesList;
                 for (var i = 0; i < currentSeriesList.Count; i++)
                 {
                     // A changed id at any position, or an extra series, means the drumroll images

@@ -1,0 +1,131 @@
+/// <summary>
+/// The user's progress with one class (level, experience, rank match record, chosen leader), and
+/// the class character enums (emotions, faces, motions).
+/// </summary>
+public class ClassCharaPrm
+{
+	/// <summary>
+	/// A leader's spoken reactions; the value is the emotion_id of the character's emotion master.
+	/// </summary>
+	public enum EmotionType
+	{
+		NONE = 0,
+		BATTLESTART_SAME = 1,
+		BATTLESTART_DIFF = 2,
+		SELECT = 3,
+		LEADER_SELECT = 4,
+		PROVOCATION = 5,
+		DAMAGE_S_1 = 6,
+		DAMAGE_S_2 = 7,
+		DAMAGE_S_3 = 8,
+		DAMAGE_L_1 = 9,
+		DAMAGE_L_2 = 10,
+		DESTROY = 11,
+		RETIRE = 12,
+		WIN = 13,
+		LOSE = 14,
+		STORY_LOSE = 15,
+	}
+
+	/// <summary>Skin names of the leader figure's face.</summary>
+	public enum FaceType
+	{
+		skin_01,
+		skin_02,
+	}
+
+	/// <summary>Trigger names of the leader figure's animator.</summary>
+	public enum MotionType
+	{
+		idle,
+		damage,
+	}
+
+	private readonly int _classId;
+	private int _level;
+	private int _exp;
+	private int _win;
+	private int _battleCount;
+	private int _leaderSkinId;
+
+	public ClassCharaPrm(int classId)
+	{
+		_classId = classId;
+	}
+
+	public int GetClassId()
+	{
+		return _classId;
+	}
+
+	public int GetClassCharaLv()
+	{
+		return _level;
+	}
+
+	public void SetClassCharaLv(int level)
+	{
+		_level = level;
+	}
+
+	/// <summary>Experience gathered in total (not within the level).</summary>
+	public int GetClassCharaExp()
+	{
+		return _exp;
+	}
+
+	public void SetClassCharaExp(int exp)
+	{
+		_exp = exp;
+	}
+
+	/// <summary>Rank match wins with this class.</summary>
+	public int GetClassCharaWin()
+	{
+		return _win;
+	}
+
+	public void SetClassCharaWin(int win)
+	{
+		_win = win;
+	}
+
+	public void AddClassCharaWin()
+	{
+		_win++;
+	}
+
+	public int GetClassCharaBattleCount()
+	{
+		return _battleCount;
+	}
+
+	public void SetClassCharaBattleCount(int count)
+	{
+		_battleCount = count;
+	}
+
+	public void AddClassCharaBattleCount()
+	{
+		_battleCount++;
+	}
+
+	/// <summary>The leader skin the user set for the class; 0 for the default.</summary>
+	public int GetLeaderSkinId()
+	{
+		return _leaderSkinId;
+	}
+
+	public void SetLeaderSkinId(int skinId)
+	{
+		_leaderSkinId = skinId;
+	}
+
+	/// <summary>
+	/// Sprite of a clan's icon in the common atlas ("class_icon_00" neutral .. "class_icon_07").
+	/// </summary>
+	public static string GetIconSpriteName(CardBasePrm.ClanType clan)
+	{
+		return "class_icon_" + ((int)clan).ToString("00");
+	}
+}

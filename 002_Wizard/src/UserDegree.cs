@@ -1,0 +1,7 @@
+/// <summary>
+/// A degree the user owns.
+/// </summary>
+public class UserDegree
+{
+	public int degree_id;
+}

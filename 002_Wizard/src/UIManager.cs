@@ -8,7 +8,6 @@ using UnityEngine;
 using Wizard;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
-using Wizard.SlideNews;
 
 public class UIManager : MonoBehaviour, Cute.IManager
 {
@@ -1171,9 +1170,9 @@ public class UIManager : MonoBehaviour, Cute.IManager
 	/// <summary>
 	/// The new screen calls this once it is ready. It releases the second lock taken by
 	/// ChangeViewScene. With isFadein, the fade-in is queued as a finish callback, so it starts
-	/// only after every other lock has been released.
+	/// only after every other lock has been released. Screens that call it without arguments fade in.
 	/// </summary>
-	public void OnReadyViewScene(bool isFadein, Action onFinishChangeView = null, Action onFinishFadeIn = null)
+	public void OnReadyViewScene(bool isFadein = true, Action onFinishChangeView = null, Action onFinishFadeIn = null)
 	{
 		if (isFadein)
 		{
@@ -1516,7 +1515,12 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		}
 	}
 
-	public DialogBase CreateDialogClose(bool isSystem = false)
+	/// <summary>
+	/// animation false opens the dialog without its opening effect and sound. isUseScene is taken
+	/// from callers that build dialogs outside a scene's screen; every dialog is cleared on a scene
+	/// change either way.
+	/// </summary>
+	public DialogBase CreateDialogClose(bool isSystem = false, bool animation = true, bool isUseScene = true)
 	{
 		// Returns null while isNoAvailMemory is set. Every helper below that builds on it then
 		// receives no dialog.
@@ -1537,6 +1541,10 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		dialogObjList.Add(dialogBase);
 		dialogBase.transform.localScale = new Vector3(1f, 1f, 1f);
 		dialogBase.SetButtonLayout(DialogBase.ButtonLayout.NONE);
+		if (!animation)
+		{
+			dialogBase.OpenSe = Se.TYPE.NONE;
+		}
 		return dialogBase;
 	}
 

@@ -1,4 +1,3 @@
-using Wizard.Battle.EnumType;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Cache;
 
 public class HandControlPlayer : HandControl
 {

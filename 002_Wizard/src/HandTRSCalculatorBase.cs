@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard.Battle.View.Cache;
 
 public abstract class HandTRSCalculatorBase
 {

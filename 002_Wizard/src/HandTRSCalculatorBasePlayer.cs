@@ -1,7 +1,5 @@
 using UnityEngine;
-using Wizard.Battle.Extension;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Cache;
 
 public abstract class HandTRSCalculatorBasePlayer : HandTRSCalculatorBase
 {

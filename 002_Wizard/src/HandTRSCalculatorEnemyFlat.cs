@@ -1,11 +1,10 @@
 using UnityEngine;
 
-using Wizard.Battle.View.Cache;
 
 /// <summary>
 /// ZOOM_POS_X_ADD is negative here, where the player flat layout uses 65.
 /// </summary>
-public class HandTRSCalculatorEnemyFlat : HandTRSCalculatorBaseEnemy
+public partial class HandTRSCalculatorEnemyFlat : HandTRSCalculatorBaseEnemy
 {
 	private const float ZOOM_POS_X_COEFFICIENT = 0.05f;
 	private const float ZOOM_POS_X_ADD = -80f;

@@ -1,11 +1,10 @@
 using UnityEngine;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Cache;
 
 /// <summary>
 /// Only the fan layout is given the battle camera; the flat layout is built without one.
 /// </summary>
-public class HandTRSCalculatorPlayerFan : HandTRSCalculatorBasePlayer
+public partial class HandTRSCalculatorPlayerFan : HandTRSCalculatorBasePlayer
 {
 	private const float ZOOM_POS_X_COEFFICIENT = 0.04f;
 	private const float ZOOM_POS_X_ADD = 130f;

@@ -1,5 +1,6 @@
 using Wizard.Battle.Skill;
 using Wizard.Battle.View.Vfx;
+using Wizard.Battle.Mulligan;
 namespace Wizard.Battle
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+using Wizard.Battle.Mulligan;
 namespace Wizard.Battle
 {
 	/// <summary>

@@ -810,7 +810,7 @@ namespace Wizard.Battle.View
             _handParameter._costIcon.SetActive(false);
 
             // The icon layout follows the FIXEDUSE_COST_INFO preference.
-            InitHandParameterIconPos(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.FIXEDUSE_COST_INFO) ? HandParameter.IconLayout.WithFixedUse : HandParameter.IconLayout.Normal);
+            InitHandParameterIconPos(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.FIXEDUSE_COST_INFO) ? HandParameter.IconLayout.FixedUse : HandParameter.IconLayout.Simple);
         }
 
         protected virtual IHandCostView CreateHandCostView(HandCostViewType type)

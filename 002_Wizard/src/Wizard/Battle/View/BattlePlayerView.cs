@@ -561,7 +561,7 @@ namespace Wizard.Battle.View
 		public void MoveCardStart( BattleCardBase moveCard, bool isEffectAndSoundOn)
 		{
 			ParallelVfxPlayer MyVfx = ParallelVfxPlayer.Create();
-			MyVfx.Register( new StartCardMoveVfx( moveCard, _battlePlayer ,isEffectAndSoundOn) ); //カード移動の際のPlayer移動を登録
+			MyVfx.Register( new StartCardMoveVfx( moveCard, (BattlePlayer)_battlePlayer ,isEffectAndSoundOn) ); //カード移動の際のPlayer移動を登録
 
 			BattleMgr.VfxMgr.RegisterImmediateVfx<ParallelVfxPlayer>( MyVfx );
 
@@ -653,7 +653,7 @@ namespace Wizard.Battle.View
 		#endregion
 
 		#region アラート
-		public void ShowAlert( PanelMgr.BattleAlertType AlertType, bool isClass, string text = null )
+		public void ShowAlert( PanelMgr.BattleAlertType AlertType, bool isClass = false, string text = null )
 		{
 			// No alerts are shown while watching a battle.
 			if(GameMgr.GetIns().IsWatchBattle == true)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard.Battle.Animation;
 using Wizard.Battle.Player.ClassCharacter;
 using Wizard.Battle.Sound;
 using Wizard.Battle.Unit;

@@ -581,14 +581,14 @@ namespace Wizard.Dialog.Setting
 			}
 
 			// Both choices read the saved preference just written by the caller. When it is on,
-			// the layout is FIXED and the arrangement is NO_COLLSION. When it is off, both use
-			// DEFAULT.
+			// the layout is FixedUse and the arrangement is Flat. When it is off, they are Simple
+			// and Fan.
 			var widgetLayout = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.FIXEDUSE_COST_INFO)
-				? HandParameter.IconLayout.FIXED
-				: HandParameter.IconLayout.DEFAULT;
+				? HandParameter.IconLayout.FixedUse
+				: HandParameter.IconLayout.Simple;
 			var arrangeType = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.FIXEDUSE_COST_INFO)
-				? HandControl.ArrangeType.NO_COLLSION
-				: HandControl.ArrangeType.DEFAULT;
+				? HandControl.ArrangeType.Flat
+				: HandControl.ArrangeType.Fan;
 			// Order matters: cost strategy, then icon positions, then arrangement, and finally the
 			// cost refresh is queued as an immediate VFX.
 			battlePlayer.UpdateHandCostViewStrategy();

@@ -18,7 +18,7 @@ namespace Wizard.Battle.View.Vfx
             return ParallelVfxPlayer.Create(
                 // 攻撃力
                 new RefreshAttackVfx(evolvedCard.BattleCardView, evolvedCard.Atk, evolvedCard.MaxAtk,
-                    evolvedCard.BaseAtk, force: true),
+                    evolvedCard.BaseAtk, forceUpdate: true),
                 // 体力
                 new RefreshHealthVfx(evolvedCard.BattleCardView, evolvedCard.Life, evolvedCard.MaxLife,
                     evolvedCard.BaseMaxLife));

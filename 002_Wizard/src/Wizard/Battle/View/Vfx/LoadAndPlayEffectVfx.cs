@@ -8,7 +8,7 @@ namespace Wizard.Battle.View.Vfx
 	/// </summary>
 	public class LoadAndPlayEffectVfx : SequentialVfxPlayer
 	{
-		public LoadAndPlayEffectVfx(string fileName, string criSeName, Transform baseTransform, float waitTime)
+		public LoadAndPlayEffectVfx(string fileName, string criSeName, Transform baseTransform, float waitTime = 0f)
 		{
 			if (BattleMgrBase.GetIns().IsRecovery)
 			{

@@ -2,9 +2,6 @@
 
 using System;
 using UnityEngine;
-using Wizard.Battle.Cemetery;
-using Wizard.Battle.Ep;
-using Wizard.Battle.Pp;
 
 #endregion
 

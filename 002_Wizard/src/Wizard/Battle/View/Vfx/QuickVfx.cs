@@ -1,4 +1,3 @@
-using Wizard.Battle.Model;
 
 namespace Wizard.Battle.View.Vfx
 {	

@@ -1,4 +1,3 @@
-using Wizard.Battle.Model.BattleCard;
 
 namespace Wizard.Battle.View.Vfx
 {	

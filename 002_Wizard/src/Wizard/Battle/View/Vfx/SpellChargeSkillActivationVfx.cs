@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard.Battle.View.Vfx.Effect;
 
 namespace Wizard.Battle.View.Vfx
 {

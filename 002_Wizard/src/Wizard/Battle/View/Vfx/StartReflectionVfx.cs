@@ -1,4 +1,3 @@
-using Wizard.Battle.Model;
 using UnityEngine;
 
 namespace Wizard.Battle.View.Vfx

@@ -1,5 +1,4 @@
 using System.Linq;
-using Wizard.Battle.View.Vfx.View;
 
 namespace Wizard.Battle.View.Vfx
 {

@@ -83,7 +83,7 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	public void Submit()
+	void Submit()
 	{
 		Run(onSubmit);
 	}
@@ -182,4 +182,13 @@ public class UISlider : UIProgressBar
 
 public class UIScrollBar : UIProgressBar
 {
+	[SerializeField]
+	float mSize = 1f;
+
+	/// <summary>The thumb's share of the bar, from 0 to 1.</summary>
+	public float barSize
+	{
+		get { return mSize; }
+		set { mSize = Mathf.Clamp01(value); }
+	}
 }

@@ -1,0 +1,63 @@
+// Stands in for the deck builder's API: it turns a deck into a short deck code and a deck code
+// back into its deck. Codes are kept in the user state.
+using System;
+using System.Text;
+using LitJson;
+
+namespace GameServerHandlers
+{
+	public static class DeckBuilderApi
+	{
+		/// <summary>The result code of a deck code that names no deck.</summary>
+		private const int RC_DECK_CODE_NOT_FOUND = 1701;
+
+		private const string CODE_CHARACTERS = "abcdefghijkmnpqrstuvwxyz23456789";
+		private const int CODE_LENGTH = 4;
+
+		private static readonly Random s_random = new Random();
+
+		/// <summary>Gives a deck (clan, deck_format, cardID) its code.</summary>
+		[GameApi("deck_code")]
+		public static JsonData GenerateDeckCode(GameApiRequest request)
+		{
+			JsonData codes = GameJson.Child(request.State, "deck_codes");
+			string code;
+			do
+			{
+				StringBuilder text = new StringBuilder();
+				for (int i = 0; i < CODE_LENGTH; i++)
+				{
+					text.Append(CODE_CHARACTERS[s_random.Next(CODE_CHARACTERS.Length)]);
+				}
+				code = text.ToString();
+			}
+			while (codes.ContainsKey(code));
+
+			JsonData deck = GameJson.Object();
+			deck["clan"] = request.GetInt("clan");
+			deck["deck_format"] = request.GetInt("deck_format");
+			deck["cardID"] = request.Params.ContainsKey("cardID") && request.Params["cardID"] != null ? GameJson.Copy(request.Params["cardID"]) : GameJson.Array();
+			codes[code] = deck;
+			request.Save();
+
+			JsonData data = GameJson.Object();
+			data["deck_code"] = code;
+			return data;
+		}
+
+		/// <summary>The deck a code names.</summary>
+		[GameApi("deck")]
+		public static JsonData GetDeckFromCode(GameApiRequest request)
+		{
+			JsonData codes = GameJson.Child(request.State, "deck_codes");
+			string code = request.GetString("deck_code").Trim().ToLowerInvariant();
+			if (!codes.ContainsKey(code))
+			{
+				throw new GameApiException(RC_DECK_CODE_NOT_FOUND);
+			}
+			JsonData data = GameJson.Object();
+			data["deck"] = GameJson.Copy(codes[code]);
+			return data;
+		}
+	}
+}

@@ -214,6 +214,9 @@ public static class GameServer
 
 		JsonData reply = new JsonData();
 		reply.SetJsonType(JsonType.Object);
+		byte[] rawBody = null;
+		string rawContentType = null;
+		Dictionary<string, string> rawHeaders = null;
 		lock (s_lock)
 		{
 			GameApiRequest apiRequest = new GameApiRequest(apiPath, request, State);
@@ -251,6 +254,18 @@ public static class GameServer
 				data.SetJsonType(JsonType.Object);
 			}
 			reply["data"] = data;
+			rawBody = apiRequest.RawBody;
+			rawContentType = apiRequest.RawContentType;
+			rawHeaders = apiRequest.RawHeaders;
+		}
+		if (rawBody != null)
+		{
+			foreach (KeyValuePair<string, string> header in rawHeaders)
+			{
+				context.Response.AddHeader(header.Key, header.Value);
+			}
+			ReplyBytes(context, 200, rawContentType, rawBody);
+			return;
 		}
 		Reply(context, 200, "application/json", JsonToText(reply));
 	}
@@ -269,9 +284,13 @@ public static class GameServer
 
 	private static void Reply(HttpListenerContext context, int status, string contentType, string text)
 	{
-		byte[] bytes = Encoding.UTF8.GetBytes(text);
+		ReplyBytes(context, status, contentType + "; charset=utf-8", Encoding.UTF8.GetBytes(text));
+	}
+
+	private static void ReplyBytes(HttpListenerContext context, int status, string contentType, byte[] bytes)
+	{
 		context.Response.StatusCode = status;
-		context.Response.ContentType = contentType + "; charset=utf-8";
+		context.Response.ContentType = contentType;
 		context.Response.ContentLength64 = bytes.Length;
 		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 		context.Response.OutputStream.Close();
@@ -346,6 +365,23 @@ public sealed class GameApiRequest
 	public JsonData Headers { get; private set; }
 
 	internal bool IsChanged { get; private set; }
+
+	internal byte[] RawBody { get; private set; }
+
+	internal string RawContentType { get; private set; }
+
+	internal Dictionary<string, string> RawHeaders { get; private set; }
+
+	/// <summary>
+	/// Answers with these bytes instead of the JSON reply (an API that returns an image), with
+	/// the given HTTP headers.
+	/// </summary>
+	public void SetRawReply(byte[] body, string contentType, Dictionary<string, string> headers)
+	{
+		RawBody = body;
+		RawContentType = contentType;
+		RawHeaders = headers ?? new Dictionary<string, string>();
+	}
 
 	/// <summary>The state is written to the state file once the handler returns.</summary>
 	public void Save()

@@ -1,6 +1,8 @@
 // Stands in for the deck builder's API: it turns a deck into a short deck code and a deck code
-// back into its deck. Codes are kept in the user state.
+// back into its deck, and draws a deck's image for sharing (a blank picture). Codes are kept in
+// the user state.
 using System;
+using System.Collections.Generic;
 using System.Text;
 using LitJson;
 
@@ -13,6 +15,12 @@ namespace GameServerHandlers
 
 		private const string CODE_CHARACTERS = "abcdefghijkmnpqrstuvwxyz23456789";
 		private const int CODE_LENGTH = 4;
+
+		/// <summary>The header that carries the sharing message (Base64 of UTF-8 text).</summary>
+		private const string HEADER_TWITTER_KEY = "X-TWITTER-MESSAGE";
+
+		/// <summary>A blank 1x1 PNG picture.</summary>
+		private static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
 
 		private static readonly Random s_random = new Random();
 
@@ -58,6 +66,18 @@ namespace GameServerHandlers
 			JsonData data = GameJson.Object();
 			data["deck"] = GameJson.Copy(codes[code]);
 			return data;
+		}
+
+		/// <summary>The picture of a deck to share, with its message.</summary>
+		[GameApi("deck_image")]
+		public static JsonData GenerateDeckImage(GameApiRequest request)
+		{
+			JsonData cards = request.Params.ContainsKey("cardID") ? request.Params["cardID"] : null;
+			string message = string.Format("My deck ({0} cards)", cards == null ? 0 : cards.Count);
+			Dictionary<string, string> headers = new Dictionary<string, string>();
+			headers[HEADER_TWITTER_KEY] = Convert.ToBase64String(Encoding.UTF8.GetBytes(message));
+			request.SetRawReply(BlankPng, "image/png", headers);
+			return null;
 		}
 	}
 }

@@ -10,7 +10,7 @@ using Wizard.Battle.Recovery;
 using Wizard.BattleMgr;
 
 /// エリア選択画面です。
-public class AreaSelectUI : UIBase
+public partial class AreaSelectUI : UIBase
 {
 	/*============================================================================*/
 	/*  Const */

@@ -3,6 +3,23 @@ using System.Collections.Generic;
 
 public class MyPageDetail
 {
+    /// <summary>The server's check_unfinished_battle: how a battle left unfinished ended.</summary>
+    public enum eCheckUnfinishedBattle
+    {
+        NoData = 0,
+        FinishBattleWaiting = 1,
+        DataNotFoundCommunicationError = 2,
+        InvalidData = 3,
+        TimeOut = 4
+    }
+
+    /// <summary>The server's is_win of an unfinished battle; 0 means it ended outside the reception time.</summary>
+    public enum BattleResult
+    {
+        Win = 1,
+        Lose = 2
+    }
+
     public int unread_mail_count;
 
     public int last_announce_id;

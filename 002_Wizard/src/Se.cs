@@ -73,6 +73,12 @@ public class Se
         SYS_WINDOW_MOVE,
         SYS_ROOM_IN,
         SYS_ROOM_OUT,
+        SYS_POPUP_MENU_OPEN,
+        SYS_POPUP_MENU_CLOSE,
+        SYS_TAB,
+        SYS_TAB_RETURN,
+        SYS_FAVORITE_ON,
+        SYS_FAVORITE_OFF,
 
         // ここから戦闘で使うSE
 

@@ -199,7 +199,7 @@ namespace Wizard
             string fileNameBase = AreaSelectUI.SELECT_QUEST_ID.ToString() + "_" + AreaSelectUI.SELECT_CHAPTER + "_" + (int)AreaSelectUI._selectStoryType;
 
             m_scenarioSummary = new ScenarioSummary();
-            m_scenario = new Scenario(ui: this, fileNameBase: fileNameBase);
+            m_scenario = new Scenario(scenarioUI: this, fileNameBase: fileNameBase);
 
             // Both the summary and the scenario data must be loaded before any summary lookup or
             // Start call.
@@ -567,8 +567,8 @@ namespace Wizard
                         uiMgr.DestroyView(UIManager.ViewScene.AreaSelect);
                         uiMgr.setAssetBundleEnd(false);
                         nextScene = Data.Load.data.IsExistLoginBonusData() ?
-                                        UIManager.ViewScene.Grass :
-                                        UIManager.ViewScene.StageSelectPage;
+                                        UIManager.ViewScene.LoginBonus :
+                                        UIManager.ViewScene.MyPage;
                         break;
                 }
             }
@@ -692,7 +692,7 @@ namespace Wizard
             };
 
             var resultAnimationAgent = new NoBattleStoryResultAnimationAgent();
-            yield return StartCoroutine(resultAnimationAgent.RunUI(resultControl, nextSceneSelector: null, couldSkip: true));
+            yield return StartCoroutine(resultAnimationAgent.RunUI(resultControl, nextSceneSelector: null, isWin: true));
 
             OnClickNextSceneBtn();
         }

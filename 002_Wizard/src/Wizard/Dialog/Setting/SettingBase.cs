@@ -352,7 +352,7 @@ namespace Wizard.Dialog.Setting
 				    receivedInviteInBattle: Data.Load.data.user_config.ReceivedInviteInBattle,
 				    receivedInviteInOffline: Data.Load.data.user_config.ReceivedInviteInOffline
 				);
-				ToolboxGame.UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, null, null, null, true, false, true));
+				ToolboxGame.UIManager.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, null, null, null, true, false, true));
 			}
 		}
 
@@ -503,7 +503,7 @@ namespace Wizard.Dialog.Setting
 				PlayerPrefsWrapper.SetBool(PlayerPrefsWrapper.SHOW_LEADER_ANIMATION, item.GetValue());
 				// Inside a battle the change is applied at once to both leaders. Outside a battle
 				// only the preference is stored.
-				if(UIManager.IsCurrentScene(UIManager.ViewScene.Battle))
+				if(UIManager.GetInstance().IsCurrentScene(UIManager.ViewScene.Battle))
 				{
 					var playerClassBattleCardBase = (ClassBattleCardBase)BattleMgrBase.GetIns().BattlePlayer.Class;
 					playerClassBattleCardBase.ClassBattleCardView.ClassCharacter.SetAnimationEnable(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SHOW_LEADER_ANIMATION));
@@ -1456,7 +1456,7 @@ namespace Wizard.Dialog.Setting
 		private ItemButton CreateButton_RecordPlayPause(bool isDispSeparatorLine, GameObject parent)
 		{
 			ItemButton	item		= this.CreateButton(ID.RECORD_PAUSE, isDispSeparatorLine, parent);
-			item.SetSpriteName("btn_common_04_m_off", update: true);
+			item.SetSpriteName("btn_common_04_m_off", isMakePixelPerfect: true, isCollisionResize: true);
 			item.SetSpriteNameOnPress("btn_common_04_m_on");
 			item.SetActive_SpriteOnButton(true);
 			this.ChangeSpriteNameRecordPlayPause(item);
@@ -1492,12 +1492,12 @@ namespace Wizard.Dialog.Setting
 			if(isRecording)
 			{
 				item.SetValue(systemText.Get("VideoHosting_0030"));
-				item.SetSpriteOnButtonName("icon_button_rec_stop", update: true);
+				item.SetSpriteOnButtonName("icon_button_rec_stop", isMakePixelPerfect: true);
 			}
 			else
 			{
 				item.SetValue(systemText.Get("VideoHosting_0031"));
-				item.SetSpriteOnButtonName("icon_button_rec_resume", update: true);
+				item.SetSpriteOnButtonName("icon_button_rec_resume", isMakePixelPerfect: true);
 			}
 		}
 
@@ -1507,9 +1507,9 @@ namespace Wizard.Dialog.Setting
 			SystemText	systemText	= Data.SystemText;
 			ItemButton	item		= this.CreateButton(ID.RECORD_STOP, isDispSeparatorLine, parent);
 			item.SetValue(systemText.Get("VideoHosting_0032"));
-			item.SetSpriteName("btn_common_02_m_off", update: true);
+			item.SetSpriteName("btn_common_02_m_off", isMakePixelPerfect: true, isCollisionResize: true);
 			item.SetSpriteNameOnPress("btn_common_02_m_on");
-			item.SetSpriteOnButtonName("icon_button_rec_end", update: true);
+			item.SetSpriteOnButtonName("icon_button_rec_end", isMakePixelPerfect: true);
 			item.SetActive_SpriteOnButton(true);
 			item.SetLabelPos(LABEL_POS_RECORD_STOP);
 			item.SetSpriteOnButtonPos(SPRITE_POS_RECORD_STOP);
@@ -1525,7 +1525,7 @@ namespace Wizard.Dialog.Setting
 						
 						// 録画停止ダイアログを表示
 						bool isHudSceneUploadEnalbe = VideoHostingUtil.CheckHUDSceneUploadEnable(VideoHostingUtil.GetHUDScene());
-						VideoHostingUtil.CreateDialogStopRecording(isHudSceneUploadEnalbe, isDelay: false);
+						VideoHostingUtil.CreateDialogStopRecording(isHudSceneUploadEnalbe, isTimeOut: false);
 						// この場合は録画終了ボタン表示ダイアログは不要
 						UIManager.GetInstance().GetVideoHostingHUD().CloseSettingMenuDialog();
 					}

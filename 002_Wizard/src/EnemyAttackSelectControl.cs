@@ -1,3 +1,4 @@
+using Wizard.Battle.EnumType;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 

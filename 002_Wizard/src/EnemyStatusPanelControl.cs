@@ -6,6 +6,7 @@ using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.UI;
 using Wizard.Battle.View;
+using Wizard.Battle.View.Cache;
 using Wizard.Battle.View.Vfx;
 
 public class EnemyStatusPanelControl : MonoBehaviour, IStatusPanelControl

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.View;
+using Wizard.Battle.View.Cache;
 
 public class HandControlPlayer : HandControl
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard.Battle.View.Cache;
 
 public abstract class HandTRSCalculatorBase
 {

@@ -1,5 +1,7 @@
 using UnityEngine;
+using Wizard.Battle.Extension;
 using Wizard.Battle.View;
+using Wizard.Battle.View.Cache;
 
 public abstract class HandTRSCalculatorBasePlayer : HandTRSCalculatorBase
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard.Battle.View.Cache;
 
 /// <summary>
 /// Matches the player fan's coefficients except ZOOM_POS_Y_ADD, which is -20 here against 40 there.

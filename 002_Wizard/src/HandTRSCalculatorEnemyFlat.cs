@@ -1,5 +1,6 @@
 using UnityEngine;
 
+using Wizard.Battle.View.Cache;
 
 /// <summary>
 /// ZOOM_POS_X_ADD is negative here, where the player flat layout uses 65.

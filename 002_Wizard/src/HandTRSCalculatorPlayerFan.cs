@@ -1,5 +1,6 @@
 using UnityEngine;
 using Wizard.Battle.View;
+using Wizard.Battle.View.Cache;
 
 /// <summary>
 /// Only the fan layout is given the battle camera; the flat layout is built without one.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard.Battle.View.Cache;
 
 /// <summary>
 /// Used only when the arrange type is Flat.

@@ -114,6 +114,19 @@ public class InputMgr
 	public bool IsDoubleClick() { return _isDoubleClick; }
 	/// <summary>The button is held and the pointer has left the click distance.</summary>
 	public bool IsDownMoved() { return IsPress() && _isMoved; }
+	/// <summary>Any mouse button is held or was pressed or let go this frame.</summary>
+	public bool IsAnyMouse()
+	{
+		for (int button = 0; button < 3; button++)
+		{
+			if (Input.GetMouseButton(button) || Input.GetMouseButtonDown(button) || Input.GetMouseButtonUp(button))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
 	public bool IsLongPress() { return IsPress() && !_isMoved && Time.time - _pressTime >= LONG_PRESS_TIME; }
 
 	/// <summary>Pointer position this frame, in screen pixels.</summary>

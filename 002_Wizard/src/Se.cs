@@ -138,6 +138,8 @@ public class Se
         SYS_CMN_CLASS_DECKOUT_1,
         SE_SYS_WIN_REWARD_BOX_SMALL,
         SE_SYS_WIN_REWARD_BOX_BIG,
+        SE_BATTLE_OPEN_LOG,
+        SE_BATTLE_CLOSE_LOG,
 
         // ここから戦闘ジングル
         SE_BATTLE_MAX,	//!< 戦闘で使うＳＥの最大数.

@@ -80,6 +80,12 @@ namespace Wizard.Battle.Mulligan
 			SetActive(DecideButton, false);
 		}
 
+		/// <summary>The whole mulligan screen goes away.</summary>
+		public void Hide()
+		{
+			gameObject.SetActive(false);
+		}
+
 		public void HideMulliganTitle()
 		{
 			SetActive(MulliganTitle, false);

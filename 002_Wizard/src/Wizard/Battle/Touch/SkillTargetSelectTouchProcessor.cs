@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle.View;
+using Wizard.Battle.View.Hand;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Touch

@@ -716,7 +716,7 @@ namespace Wizard.Battle.UI
                 return;
             }
 
-            PlayerBattleView view = _battlePlayer.PlayerBattleView;
+            var view = _battlePlayer.PlayerBattleView;
 
             // Hiding first resets any panel already open before showing this card's details.
             view.HideDetailPanel();

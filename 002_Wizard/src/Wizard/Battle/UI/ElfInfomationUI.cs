@@ -82,7 +82,7 @@ namespace Wizard.Battle.UI
 
 				var atlasUIList = new System.Collections.Generic.List<GameObject>();
 				atlasUIList.Add(_infomationUI);
-				UIManager.GetInstance().AttachAtlas(atlasUIList, isInit: true);
+				UIManager.GetInstance().AttachAtlas(atlasUIList, true);
 				
 				// Created hidden. ShowInfomation activates it.
 				_infomationUI.SetActive(false);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard.Battle.Animation;
 using Wizard.Battle.Player.ClassCharacter;
 using Wizard.Battle.Sound;
 using Wizard.Battle.Unit;

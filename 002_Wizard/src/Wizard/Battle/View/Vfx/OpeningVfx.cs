@@ -2,6 +2,9 @@
 
 using System;
 using UnityEngine;
+using Wizard.Battle.Cemetery;
+using Wizard.Battle.Ep;
+using Wizard.Battle.Pp;
 
 #endregion
 

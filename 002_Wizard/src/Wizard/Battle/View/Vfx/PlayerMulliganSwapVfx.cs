@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Wizard.Battle.Model.BattleCard;
 
 namespace Wizard.Battle.View.Vfx
 {

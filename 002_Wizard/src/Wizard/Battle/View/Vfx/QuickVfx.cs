@@ -1,3 +1,4 @@
+using Wizard.Battle.Model;
 
 namespace Wizard.Battle.View.Vfx
 {	

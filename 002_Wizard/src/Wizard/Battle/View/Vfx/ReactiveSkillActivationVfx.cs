@@ -1,3 +1,4 @@
+using Wizard.Battle.Model.BattleCard;
 
 namespace Wizard.Battle.View.Vfx
 {	

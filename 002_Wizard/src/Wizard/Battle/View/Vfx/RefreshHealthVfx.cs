@@ -27,7 +27,7 @@ namespace Wizard.Battle.View.Vfx
 		public RefreshHealthVfx(
 			BattlePlayerBase battlePlayer )
 		{
-			Wizard.Battle.Model.BattleCard.BattleCardBase classCard = battlePlayer.Class;
+			BattleCardBase classCard = battlePlayer.Class;
 			CreateRefresh( classCard.BattleCardView, classCard.Life, classCard.MaxLife, classCard.BaseMaxLife );
 		}
 

@@ -1,3 +1,4 @@
+using Wizard.Battle.Model;
 using UnityEngine;
 
 namespace Wizard.Battle.View.Vfx

@@ -1,4 +1,5 @@
 using System.Linq;
+using Wizard.Battle.View.Vfx.View;
 
 namespace Wizard.Battle.View.Vfx
 {

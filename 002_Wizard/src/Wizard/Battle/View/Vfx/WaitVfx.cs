@@ -3,12 +3,14 @@ using System.Collections.Generic;
 namespace Wizard.Battle.View.Vfx
 {
 	/// <summary>
-	/// Waits the given number of seconds of update time after it is played.
+	/// Waits the given number of seconds of update time after it is played; the time of the frame
+	/// it starts in does not count.
 	/// </summary>
 	public class WaitVfx : VfxBase
 	{
 		private readonly float _seconds;
 		private float _elapsed;
+		private bool _isFirstUpdate;
 
 		private WaitVfx(float seconds)
 		{
@@ -19,6 +21,7 @@ namespace Wizard.Battle.View.Vfx
 		{
 			base.Play();
 			_elapsed = 0f;
+			_isFirstUpdate = true;
 			IsEnd = _seconds <= 0f;
 		}
 
@@ -27,6 +30,11 @@ namespace Wizard.Battle.View.Vfx
 			base.Update(dt, effectVfxList);
 			if (IsEnd || !IsPlayed)
 			{
+				return;
+			}
+			if (_isFirstUpdate)
+			{
+				_isFirstUpdate = false;
 				return;
 			}
 			_elapsed += dt;

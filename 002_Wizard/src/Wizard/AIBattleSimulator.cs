@@ -922,7 +922,7 @@ namespace Wizard
 		/// <param name="breakPtnIndex"></param>
 		/// <param name="evoIndex"></param>
 		/// <returns></returns>
-		public AIVirtualField GetAIVitualField(int breakPtnIndex, int evoIndex)
+		public AIVirtualField GetAIVitualField(int breakPtnIndex = 0, int evoIndex = -1)
 		{
 			// The field is returned unsimulated. The caller decides whether to run it.
 			return new AIVirtualField(AI, paramQuery, styleQuery, allyFollowerSequence, allyAmuletSequence,

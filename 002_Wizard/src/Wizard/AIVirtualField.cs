@@ -873,13 +873,13 @@ namespace Wizard
 				int handOverflow = handCountBonus + AI.ALLY.HandCardList.Count - handLimit;
 				float overflowPenalty = (float)Mathf.Max(handOverflow, 0) * 2f;
 				score -= overflowPenalty;
-				if (useEvoPenaltyType == UseEvoPenaltyType.STAMP || useEvoPenaltyType == UseEvoPenaltyType.JUDGE_IN_VIRTUAL_FIELD)
+				if (useEvoPenaltyType == UseEvoPenaltyType.DO_USE || useEvoPenaltyType == UseEvoPenaltyType.JUDGE_IN_VIRTUAL_FIELD)
 				{
 					score -= styleQuery.GetEvoPenalty(evoUsedCard);
 				}
 				AIVirtualCard evoCard = SearchVirtualCard(evoUsedCard);
 				BattleCardBase attackTarget = evoCard.attackTarget;
-				if (useEvoPenaltyType == UseEvoPenaltyType.STAMP || useEvoPenaltyType == UseEvoPenaltyType.JUDGE_IN_VIRTUAL_FIELD)
+				if (useEvoPenaltyType == UseEvoPenaltyType.DO_USE || useEvoPenaltyType == UseEvoPenaltyType.JUDGE_IN_VIRTUAL_FIELD)
 				{
 					// The base evolve penalty applies when the evolved card did not attack a
 					// follower, or when the ally board was already worth more. A style value of 0

@@ -1392,7 +1392,7 @@ namespace Wizard
         /// <summary>
         /// 攻撃対象カードを取得する.
         /// </summary>
-        private static BattleCardBase FindCardFromCardIndex(BattlePlayerPair pair, int index, bool isAlly) {
+        private BattleCardBase FindCardFromCardIndex(BattlePlayerPair pair, int index, bool isAlly) {
             // The hand is searched before the class and field, and isAlly picks the side. Returns
             // null when no card has the index.
             if (isAlly) {
@@ -1417,7 +1417,7 @@ namespace Wizard
         /// <summary>
         /// 攻撃対象カードを取得する.
         /// </summary>
-        private static BattleCardBase FindCardFromCardIndex(List<BattleCardBase> cardList, int index) {
+        private BattleCardBase FindCardFromCardIndex(List<BattleCardBase> cardList, int index) {
             if (cardList.Any(card => card.Index == index)) {
                 return cardList.First(card => card.Index == index);
             }

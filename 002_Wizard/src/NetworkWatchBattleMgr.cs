@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Wizard.Battle.CameraManager;
-using Wizard.Battle.Data;
-using Wizard.Battle.EffectMgr;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The user's progress with one class (level, experience, rank match record, chosen leader), and
 /// the class character enums (emotions, faces, motions).
@@ -119,6 +121,37 @@ public class ClassCharaPrm
 	public void SetLeaderSkinId(int skinId)
 	{
 		_leaderSkinId = skinId;
+	}
+
+	/// <summary>
+	/// Colours a class name label in its class's colour, with a dark outline.
+	/// </summary>
+	public static void SetClassLabelSetting(UILabel label, CardBasePrm.ClanType clan)
+	{
+		if (label == null)
+		{
+			return;
+		}
+		label.color = GetClassColor(clan);
+		label.effectColor = Color.black;
+	}
+
+	/// <summary>
+	/// The colour of a class (neutral is white).
+	/// </summary>
+	private static Color GetClassColor(CardBasePrm.ClanType clan)
+	{
+		switch (clan)
+		{
+			case CardBasePrm.ClanType.MIN:		return new Color(0.55f, 0.85f, 0.35f);
+			case CardBasePrm.ClanType.ROYAL:	return new Color(1f, 0.85f, 0.4f);
+			case CardBasePrm.ClanType.WITCH:	return new Color(0.55f, 0.55f, 1f);
+			case CardBasePrm.ClanType.DRAGON:	return new Color(1f, 0.6f, 0.25f);
+			case CardBasePrm.ClanType.NECRO:	return new Color(0.75f, 0.5f, 0.95f);
+			case CardBasePrm.ClanType.VAMPIRE:	return new Color(0.95f, 0.3f, 0.35f);
+			case CardBasePrm.ClanType.BISHOP:	return new Color(0.95f, 0.95f, 0.75f);
+			default:							return Color.white;
+		}
 	}
 
 	/// <summary>

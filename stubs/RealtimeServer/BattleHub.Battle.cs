@@ -6,6 +6,12 @@ using System.Linq;
 
 internal sealed partial class BattleHub
 {
+	private const int RESULT_WIN = 1;
+	private const int RESULT_LOSE = 2;
+
+	/// <summary>The battle message that ends a player's mulligan.</summary>
+	private const string MULLIGAN_URI = "Ready";
+
 	/// <summary>Players waiting for an opponent, by matching kind (rank, free, two pick).</summary>
 	private readonly Dictionary<string, List<Profile>> _queues = new Dictionary<string, List<Profile>>();
 
@@ -194,9 +200,40 @@ internal sealed partial class BattleHub
 		{
 			SendInOrder(opponent, forward);
 		}
-		if (uri == "BattleFinish" || uri == "Retire")
+		RecordResult(battle, member.ViewerId, uri, message);
+	}
+
+	/// <summary>
+	/// The battle's result per player (1 win, 2 lose, 3 draw): a retiring player loses; a
+	/// "BattleFinish" tells the sender's "result", and the opponent gets the opposite unless it
+	/// told its own.
+	/// </summary>
+	private static void RecordResult(Battle battle, int viewerId, string uri, Dictionary<string, object> message)
+	{
+		int result;
+		if (uri == "Retire")
 		{
-			battle.IsFinished = true;
+			result = RESULT_LOSE;
+		}
+		else if (uri == "BattleFinish")
+		{
+			result = Json.GetInt(message, "result", RESULT_LOSE);
+		}
+		else
+		{
+			return;
+		}
+		battle.IsFinished = true;
+		if (uri == "Retire" || !battle.Results.ContainsKey(viewerId))
+		{
+			battle.Results[viewerId] = result;
+		}
+		foreach (Profile player in battle.Players.Where(p => p.ViewerId != viewerId))
+		{
+			if (uri == "Retire" || !battle.Results.ContainsKey(player.ViewerId))
+			{
+				battle.Results[player.ViewerId] = result == RESULT_WIN ? RESULT_LOSE : result == RESULT_LOSE ? RESULT_WIN : result;
+			}
 		}
 	}
 

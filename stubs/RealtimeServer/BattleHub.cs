@@ -410,16 +410,43 @@ internal sealed partial class BattleHub
 		return battle;
 	}
 
-	private Dictionary<string, object> BattleLog(Dictionary<string, object> request)
+	/// <summary>The battle named by "battle_id", or the current battle of the room "room_id".</summary>
+	private Battle FindBattle(Dictionary<string, object> request)
 	{
 		Battle battle;
-		long id = Convert.ToInt64(request.ContainsKey("battle_id") ? request["battle_id"] : 0);
-		if (!_battles.TryGetValue(id, out battle))
+		if (request.ContainsKey("battle_id") && _battles.TryGetValue(Convert.ToInt64(request["battle_id"]), out battle))
+		{
+			return battle;
+		}
+		Channel channel;
+		if (request.ContainsKey("room_id") && _channels.TryGetValue(Json.GetInt(request, "room_id").ToString(), out channel))
+		{
+			return channel.Battle;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// A battle's sides, stage, seed, results and log; with a "viewer_id", also how far that
+	/// viewer's messages went (the battle messages it was sent, the last one it sent) and whether
+	/// its mulligan was done, for a recovery.
+	/// </summary>
+	private Dictionary<string, object> BattleLog(Dictionary<string, object> request)
+	{
+		Battle battle = FindBattle(request);
+		if (battle == null)
 		{
 			return new Dictionary<string, object> { { "result", 0 } };
 		}
+		int viewerId = Json.GetInt(request, "viewer_id");
+		Channel channel = GetChannel(battle.ChannelKey);
+		Member member;
+		channel.Members.TryGetValue(viewerId, out member);
 		return new Dictionary<string, object>
 		{
+			{ "play_seq", member != null ? member.Sent.Count : 0 },
+			{ "pub_seq", member != null ? Math.Max(member.LastPubSeq, 1) : 1 },
+			{ "is_mulligan_end", battle.Log.Any(e => Json.GetInt(e, "vid") == viewerId && Json.GetString(e, "uri") == MULLIGAN_URI) ? 1 : 0 },
 			{ "result", 1 },
 			{ "battle_id", battle.Id },
 			{ "kind", battle.Kind },
@@ -435,9 +462,8 @@ internal sealed partial class BattleHub
 
 	private Dictionary<string, object> BattleFinish(Dictionary<string, object> request)
 	{
-		Battle battle;
-		long id = Convert.ToInt64(request.ContainsKey("battle_id") ? request["battle_id"] : 0);
-		if (!_battles.TryGetValue(id, out battle))
+		Battle battle = FindBattle(request);
+		if (battle == null)
 		{
 			return new Dictionary<string, object> { { "result", 0 } };
 		}

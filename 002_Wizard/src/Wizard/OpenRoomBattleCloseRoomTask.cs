@@ -6,7 +6,7 @@ namespace Wizard
 		{
 			// isConvention selects the convention close API. Both send an empty parameter set and
 			// check only the result code.
-			type = isConvention ? ApiType.Type.OpenRoomConventionCloseRoom : ApiType.Type.OpenRoomBattleCloseRoom;
+			type = isConvention ? ApiType.Type.EventRoomBattleCloseRoom : ApiType.Type.OpenRoomBattleCloseRoom;
 		}
 
 		public void SetParameter()

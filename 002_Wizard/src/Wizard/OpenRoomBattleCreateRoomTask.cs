@@ -9,7 +9,7 @@ namespace Wizard
 
 		public OpenRoomBattleCreateRoomTask( RoomMatch.RoomConnectController room, bool isEventRoom )
 		{
-			type = isEventRoom ? ApiType.Type.EventRoomCreateRoom : ApiType.Type.OpenRoomBattleCreateRoom;
+			type = isEventRoom ? ApiType.Type.EventRoomBattleCreateRoom : ApiType.Type.OpenRoomBattleCreateRoom;
 			m_room = room;
 		}
 

@@ -22,7 +22,7 @@ namespace Wizard
 
 		public OpenRoomBattleEnterRoomTask( bool isEventRoom )
 		{
-			type = isEventRoom ? ApiType.Type.EventRoomEnterRoom : ApiType.Type.OpenRoomBattleEnterRoom;
+			type = isEventRoom ? ApiType.Type.EventRoomBattleEnterRoom : ApiType.Type.OpenRoomBattleEnterRoom;
 			_isEventRoom = isEventRoom;
 		}
 

@@ -14,7 +14,7 @@ namespace Wizard
 		/// </summary>
 		public OpenRoomBattleKickRoomTask (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenRoomKickConventionPlayer : ApiType.Type.OpenRoomKickPlayer;
+			this.type = isConvention ? ApiType.Type.EventRoomBattleKickRoom : ApiType.Type.OpenRoomBattleKickRoom;
 		}
 
 		public void SetParameter ()

@@ -19,7 +19,7 @@ namespace Wizard
 
 		public OpenRoomBattleLeaveRoomTask (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenRoomLeaveConventionByGuest : ApiType.Type.OpenRoomLeaveByGuest;
+			this.type = isConvention ? ApiType.Type.EventRoomBattleLeaveRoom : ApiType.Type.OpenRoomBattleLeaveRoom;
 			// INVALID_VALUE stays when the response has no data or no result_reason.
 			ResultReason = ResultReasonType.INVALID_VALUE;
 		}

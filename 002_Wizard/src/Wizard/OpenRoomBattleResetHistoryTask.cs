@@ -10,7 +10,7 @@ namespace Wizard
 		/// </summary>
 		public OpenRoomBattleResetHistoryTask (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.ConventionResetHistory : ApiType.Type.OpenRoomResetHistory;
+			this.type = isConvention ? ApiType.Type.EventRoomMultiResetHistory : ApiType.Type.OpenRoomMultiResetHistory;
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Wizard
 
 		public OpenRoomBattleSetDeckTask (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenRoomConventionSetDeck : ApiType.Type.OpenRoomSetDeck;
+			this.type = isConvention ? ApiType.Type.EventRoomBattleSetDeck : ApiType.Type.OpenRoomBattleSetDeck;
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ namespace Wizard
 
 		public OpenRoomInitilizeRoomBattle (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenRoomConventionInitializeBattle : ApiType.Type.OpenRoomInitializeBattle;
+			this.type = isConvention ? ApiType.Type.EventRoomInitializeRoomBattle : ApiType.Type.OpenRoomInitializeRoomBattle;
 		}
 
 		public void SetParameter (int room_id)

@@ -11,7 +11,7 @@ namespace Wizard
 
 		public RoomBattleDoMatchingTask (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenRoomConventionDoBattle : ApiType.Type.OpenRoomDoBattle;
+			this.type = isConvention ? ApiType.Type.EventRoomBattleBattleDoMatching : ApiType.Type.OpenRoomBattleBattleDoMatching;
             // Timeout, HTTP status and result code popups are all suppressed for this request.
             SkipCuteTimeOutPopup();
             SkipCuteHttpStatusErrorPopup();

@@ -10,7 +10,7 @@ namespace Wizard
 
 		public RoomBattleFinishLoadTask (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenRoomConventionFinishLoad : ApiType.Type.OpenRoomFinishLoad;
+			this.type = isConvention ? ApiType.Type.EventRoomBattleFinishLoad : ApiType.Type.OpenRoomBattleFinishLoad;
             SkipCuteTimeOutPopup();
             SkipCuteHttpStatusErrorPopup();
             SkipAllCuteResultCodeCheckErrorPopup();

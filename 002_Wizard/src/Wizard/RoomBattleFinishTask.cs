@@ -7,7 +7,7 @@ namespace Wizard
 		// 2PなどのConventionで利用するので、isConventionで処理を分ける
 		public RoomBattleFinishTask (bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenConventionMatchingFinish : ApiType.Type.OpenRoomMatchingFinish;
+			this.type = isConvention ? ApiType.Type.EventRoomMatchFinish : ApiType.Type.OpenRoomMatchFinish;
 		}
 
 		protected override int Parse ()

@@ -8,6 +8,13 @@ using System.Collections.Generic;
 /// </summary>
 public class NetworkUserInfoData
 {
+	/// <summary>Whose turn it is, as TurnState holds it.</summary>
+	public enum TurnPlayerState
+	{
+		My = 0,
+		Opponent = 1,
+	}
+
 	private const string KEY_VIEWER_ID = "viewerId";
 	private const string KEY_USER_NAME = "userName";
 	private const string KEY_CLASS_ID = "classId";
@@ -36,7 +43,10 @@ public class NetworkUserInfoData
 	public List<CardDataModel> _selfFirstCards = new List<CardDataModel>();
 	public List<CardDataModel> _oppoFirstCards = new List<CardDataModel>();
 
-	/// <summary>0 when "self" goes first, 1 when second.</summary>
+	/// <summary>
+	/// Whose turn it is (TurnPlayerState): before the battle, 0 when "self" goes first and 1 when
+	/// second.
+	/// </summary>
 	public int TurnState { get; set; }
 
 	/// <summary>Whether the opening cards of both sides are known (a watcher asks the server for them).</summary>

@@ -334,7 +334,7 @@ internal sealed partial class BattleHub
 		}
 		entry["seq"] = battle.Log.Count + 1;
 		entry["vid"] = viewerId;
-		entry["time"] = (DateTime.UtcNow - battle.StartTime).TotalSeconds;
+		entry["time"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		battle.Log.Add(entry);
 	}
 

@@ -242,7 +242,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
         return (int)new TimeSpan(elapsedTime).TotalSeconds;
     }
 
-    public SocketManager.States Connect(int viewerId, string battleId, Action onEveryTimeFail)
+    public SocketManager.States Connect(int viewerId, string battleId, Action onEveryTimeFail = null)
     {
         this.viewerId = viewerId;
         this.onEveryTimeFail = onEveryTimeFail;
@@ -622,7 +622,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
     // Ackを貰う場合… isGetableAck = true isStockData = true
     // Ackを貰わない場合… isGetableAck = false isStockData = false
     // Ackを貰う場合だけど、ストックデータにしない場合… isGetableAck = true isStockData = false
-    public void EmitMsgPack(string uri, EmitCategory emitCategory, Dictionary<string, object> info, System.Action onFinishedSend = null, bool isGetableAck = true, bool isStockData = true, int fixedSeqNumber = DEFAULT_SEQ_NUMBER )
+    public void EmitMsgPack(string uri, EmitCategory emitCategory, Dictionary<string, object> info = null, System.Action onFinishedSend = null, bool isGetableAck = true, bool isStockData = true, int fixedSeqNumber = DEFAULT_SEQ_NUMBER )
     {
         if (info == null) { info = new Dictionary<string, object>(); }
         // Dictionary.Add throws on a duplicate key. The caller's dictionary must not already hold

@@ -225,7 +225,7 @@ namespace Wizard.RoomMatch
         /// <summary>
         /// 勝利報告
         /// </summary>
-		public virtual void NotifyWin(Dictionary<string, object> received)
+		public virtual void NotifyWin(Dictionary<string, object> received = null)
         {
 			Target.NotifyWin(received);
         }

@@ -505,6 +505,7 @@ namespace Wizard.RoomMatch
 
             // デッキ詳細
             InitializeDeckConfirm();
+            RoomInviteFriendClass = new RoomInviteFriend(this);
 
             InitializeComment();
 

@@ -283,8 +283,8 @@ namespace Wizard.Battle.Recovery
 
             var oppnentDeck = GameMgr.GetIns ().GetNetworkUserInfoData ().GetOpponentDeck ().Select (i => i.CardId).ToList ();
             dataMgr.SetCurrentEnemyDeckData (oppnentDeck);
-            dataMgr.SetEnemyCharaId (Data.BattleRecoveryInfo.chara_id);
-            dataMgr.SetEnemySleeveId (Data.BattleRecoveryInfo.sleeve_id);
+            dataMgr.SetEnemyCharaId (Data.BattleRecoveryInfo.opponent_chara_id);
+            dataMgr.SetEnemySleeveId (Data.BattleRecoveryInfo.opponent_sleeve_id);
 
 
             int user_class = dataMgr.GetPlayerClassId ();
@@ -387,7 +387,7 @@ namespace Wizard.Battle.Recovery
             }
             else
             {
-                data.Add("viewerId", Data.BattleRecoveryInfo.viewer_id);
+                data.Add("viewerId", Data.BattleRecoveryInfo.opponent_viewer_id);
                 data.Add("charaId", Data.BattleRecoveryInfo.opponent_chara_id);
                 data.Add("sleeveId", Data.BattleRecoveryInfo.opponent_sleeve_id);
                 data.Add("rank", Data.BattleRecoveryInfo.opponent_rank);
@@ -399,6 +399,7 @@ namespace Wizard.Battle.Recovery
                 data.Add("isMasterRank", Data.BattleRecoveryInfo.is_opponent_master_rank);
                 data.Add("masterPoint", Data.BattleRecoveryInfo.opponent_master_point);
                 data.Add("isOfficial", Data.BattleRecoveryInfo.IsOpponentOfficialUser);
+                data.Add("deck", Data.BattleRecoveryInfo.opponent_deck);
             }
             return data;
         }

@@ -304,6 +304,10 @@ namespace GameServerHandlers
 				AddRankResult(state, classId, isWin, data);
 			}
 			AddReplay(state, GameJson.GetString(battle, "kind"), log, viewerId, isWin);
+			if (GameJson.GetString(battle, "kind") == "two_pick")
+			{
+				TwoPickApi.AddBattleResult(state, isWin);
+			}
 
 			state["battle_recovery_status"] = RECOVERY_STATUS_NONE;
 			state["network_battle"] = null;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Cute;
-using Data;
 using System.Collections.Generic;
 using System;
 using System.Linq;

@@ -590,7 +590,7 @@ public class EffectMgr {
     /// is left active. The attach pass calls AttachMaterialAndShader for every "ef_", "sp_" or
     /// "img_" renderer without checking the path list.
     /// </summary>
-    public List<string> SetUIParticleShader(GameObject EffectObj, Action callback, bool isbattle = false, bool isfield = false)
+    public List<string> SetUIParticleShader(GameObject EffectObj, Action callback = null, bool isbattle = false, bool isfield = false)
 	{
 		List<string> EffectPathList = new List<string>();
 		List<string> Effect3DPathList = new List<string>();

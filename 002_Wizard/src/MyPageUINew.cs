@@ -2647,5 +2647,11 @@ public class MyPageUINew : UIBase {
 		PointSeasonChanged,
 		Max
 	}
+
+	/// <summary>The footer menus as ChangeMenu and MyPageMenuIndex number them.</summary>
+	public enum ButtonAction : int
+	{
+		ACTION_SHOP = 5
+	}
     #endregion
 }

@@ -294,26 +294,8 @@ public class UIBase_CardManager : MonoBehaviour
 
 	private CardObjData CreateCard(GameObject returnObj, int cardId, int layer, bool is2D, bool isDefaultSleeve)
 	{
-		CardMaster.CardParameter cardParameterFromId = CardMaster.GetInstance().GetCardParameterFromId(cardId);
 		CardObjData cardObjData = new CardObjData();
-		cardObjData.ids = cardId;
-		if (cardParameterFromId != null)
-		{
-			cardObjData.isPremiere = cardParameterFromId.IsFoil;
-			cardObjData.clan = cardParameterFromId.Clan;
-			cardObjData.cardType = cardParameterFromId.CharType;
-			cardObjData.Cost = cardParameterFromId.Cost.ToString();
-			cardObjData.Atks = cardParameterFromId.Atk.ToString();
-			cardObjData.lifes = cardParameterFromId.Life.ToString();
-			cardObjData.Names = cardParameterFromId.CardName;
-			cardObjData.Skills = cardParameterFromId.SkillDisc;
-			cardObjData.EvolOk = CardBasePrm.IsFollowerCard(cardParameterFromId.CharType);
-			cardObjData.Evo_Costs = cardObjData.Cost;
-			cardObjData.Evo_Atks = cardParameterFromId.EvoAtk.ToString();
-			cardObjData.Evo_lifes = cardParameterFromId.EvoLife.ToString();
-			cardObjData.Evo_Names = cardParameterFromId.CardName;
-			cardObjData.Evo_Skills = cardParameterFromId.EvoSkillDisc;
-		}
+		SetCardData(cardObjData, cardId);
 		GameObject gameObject = new GameObject(cardId.ToString());
 		gameObject.layer = layer;
 		gameObject.AddComponent<CharIdx>().SetCardId(cardId);
@@ -341,6 +323,30 @@ public class UIBase_CardManager : MonoBehaviour
 		}
 		cardObjData.CardObj = gameObject;
 		return cardObjData;
+	}
+
+	/// <summary>Fills a card's texts and kind from the card master (nothing for an unknown id).</summary>
+	public static void SetCardData(CardObjData cardObjData, int cardId)
+	{
+		CardMaster.CardParameter cardParameterFromId = CardMaster.GetInstance().GetCardParameterFromId(cardId);
+		cardObjData.ids = cardId;
+		if (cardParameterFromId != null)
+		{
+			cardObjData.isPremiere = cardParameterFromId.IsFoil;
+			cardObjData.clan = cardParameterFromId.Clan;
+			cardObjData.cardType = cardParameterFromId.CharType;
+			cardObjData.Cost = cardParameterFromId.Cost.ToString();
+			cardObjData.Atks = cardParameterFromId.Atk.ToString();
+			cardObjData.lifes = cardParameterFromId.Life.ToString();
+			cardObjData.Names = cardParameterFromId.CardName;
+			cardObjData.Skills = cardParameterFromId.SkillDisc;
+			cardObjData.EvolOk = CardBasePrm.IsFollowerCard(cardParameterFromId.CharType);
+			cardObjData.Evo_Costs = cardObjData.Cost;
+			cardObjData.Evo_Atks = cardParameterFromId.EvoAtk.ToString();
+			cardObjData.Evo_lifes = cardParameterFromId.EvoLife.ToString();
+			cardObjData.Evo_Names = cardParameterFromId.CardName;
+			cardObjData.Evo_Skills = cardParameterFromId.EvoSkillDisc;
+		}
 	}
 
 	private static GameObject AddPart(GameObject parent, string name, int layer)

@@ -3,9 +3,14 @@
 // component), and a component added to one gets blank objects in its serialized fields, named
 // after the field (GameObjects and components as children of the owner, a few levels deep; a
 // field named "...prefab..." gets an object outside the scene, as a prefab is), so a screen opens
-// with nothing drawn.
+// with nothing drawn. The shipped prefab list (prefabs.txt under the data root) says, per prefab
+// path, which of the game's components a prefab carries and how many blank items its serialized
+// lists hold: "path<TAB>Component,Component<TAB>field=count field=count" ('#' starts a comment).
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -17,12 +22,94 @@ namespace UnityEngine
 
 		const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
+		sealed class PrefabSpec
+		{
+			public string[] Components;
+			public Dictionary<string, int> Lists = new Dictionary<string, int>();
+		}
+
+		static Dictionary<string, PrefabSpec> s_prefabs;
+		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+
+		/// <summary>Forgets the prefab list (the data root changed).</summary>
+		internal static void Reset()
+		{
+			s_prefabs = null;
+		}
+
+		static PrefabSpec FindSpec(string path)
+		{
+			if (s_prefabs == null)
+			{
+				s_prefabs = new Dictionary<string, PrefabSpec>();
+				string file = Path.Combine(Resources.DataRoot, "prefabs.txt");
+				if (File.Exists(file))
+				{
+					foreach (string raw in File.ReadAllLines(file))
+					{
+						string[] cols = raw.Split('#')[0].Split('\t');
+						if (cols[0].Trim().Length == 0)
+						{
+							continue;
+						}
+						PrefabSpec spec = new PrefabSpec();
+						spec.Components = cols.Length > 1 ? cols[1].Split(',').Select(c => c.Trim()).Where(c => c.Length > 0).ToArray() : new string[0];
+						if (cols.Length > 2)
+						{
+							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('=')))
+							{
+								spec.Lists[item.Split('=')[0]] = int.Parse(item.Split('=')[1]);
+							}
+						}
+						s_prefabs[cols[0].Trim()] = spec;
+					}
+				}
+			}
+			s_prefabs.TryGetValue(path.Replace('\\', '/').Trim('/'), out PrefabSpec found);
+			return found;
+		}
+
+		/// <summary>Whether the prefab list names this path.</summary>
+		public static bool IsListedPrefab(string path)
+		{
+			return FindSpec(path) != null;
+		}
+
+		/// <summary>The component type of this name in the loaded assemblies.</summary>
+		static Type FindType(string name)
+		{
+			if (!s_types.TryGetValue(name, out Type type))
+			{
+				type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a =>
+				{
+					try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
+				}).FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name));
+				s_types[name] = type;
+			}
+			if (type == null)
+			{
+				Debug.LogWarning("prefabs.txt: no component type '" + name + "'");
+			}
+			return type;
+		}
+
 		/// <summary>A blank asset of the asked type: a placeholder GameObject (with the component when one is asked) or a blank texture, material ...</summary>
-		public static Object CreateAsset(Type type, string name)
+		public static Object CreateAsset(Type type, string name) => CreateAsset(type, name, null);
+
+		/// <summary>As above; a GameObject for a prefab path that the prefab list names gets its components and list items.</summary>
+		public static Object CreateAsset(Type type, string name, string path)
 		{
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = new GameObject(name, true) { m_placeholderDepth = 0 };
+				PrefabSpec spec = path == null ? null : FindSpec(path);
+				if (spec != null)
+				{
+					foreach (Type t in spec.Components.Select(FindType).Where(t => t != null && !t.IsAbstract))
+					{
+						FillLists(go.AddComponent(t), spec.Lists);
+					}
+				}
 				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
 			}
 			if (type == typeof(Texture))
@@ -45,6 +132,41 @@ namespace UnityEngine
 		public static void Fill(Component c)
 		{
 			FillFields(c, c.GetType(), c.gameObject, 0);
+		}
+
+		/// <summary>Puts the listed number of blank items into a component's serialized lists and arrays.</summary>
+		static void FillLists(Component c, Dictionary<string, int> lists)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(InstanceFields))
+				{
+					if (!lists.TryGetValue(f.Name, out int count) || !Cloner.IsSerialized(f))
+					{
+						continue;
+					}
+					Type element = f.FieldType.IsArray ? f.FieldType.GetElementType()
+						: f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
+					if (element == null)
+					{
+						continue;
+					}
+					IList items = f.FieldType.IsArray ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(f.FieldType);
+					for (int i = 0; i < count; i++)
+					{
+						object item = Blank(element, f.Name + i, c.gameObject, 0) ?? (element.IsValueType ? Activator.CreateInstance(element) : null);
+						if (f.FieldType.IsArray)
+						{
+							items[i] = item;
+						}
+						else
+						{
+							items.Add(item);
+						}
+					}
+					f.SetValue(c, items);
+				}
+			}
 		}
 
 		static void FillFields(object target, Type type, GameObject owner, int nesting)

@@ -85,6 +85,7 @@ namespace UnityEngine
 			{
 				s_root = value;
 				s_cache.Clear();
+				Placeholders.Reset();
 			}
 		}
 
@@ -136,12 +137,16 @@ namespace UnityEngine
 			}
 			if (asset is null)
 			{
+				if (type == typeof(Object) && Placeholders.IsListedPrefab(path))
+				{
+					type = typeof(GameObject);
+				}
 				if (type == typeof(Object))
 				{
 					type = PlaceholderTypes.Where(kv => path.StartsWith(kv.Key, StringComparison.Ordinal))
 						.OrderByDescending(kv => kv.Key.Length).Select(kv => kv.Value).FirstOrDefault() ?? typeof(GameObject);
 				}
-				asset = Placeholders.CreateAsset(type, Path.GetFileName(path.TrimEnd('/')));
+				asset = Placeholders.CreateAsset(type, Path.GetFileName(path.TrimEnd('/')), path);
 			}
 			s_cache[(path, systemTypeInstance ?? typeof(Object))] = asset;
 			return asset;

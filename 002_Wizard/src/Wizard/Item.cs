@@ -2,7 +2,7 @@ namespace Wizard
 {
 	/// <summary>
 	/// A kind of item the player can receive or hold, from the item master (item/item_master): one
-	/// row per item detail, columns detail_id, name, thumbnail. Id names the reward types of presents,
+	/// row per item detail, columns detail_id, name, thumbnail and optionally unit_format. Id names the reward types of presents,
 	/// rewards and purchases; TicketType the kinds of tickets.
 	/// </summary>
 	public class Item
@@ -35,11 +35,15 @@ namespace Wizard
 
 		public string thumbnail;
 
+		/// <summary>How a count of this item reads: {0} the name, {1} the count (optional fourth column).</summary>
+		public string unitFormat;
+
 		public Item(string[] rec)
 		{
 			detail_id = int.Parse(rec[0]);
 			name = rec[1];
 			thumbnail = rec[2];
+			unitFormat = (rec.Length > 3 && rec[3].Length > 0) ? rec[3] : "{0} x{1}";
 		}
 	}
 }

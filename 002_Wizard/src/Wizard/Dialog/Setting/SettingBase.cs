@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Data;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Dialog.Setting;
@@ -348,9 +347,9 @@ namespace Wizard.Dialog.Setting
 				//通信
 				InviteConfigUpdateTask task = new InviteConfigUpdateTask();
                 task.SetParameter(
-				    receivedInvite: Data.Load.data.user_config.ReceivedInvite,
-				    receivedInviteInBattle: Data.Load.data.user_config.ReceivedInviteInBattle,
-				    receivedInviteInOffline: Data.Load.data.user_config.ReceivedInviteInOffline
+				    receiveInvite: Data.Load.data.user_config.ReceivedInvite,
+				    receiveInviteInBattle: Data.Load.data.user_config.ReceivedInviteInBattle,
+				    receiveInviteInOffline: Data.Load.data.user_config.ReceivedInviteInOffline
 				);
 				ToolboxGame.UIManager.StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, null, null, null, true, false, true));
 			}

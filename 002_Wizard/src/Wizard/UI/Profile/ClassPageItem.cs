@@ -3,7 +3,6 @@ using System;
 
 using UnityEngine;
 
-using Data;
 
 using Cute;
 

@@ -306,7 +306,7 @@ namespace Wizard.UI.Ranking {
 				var type = (RANKING_TYPE)i;
 				InfoBase info = null;
 				switch (type) {
-					case RANKING_TYPE.MIN:					info = new Master();			break;
+					case RANKING_TYPE.MIN:					info = new Info.Master();			break;
 					case RANKING_TYPE.RANK_MATCH_CLASS:		info = new RankMatchClass();	break;
 					case RANKING_TYPE.TWOPICK:				info = new TwoPick();			break;
 					default: break;

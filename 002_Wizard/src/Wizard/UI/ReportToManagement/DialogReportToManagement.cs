@@ -1,11 +1,13 @@
 using System;
 using UnityEngine;
 using Cute;
-using Data;
 using Wizard.ErrorDialog;
 
 namespace Wizard.UI.ReportToManagement
 {
+// Wizard.UI.Dialog (a namespace) would hide the error dialog's Dialog here.
+using Dialog = Wizard.ErrorDialog.Dialog;
+
 /// <summary>
 /// 運営に問題報告をするダイアログの本体
 /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Cute;
-using Data;
 
 namespace Wizard.UI.ReportToManagement
 {

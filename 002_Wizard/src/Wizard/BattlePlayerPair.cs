@@ -12,7 +12,7 @@ namespace Wizard {
 		/// Both clones are created before either is set up, because each clone's SetupClone and
 		/// Setup take the other clone as its opponent.
 		/// </summary>
-		public BattlePlayerPair VirtualClone(CloneActualFlags cloneFlags) {
+		public BattlePlayerPair VirtualClone(CloneActualFlags cloneFlags = CloneActualFlags.None) {
 			var selfClone = Self.CreateVirtualPlayer();
 			var opponentClone = Opponent.CreateVirtualPlayer();
 			selfClone.SetupClone(Self, opponentClone, cloneFlags);

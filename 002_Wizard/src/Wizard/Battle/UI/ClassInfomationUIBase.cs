@@ -10,6 +10,7 @@ namespace Wizard.Battle.UI
 	{
 		private const int HAND_CARD_WARNING_COLOR_BORDER = 7;
 		protected readonly BattlePlayerBase ekc;
+		protected BattlePlayerBase _SelfBattlePlayerBase { get { return ekc; } }
 		protected bool IsSelectNow;
 
 		public ClassInfomationUIBase(BattlePlayerBase battlePlayerBase)

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Turns option values into one number.
+/// </summary>
+public interface ISkillCalcFilter
+{
+	int Filtering(IEnumerable<int> parameters);
+}

@@ -1,0 +1,427 @@
+// The battle core (BattleMgrBase, the cards, the skills) is held out of the client's build until
+// the hub classes it uses build (Wizard.csproj: new client files that don't compile yet). Remove
+// this #if once it builds.
+#if BATTLE_RULES_TESTS
+using System.Collections.Generic;
+using System.Linq;
+using Wizard;
+using Wizard.Battle.Mulligan;
+using Wizard.BattleMgr;
+using Xunit;
+
+namespace Wizard.Tests
+{
+	/// <summary>
+	/// The battle rules through the battle's own code, without its scene: a whole battle between
+	/// two decks of the shipped cards, and the rules a fault would break.
+	/// </summary>
+	[Collection("Battle")]
+	public class BattleRulesTests
+	{
+		#region Harness
+		/// <summary>
+		/// A battle run without its scene; both sides are played by the test through OperateMgr.
+		/// </summary>
+		private sealed class Battle
+		{
+			public readonly SingleBattleMgr Mgr;
+
+			public Battle(int seed, List<int> playerDeck, List<int> enemyDeck, bool playerFirst)
+			{
+				BattleTestData.EnsureMaster();
+				Mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = seed }) { IsHeadless = true };
+				var info = new BattleSetupInfo
+				{
+					PlayerClassId = BattleTestData.ClassOf(playerDeck),
+					EnemyClassId = BattleTestData.ClassOf(enemyDeck),
+					PlayerDeck = playerDeck,
+					EnemyDeck = enemyDeck,
+					IsPlayerFirst = playerFirst,
+				};
+				Mgr.SetupBattle(info);
+			}
+
+			public BattlePlayer P { get { return Mgr.BattlePlayer; } }
+			public BattleEnemy E { get { return Mgr.BattleEnemy; } }
+			public OperateMgr Op { get { return Mgr.OperateMgr; } }
+
+			/// <summary>
+			/// Opening hands, no exchange, the first turn.
+			/// </summary>
+			public void Start()
+			{
+				var mulligan = new SingleMulliganMgr();
+				Mgr.m_MulliganMgr = mulligan;
+				mulligan.MulliganStartDraw(P.IsSelfTurn, new SkillProcessor());
+				mulligan.Submit(Mgr);
+			}
+
+			public BattlePlayerBase Current { get { return P.IsSelfTurn ? (BattlePlayerBase)P : E; } }
+
+			/// <summary>
+			/// A card of the side, put into its hand.
+			/// </summary>
+			public BattleCardBase ToHand(BattlePlayerBase side, int cardId)
+			{
+				var card = side.CreateNextIndexCard(cardId);
+				side.AddHandCard(card);
+				return card;
+			}
+
+			/// <summary>
+			/// A follower put into play for the side, as if it had been there since last turn.
+			/// </summary>
+			public BattleCardBase ToField(BattlePlayerBase side, int cardId, bool isNew = false)
+			{
+				var card = side.CreateNextIndexCard(cardId);
+				side.PutIntoPlay(card, new SkillProcessor(), false, null);
+				card.IsFirstTurn = isNew;
+				return card;
+			}
+
+			public void GivePp(BattlePlayerBase side, int pp)
+			{
+				side.SetPpTotal(pp);
+				side.RecoverPp(pp);
+			}
+
+			/// <summary>
+			/// A simple policy for the side whose turn it is: play what it can (the dearest first,
+			/// targets at the strongest enemy follower), evolve once, attack (ward first, then the
+			/// leader, else the follower it can kill), end the turn.
+			/// </summary>
+			public void PlayTurn()
+			{
+				var side = Current;
+				var other = side.Opponent;
+				for (int guard = 0; guard < 20 && !Mgr.IsBattleEndDecided; guard++)
+				{
+					var card = side.HandCardList.Where(c => c.Movable(true)).OrderByDescending(c => c.Cost).FirstOrDefault();
+					if (card == null)
+					{
+						break;
+					}
+					Op.PlayCard(card, side.IsPlayer, PickTargets(card, OperateMgr.GetSelectTypeSkill(card, false)), false);
+				}
+				var evolveCard = side.InPlayCards.Where(c => side.CanEvolution(c, false)).OrderByDescending(c => c.Atk).FirstOrDefault();
+				if (evolveCard != null && !Mgr.IsBattleEndDecided)
+				{
+					Op.EvolutionCard(evolveCard, side.IsPlayer, PickTargets(evolveCard, OperateMgr.GetSelectTypeSkill(evolveCard, true)));
+				}
+				foreach (var attacker in side.InPlayCards.ToList())
+				{
+					if (Mgr.IsBattleEndDecided || !attacker.IsOnField || !attacker.Attackable)
+					{
+						continue;
+					}
+					var targets = other.ClassAndInPlayCardList.Where(t => OperateMgr.CanAttack(attacker, t)).ToList();
+					var target = targets.FirstOrDefault(t => t.IsGuard)
+						?? targets.FirstOrDefault(t => t.IsClass)
+						?? targets.Where(t => t.Life <= attacker.Atk).OrderByDescending(t => t.Atk).FirstOrDefault();
+					if (target != null)
+					{
+						Op.Attack(attacker, target, side.IsPlayer);
+					}
+				}
+				if (!Mgr.IsBattleEndDecided)
+				{
+					Op.TurnEndOperation(side.IsPlayer);
+				}
+			}
+
+			private List<BattleCardBase> PickTargets(BattleCardBase card, IEnumerable<SkillBase> selectSkills)
+			{
+				var side = card.SelfBattlePlayer;
+				var targets = new List<BattleCardBase>();
+				foreach (var skill in selectSkills)
+				{
+					var pick = skill.GetSelectableCards(new BattlePlayerPair(side, side.Opponent), new SkillConditionCheckerOption())
+						.OrderByDescending(c => c.IsPlayer != side.IsPlayer).ThenByDescending(c => c.Atk).FirstOrDefault();
+					if (pick != null)
+					{
+						targets.Add(pick);
+					}
+				}
+				return targets;
+			}
+
+			public bool LogHas(string text)
+			{
+				return Mgr.LogLines.Any(l => l.Contains(text));
+			}
+		}
+		#endregion
+
+		[Fact]
+		public void OneBattleRunsToItsEnd()
+		{
+			var battle = new Battle(7, BattleTestData.Deck(2), BattleTestData.Deck(4), true);
+			battle.Start();
+			for (int turn = 0; turn < 80 && !battle.Mgr.IsBattleEndDecided; turn++)
+			{
+				battle.PlayTurn();
+			}
+
+			Assert.True(battle.Mgr.IsBattleEndDecided);
+			Assert.NotEqual(BattleMgrBase.BATTLE_RESULT_TYPE.NONE, battle.Mgr.BattleResult);
+			Assert.True(battle.P.Class.IsDead || battle.E.Class.IsDead || battle.P.IsShortageDeck || battle.E.IsShortageDeck);
+			Assert.True(battle.LogHas(" plays "));
+			Assert.True(battle.LogHas(" attacks "));
+			Assert.True(battle.LogHas(" evolves "));
+			Assert.True(battle.LogHas("Battle over"));
+		}
+
+		#region Costs, points and turns
+		[Fact]
+		public void PlayPointsGrowEachTurnUpToTenAndPayForCards()
+		{
+			var battle = new Battle(1, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			Assert.Equal(1, battle.P.PpTotal);
+			Assert.Equal(1, battle.P.Pp);
+			battle.Op.TurnEndOperation(true);
+			Assert.Equal(1, battle.E.PpTotal);
+			battle.Op.TurnEndOperation(false);
+			Assert.Equal(2, battle.P.PpTotal);
+
+			battle.P.SetPpTotal(12);
+			Assert.Equal(10, battle.P.PpTotal);
+
+			var card = battle.ToHand(battle.P, BattleTestData.Follower(c => c.Cost == 2 && string.IsNullOrEmpty(c.Skill)));
+			battle.GivePp(battle.P, 1);
+			battle.Op.PlayCard(card, true, null);
+			Assert.True(card.IsInHand);
+			battle.GivePp(battle.P, 3);
+			battle.Op.PlayCard(card, true, null);
+			Assert.True(card.IsOnField);
+			Assert.Equal(1, battle.P.Pp);
+		}
+
+		[Fact]
+		public void NothingIsDoneOutOfTurn()
+		{
+			var battle = new Battle(2, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var card = battle.ToHand(battle.E, BattleTestData.Follower(c => c.Cost == 1));
+			battle.GivePp(battle.E, 5);
+			battle.Op.PlayCard(card, false, null);
+			Assert.True(card.IsInHand);
+		}
+		#endregion
+
+		#region Drawing, hand limit and deck-out
+		[Fact]
+		public void TheTurnDrawsOneCard()
+		{
+			var battle = new Battle(3, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			int hand = battle.E.HandCardList.Count;
+			int deck = battle.E.DeckCardList.Count;
+			battle.Op.TurnEndOperation(true);
+			Assert.Equal(hand + 1, battle.E.HandCardList.Count);
+			Assert.Equal(deck - 1, battle.E.DeckCardList.Count);
+		}
+
+		[Fact]
+		public void ACardDrawnIntoAFullHandIsDestroyed()
+		{
+			var battle = new Battle(4, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			while (battle.E.HandCardList.Count < BattlePlayerBase.HAND_MAX)
+			{
+				battle.ToHand(battle.E, BattleTestData.Follower(c => c.Cost == 1));
+			}
+			var top = battle.E.DeckCardList[0];
+			battle.Op.TurnEndOperation(true);
+			Assert.Equal(BattlePlayerBase.HAND_MAX, battle.E.HandCardList.Count);
+			Assert.False(top.IsInHand);
+			Assert.Contains(top, battle.E.CemeteryList);
+		}
+
+		[Fact]
+		public void DrawingFromAnEmptyDeckLoses()
+		{
+			var battle = new Battle(5, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			battle.E.DeckClear();
+			battle.Op.TurnEndOperation(true);
+			Assert.True(battle.E.IsShortageDeck);
+			Assert.True(battle.Mgr.IsBattleEndDecided);
+			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.WIN, battle.Mgr.BattleResult);
+			Assert.Equal(BattleMgrBase.FINISH_TYPE.DECK_OUT, battle.Mgr.FinishType);
+		}
+		#endregion
+
+		#region Attacks and keywords
+		[Fact]
+		public void FollowersFightAndTheLeaderTakesDamage()
+		{
+			var battle = new Battle(6, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var a = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk == 2 && c.Life == 2 && string.IsNullOrEmpty(c.Skill)));
+			var b = battle.ToField(battle.E, BattleTestData.Follower(c => c.Atk == 1 && c.Life == 1 && string.IsNullOrEmpty(c.Skill)));
+			battle.Op.Attack(a, b, true);
+			Assert.True(b.IsDead);
+			Assert.Equal(1, a.Life);
+			Assert.False(a.Attackable);
+
+			var c2 = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk == 2 && string.IsNullOrEmpty(c.Skill)));
+			battle.Op.Attack(c2, battle.E.Class, true);
+			Assert.Equal(18, battle.E.Class.Life);
+		}
+
+		[Fact]
+		public void ANewFollowerCannotAttackButStormCanAndRushOnlyFollowers()
+		{
+			var battle = new Battle(8, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var enemy = battle.ToField(battle.E, BattleTestData.Follower(c => c.Life >= 3 && string.IsNullOrEmpty(c.Skill)));
+			var plain = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)), true);
+			Assert.False(OperateMgr.CanAttack(plain, battle.E.Class));
+			Assert.False(OperateMgr.CanAttack(plain, enemy));
+
+			var storm = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "quick"), true);
+			Assert.True(storm.IsQuick);
+			Assert.True(OperateMgr.CanAttack(storm, battle.E.Class));
+
+			var rush = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "rush"), true);
+			Assert.False(OperateMgr.CanAttack(rush, battle.E.Class));
+			Assert.True(OperateMgr.CanAttack(rush, enemy));
+		}
+
+		[Fact]
+		public void WardMustBeAttackedFirst()
+		{
+			var battle = new Battle(9, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var ward = battle.ToField(battle.E, BattleTestData.Follower(c => c.Skill == "guard"));
+			var other = battle.ToField(battle.E, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			Assert.True(ward.IsGuard);
+			Assert.False(OperateMgr.CanAttack(attacker, battle.E.Class));
+			Assert.False(OperateMgr.CanAttack(attacker, other));
+			Assert.True(OperateMgr.CanAttack(attacker, ward));
+			battle.Op.Attack(attacker, battle.E.Class, true);
+			Assert.Equal(20, battle.E.Class.Life);
+		}
+
+		[Fact]
+		public void BaneDestroysWhatItDamages()
+		{
+			var battle = new Battle(10, BattleTestData.Deck(5), BattleTestData.Deck(1), true);
+			battle.Start();
+			var bane = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "killer"));
+			var big = battle.ToField(battle.E, BattleTestData.Follower(c => c.Life > bane.Atk + 1 && string.IsNullOrEmpty(c.Skill)));
+			battle.Op.Attack(bane, big, true);
+			Assert.True(big.IsDead);
+		}
+
+		[Fact]
+		public void DrainHealsTheLeaderByTheDamageDealt()
+		{
+			var battle = new Battle(11, BattleTestData.Deck(6), BattleTestData.Deck(1), true);
+			battle.Start();
+			var drain = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "drain"));
+			battle.P.DealDamage(battle.P.Class, 10, null, true);
+			battle.Op.Attack(drain, battle.E.Class, true);
+			Assert.Equal(10 + drain.Atk, battle.P.Class.Life);
+		}
+
+		[Fact]
+		public void AmbushCannotBeAttackedUntilItAttacks()
+		{
+			var battle = new Battle(12, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var ambush = battle.ToField(battle.E, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			ambush.SkillApplyInformation.GiveSneak();
+			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			Assert.True(ambush.IsSneak);
+			Assert.False(OperateMgr.CanAttack(attacker, ambush));
+			var ambusher = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			ambusher.SkillApplyInformation.GiveSneak();
+			battle.Op.Attack(ambusher, battle.E.Class, true);
+			Assert.False(ambusher.IsSneak);
+		}
+		#endregion
+
+		#region Skills and their timings
+		[Fact]
+		public void FanfareRunsWhenPlayedWithItsTarget()
+		{
+			var battle = new Battle(13, BattleTestData.Deck(4), BattleTestData.Deck(1), true);
+			battle.Start();
+			var spell = battle.ToHand(battle.P, BattleTestData.Card(c => c.Skill == "damage" && c.SkillTarget.Contains("select=user") && c.CharType == CardBasePrm.CharaType.SPELL));
+			var target = battle.ToField(battle.E, BattleTestData.Follower(c => c.Life <= 2 && string.IsNullOrEmpty(c.Skill)));
+			battle.GivePp(battle.P, 10);
+			battle.Op.PlayCard(spell, true, new List<BattleCardBase> { target });
+			Assert.True(target.IsDead);
+			Assert.Contains(spell, battle.P.CemeteryList);
+		}
+
+		[Fact]
+		public void LastWordsRunWhenDestroyed()
+		{
+			var battle = new Battle(14, BattleTestData.Deck(5), BattleTestData.Deck(1), true);
+			battle.Start();
+			var lastWords = battle.ToField(battle.E, BattleTestData.Follower(c => c.SkillTiming == "when_destroy" && c.Skill == "summon_token"));
+			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk >= lastWords.Life && string.IsNullOrEmpty(c.Skill)));
+			battle.Op.Attack(attacker, lastWords, true);
+			Assert.True(lastWords.IsDead);
+			Assert.Single(battle.E.InPlayCards);
+			Assert.NotEqual(lastWords.CardId, battle.E.InPlayCards[0].CardId);
+		}
+
+		[Fact]
+		public void EndOfTurnSkillsRunAtTheEndOfTheirSidesTurn()
+		{
+			var battle = new Battle(15, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var amulet = battle.ToField(battle.P, BattleTestData.Card(c => c.SkillTiming == "self_turn_end" && c.Skill == "heal"));
+			battle.P.DealDamage(battle.P.Class, 5, null, true);
+			battle.Op.TurnEndOperation(true);
+			Assert.True(battle.P.Class.Life > 15);
+			int life = battle.P.Class.Life;
+			battle.Op.TurnEndOperation(false);
+			Assert.Equal(life, battle.P.Class.Life);
+		}
+
+		[Fact]
+		public void EvolvingSpendsAPointOnceATurnAfterTheWait()
+		{
+			var battle = new Battle(16, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var card = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill) && c.EvoAtk > c.Atk));
+			Assert.False(battle.P.CanEvolution(card, false));
+			battle.P.EvolveWaitTurnCount = 0;
+			int points = battle.P.EvolCount;
+			battle.Op.EvolutionCard(card, true, null);
+			Assert.True(card.IsEvolution);
+			Assert.Equal(card.BaseParameter.EvoAtk, card.Atk);
+			Assert.Equal(points - 1, battle.P.EvolCount);
+			var second = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			Assert.False(battle.P.CanEvolution(second, false));
+		}
+		#endregion
+
+		#region The end
+		[Fact]
+		public void ALeaderAtZeroLifeLosesAndSurrenderLoses()
+		{
+			var battle = new Battle(17, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			battle.Start();
+			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			battle.E.DealDamage(battle.E.Class, 20 - attacker.Atk, null, true);
+			battle.Op.Attack(attacker, battle.E.Class, true);
+			Assert.True(battle.Mgr.IsBattleEndDecided);
+			Assert.True(battle.Mgr.IsPlayerWin);
+
+			var retire = new Battle(18, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
+			retire.Start();
+			retire.Mgr.PlayRetire();
+			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.LOSE, retire.Mgr.BattleResult);
+			Assert.Equal(BattleMgrBase.FINISH_TYPE.RETIRE, retire.Mgr.FinishType);
+		}
+		#endregion
+	}
+}
+#endif

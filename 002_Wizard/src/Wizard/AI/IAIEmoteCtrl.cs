@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Picks the emote an AI shows at its occasions; null when it shows none.
+	/// </summary>
+	public interface IAIEmoteCtrl
+	{
+		AIEmoteCmd OnThinking();
+
+		AIEmoteCmd OnIterationStart();
+
+		AIEmoteCmd OnAllyAttack(BattleCardBase attacker, BattleCardBase target);
+
+		AIEmoteCmd OnAllyTurnEnd();
+	}
+}

@@ -11,7 +11,7 @@ namespace Wizard
 	/// emote sets and the execute lines, read from the AI master files (Master/ai/...) on first
 	/// use. Deck and emote files are those the file lists name.
 	/// </summary>
-	public class AIDataLibrary
+	public partial class AIDataLibrary
 	{
 		private const string ROOT = "Master/ai/";
 

@@ -15,6 +15,9 @@ public class NetworkBattleData
 	/// <summary>The opponent's turn-end actions were received (the turn may pass).</summary>
 	public bool isReceiveTurnEndAction;
 
+	/// <summary>The player's mulligan was made (sent, or read back from the log).</summary>
+	public bool isPlayerMulliganEnd;
+
 	/// <summary>A judge was sent after a turn end; the next turn start is awaited.</summary>
 	public bool receiveJudgeToReturnTurnStartFlag;
 

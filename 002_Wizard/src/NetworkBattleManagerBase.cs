@@ -41,6 +41,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	private bool _isFinishSent;
 	private bool _isFinishSettled;
 	private bool _isReceiveStopped;
+	private bool _isLoadedSent;
 
 	protected NetworkBattleManagerBase(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
 	{
@@ -66,8 +67,19 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	/// <summary>How the battle ended, as received or judged (Continue while it runs).</summary>
 	public NetworkBattleReceiver.RESULT_CODE JudgeResultReceiveCode { get; set; }
 
-	/// <summary>A received message's operations are being played (nothing is sent for them).</summary>
+	/// <summary>A received message's operations are being played.</summary>
 	public bool IsReceivingOperation { get; private set; }
+
+	private bool _isReceivingPlayerOperation;
+
+	/// <summary>
+	/// Nothing of the player's is sent now: while the player's own logged actions are replayed,
+	/// or while a resumed battle is rebuilt from its log.
+	/// </summary>
+	public bool IsSendSuppressed
+	{
+		get { return (IsReceivingOperation && _isReceivingPlayerOperation) || IsRecovery; }
+	}
 
 	public NetworkBattleReceiver GetNetworkBattleReceiver()
 	{
@@ -128,7 +140,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		base.SetupEvent();
 		OperateMgr.OnSetCardExecuted += card =>
 		{
-			if (card.IsPlayer && !IsReceivingOperation)
+			if (card.IsPlayer && !IsSendSuppressed)
 			{
 				NetworkSender.SendPlay(card, _lastSkillTargets);
 			}
@@ -137,7 +149,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		};
 		OperateMgr.OnAttackExecuted += (attacker, target, isDone) =>
 		{
-			if (isDone && attacker.IsPlayer && !IsReceivingOperation)
+			if (isDone && attacker.IsPlayer && !IsSendSuppressed)
 			{
 				NetworkSender.SendAttack(attacker, target);
 			}
@@ -145,7 +157,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		};
 		OperateMgr.OnEvolve += card =>
 		{
-			if (card.IsPlayer && !IsReceivingOperation)
+			if (card.IsPlayer && !IsSendSuppressed)
 			{
 				NetworkSender.SendEvolve(card, _lastSkillTargets);
 			}
@@ -153,7 +165,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		};
 		OperateMgr.OnTurnEnd += isPlayer =>
 		{
-			if (isPlayer && !IsReceivingOperation)
+			if (isPlayer && !IsSendSuppressed)
 			{
 				NetworkSender.SendTurnEnd();
 			}
@@ -166,7 +178,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		BattlePlayer.OnTurnStartAfterDraw += () =>
 		{
 			GameMgr.GetIns().GetNetworkUserInfoData().TurnState = (int)NetworkUserInfoData.TurnPlayerState.My;
-			if (!IsReceivingOperation)
+			if (!IsSendSuppressed)
 			{
 				NetworkSender.SendTurnStart();
 			}
@@ -212,8 +224,27 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		base.RecoveryRecordSkillTarget(targetCards);
 	}
 
+	/// <summary>
+	/// Each frame: once the scene is loaded, a player's battle tells the server (Loaded); once
+	/// the matching has prepared the battle (both sides loaded), its phases start. A resumed battle
+	/// is started by its recovery instead.
+	/// </summary>
 	public override void Update(float dt)
 	{
+		if (m_SBattleLoad != null && m_SBattleLoad.isLoadEnd && RecoveryManager == null)
+		{
+			RealTimeNetworkBattleAgent agent = ToolboxGame.RealTimeNetworkBattle;
+			if (!_isLoadedSent && IsLiveBattle)
+			{
+				_isLoadedSent = true;
+				agent.EmitMsgPack(RealTimeNetworkBattleAgent.NetworkDataURI.Loaded);
+				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Loaded);
+			}
+			if (CurrentPhase == null && (agent == null || agent.CurrentMatchingStatus >= RealTimeNetworkBattleAgent.MatchingStatus.Prepared))
+			{
+				m_SBattleLoad.StartBattleScene();
+			}
+		}
 		base.Update(dt);
 		if (turnEndTimeController != null)
 		{
@@ -238,6 +269,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		}
 		NetworkOperationCollectionBase collection = CreateNetworkOperationCollection(receiveData, receiveData.isPlayer);
 		IsReceivingOperation = true;
+		_isReceivingPlayerOperation = receiveData.isPlayer;
 		try
 		{
 			VfxMgr.RegisterSequentialVfx(collection.Execute());
@@ -578,12 +610,12 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 
 	public void SendRecoveryStart()
 	{
+		NetworkSender.SendRecoveryStart();
 		IsRecovery = true;
 		if (recoveryToDispChecker != null)
 		{
 			recoveryToDispChecker.StartChecker();
 		}
-		NetworkSender.SendRecoveryStart();
 	}
 
 	/// <summary>The battle's log was replayed: the rebuilt battle goes on live.</summary>

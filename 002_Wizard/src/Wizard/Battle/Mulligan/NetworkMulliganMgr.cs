@@ -38,7 +38,10 @@ namespace Wizard.Battle.Mulligan
 		public override VfxBase MulliganStartDraw(bool firstAttack, SkillProcessor skillProcessor)
 		{
 			VfxBase vfx = base.MulliganStartDraw(firstAttack, skillProcessor);
-			_networkBattleSender.SendFirstCard();
+			if (!_networkBattleMgr.IsSendSuppressed)
+			{
+				_networkBattleSender.SendFirstCard();
+			}
 			if (ToolboxGame.RealTimeNetworkBattle != null)
 			{
 				ToolboxGame.RealTimeNetworkBattle.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.PreparedOppoMulligan);
@@ -57,7 +60,11 @@ namespace Wizard.Battle.Mulligan
 			List<BattleCardBase> abandonCards = GetPlayerAbandonCards(battleMgr);
 			var seq = SequentialVfxPlayer.Create();
 			seq.Register(base.Submit(battleMgr));
-			_networkBattleSender.SendMulligan(abandonCards);
+			_networkBattleMgr.networkBattleData.isPlayerMulliganEnd = true;
+			if (!_networkBattleMgr.IsSendSuppressed)
+			{
+				_networkBattleSender.SendMulligan(abandonCards);
+			}
 			seq.Register(CompleteIfBothSubmitted(battleMgr));
 			return seq;
 		}
@@ -90,6 +97,7 @@ namespace Wizard.Battle.Mulligan
 				return NullVfx.GetInstance();
 			}
 			IsPlayerSubmitted = true;
+			_networkBattleMgr.networkBattleData.isPlayerMulliganEnd = true;
 			var player = _networkBattleMgr.BattlePlayer;
 			List<BattleCardBase> changeCards = player.HandCardList.Where(c => afterHandIndexes != null && !afterHandIndexes.Contains(c.Index)).ToList();
 			player.Mulligan(changeCards);

@@ -524,6 +524,32 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => base.InitiateGameEndSequence(isWin)));
 	}
 
+	/// <summary>
+	/// The result screen's note of an end not decided on the board: the opponent retired or was
+	/// disconnected, the player retired, or no contest.
+	/// </summary>
+	protected void SettingResultUI_SpecialResultTypeText(BATTLE_RESULT_TYPE resultType)
+	{
+		if (m_BattleResultControl == null)
+		{
+			return;
+		}
+		string textKey;
+		switch (resultType)
+		{
+			case BATTLE_RESULT_TYPE.CONSISTENCY:
+				textKey = "Battle_0479";
+				break;
+			case BATTLE_RESULT_TYPE.WIN:
+				textKey = JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.DisconnectWin ? "Battle_0413" : "Battle_0478";
+				break;
+			default:
+				textKey = "Battle_0409";
+				break;
+		}
+		m_BattleResultControl.SetSpecialResultTypeText(Data.SystemText.Get("Battle_0410"), Data.SystemText.Get(textKey));
+	}
+
 	/// <summary>The battle's end is told to watchers (they read it from the battle's log).</summary>
 	public void SendBattleFinishForWatch()
 	{

@@ -84,6 +84,7 @@ namespace Wizard.Title
                     // gets the standard one.
                     BattleMgrBase battleMgr = isTwoPick ? (BattleMgrBase)new NetworkTwoPickBattleMgr(contentsCreator) : new NetworkStandardBattleMgr(contentsCreator);
                     GameMgr.GetIns().SetBattleMgr(battleMgr);
+                    new Wizard.Battle.Recovery.RecoveryController();
                     // Network recovery ends here: no view change, the root object stays active and
                     // IsFinished stays false.
                     return;

@@ -65,7 +65,7 @@ public class TitleUI : UIBase
 	{
 		VideoHostingUtil.AutoPausePublishing(true);
 		VideoHostingUtil.AutoStopRecording(true);
-		SceneChangeParameter.KeepAssets = false;
+		Toolbox.SceneManager.SceneChangeParameter.KeepAssets = false;
 
 
     VersionIDLabel.text = "Ver." + DeviceManager.GetAppVersionName();

@@ -35,7 +35,7 @@ namespace Wizard.Title {
 
         public void Start() {
 
-            var openFlg = UIManager.GetInstance().OpenWebView(UIManager.WebViewType.PRIVACY_POLICY,
+            UIManager.GetInstance().OpenWebView(UIManager.WebViewType.PRIVACY_POLICY,
                 dialog => {
 
                     var systemText = Wizard.Data.SystemText;
@@ -91,7 +91,7 @@ namespace Wizard.Title {
 
         public void Start() {
 
-            var openFlg = UIManager.GetInstance().OpenWebView(UIManager.WebViewType.TOS,
+            UIManager.GetInstance().OpenWebView(UIManager.WebViewType.TOS,
                 dialog => {
 					
                     var systemText = Wizard.Data.SystemText;

@@ -5,7 +5,9 @@
 // field named "...prefab..." gets an object outside the scene, as a prefab is), so a screen opens
 // with nothing drawn. The shipped prefab list (prefabs.txt under the data root) says, per prefab
 // path, which of the game's components a prefab carries and how many blank items its serialized
-// lists hold: "path<TAB>Component,Component<TAB>field=count field=count" ('#' starts a comment).
+// lists hold, and which of its buttons call which of the component's methods when clicked (the
+// prefab's wired click events): "path<TAB>Component,Component<TAB>field=count ...<TAB>field:Method
+// ..." ('#' starts a comment; '-' for an empty column).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +28,25 @@ namespace UnityEngine
 		{
 			public string[] Components;
 			public Dictionary<string, int> Lists = new Dictionary<string, int>();
+			public Dictionary<string, string> Clicks = new Dictionary<string, string>();
+		}
+
+		/// <summary>A prefab's wired click event: a click on this object calls Method on Target.</summary>
+		internal sealed class ClickBinding : MonoBehaviour
+		{
+			public Component Target;
+			public string Method;
+
+			public void OnClick()
+			{
+				MethodInfo m = Target == null ? null : Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				if (m == null)
+				{
+					Debug.LogError("prefabs.txt: no method " + Method + "() on " + (Target == null ? "null" : Target.GetType().Name));
+					return;
+				}
+				m.Invoke(Target, null);
+			}
 		}
 
 		static Dictionary<string, PrefabSpec> s_prefabs;
@@ -59,6 +80,13 @@ namespace UnityEngine
 							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('=')))
 							{
 								spec.Lists[item.Split('=')[0]] = int.Parse(item.Split('=')[1]);
+							}
+						}
+						if (cols.Length > 3)
+						{
+							foreach (string item in cols[3].Split(' ').Where(i => i.Contains(':')))
+							{
+								spec.Clicks[item.Split(':')[0]] = item.Split(':')[1];
 							}
 						}
 						s_prefabs[cols[0].Trim()] = spec;
@@ -105,10 +133,14 @@ namespace UnityEngine
 				PrefabSpec spec = path == null ? null : FindSpec(path);
 				if (spec != null)
 				{
+					List<Component> added = new List<Component>();
 					foreach (Type t in spec.Components.Select(FindType).Where(t => t != null && !t.IsAbstract))
 					{
-						FillLists(go.AddComponent(t), spec.Lists);
+						Component c = go.AddComponent(t);
+						FillLists(c, spec.Lists);
+						added.Add(c);
 					}
+					BindClicks(go, added, spec.Clicks);
 				}
 				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
 			}
@@ -166,6 +198,44 @@ namespace UnityEngine
 					}
 					f.SetValue(c, items);
 				}
+			}
+		}
+
+		/// <summary>
+		/// Makes a click on each listed object call the listed method of the prefab's component
+		/// that has it. The object is the one a component's field of that name holds, else a new
+		/// child of that name (a button the code never names).
+		/// </summary>
+		static void BindClicks(GameObject go, List<Component> components, Dictionary<string, string> clicks)
+		{
+			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			foreach (KeyValuePair<string, string> click in clicks)
+			{
+				Component target = components.FirstOrDefault(c => c.GetType().GetMethod(click.Value, All, null, Type.EmptyTypes, null) != null);
+				if (target is null)
+				{
+					Debug.LogWarning("prefabs.txt: no component of " + go.name + " has " + click.Value + "()");
+					continue;
+				}
+				GameObject button = null;
+				foreach (Component c in components)
+				{
+					for (Type t = c.GetType(); button is null && t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+					{
+						FieldInfo f = t.GetField(click.Key, InstanceFields);
+						object v = f?.GetValue(c);
+						button = v is Component fc ? fc.gameObject : v as GameObject;
+					}
+				}
+				if (button is null)
+				{
+					button = new GameObject(click.Key, true) { m_placeholderDepth = 1 };
+					button.m_transform.m_parent = go.m_transform;
+					go.m_transform.m_children.Add(button.m_transform);
+				}
+				ClickBinding binding = (ClickBinding)button.AddComponent(typeof(ClickBinding));
+				binding.Target = target;
+				binding.Method = click.Value;
 			}
 		}
 

@@ -140,6 +140,8 @@ namespace GameServerHandlers
 		[GameApi("load/index")]
 		public static JsonData Load(GameApiRequest request)
 		{
+			LoginBonusApi.Update(request.State);
+			request.Save();
 			JsonData data = GameJson.Object();
 			foreach (string key in LoadKeys)
 			{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard;
 
 /// <summary>
 /// Dresses an amulet's card object.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Wizard;
 using Wizard.Battle.View;
 
 /// <summary>

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard;
+using Cute;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Touch;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Wizard;
 
 /// <summary>
 /// Dresses a follower's card object.

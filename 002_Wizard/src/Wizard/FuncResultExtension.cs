@@ -26,6 +26,12 @@ namespace Wizard
 			return func == null ? NullVfx.GetInstance() : SequentialVfxPlayer.Create(func.GetInvocationList().Cast<Func<T1, T2, VfxBase>>().Select(f => f(arg1, arg2)));
 		}
 
+		/// <summary>Calls a callback that returns a value; no callback gives the default value.</summary>
+		public static TResult Call<T, TResult>(this Func<T, TResult> func, T arg)
+		{
+			return func == null ? default(TResult) : func(arg);
+		}
+
 		public static IEnumerable<TResult> GetAllFuncCallResults<TResult>(this Func<TResult> func)
 		{
 			return func == null ? Enumerable.Empty<TResult>() : func.GetInvocationList().Cast<Func<TResult>>().Select(f => f()).ToList();

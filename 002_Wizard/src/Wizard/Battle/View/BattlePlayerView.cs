@@ -5,6 +5,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard.Battle.View.Vfx;
+using Cute;
 
 namespace Wizard.Battle.View
 {

@@ -44,7 +44,7 @@ namespace Wizard.BattleMgr
 			return new VfxMgr();
 		}
 
-		public IPhaseCreator CreatePhaseCreator(BattleMgrBase battleMgr)
+		public virtual IPhaseCreator CreatePhaseCreator(BattleMgrBase battleMgr)
 		{
 			return new SingleBattlePhaseCreator(battleMgr);
 		}

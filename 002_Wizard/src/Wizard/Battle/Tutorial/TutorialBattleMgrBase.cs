@@ -48,17 +48,11 @@ namespace Wizard.Battle.Tutorial
 		protected abstract IEnumerable<TutorialSingleTurnActions> CreateEnemyTurnActions();
 
 		/// <summary>
-		/// The enemy plays its script through the tutorial AI (when the build has it).
+		/// The enemy plays its script through the tutorial AI.
 		/// </summary>
 		public override void SetupEnemyAI()
 		{
-			var aiType = typeof(BattleMgrBase).Assembly.GetType("Wizard.EnemyAITutorial");
-			if (aiType == null)
-			{
-				WriteLog("No tutorial AI in this build: the enemy ends its turns");
-				return;
-			}
-			_EnemyAI = (IEnemyAI)Activator.CreateInstance(aiType, new Queue<TutorialSingleTurnActions>(CreateEnemyTurnActions()));
+			_EnemyAI = new EnemyAITutorial(new Queue<TutorialSingleTurnActions>(CreateEnemyTurnActions()));
 		}
 
 		/// <summary>

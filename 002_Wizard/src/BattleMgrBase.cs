@@ -65,6 +65,16 @@ public abstract class BattleMgrBase
 	private bool _isPaused;
 	private BattleMgrBase _virtualBattleMgr;
 
+	/// <summary>
+	/// The cards with spell boost that the battle's card events have met.
+	/// </summary>
+	protected readonly List<BattleCardBase> spellBoostCards = new List<BattleCardBase>();
+
+	/// <summary>
+	/// The network battle's register actions.
+	/// </summary>
+	protected readonly RegisterActionManager registerActionManager = new RegisterActionManager();
+
 	public event Action<bool> OnStartOpening;
 	public event Action<bool> OnBattleEnd;
 
@@ -497,6 +507,10 @@ public abstract class BattleMgrBase
 
 	public virtual void SetupCardEvent(BattleCardBase card)
 	{
+		if (card.HasSpellCharge && !spellBoostCards.Contains(card))
+		{
+			spellBoostCards.Add(card);
+		}
 		RegisterCardObject(card);
 	}
 

@@ -10,11 +10,15 @@ using Wizard;
 /// </summary>
 public class NetworkBattleSender
 {
-	private readonly NetworkBattleManagerBase _networkBattleMgr;
+	public const string KEY_REGISTER_LIST = "registerList";
 
-	public NetworkBattleSender(NetworkBattleManagerBase networkBattleMgr)
+	private readonly NetworkBattleManagerBase _networkBattleMgr;
+	private readonly RegisterActionManager _registerActionManager;
+
+	public NetworkBattleSender(NetworkBattleManagerBase networkBattleMgr, RegisterActionManager registerActionManager)
 	{
 		_networkBattleMgr = networkBattleMgr;
+		_registerActionManager = registerActionManager;
 	}
 
 	/// <summary>Whether anything may be sent (watching, replays and an ended connection send nothing).</summary>
@@ -35,13 +39,17 @@ public class NetworkBattleSender
 		ToolboxGame.RealTimeNetworkBattle.EmitMsgPack(uri, info);
 	}
 
-	/// <summary>The player's hand and deck by card index, in order.</summary>
+	/// <summary>The player's hand and deck by card index, in order, and the action's registered actions.</summary>
 	private Dictionary<string, object> ZoneInfo()
 	{
 		BattlePlayerBase player = _networkBattleMgr.BattlePlayer;
 		var info = new Dictionary<string, object>();
 		info[NetworkBattleReceiver.KEY_HAND_LIST] = player.HandCardList.Select(c => c.Index).ToList();
 		info[NetworkBattleReceiver.KEY_DECK_LIST] = player.DeckCardList.Select(c => c.Index).ToList();
+		if (!_registerActionManager.IsEmpty)
+		{
+			info[KEY_REGISTER_LIST] = _registerActionManager.TakeSendData();
+		}
 		return info;
 	}
 

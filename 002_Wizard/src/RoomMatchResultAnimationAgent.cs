@@ -162,9 +162,9 @@ public class RoomMatchResultAnimationAgent : ResultAnimationAgent
             } catch (System.Exception) {
                 PrepareRoom(
                     Data.BattleRecoveryInfo.is_owner ? 
-                        RoomConnectController.eMODE.CREATE_MATCH
+                        RoomConnectController.eMODE.OWNER
                         :
-                        RoomConnectController.eMODE.JOIN_MATCH,
+                        RoomConnectController.eMODE.VISITOR,
                     (RoomConnectController.eRule)PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ROOM_MATCH_RULE),
                     PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ROOM_MATCH_ID),
                     PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.ROOM_MATCH_FRIEND_WATCH_PERMIT),

@@ -3,7 +3,7 @@ using LitJson;
 
 namespace Wizard
 {
-	public class OpenRoomBattleCreateRoomTask : BaseTask
+	public partial class OpenRoomBattleCreateRoomTask : BaseTask
 	{
 		protected RoomMatch.RoomConnectController m_room;
 

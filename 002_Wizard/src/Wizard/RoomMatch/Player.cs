@@ -70,6 +70,8 @@ namespace Wizard.RoomMatch
 		public Action OnTwoPickDeckReset;
 		public Action<DeckData> DraftDeck;
 		public Action<List<object>> OnMultiDeck;
+		/// <summary>A watcher gets both sides' multi-deck lineups (the owner's, then the guest's).</summary>
+		public Action<List<object>, List<object>> OnMultiDeckWatch;
 		public Action OnMultiDeckRematch;
 		public Action OnMultiDeckRematchDecide;
 		#endregion

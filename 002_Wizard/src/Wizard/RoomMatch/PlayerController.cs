@@ -247,7 +247,7 @@ namespace Wizard.RoomMatch
 		/// request finishes. The callback runs only on success; failures go to ServerError or
 		/// NetWorkConnectError.
 		/// </summary>
-		public void ConnectAPI(BaseTask task, System.Action callback)
+		public void ConnectAPI(BaseTask task, System.Action callback = null)
         {
 			IsConnect = true;
 

@@ -362,7 +362,7 @@ namespace Wizard.RoomMatch
 			sendArg[DRAFT_NOTIFY_OPPONENT_DECK_RESET] = 0;
 			roomNotity[ROOM_NOTIFY_KEY] = sendArg;
 
-            string uri = NOTIFY_TO_URI[(int)eNOTIFY.NOTIFY_ROOM];
+            string uri = NOTIFY_TO_URI[(int)eNOTIFY.ROOM_NOTIFY];
 			m_room.NetworkAgent.EmitMsgPack(uri, RealTimeNetworkAgent.EmitCategory.room, roomNotity, null, true, true);
 		}
 
@@ -377,7 +377,7 @@ namespace Wizard.RoomMatch
 			roomNotity["MultiDeckRematch"] = 0;
 			sendArg[ROOM_NOTIFY_KEY] = roomNotity;
 
-			string uri = NOTIFY_TO_URI[(int)eNOTIFY.NOTIFY_ROOM];
+			string uri = NOTIFY_TO_URI[(int)eNOTIFY.ROOM_NOTIFY];
 			m_room.NetworkAgent.EmitMsgPack(uri, RealTimeNetworkAgent.EmitCategory.room, sendArg, null, true, true);
 		}
 

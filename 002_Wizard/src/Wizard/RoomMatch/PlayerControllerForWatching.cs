@@ -427,7 +427,7 @@ namespace Wizard.RoomMatch
             // 【エラー番号1751】対応
             if (in_ErrorNo == 1751 && UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.MyPage)
             {
-                DialogBase dlg = Dialog.Create(in_ErrorNo);
+                DialogBase dlg = ErrorDialog.Dialog.Create(in_ErrorNo);
                 dlg.SetButtonText(Data.SystemText.Get("System_0010"), null, null);
                 dlg.onPushButton1 = () =>
                 {
@@ -436,7 +436,7 @@ namespace Wizard.RoomMatch
             }
             else
             {
-                Dialog.Create(in_ErrorNo);
+                ErrorDialog.Dialog.Create(in_ErrorNo);
             }
 
             UIManager.GetInstance().closeInSceneCenterLoading(true);

@@ -321,7 +321,7 @@ namespace Wizard.RoomMatch
                 // remaining setup runs, including the restore of saved opponent data.
                 ReleaseRealTimeNetwork();
                 yield return StartCoroutine(ConnectController.ReSetConnectCoroutine());
-                if (ConnectController.Result != RoomConnectController.eConnect.SUCCESS)
+                if (ConnectController.Result != RoomConnectController.eRESULT.SUCCESS)
                 {
                     yield break;
                 }
@@ -1116,8 +1116,8 @@ namespace Wizard.RoomMatch
         public void FriendApplyButtonCallBack()
         {
             GameMgr.GetIns().GetSoundMgrIns().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
-            Friend.PlayerData playerdata;
-            playerdata = new Friend.PlayerData();
+            UIFriend.Friend.PlayerData playerdata;
+            playerdata = new UIFriend.Friend.PlayerData();
 
             playerdata.ViewerId = ConnectController.OppoCtrl.Target.ViewerId;
             playerdata.EmblemId = ConnectController.OppoCtrl.Target.Emblem;

@@ -2,10 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using UnityEngine;
-using Wizard.UIFriend.Friend;
 
 namespace Wizard.RoomMatch
 {
+	using Wizard.UIFriend.Friend;
+
 	/// <summary>
 	/// The owner's invitation of a friend to the room: the friends are listed (RoomInviteDialog),
 	/// one is invited, and until someone enters the invited friend shows greyed as the opponent.

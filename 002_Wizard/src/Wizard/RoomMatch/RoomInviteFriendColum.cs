@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.UIFriend.Friend;
 
 namespace Wizard.RoomMatch
 {
+	using Wizard.UIFriend.Friend;
+
 	/// <summary>One friend's row of the invitation list: name, rank and a button to pick it.</summary>
 	public class RoomInviteFriendColum : MonoBehaviour
 	{

@@ -136,7 +136,7 @@ namespace Wizard.Battle.Recovery
 			{
 				if (side.Emotion != null && side.Emotion.Enable)
 				{
-					BattleMgrBase.GetIns().VfxMgr.RegisterImmediateVfx(side.Emotion.PlayEmotion(ClassCharaPrm.EmotionType.Normal, 0f));
+					BattleMgrBase.GetIns().VfxMgr.RegisterImmediateVfx(side.Emotion.PlayEmotion(ClassCharaPrm.EmotionType.NONE, 0f));
 				}
 			}
 		}

@@ -19,12 +19,6 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	private const float DISCONNECT_DISP_SECONDS = 5f;
 	private const float DISCONNECT_LOSE_SECONDS = 120f;
 
-	/// <summary>The cards that count spell boosts.</summary>
-	protected readonly List<BattleCardBase> spellBoostCards = new List<BattleCardBase>();
-
-	/// <summary>The registered actions that go with the player's next action message.</summary>
-	protected readonly RegisterActionManager registerActionManager = new RegisterActionManager();
-
 	public NetworkBattleData networkBattleData;
 	public NetworkBattleReceiver networkReceiver;
 	public NetworkBattleSetupCardEvent networkBattleSetupCardEvent;
@@ -53,7 +47,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	{
 		networkBattleData = new NetworkBattleData(this);
 		networkReceiver = new NetworkBattleReceiver(this);
-		NetworkSender = new NetworkBattleSender(this, registerActionManager);
+		NetworkSender = new NetworkBattleSender(this);
 		networkBattleSetupCardEvent = new NetworkBattleSetupCardEvent(this, networkBattleData, spellBoostCards);
 		OperateReceive = new OperateReceive(this, registerActionManager, OperateMgr, networkBattleData);
 		opponentDisconnectToDispChecker = new NetworkIntervalChecker(OPPONENT_DISCONNECT_DISP_SECONDS);

@@ -10,15 +10,11 @@ using Wizard;
 /// </summary>
 public class NetworkBattleSender
 {
-	public const string KEY_REGISTER_LIST = "registerList";
-
 	private readonly NetworkBattleManagerBase _networkBattleMgr;
-	private readonly RegisterActionManager _registerActionManager;
 
-	public NetworkBattleSender(NetworkBattleManagerBase networkBattleMgr, RegisterActionManager registerActionManager)
+	public NetworkBattleSender(NetworkBattleManagerBase networkBattleMgr)
 	{
 		_networkBattleMgr = networkBattleMgr;
-		_registerActionManager = registerActionManager;
 	}
 
 	/// <summary>Whether anything may be sent (watching, replays and an ended connection send nothing).</summary>
@@ -39,17 +35,13 @@ public class NetworkBattleSender
 		ToolboxGame.RealTimeNetworkBattle.EmitMsgPack(uri, info);
 	}
 
-	/// <summary>The player's hand and deck by card index, in order, and the action's registered actions.</summary>
+	/// <summary>The player's hand and deck by card index, in order.</summary>
 	private Dictionary<string, object> ZoneInfo()
 	{
 		BattlePlayerBase player = _networkBattleMgr.BattlePlayer;
 		var info = new Dictionary<string, object>();
 		info[NetworkBattleReceiver.KEY_HAND_LIST] = player.HandCardList.Select(c => c.Index).ToList();
 		info[NetworkBattleReceiver.KEY_DECK_LIST] = player.DeckCardList.Select(c => c.Index).ToList();
-		if (!_registerActionManager.IsEmpty)
-		{
-			info[KEY_REGISTER_LIST] = _registerActionManager.TakeSendData();
-		}
 		return info;
 	}
 

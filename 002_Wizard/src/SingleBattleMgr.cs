@@ -37,21 +37,15 @@ public class SingleBattleMgr : BattleMgrBase
 
 	/// <summary>
 	/// The enemy's AI for the enemy's class at the AI levels the data manager holds (the practice
-	/// opponent's or the quest's). Without a built EnemyAI the enemy has no AI and ends its turns.
+	/// opponent's or the quest's). Without AI data for the enemy's deck the enemy ends its turns.
 	/// </summary>
 	public override void SetupEnemyAI()
 	{
-		var aiType = typeof(BattleMgrBase).Assembly.GetType("Wizard.EnemyAI");
-		if (aiType == null)
-		{
-			WriteLog("No enemy AI in this build: the enemy ends its turns");
-			return;
-		}
 		var dataMgr = GameMgr.GetIns().GetDataMgrIns();
 		int classId = dataMgr.GetEnemyClassId();
 		var fileNames = Data.Master == null ? null : Data.Master.AIDeckFileNameList;
 		string deckName = fileNames == null ? string.Empty : fileNames.GetFileName(classId, dataMgr.m_EnemyAIDeckLevel);
-		var ai = (IEnemyAI)System.Activator.CreateInstance(aiType);
+		var ai = new EnemyAI();
 		if (!ai.SetUpBattleState(classId, (AI_LOGIC_LV)dataMgr.m_EnemyAILogicLevel, deckName, deckName, string.Empty))
 		{
 			WriteLog("No AI data for the enemy's deck " + deckName + ": the enemy ends its turns");

@@ -59,6 +59,11 @@ public class SkillCollectionBase : IEnumerable<SkillBase>
 	}
 
 	/// <summary>
+	/// The card whose skills these are.
+	/// </summary>
+	public BattleCardBase OwnerCard { get { return _ownerCard; } }
+
+	/// <summary>
 	/// A fanfare that wants a target the player picks, whose conditions hold now and which has a
 	/// target to pick.
 	/// </summary>

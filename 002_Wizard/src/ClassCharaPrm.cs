@@ -12,6 +12,8 @@ public class ClassCharaPrm
 	public enum EmotionType
 	{
 		NONE = 0,
+		/// <summary>The leader's resting face (no voice).</summary>
+		Normal = NONE,
 		BATTLESTART_SAME = 1,
 		BATTLESTART_DIFF = 2,
 		SELECT = 3,
@@ -48,6 +50,7 @@ public class ClassCharaPrm
 	private int _exp;
 	private int _win;
 	private int _battleCount;
+	private int _currentCharaId;
 	private int _leaderSkinId;
 
 	public ClassCharaPrm(int classId)
@@ -112,7 +115,18 @@ public class ClassCharaPrm
 		_battleCount++;
 	}
 
-	/// <summary>The leader skin the user set for the class; 0 for the default.</summary>
+	/// <summary>The leader (chara_id) the user set for the class; 0 for the class's own.</summary>
+	public int GetCurrentCharaId()
+	{
+		return _currentCharaId;
+	}
+
+	public void SetCurrentCharaId(int charaId)
+	{
+		_currentCharaId = charaId;
+	}
+
+	/// <summary>The leader skin the server has for the class (read before the masters load).</summary>
 	public int GetLeaderSkinId()
 	{
 		return _leaderSkinId;

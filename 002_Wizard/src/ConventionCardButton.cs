@@ -53,7 +53,7 @@ public class ConventionCardButton : MonoBehaviour {
     _myPageUI = myPageUI;
 
     ArenaFreeConvention model = Wizard.Data.ArenaActiveList.FreeConvention;
-    SystemText text = Wizard.Data.SystemText;
+    Wizard.SystemText text = Wizard.Data.SystemText;
 
     // Reset on every setup; it is set true only when the card is opened.
     Convention.Offline.IsConventionMode = false;
@@ -158,7 +158,7 @@ public class ConventionCardButton : MonoBehaviour {
 
   private void OnClickConventionCardButton() {
     ArenaFreeConvention model = Wizard.Data.ArenaActiveList.FreeConvention;
-    SystemText text = Wizard.Data.SystemText;
+    Wizard.SystemText text = Wizard.Data.SystemText;
 
     _conventionButtonBase.SetActive(true);
     // The opened card must not react to clicks again.

@@ -503,6 +503,7 @@ public class DataMgr : DataMgrBase
 				prm.SetClassCharaLv(GetInt(json, "level"));
 				prm.SetClassCharaExp(GetInt(json, "exp"));
 				prm.SetLeaderSkinId(GetInt(json, "leader_skin_id"));
+				prm.SetCurrentCharaId(0);
 			}
 		}
 		if (userRankMatchList != null && userRankMatchList.IsArray)
@@ -551,16 +552,18 @@ public class DataMgr : DataMgrBase
 
 	/// <summary>
 	/// The class's default character; with isUserSetting the leader the user set for the class
-	/// when it is acquired and usable.
+	/// (chosen here, else the server's leader skin) when it is acquired and usable.
 	/// </summary>
 	public ClassCharacterMasterData GetCharaPrmByClassId(int classId, bool isUserSetting = false)
 	{
 		if (isUserSetting)
 		{
 			ClassCharaPrm prm;
-			if (_classPrm.TryGetValue(classId, out prm) && prm.GetLeaderSkinId() != 0)
+			if (_classPrm.TryGetValue(classId, out prm) && (prm.GetCurrentCharaId() != 0 || prm.GetLeaderSkinId() != 0))
 			{
-				ClassCharacterMasterData selected = GetCharaPrmBySkinId(prm.GetLeaderSkinId());
+				ClassCharacterMasterData selected = prm.GetCurrentCharaId() != 0
+					? GetCharaPrmByCharaId(prm.GetCurrentCharaId())
+					: GetCharaPrmBySkinId(prm.GetLeaderSkinId());
 				if (selected != null && selected.class_id == classId && selected.is_usable && selected.IsAcquired)
 				{
 					return selected;

@@ -11,7 +11,7 @@ public class FieldCardCreator : CardCreatorBase
 	}
 
 	/// <summary>The amulet's art, with its clan icon, on every mesh under parentObj.</summary>
-	public static void SetupFieldCardMaterialToCardMesh(Transform parentObj, CardMaster.CardParameter cardParameter, Material cardMaterial)
+	public static void SetupFieldCardMaterialToCardMesh(Transform parentObj, Wizard.CardMaster.CardParameter cardParameter, Material cardMaterial)
 	{
 		SetupMaterials(parentObj, new[] { cardMaterial, getSharedClassIconMaterial(cardParameter.Clan) });
 	}

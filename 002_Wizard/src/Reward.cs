@@ -11,6 +11,10 @@ public class Reward
 	public int reward_count;
 	public int item_type;
 
+	public Reward()
+	{
+	}
+
 	public Reward(JsonData json)
 	{
 		reward_type = json["reward_type"].ToInt();

@@ -11,7 +11,7 @@ public class UnitCardCreator : CardCreatorBase
 	}
 
 	/// <summary>The follower's art, with its clan icon, on every mesh under parentObj.</summary>
-	public static void SetupUnitCardMaterialToCardMesh(Transform parentObj, CardMaster.CardParameter cardParameter, Material cardMaterial)
+	public static void SetupUnitCardMaterialToCardMesh(Transform parentObj, Wizard.CardMaster.CardParameter cardParameter, Material cardMaterial)
 	{
 		SetupMaterials(parentObj, new[] { cardMaterial, getSharedClassIconMaterial(cardParameter.Clan) });
 	}

@@ -29,7 +29,8 @@ namespace Wizard
 			public int FoilCardId { get; private set; }
 			public bool IsFoil { get; private set; }
 			public bool IsPrizeCard { get; private set; }
-			public int CardSetId { get; private set; }
+			/// <summary>The card set (the card set text master's id).</summary>
+			public string CardSetId { get; private set; }
 			public string CardName { get; private set; }
 			public CardBasePrm.CharaType CharType { get; private set; }
 			public CardBasePrm.ClanType Clan { get; private set; }
@@ -98,7 +99,7 @@ namespace Wizard
 				FoilCardId = card.foil_card_id;
 				IsFoil = card.is_foil;
 				IsPrizeCard = card.is_prize_card;
-				CardSetId = card.card_set_id;
+				CardSetId = card.card_set_id.ToString();
 				CharType = (CardBasePrm.CharaType)card.char_type;
 				Clan = (CardBasePrm.ClanType)card.clan;
 				Tribe = (CardBasePrm.TribeType)card.tribe;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// One playable leader (class character and skin) of the class character master
 /// (chara/class_chara_master). Columns: chara_id, class_id, skin_id, clan, class_color,
-/// name text key, is_usable, is_default, battle_skill_reverse.
+/// name text key, is_usable, is_default, battle_skill_reverse, path, encamp_color.
 /// </summary>
 public class ClassCharacterMasterData
 {
@@ -20,6 +20,10 @@ public class ClassCharacterMasterData
 	public readonly bool is_default;
 	/// <summary>0 when the figure is drawn mirrored on the enemy's side.</summary>
 	public readonly int battle_skill_reverse;
+	/// <summary>The leader's battle figure (ClassCharaMesh asset).</summary>
+	public readonly string path;
+	/// <summary>The colour of the leader's side of the field (ClassCharaEncampment asset number).</summary>
+	public readonly int encamp_color;
 
 	public bool IsAcquired { get; private set; }
 	public bool IsNew { get; private set; }
@@ -35,7 +39,9 @@ public class ClassCharacterMasterData
 		chara_name = GetName(rec[index++]);
 		is_usable = int.Parse(rec[index++]) != 0;
 		is_default = int.Parse(rec[index++]) != 0;
-		battle_skill_reverse = index < rec.Length ? int.Parse(rec[index++]) : 0;
+		battle_skill_reverse = int.Parse(rec[index++]);
+		path = rec[index++];
+		encamp_color = int.Parse(rec[index++]);
 
 		IsAcquired = is_default;
 		IsNew = false;

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Cute;
+using UnityEngine;
 
 namespace Wizard
 {
@@ -219,6 +221,221 @@ namespace Wizard
 				Detail.user_pack_ticket = new Dictionary<string, int>();
 			}
 			Detail.user_pack_ticket[itemId] = num;
+		}
+			/// <summary>Sizes of the user's emblem image.</summary>
+		public enum EmblemTexSize
+		{
+			S,
+			M,
+		}
+
+		/// <summary>Sizes of the user's degree image.</summary>
+		public enum DegreeTexSize
+		{
+			S,
+		}
+
+		/// <summary>Sizes of the user's flag.</summary>
+		public enum CountryTexSize
+		{
+			S,
+			M,
+		}
+
+		/// <summary>Sizes of the user's rank icon.</summary>
+		public enum RankTexSize
+		{
+			S,
+			L,
+		}
+
+		/// <summary>
+		/// The images of one of the user's marks (emblem, degree, flag, rank) in each size, loaded
+		/// for the mark the user has now.
+		/// </summary>
+		public class UserTexture
+		{
+			private readonly ResourcesManager.AssetLoadPathType[] _pathTypes;
+			private readonly System.Func<string> _currentKey;
+			private readonly Texture[] _textures;
+			private string _key;
+
+			public UserTexture(System.Func<string> currentKey, params ResourcesManager.AssetLoadPathType[] pathTypes)
+			{
+				_currentKey = currentKey;
+				_pathTypes = pathTypes;
+				_textures = new Texture[pathTypes.Length];
+			}
+
+			/// <summary>
+			/// Loads the images of the user's current mark; an empty mark (no flag) loads none.
+			/// </summary>
+			public void Load()
+			{
+				_key = _currentKey();
+				for (int i = 0; i < _pathTypes.Length; i++)
+				{
+					_textures[i] = string.IsNullOrEmpty(_key) || Toolbox.ResourcesManager == null
+						? null
+						: Toolbox.ResourcesManager.LoadObject<Texture>(Toolbox.ResourcesManager.GetAssetTypePath(_key, _pathTypes[i], true), true);
+				}
+			}
+
+			/// <summary>
+			/// The mark changed from oldKey to newKey: the new mark's images are loaded.
+			/// </summary>
+			public void ChangeTexture(string oldKey, string newKey)
+			{
+				if (_key == newKey)
+				{
+					return;
+				}
+				_key = newKey;
+				for (int i = 0; i < _pathTypes.Length; i++)
+				{
+					_textures[i] = Toolbox.ResourcesManager == null
+						? null
+						: Toolbox.ResourcesManager.LoadObject<Texture>(Toolbox.ResourcesManager.GetAssetTypePath(newKey, _pathTypes[i], true), true);
+				}
+			}
+
+			/// <summary>
+			/// Shows the image of a size in a texture widget, loading it first when the user's mark
+			/// changed since the last load.
+			/// </summary>
+			public void Attach(UITexture target, int size)
+			{
+				if (target == null)
+				{
+					return;
+				}
+				if (_key != _currentKey())
+				{
+					Load();
+				}
+				target.mainTexture = _textures[size];
+			}
+		}
+
+		public static readonly UserTexture UserEmblemTexture = new UserTexture(() => UserEmblemID.ToString(), ResourcesManager.AssetLoadPathType.Emblem_S, ResourcesManager.AssetLoadPathType.Emblem_M);
+		public static readonly UserTexture UserDegreeTexture = new UserTexture(() => UserDegreeID.ToString(), ResourcesManager.AssetLoadPathType.Degree_S);
+		public static readonly UserTexture UserCountryTexture = new UserTexture(() => UserCountryCode, ResourcesManager.AssetLoadPathType.Country_S, ResourcesManager.AssetLoadPathType.Country_M);
+		public static readonly UserTexture UserRankTexture = new UserTexture(() => UserRank.ToString("00"), ResourcesManager.AssetLoadPathType.RankIcon_S, ResourcesManager.AssetLoadPathType.RankIcon_L);
+
+		public static void LoadUserEmblemTexture()
+		{
+			UserEmblemTexture.Load();
+		}
+
+		public static void LoadUserDegreeTexture()
+		{
+			UserDegreeTexture.Load();
+		}
+
+		public static void LoadUserCountryTexture()
+		{
+			UserCountryTexture.Load();
+		}
+
+		public static void LoadUserRankTexture()
+		{
+			UserRankTexture.Load();
+		}
+
+		public static void AttachUserEmblemTexture(UITexture target, EmblemTexSize size)
+		{
+			UserEmblemTexture.Attach(target, (int)size);
+		}
+
+		public static void AttachUserDegreeTexture(UITexture target, DegreeTexSize size)
+		{
+			UserDegreeTexture.Attach(target, (int)size);
+		}
+
+		public static void AttachUserCountryTexture(UITexture target, CountryTexSize size)
+		{
+			UserCountryTexture.Attach(target, (int)size);
+		}
+
+		public static void AttachUserRankTexture(UITexture target, RankTexSize size)
+		{
+			UserRankTexture.Attach(target, (int)size);
+		}
+
+		/// <summary>
+		/// How many of an item the user has (currencies, tickets, orbs, copies of a card).
+		/// </summary>
+		public static int GetHaveItems(Item.Id type, int id, Item.TicketType ticketType)
+		{
+			switch (type)
+			{
+				case Item.Id.CrystalFree:
+					return UserCrystalCount;
+				case Item.Id.Rupy:
+					return UserRupyCount;
+				case Item.Id.RedEther:
+					return UserRedEtherCount;
+				case Item.Id.Card:
+					return GameMgr.GetIns() != null ? GameMgr.GetIns().GetDataMgrIns().GetPossessionCardNum(id) : 0;
+				case Item.Id.Ticket:
+					switch (ticketType)
+					{
+						case Item.TicketType.CardPackTicket:
+							return GetPackTicketNum(id.ToString());
+						case Item.TicketType.Orb:
+							return UserOrbNum;
+						case Item.TicketType.TwoPickTicket:
+							return (Data.ArenaActiveList != null && Data.ArenaActiveList.dataArray != null && Data.ArenaActiveList.dataArray.Length > 0)
+								? Data.ArenaActiveList.dataArray[0].ticketNum : 0;
+					}
+					break;
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Sets how many of an item the user has now, as a purchase reply gives it.
+		/// </summary>
+		public static void UpdateHaveItems(Item.Id type, int id, int currentNum, Item.TicketType ticketType)
+		{
+			switch (type)
+			{
+				case Item.Id.CrystalFree:
+					if (Crystal != null)
+					{
+						Crystal.total_crystal = currentNum;
+					}
+					break;
+				case Item.Id.Rupy:
+					if (Crystal != null)
+					{
+						Crystal.rupy = currentNum;
+					}
+					break;
+				case Item.Id.RedEther:
+					UserRedEtherCount = currentNum;
+					break;
+				case Item.Id.Ticket:
+					switch (ticketType)
+					{
+						case Item.TicketType.CardPackTicket:
+							UpdatePackTicketNum(id.ToString(), currentNum);
+							break;
+						case Item.TicketType.Orb:
+							UserOrbNum = currentNum;
+							break;
+						case Item.TicketType.TwoPickTicket:
+							if (Data.ArenaActiveList != null && Data.ArenaActiveList.dataArray != null)
+							{
+								foreach (ArenaActiveListDetail detail in Data.ArenaActiveList.dataArray)
+								{
+									detail.ticketNum = currentNum;
+								}
+							}
+							break;
+					}
+					break;
+			}
 		}
 	}
 }

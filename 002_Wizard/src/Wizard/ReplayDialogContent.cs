@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Data;
+using static Wizard.Data;
 using Wizard.Replay;
 
 namespace Wizard

@@ -26,7 +26,7 @@ namespace Wizard.RoomMatch
 		public List<DialogBase> DialogList { get; private set; }
 
 		/// <summary>The friend invited (null while nobody is).</summary>
-		public PlayerData InviteFriend { get; set; }
+		public Wizard.UIFriend.Friend.PlayerData InviteFriend { get; set; }
 
 		/// <summary>Lists the friends to invite.</summary>
 		public void OnInviteFriendButton()
@@ -41,7 +41,7 @@ namespace Wizard.RoomMatch
 		{
 			var players = Data.FriendInfo.data.friendList.Select(friend =>
 			{
-				var player = new PlayerData();
+				var player = new Wizard.UIFriend.Friend.PlayerData();
 				player.ViewerId = friend.viewer_id;
 				player.Name = friend.name;
 				player.EmblemId = friend.emblem_id;
@@ -92,7 +92,7 @@ namespace Wizard.RoomMatch
 		}
 
 		/// <summary>Shows the invited friend greyed as the coming opponent (or clears it).</summary>
-		public void SetGrayEnemyInfo(PlayerData friend, bool isGray)
+		public void SetGrayEnemyInfo(Wizard.UIFriend.Friend.PlayerData friend, bool isGray)
 		{
 			if (!isGray || friend == null || friend.ViewerId == 0)
 			{

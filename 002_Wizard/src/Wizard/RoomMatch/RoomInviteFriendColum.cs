@@ -23,7 +23,7 @@ namespace Wizard.RoomMatch
 		}
 
 		/// <summary>Shows the friend; loadedList names the friends' assets already loaded.</summary>
-		public void SetPlayerData(PlayerData player, List<string> loadedList)
+		public void SetPlayerData(Wizard.UIFriend.Friend.PlayerData player, List<string> loadedList)
 		{
 			_nameLabel.text = player.Name;
 			_rankLabel.text = player.Rank.ToString();

@@ -1,4 +1,4 @@
-using Data;
+using static Wizard.Data;
 using UnityEngine;
 using Wizard.Battle.Operation;
 using Wizard.Battle.View;

@@ -3,4 +3,6 @@
 /// </summary>
 public class HeaderData
 {
+	/// <summary>The server's time (Unix seconds) of the reply that filled the holder.</summary>
+	public int servertime;
 }

@@ -612,7 +612,7 @@ public class MyPageUINew : UIBase {
 		switch(room.Result)
 		{
 			// ルーム作成
-			case RoomConnectController.eResult.Create:
+			case RoomConnectController.eRESULT.SUCCESS:
 				// The footer invite icon is cleared before the change to the Room scene.
 				UIManager.GetInstance()._Footer.InviteIconDisp(false);	// フッターのお誘いICONを消しておく
 				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Room, null);
@@ -1237,7 +1237,7 @@ public class MyPageUINew : UIBase {
 		dialog.onPushButton1 = delegate() {
 			// The room id is read from m_RoomInput when OK is pressed. It is assigned below, after
 			// this delegate is attached.
-			RoomConnectController.eMODE mode = (isWatch) ? RoomConnectController.eMODE.WATCH : RoomConnectController.eMODE.GUEST;
+			RoomConnectController.eMODE mode = (isWatch) ? RoomConnectController.eMODE.WATCHER : RoomConnectController.eMODE.VISITOR;
 			StartCoroutine(JoinRoom(mode, RoomConnectController.eRule.None, m_RoomInput.InputID, false, false, isConvention));
 		};
 		

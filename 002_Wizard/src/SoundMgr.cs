@@ -98,9 +98,9 @@ public class SoundMgr
 		m_Se.Stop(cueName, fadeOutTime);
 	}
 
-	public void StopSeAll(float fadeOutTime)
+	public void StopSeAll(float fadeoutTime)
 	{
-		m_Se.StopAll(fadeOutTime);
+		m_Se.StopAll(fadeoutTime);
 	}
 
 	public void SetAisac(Se.TYPE type, string controlName, float value)
@@ -108,10 +108,10 @@ public class SoundMgr
 		m_Se.SetAisac(type, controlName, value);
 	}
 
-	/// <summary>Loads a sound effect cue sheet, then calls onLoaded.</summary>
-	public List<string> LoadSe(string cueSheet, Action onLoaded)
+	/// <summary>Loads a sound effect cue sheet, then calls onLoaded; returns the path to unload.</summary>
+	public string LoadSe(string cueSheet, Action onLoaded)
 	{
-		return LoadCueSheet(SE_CUESHEET_FOLDER + cueSheet + ".acb", cueSheet, onLoaded);
+		return LoadCueSheet(SE_CUESHEET_FOLDER + cueSheet + ".acb", cueSheet, onLoaded)[0];
 	}
 
 	public void UnloadSe(string cueSheet)
@@ -150,9 +150,11 @@ public class SoundMgr
 		m_Voice.PlayScenario(cueName, fadeOutTime);
 	}
 
-	public void StopVoiceAll(float fadeOutTime)
+	/// <summary>Fades every voice out; returns the time the fade takes.</summary>
+	public float StopVoiceAll(float fadeoutTime)
 	{
-		m_Voice.StopAll(fadeOutTime);
+		m_Voice.StopAll(fadeoutTime);
+		return fadeoutTime;
 	}
 
 	public bool IsVoicePlaying()
@@ -160,10 +162,10 @@ public class SoundMgr
 		return m_Voice.IsPlaying();
 	}
 
-	/// <summary>Loads a voice cue sheet, then calls onLoaded.</summary>
-	public List<string> LoadVoice(string cueSheet, Action onLoaded)
+	/// <summary>Loads a voice cue sheet, then calls onLoaded; returns the path to unload.</summary>
+	public string LoadVoice(string cueSheet, Action onLoaded)
 	{
-		return LoadCueSheet(VOICE_CUESHEET_FOLDER + cueSheet + ".acb", cueSheet, onLoaded);
+		return LoadCueSheet(VOICE_CUESHEET_FOLDER + cueSheet + ".acb", cueSheet, onLoaded)[0];
 	}
 
 	public void UnloadVoice(string cueSheet)
@@ -210,11 +212,11 @@ public class SoundMgr
 		m_Bgm.Play(cueName, fadeInTime, startTime);
 	}
 
-	/// <summary>Fades the music out, then calls onStopped.</summary>
-	public void StopBGM(Action onStopped, float fadeOutTime)
+	/// <summary>Fades the music out (at once by default), then calls finishedStepCallback.</summary>
+	public void StopBGM(Action finishedStepCallback = null, float fadeoutTime = 0f)
 	{
-		m_Bgm.Stop(fadeOutTime);
-		Toolbox.AudioManager.StartCoroutine(CallAfter(fadeOutTime, onStopped));
+		m_Bgm.Stop(fadeoutTime);
+		Toolbox.AudioManager.StartCoroutine(CallAfter(fadeoutTime, finishedStepCallback));
 	}
 
 	public void StopAllBGM(float fadeOutTime)

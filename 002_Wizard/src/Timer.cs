@@ -39,9 +39,9 @@ public class Timer
 	}
 
 	/// <summary>Waits the given seconds, then calls action. Run it as a coroutine.</summary>
-	public static IEnumerator DelayMethod(float delaySeconds, System.Action action)
+	public static IEnumerator DelayMethod(float delayTime, System.Action action)
 	{
-		yield return new WaitForSeconds(delaySeconds);
+		yield return new WaitForSeconds(delayTime);
 		if (action != null)
 		{
 			action();

@@ -25,6 +25,18 @@ public class UIBase : MonoBehaviour
 	/// </summary>
 	public bool IsShowFooterMenu { get; set; }
 
+	/// <summary>The framework's scene manager, for scene changes from a view.</summary>
+	protected Cute.SceneManager SceneManager
+	{
+		get { return Cute.Toolbox.SceneManager; }
+	}
+
+	/// <summary>The parameters of the next scene change (whether loaded assets are kept).</summary>
+	protected Cute.SceneChangeParameter SceneChangeParameter
+	{
+		get { return Cute.Toolbox.SceneManager.SceneChangeParameter; }
+	}
+
 	protected virtual void Start()
 	{
 		if (_isStarted)

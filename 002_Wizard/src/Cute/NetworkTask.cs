@@ -63,6 +63,14 @@ namespace Cute
 		}
 
 		/// <summary>
+		/// Whether the last parsed reply carried the success result code.
+		/// </summary>
+		public bool isServerResultCodeOK()
+		{
+			return resultCode == (int)ResultCode.Success;
+		}
+
+		/// <summary>
 		/// Reads the result code from data_headers.
 		/// </summary>
 		protected virtual int Parse()

@@ -265,6 +265,12 @@ namespace Cute
 			return StartCoroutine(LoadAssetGroup(paths, onFinish, isCountProgress));
 		}
 
+		/// <summary>Loads one bundle on this manager, then calls onFinish.</summary>
+		public Coroutine StartCoroutine_LoadAssetGroupAsync(string path, Action onFinish, bool isCountProgress = true)
+		{
+			return StartCoroutine_LoadAssetGroupAsync(new List<string> { path }, onFinish, isCountProgress);
+		}
+
 		private IEnumerator LoadAssetGroup(List<string> paths, Action onFinish, bool isCountProgress)
 		{
 			int count = (paths == null) ? 0 : paths.Count;

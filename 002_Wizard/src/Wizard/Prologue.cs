@@ -1,4 +1,5 @@
 using UnityEngine;
+using Cute;
 
 using System.Collections;
 using System.Collections.Generic;

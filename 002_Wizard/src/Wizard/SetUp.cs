@@ -61,7 +61,7 @@ namespace Wizard
 
 			yield return StartCoroutine( FontChanger.FontTryChangePersistant(null) );
 		
-			SceneChangeParameter.KeepAssets = true;
+			Toolbox.SceneManager.SceneChangeParameter.KeepAssets = true;
 		}
 
 		public void InitFrameWorkSettings()

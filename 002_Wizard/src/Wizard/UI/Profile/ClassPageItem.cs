@@ -10,6 +10,9 @@ using Wizard.UI.Dialog.ImageSelection;
 
 namespace Wizard.UI.Profile
 {
+    // Inside the namespace, so SystemText and Master name Data's members, not Wizard's types.
+    using static Wizard.Data;
+
     /// <summary>
     /// One hero class page. It shows the class artwork, class info and level, and an owned-skin
     /// picker. Two character textures are kept so the old image can fade out while the new one

@@ -7,6 +7,9 @@ using Cute;
 
 namespace Wizard.UI.Profile
 {
+    // Inside the namespace, so SystemText and Master name Data's members, not Wizard's types.
+    using static Wizard.Data;
+
     public class ClassWinNumList : UnityEngine.MonoBehaviour
     {
         [SerializeField]

@@ -1952,9 +1952,10 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		}
 	}
 
-	public void OpenWebView(WebViewType webviewtype, ActionWebviewOpen cbWebviewOpen = null, Action cbWebviewClose = null)
+	public bool OpenWebView(WebViewType webviewtype, ActionWebviewOpen cbWebviewOpen = null, Action cbWebviewClose = null)
 	{
 		_OpenWebView(webviewtype, cbWebviewOpen, cbWebviewClose);
+		return true;
 	}
 
 	public void OpenGachaRateWebView(int ratePackId)
@@ -1964,13 +1965,19 @@ public class UIManager : MonoBehaviour, Cute.IManager
 
 	private void _OpenWebView(WebViewType webviewtype, ActionWebviewOpen cbWebviewOpen = null, Action cbWebviewClose = null, int ratePackId = 0)
 	{
-		// Every web view type is shown as a browser link dialog. The open and close callbacks are
-		// not used on this path.
+		// Every web view type is shown as a browser link dialog; the open callback gets that
+		// dialog (the agreements set their own buttons on it) and the close callback runs as it
+		// closes.
 		VideoHostingUtil.CheckVideoHostingAndExecAction(delegate
 		{
 			// ratePackId becomes the format argument of the URL text. It is 0 for all types except
 			// the gacha rate view.
-			OpenBrowserInsteadOfWebView(webviewtype, ratePackId.ToString());
+			DialogBase dialog = OpenBrowserInsteadOfWebView(webviewtype, ratePackId.ToString());
+			cbWebviewOpen?.Invoke(dialog);
+			if (cbWebviewClose != null)
+			{
+				dialog.OnClose = cbWebviewClose;
+			}
 		});
 	}
 
@@ -2078,12 +2085,12 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		return text;
 	}
 
-	private void OpenBrowserInsteadOfWebView(WebViewType webviewtype, string param)
+	private DialogBase OpenBrowserInsteadOfWebView(WebViewType webviewtype, string param)
 	{
 		string webViewDialogTitleId = GetWebViewDialogTitleId(webviewtype);
 		string text = GetBrowserUrl(webviewtype);
 		SystemText systemText = Wizard.Data.SystemText;
-		ShowDialogUrl(systemText.Get(webViewDialogTitleId), systemText.Get(text, param));
+		return ShowDialogUrl(systemText.Get(webViewDialogTitleId), systemText.Get(text, param));
 	}
 
 	public void DestroyWebView()
@@ -3566,7 +3573,7 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		return false;
 	}
 
-	public static void ShowDialogUrl(string title, string url)
+	public static DialogBase ShowDialogUrl(string title, string url)
 	{
 		SystemText systemText = Wizard.Data.SystemText;
 		DialogBase dialogBase = GetInstance().CreateDialogClose();
@@ -3579,6 +3586,7 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		{
 			GetInstance().OpenUrl(url);
 		};
+		return dialogBase;
 	}
 
 	private void HandleEscapeDialog()

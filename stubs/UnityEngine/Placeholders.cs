@@ -7,7 +7,8 @@
 // path, which of the game's components a prefab carries and how many blank items its serialized
 // lists hold, and which of its buttons call which of the component's methods when clicked (the
 // prefab's wired click events): "path<TAB>Component,Component<TAB>field=count ...<TAB>field:Method
-// ..." ('#' starts a comment; '-' for an empty column).
+// ..." ('#' starts a comment; '-' for an empty column; "field.inner=count" sizes the lists of
+// what a field holds).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -169,34 +170,63 @@ namespace UnityEngine
 		/// <summary>Puts the listed number of blank items into a component's serialized lists and arrays.</summary>
 		static void FillLists(Component c, Dictionary<string, int> lists)
 		{
-			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+			FillLists(c, c.GetType(), c.gameObject, lists);
+		}
+
+		/// <summary>
+		/// Puts the listed number of blank items into the target's serialized lists and arrays
+		/// ("field=count"); "field.inner=count" does the same for the lists of what the field holds
+		/// (each item of a list, or the one object).
+		/// </summary>
+		static void FillLists(object target, Type type, GameObject owner, Dictionary<string, int> lists)
+		{
+			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(InstanceFields))
 				{
-					if (!lists.TryGetValue(f.Name, out int count) || !Cloner.IsSerialized(f))
+					if (!Cloner.IsSerialized(f))
 					{
 						continue;
 					}
 					Type element = f.FieldType.IsArray ? f.FieldType.GetElementType()
-						: f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
-					if (element == null)
+						: f.FieldType.IsGenericType && typeof(IList).IsAssignableFrom(f.FieldType) ? f.FieldType.GetGenericArguments()[0] : null;
+					if (element != null && lists.TryGetValue(f.Name, out int count))
+					{
+						IList items = f.FieldType.IsArray ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(f.FieldType);
+						for (int i = 0; i < count; i++)
+						{
+							object item = Blank(element, f.Name + i, owner, 0) ?? (element.IsValueType ? Activator.CreateInstance(element) : null);
+							if (f.FieldType.IsArray)
+							{
+								items[i] = item;
+							}
+							else
+							{
+								items.Add(item);
+							}
+						}
+						f.SetValue(target, items);
+					}
+					string prefix = f.Name + ".";
+					Dictionary<string, int> inner = lists.Where(kv => kv.Key.StartsWith(prefix, StringComparison.Ordinal))
+						.ToDictionary(kv => kv.Key.Substring(prefix.Length), kv => kv.Value);
+					if (inner.Count == 0)
 					{
 						continue;
 					}
-					IList items = f.FieldType.IsArray ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(f.FieldType);
-					for (int i = 0; i < count; i++)
+					object value = f.GetValue(target);
+					IEnumerable held = element != null ? value as IEnumerable : new[] { value };
+					foreach (object item in held ?? new object[0])
 					{
-						object item = Blank(element, f.Name + i, c.gameObject, 0) ?? (element.IsValueType ? Activator.CreateInstance(element) : null);
-						if (f.FieldType.IsArray)
+						if (item is Component ic)
 						{
-							items[i] = item;
+							FillLists(ic, ic.GetType(), ic.gameObject, inner);
 						}
-						else
+						else if (item != null && !(item is Object) && !item.GetType().IsValueType)
 						{
-							items.Add(item);
+							FillLists(item, item.GetType(), owner, inner);
 						}
 					}
-					f.SetValue(c, items);
 				}
 			}
 		}

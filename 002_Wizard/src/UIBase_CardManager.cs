@@ -434,7 +434,7 @@ public class UIBase_CardManager : MonoBehaviour
 		{
 			return false;
 		}
-		if (filter.CardSets.Count > 0 && !filter.CardSets.Contains(p.CardSetId))
+		if (filter.CardSets.Count > 0 && !filter.CardSets.Contains(int.Parse(p.CardSetId)))
 		{
 			return false;
 		}

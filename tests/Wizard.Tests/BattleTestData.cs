@@ -37,7 +37,7 @@ namespace Wizard.Tests
 			{
 				EnsureMaster();
 				return CardMaster.GetInstance().GetAllCardParameters()
-					.Where(c => c.CharType != CardBasePrm.CharaType.CLASS && c.CardId == c.BaseCardId && c.CardSetId != 90000);
+					.Where(c => c.CharType != CardBasePrm.CharaType.CLASS && c.CardId == c.BaseCardId && c.CardSetId != "90000");
 			}
 		}
 

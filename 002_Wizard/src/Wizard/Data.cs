@@ -76,6 +76,15 @@ namespace Wizard
 		public static Wizard.Scripts.Network.Data.TaskData.Ranking.MyMasterPointHistories MyMasterPointHistories;
 
 		/// <summary>
+		/// The hub starts initialized, so texts and holders are there before the boot's own
+		/// Initialize call.
+		/// </summary>
+		static Data()
+		{
+			Initialize();
+		}
+
+		/// <summary>
 		/// Makes the masters and every task's holder new and empty (at boot and after a language
 		/// change). The replies that tasks build whole (two pick, rankings, recovery, replays) stay
 		/// null until their task runs.

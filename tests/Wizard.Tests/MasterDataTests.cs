@@ -1,0 +1,49 @@
+// The master classes (Data, Master, CardMaster) are held out of the client's build until the hub
+// classes they use build (Wizard.csproj: new client files that don't compile yet). Remove this #if
+// once they build.
+#if MASTER_DATA_TESTS
+using UnityEngine;
+using Wizard;
+using Xunit;
+
+namespace Wizard.Tests
+{
+	/// <summary>
+	/// The shipped card master, read by the client's own master loader.
+	/// </summary>
+	public class MasterDataTests
+	{
+		[Fact]
+		public void CardMasterAnswersForAShippedCard()
+		{
+			if (Cute.Toolbox.ResourcesManager == null)
+			{
+				Cute.Toolbox.ResourcesManager = new GameObject("ResourcesManager").AddComponent<Cute.ResourcesManager>();
+			}
+			Master master = new Master();
+			master.StartLoadCardNameText(Cute.Toolbox.ResourcesManager.GetAssetTypePath("text/cardnametextmaster", Cute.ResourcesManager.AssetLoadPathType.Master, true));
+			master.StartLoadSkillDescText(Cute.Toolbox.ResourcesManager.GetAssetTypePath("text/skilldesctextmaster", Cute.ResourcesManager.AssetLoadPathType.Master, true));
+			master.StartLoadCard(Cute.Toolbox.ResourcesManager.GetAssetTypePath("card/card_master", Cute.ResourcesManager.AssetLoadPathType.Master, true));
+			Data.Master = master;
+
+			CardMaster.CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(100111020);
+
+			Assert.NotNull(card);
+			Assert.Equal("Briar Archer", card.CardName);
+			Assert.Equal(CardBasePrm.CharaType.NORMAL, card.CharType);
+			Assert.Equal(CardBasePrm.ClanType.MIN, card.Clan);
+			Assert.Equal(2, card.Cost);
+			Assert.Equal(2, card.Atk);
+			Assert.Equal(2, card.Life);
+			Assert.Equal(4, card.EvoAtk);
+			Assert.Equal(4, card.EvoLife);
+			Assert.Equal("damage", card.Skill);
+			Assert.Equal("when_play", card.SkillTiming);
+			Assert.Contains("Entrance", card.SkillDisc);
+			Assert.Equal(100111021, card.FoilCardId);
+			Assert.Equal(20, CardMaster.GetInstance().GetCardParameterFromId(0).Life);
+			Assert.Equal("100111020", new VoiceDictionaries(100111020).VoiceId);
+		}
+	}
+}
+#endif

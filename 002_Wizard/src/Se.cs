@@ -79,6 +79,8 @@ public class Se
         SYS_TAB_RETURN,
         SYS_FAVORITE_ON,
         SYS_FAVORITE_OFF,
+        SE_0015_CHECK_ON_DECISION,
+        SE_0016_CHECK_OFF_CANCEL,
 
         // ここから戦闘で使うSE
 

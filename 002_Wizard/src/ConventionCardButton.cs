@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Wizard;
 
 /// <summary>
 /// Tournament card on my page: it shows entry or start state, and when opened wires the create,

@@ -102,10 +102,8 @@ public class Mission : UIBase
 		}
 		foreach (UserMission mission in data.user_mission_list)
 		{
-			MissionInfoDetail.Progress progress = data.GetMissionProgress(mission);
-			string rewardTitle = (progress.reward == null) ? string.Empty : ReceiveReward.getTitle((Item.Id)progress.reward.reward_type, progress.reward.reward_id, progress.reward.reward_count, progress.reward.item_type);
-			GameObject gameObject = AddRow(_missionRoot, "Mission_" + mission.mission_id, string.Format("{0}  {1}/{2}  {3}", mission.achieved_message, progress.progress, progress.goal, rewardTitle));
-			if (data.can_retire && !progress.is_achieved)
+			GameObject gameObject = AddRow(_missionRoot, "Mission_" + mission.mission_id, string.Format("{0}  {1}/{2}  {3}", mission.achieved_message, mission.progress, mission.goal, ReceiveReward.getTitle((Item.Id)mission.reward.reward_type, mission.reward.reward_id, mission.reward.reward_count, mission.reward.item_type)));
+			if (data.can_retire && !mission.is_achieved)
 			{
 				int missionId = mission.mission_id;
 				AddButton(gameObject, "Retire_" + missionId, delegate
@@ -113,13 +111,12 @@ public class Mission : UIBase
 					Retire(missionId);
 				});
 			}
-			Debug.Log(string.Format("[Mission] {0} {1}/{2}{3}", mission.achieved_message, progress.progress, progress.goal, progress.is_achieved ? " achieved" : string.Empty));
+			Debug.Log(string.Format("[Mission] {0} {1}/{2}{3}", mission.achieved_message, mission.progress, mission.goal, mission.is_achieved ? " achieved" : string.Empty));
 		}
 		foreach (UserAchievement achievement in data.user_achievement_list)
 		{
-			MissionInfoDetail.Progress progress2 = data.GetAchievementProgress(achievement);
-			GameObject gameObject2 = AddRow(_achievementRoot, "Achievement_" + achievement.achievement_id, string.Format("{0}  {1}/{2}", achievement.achieved_message, progress2.progress, progress2.goal));
-			if (progress2.is_achieved && !progress2.is_received)
+			GameObject gameObject2 = AddRow(_achievementRoot, "Achievement_" + achievement.achievement_id, string.Format("{0}  {1}/{2}", achievement.achieved_message, achievement.progress, achievement.goal));
+			if (achievement.is_achieved && !achievement.is_received)
 			{
 				UserAchievement target = achievement;
 				AddButton(gameObject2, "Receive_" + achievement.achievement_id, delegate
@@ -127,7 +124,7 @@ public class Mission : UIBase
 					ReceiveAchievement(target);
 				});
 			}
-			Debug.Log(string.Format("[Achievement] {0} {1}/{2}{3}", achievement.achieved_message, progress2.progress, progress2.goal, progress2.is_received ? " received" : (progress2.is_achieved ? " achieved" : string.Empty)));
+			Debug.Log(string.Format("[Achievement] {0} {1}/{2}{3}", achievement.achieved_message, achievement.progress, achievement.goal, achievement.is_received ? " received" : (achievement.is_achieved ? " achieved" : string.Empty)));
 		}
 		_receiveSettingLabel.text = Wizard.Data.SystemText.Get((data.mission_receive_type == MissionInfoDetail.eMissionReceiveType.PresentBox) ? "Mission_0040" : "Mission_0043");
 	}
@@ -176,7 +173,7 @@ public class Mission : UIBase
 	{
 		GameMgr.GetIns().GetSoundMgrIns().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 		AchievementReceiveRewardTask achievementReceiveRewardTask = new AchievementReceiveRewardTask();
-		achievementReceiveRewardTask.SetParameter(achievement.achievement_id, Wizard.Data.MissionInfo.data.GetAchievementProgress(achievement).goal);
+		achievementReceiveRewardTask.SetParameter(achievement.achievement_id, achievement.goal);
 		StartCoroutine(Toolbox.NetworkManager.Connect(achievementReceiveRewardTask, delegate
 		{
 			UIManager.GetInstance().UpDateCrystalNum();

@@ -11,11 +11,6 @@ public class Reward
 	public int reward_count;
 	public int item_type;
 
-	/// <summary>An empty reward, for holders that fill it themselves (MailResult).</summary>
-	public Reward()
-	{
-	}
-
 	public Reward(JsonData json)
 	{
 		reward_type = json["reward_type"].ToInt();

@@ -89,7 +89,7 @@ public class UIBase_CardManager : MonoBehaviour
 		public List<CardBasePrm.CharaType> CharaTypes = new List<CardBasePrm.CharaType>();
 
 		/// <summary>Card sets shown; empty for all.</summary>
-		public List<int> CardSets = new List<int>();
+		public List<string> CardSets = new List<string>();
 
 		public FavoriteBit Favorite = FavoriteBit.ALL;
 
@@ -105,7 +105,7 @@ public class UIBase_CardManager : MonoBehaviour
 			filterParameter.Costs = new List<int>(Costs);
 			filterParameter.Rarities = new List<int>(Rarities);
 			filterParameter.CharaTypes = new List<CardBasePrm.CharaType>(CharaTypes);
-			filterParameter.CardSets = new List<int>(CardSets);
+			filterParameter.CardSets = new List<string>(CardSets);
 			return filterParameter;
 		}
 

@@ -9,7 +9,7 @@ namespace GameServerHandlers
 {
 	public static class PackApi
 	{
-		private const int PACK_CARD_SET_ID = 10000;
+		private const int PACK_CARD_SET_ID = 10001;
 		private const int PACK_CARD_NUM = 8;
 		private const int PACK_COST_CRYSTAL = 100;
 		private const int PACK_COST_RUPY = 100;

@@ -108,7 +108,7 @@ public class SoundMgr
 		m_Se.SetAisac(type, controlName, value);
 	}
 
-	/// <summary>Loads a sound effect cue sheet, then calls onLoaded; returns the path to unload.</summary>
+	/// <summary>Loads a sound effect cue sheet, then calls onLoaded; returns its bundle.</summary>
 	public string LoadSe(string cueSheet, Action onLoaded)
 	{
 		return LoadCueSheet(SE_CUESHEET_FOLDER + cueSheet + ".acb", cueSheet, onLoaded)[0];
@@ -150,7 +150,7 @@ public class SoundMgr
 		m_Voice.PlayScenario(cueName, fadeOutTime);
 	}
 
-	/// <summary>Fades every voice out; returns the time the fade takes.</summary>
+	/// <summary>Fades every voice out; returns the fade time, after which the voices are silent.</summary>
 	public float StopVoiceAll(float fadeoutTime)
 	{
 		m_Voice.StopAll(fadeoutTime);
@@ -162,7 +162,7 @@ public class SoundMgr
 		return m_Voice.IsPlaying();
 	}
 
-	/// <summary>Loads a voice cue sheet, then calls onLoaded; returns the path to unload.</summary>
+	/// <summary>Loads a voice cue sheet, then calls onLoaded; returns its bundle.</summary>
 	public string LoadVoice(string cueSheet, Action onLoaded)
 	{
 		return LoadCueSheet(VOICE_CUESHEET_FOLDER + cueSheet + ".acb", cueSheet, onLoaded)[0];
@@ -212,7 +212,7 @@ public class SoundMgr
 		m_Bgm.Play(cueName, fadeInTime, startTime);
 	}
 
-	/// <summary>Fades the music out (at once by default), then calls finishedStepCallback.</summary>
+	/// <summary>Fades the music out, then calls finishedStepCallback.</summary>
 	public void StopBGM(Action finishedStepCallback = null, float fadeoutTime = 0f)
 	{
 		m_Bgm.Stop(fadeoutTime);

@@ -858,7 +858,6 @@ namespace Wizard
 
 		public float EvalBanishCard(BattleCardBase card, bool isAlly, bool isSelf, IList<int> handList)
 		{
-			var target = Enabled(card, AIPlayTagType.BanishLossLimit, handList);
 			float value = (card.Atk + card.Life) * GetBattleBonusRate(card, handList);
 			return IsAlly(card) ? -value : value;
 		}
@@ -1271,28 +1270,35 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// The value of the board's base stats the play adds (PlayptnBaseStatsRate tags of the
-		/// cards in play on the cards played).
+		/// The cards in play whose PlayptnBaseStatsRate tags hold for a played card raise its
+		/// attack and life by those rates of its base stats (the played cards are the
+		/// simulation's copies).
 		/// </summary>
-		public float Tag_PlayptnBaseStatsRate(IList<BattleCardBase> inPlay, IList<BattleCardBase> played, IList<int> playPtn)
+		public void Tag_PlayptnBaseStatsRate(IList<BattleCardBase> inPlay, IList<BattleCardBase> played, IList<int> playPtn)
 		{
-			float value = 0f;
+			if (played == null)
+			{
+				return;
+			}
 			foreach (var owner in inPlay)
 			{
-				var tag = Enabled(owner, AIPlayTagType.PlayptnBaseStatsRate, playPtn);
-				if (tag == null)
+				foreach (var card in played.Where(c => c.IsUnit))
 				{
-					continue;
+					var tag = Enabled(owner, AIPlayTagType.PlayptnBaseStatsRate, playPtn, card);
+					if (tag == null)
+					{
+						continue;
+					}
+					float atkRate = Arg(tag, owner, playPtn, card, 0);
+					float lifeRate = tag.ArgCount > 1 ? Arg(tag, owner, playPtn, card, 1) : atkRate;
+					int addAtk = (int)Math.Floor(card.BaseParameter.Atk * atkRate);
+					int addLife = (int)Math.Floor(card.BaseParameter.Life * lifeRate);
+					if (addAtk != 0 || addLife != 0)
+					{
+						card.AddBuff(addAtk, addLife);
+					}
 				}
-				float rate = Arg(tag, owner, playPtn, null, 0);
-				value += played.Where(c => c.IsUnit).Sum(c => (c.BaseParameter.Atk + c.BaseParameter.Life) * rate);
 			}
-			return value;
-		}
-
-		public float Tag_PlayptnBaseStatsRate(IList<BattleCardBase> inPlay, AIHandPlayEstimator[] estimations, IList<int> playPtn)
-		{
-			return 0f;
 		}
 
 		/// <summary>

@@ -498,8 +498,8 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// Applies a skill named by a script argument to this card and gives the change of its
-		/// side's advantage: positive when it helps the AI.
+		/// Applies a skill named by a script argument (DESTROY, or a TEMP or PERM +1/+1 buff) to
+		/// this card and gives the change of its side's advantage: positive when it helps the AI.
 		/// </summary>
 		public float ApplySkillFromTokenArg(AIScriptTokenArgType skill, AIParamQuery query)
 		{
@@ -517,9 +517,6 @@ namespace Wizard
 				attack += 1;
 				life += 1;
 				maxLife += 1;
-				break;
-			default:
-				AddDamage(1, true);
 				break;
 			}
 			float after = UpdateValue(query, null, null, false);

@@ -4,12 +4,13 @@ namespace Wizard
 {
 	/// <summary>
 	/// Token cards the AI's evaluations look at (tokens a card would summon), made once per side
-	/// and card id, outside play.
+	/// and card id on a virtual copy of the sides, so they have no view and touch no real side.
 	/// </summary>
 	public class AITokenManager
 	{
 		private readonly BattlePlayerBase _self;
 		private readonly BattlePlayerBase _opponent;
+		private BattlePlayerPair _virtualPair;
 		private readonly Dictionary<int, BattleCardBase> _allyTokens = new Dictionary<int, BattleCardBase>();
 		private readonly Dictionary<int, BattleCardBase> _opponentTokens = new Dictionary<int, BattleCardBase>();
 
@@ -30,12 +31,16 @@ namespace Wizard
 			{
 				return token;
 			}
-			var player = isAlly ? _self : _opponent;
+			if (_virtualPair == null)
+			{
+				_virtualPair = new BattlePlayerPair(_self, _opponent).VirtualClone(CloneActualFlags.None);
+			}
+			var player = isAlly ? _virtualPair.Self : _virtualPair.Opponent;
 			try
 			{
-				token = player.CreateCard(tokenId, -1 - pool.Count);
+				token = player.CreateNextIndexCard(tokenId);
 			}
-			catch (System.Exception e)
+			catch (System.ArgumentException e)
 			{
 				UnityEngine.Debug.LogWarning("AITokenManager: no token " + tokenId + ": " + e.Message);
 				token = null;
@@ -45,25 +50,13 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// Forgets tokens whose card ids no longer exist in the card master (made again on use).
+		/// The board changed: tokens are made anew, on a copy of the sides as they are now.
 		/// </summary>
 		public void UpdatePool()
 		{
-			foreach (var pool in new[] { _allyTokens, _opponentTokens })
-			{
-				var stale = new List<int>();
-				foreach (var pair in pool)
-				{
-					if (pair.Value == null)
-					{
-						stale.Add(pair.Key);
-					}
-				}
-				foreach (int id in stale)
-				{
-					pool.Remove(id);
-				}
-			}
+			_virtualPair = null;
+			_allyTokens.Clear();
+			_opponentTokens.Clear();
 		}
 	}
 }

@@ -299,6 +299,7 @@ public class UIBase_CardManager : MonoBehaviour
 		GameObject gameObject = new GameObject(cardId.ToString());
 		gameObject.layer = layer;
 		gameObject.AddComponent<CharIdx>().SetCardId(cardId);
+		gameObject.AddComponent<LODGroup>();
 		if (returnObj != null)
 		{
 			gameObject.transform.parent = returnObj.transform;
@@ -307,10 +308,10 @@ public class UIBase_CardManager : MonoBehaviour
 		gameObject.transform.localScale = Vector3.one;
 		GameObject gameObject2 = AddPart(gameObject, "CardBase", layer);
 		gameObject2.AddComponent<MeshRenderer>().material = _sleeveMaterial;
-		AddPart(gameObject2, "CardBase_Specular", layer);
-		AddPart(gameObject, "SpecularUnit", layer);
-		AddPart(gameObject, "SpecularSpell", layer);
-		AddPart(gameObject, "SpecularField", layer);
+		AddPart(gameObject2, "CardBase_Specular", layer).AddComponent<MeshRenderer>();
+		AddPart(gameObject, "SpecularUnit", layer).AddComponent<MeshRenderer>();
+		AddPart(gameObject, "SpecularSpell", layer).AddComponent<MeshRenderer>();
+		AddPart(gameObject, "SpecularField", layer).AddComponent<MeshRenderer>();
 		AddLabel(gameObject, "Cost(Clone)", "CostLabel", cardObjData.Cost, layer);
 		AddLabel(gameObject, "Atk(Clone)", "AtkLabel", cardObjData.Atks, layer);
 		AddLabel(gameObject, "Life(Clone)", "LifeLabel", cardObjData.lifes, layer);

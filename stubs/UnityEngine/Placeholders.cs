@@ -2,13 +2,15 @@
 // placeholder GameObject gets the component that the code asks of it (GetComponent on it adds the
 // component), and a component added to one gets blank objects in its serialized fields, named
 // after the field (GameObjects and components as children of the owner, a few levels deep; a
-// field named "...prefab..." gets an object outside the scene, as a prefab is), so a screen opens
+// field named "...prefab..." or "...original..." gets an object outside the scene, as a prefab
+// is), so a screen opens
 // with nothing drawn. The shipped prefab list (prefabs.txt under the data root) says, per prefab
 // path, which of the game's components a prefab carries and how many blank items its serialized
 // lists hold, and which of its buttons call which of the component's methods when clicked (the
 // prefab's wired click events): "path<TAB>Component,Component<TAB>field=count ...<TAB>field:Method
 // ..." ('#' starts a comment; '-' for an empty column; "field.inner=count" sizes the lists of
-// what a field holds).
+// what a field holds, "field.N.inner=count" those of its item N only; the path "*" sizes the
+// lists of every placeholder component of the named type).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +23,7 @@ namespace UnityEngine
 	internal static class Placeholders
 	{
 		/// <summary>Placeholder objects this many levels below a loaded one get no objects in their fields.</summary>
-		public const int MaxDepth = 3;
+		public const int MaxDepth = 6;
 
 		const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -30,6 +32,8 @@ namespace UnityEngine
 			public string[] Components;
 			public Dictionary<string, int> Lists = new Dictionary<string, int>();
 			public Dictionary<string, string> Clicks = new Dictionary<string, string>();
+			/// <summary>For path "*": list sizes per component type, for every placeholder component of it.</summary>
+			public Dictionary<string, Dictionary<string, int>> TypeLists = new Dictionary<string, Dictionary<string, int>>();
 		}
 
 		/// <summary>A prefab's wired click event: a click on this object calls Method on Target.</summary>
@@ -89,6 +93,16 @@ namespace UnityEngine
 							{
 								spec.Clicks[item.Split(':')[0]] = item.Split(':')[1];
 							}
+						}
+						if (cols[0].Trim() == "*")
+						{
+							// "*<TAB>Type<TAB>field=count": every placeholder component of that type.
+							PrefabSpec any = s_prefabs.TryGetValue("*", out PrefabSpec known) ? known : new PrefabSpec();
+							foreach (string type in spec.Components)
+							{
+								any.TypeLists[type] = spec.Lists;
+							}
+							spec = any;
 						}
 						s_prefabs[cols[0].Trim()] = spec;
 					}
@@ -165,6 +179,10 @@ namespace UnityEngine
 		public static void Fill(Component c)
 		{
 			FillFields(c, c.GetType(), c.gameObject, 0);
+			if (FindSpec("*") is PrefabSpec any && any.TypeLists.TryGetValue(c.GetType().Name, out Dictionary<string, int> lists))
+			{
+				FillLists(c, lists);
+			}
 		}
 
 		/// <summary>Puts the listed number of blank items into a component's serialized lists and arrays.</summary>
@@ -216,15 +234,23 @@ namespace UnityEngine
 					}
 					object value = f.GetValue(target);
 					IEnumerable held = element != null ? value as IEnumerable : new[] { value };
+					int index = 0;
 					foreach (object item in held ?? new object[0])
 					{
+						// "field.N.inner=count" is for item N only and wins over "field.inner=count".
+						string itemPrefix = index++ + ".";
+						Dictionary<string, int> forItem = inner.Where(kv => !char.IsDigit(kv.Key[0])).ToDictionary(kv => kv.Key, kv => kv.Value);
+						foreach (KeyValuePair<string, int> kv in inner.Where(kv => kv.Key.StartsWith(itemPrefix, StringComparison.Ordinal)))
+						{
+							forItem[kv.Key.Substring(itemPrefix.Length)] = kv.Value;
+						}
 						if (item is Component ic)
 						{
-							FillLists(ic, ic.GetType(), ic.gameObject, inner);
+							FillLists(ic, ic.GetType(), ic.gameObject, forItem);
 						}
 						else if (item != null && !(item is Object) && !item.GetType().IsValueType)
 						{
-							FillLists(item, item.GetType(), owner, inner);
+							FillLists(item, item.GetType(), owner, forItem);
 						}
 					}
 				}
@@ -305,12 +331,26 @@ namespace UnityEngine
 			{
 				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 				{
+					// A field of a game script's type that the owner or one of its placeholder
+					// parents already carries points back at that one (parts of a prefab refer to
+					// each other), rather than at a new copy.
+					if (type != typeof(GameObject) && type.Assembly != typeof(Object).Assembly)
+					{
+						for (Transform t = owner.m_transform; !(t is null) && t.m_go.m_placeholderDepth >= 0; t = t.m_parent)
+						{
+							Component found = t.m_go.FindComponent(type);
+							if (!(found is null))
+							{
+								return found;
+							}
+						}
+					}
 					if (owner.m_placeholderDepth >= MaxDepth || type.IsAbstract)
 					{
 						return null;
 					}
-					// A field named as a prefab gets an object outside the scene (like a loaded prefab); others a child.
-					bool prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+					// A field named as a prefab or an original (what the code copies) gets an object outside the scene (like a loaded prefab); others a child.
+					bool prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("original", StringComparison.OrdinalIgnoreCase) >= 0;
 					GameObject child = new GameObject(name, owner.m_isAsset || prefab) { m_placeholderDepth = owner.m_placeholderDepth + 1 };
 					if (!prefab)
 					{

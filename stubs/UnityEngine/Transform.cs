@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Transform: the object tree and local/world position, rotation
-// and scale through the parent chain.
+// and scale through the parent chain. Find on a blank placeholder makes the child asked for.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -159,7 +159,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		/// <summary>Finds a descendant by a relative path of child names ("a/b").</summary>
+		/// <summary>Finds a descendant by a relative path of child names ("a/b"); a placeholder makes the ones it lacks.</summary>
 		public Transform Find(string n)
 		{
 			Transform t = this;
@@ -180,7 +180,20 @@ namespace UnityEngine
 				}
 				if (next is null)
 				{
-					return null;
+					// A blank placeholder (an asset that can't be had) has the child the code asks for.
+					if (t.m_go.m_placeholderDepth < 0 || t.m_go.m_placeholderDepth >= Placeholders.MaxDepth)
+					{
+						return null;
+					}
+					GameObject child = new GameObject(part, t.m_go.m_isAsset) { m_placeholderDepth = t.m_go.m_placeholderDepth + 1 };
+					child.layer = t.m_go.layer;
+					child.m_transform.m_parent = t;
+					t.m_children.Add(child.m_transform);
+					if (!t.m_go.m_isAsset)
+					{
+						Engine.SyncTree(child);
+					}
+					next = child.m_transform;
 				}
 				t = next;
 			}

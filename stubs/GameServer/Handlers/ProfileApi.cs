@@ -1,6 +1,7 @@
-// Stands in for the game server's profile APIs: the emblems, degrees and class skins the player
-// owns, choosing the shown emblem and degree and a class's skin, grand master standing (none),
-// and the game settings it keeps (skipping the pack opening effect).
+// Stands in for the game server's profile APIs: the degrees and class skins the player owns (the
+// emblems are the shop's emblem/emblem_list), choosing the shown emblem and degree and a class's
+// skin, grand master standing (none), and the game settings it keeps (skipping the pack opening
+// effect).
 using LitJson;
 
 namespace GameServerHandlers
@@ -9,14 +10,6 @@ namespace GameServerHandlers
 	{
 		/// <summary>The result code of choosing something the player doesn't own.</summary>
 		private const int RC_NOT_OWNED = 1601;
-
-		[GameApi("emblem/emblem_list")]
-		public static JsonData EmblemList(GameApiRequest request)
-		{
-			JsonData data = GameJson.Object();
-			data["user_emblem_list"] = GameJson.Copy(GameJson.List(request.State, "user_emblem_list"));
-			return data;
-		}
 
 		[GameApi("emblem/update_emblem")]
 		public static JsonData UpdateEmblem(GameApiRequest request)

@@ -9,7 +9,7 @@ namespace Wizard.Battle.View.Vfx
 	{
 		private readonly Action _action;
 
-		private InstantVfx(Action action)
+		protected InstantVfx(Action action)
 		{
 			_action = action;
 		}

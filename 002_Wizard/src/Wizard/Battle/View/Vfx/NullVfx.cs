@@ -3,13 +3,13 @@ using System.Collections.Generic;
 namespace Wizard.Battle.View.Vfx
 {
 	/// <summary>
-	/// The shared step that does nothing and is always ended.
+	/// The shared step that does nothing and is always ended: an instant step with no action.
 	/// </summary>
-	public class NullVfx : VfxBase
+	public class NullVfx : InstantVfx
 	{
 		private static readonly NullVfx _instance = new NullVfx();
 
-		private NullVfx()
+		private NullVfx() : base(null)
 		{
 		}
 

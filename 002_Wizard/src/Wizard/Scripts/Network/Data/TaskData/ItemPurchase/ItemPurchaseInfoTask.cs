@@ -28,7 +28,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.ItemPurchase
 			// list; an empty array leaves it empty.
 			for (int i = 0; i < ResponseData["data"]["item_purchase_info"].Count; i++)
 			{
-				Wizard.ItemPurchaseData itemData = new Wizard.ItemPurchaseData();
+				ItemPurchaseData itemData = new ItemPurchaseData();
 
 				itemData.purchase_id = ResponseData["data"]["item_purchase_info"][i]["purchase_id"].ToInt();
 				itemData.purchase_item_type = (Item.Id)ResponseData["data"]["item_purchase_info"][i]["purchase_item_type"].ToInt();

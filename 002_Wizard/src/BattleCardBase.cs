@@ -108,12 +108,12 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	private bool _isOnMove;
 
 	public event Func<VfxBase> OnLoseSkillOneTime;
-	public event Action OnAfterAddDamage;
-	public event Action OnDestroy;
-	public event Action OnBanish;
-	public event Action OnReturnCard;
-	public event Action OnMetamorphose;
-	public event Action OnPlay;
+	public event Func<VfxBase> OnAfterAddDamage;
+	public event Func<BattleCardBase, SkillProcessor, VfxBase> OnDestroy;
+	public event Func<BattleCardBase, SkillProcessor, VfxBase> OnBanish;
+	public event Func<BattleCardBase, SkillProcessor, VfxBase> OnReturnCard;
+	public event Func<BattleCardBase, SkillProcessor, VfxBase> OnMetamorphose;
+	public event Func<VfxBase> OnPlay;
 
 	protected BattleCardBase(BuildInfo buildInfo)
 	{
@@ -605,12 +605,38 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		get { return IsInHand && SelfBattlePlayer != null && Cost <= SelfBattlePlayer.Pp && !IsCantPlay; }
 	}
 
-	public void RaisePlay()
+	public VfxBase RaisePlay()
 	{
-		if (OnPlay != null)
+		return RaiseVfxEvent(OnPlay);
+	}
+
+	/// <summary>
+	/// Runs every handler of an event in turn; their effects play one after another.
+	/// </summary>
+	private static VfxBase RaiseVfxEvent(Func<VfxBase> handlers)
+	{
+		var vfx = SequentialVfxPlayer.Create();
+		if (handlers != null)
 		{
-			OnPlay();
+			foreach (Func<VfxBase> handler in handlers.GetInvocationList())
+			{
+				vfx.Register(handler());
+			}
 		}
+		return vfx;
+	}
+
+	private VfxBase RaiseCardEvent(Func<BattleCardBase, SkillProcessor, VfxBase> handlers, SkillProcessor processor)
+	{
+		var vfx = SequentialVfxPlayer.Create();
+		if (handlers != null)
+		{
+			foreach (Func<BattleCardBase, SkillProcessor, VfxBase> handler in handlers.GetInvocationList())
+			{
+				vfx.Register(handler(this, processor));
+			}
+		}
+		return vfx;
 	}
 	#endregion
 
@@ -746,9 +772,10 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		}
 		int amount = CalculateFinalDamageAmount(damage, isSkillDamage);
 		_damage += amount;
-		if (OnAfterAddDamage != null)
+		var afterDamage = RaiseVfxEvent(OnAfterAddDamage);
+		if (BattleCardView != null && !BattleCardView.IsNullView && SelfBattlePlayer != null)
 		{
-			OnAfterAddDamage();
+			SelfBattlePlayer._battleMgr.VfxMgr.RegisterSequentialVfx(afterDamage);
 		}
 		return amount;
 	}
@@ -780,36 +807,24 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	#endregion
 
 	#region Leaving play
-	public void RaiseDestroy()
+	public VfxBase RaiseDestroy(SkillProcessor processor)
 	{
-		if (OnDestroy != null)
-		{
-			OnDestroy();
-		}
+		return RaiseCardEvent(OnDestroy, processor);
 	}
 
-	public void RaiseBanish()
+	public VfxBase RaiseBanish(SkillProcessor processor)
 	{
-		if (OnBanish != null)
-		{
-			OnBanish();
-		}
+		return RaiseCardEvent(OnBanish, processor);
 	}
 
-	public void RaiseReturnCard()
+	public VfxBase RaiseReturnCard(SkillProcessor processor)
 	{
-		if (OnReturnCard != null)
-		{
-			OnReturnCard();
-		}
+		return RaiseCardEvent(OnReturnCard, processor);
 	}
 
-	public void RaiseMetamorphose()
+	public VfxBase RaiseMetamorphose(SkillProcessor processor)
 	{
-		if (OnMetamorphose != null)
-		{
-			OnMetamorphose();
-		}
+		return RaiseCardEvent(OnMetamorphose, processor);
 	}
 
 	/// <summary>

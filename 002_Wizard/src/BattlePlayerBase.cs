@@ -752,7 +752,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 			vfx.Register(skill.StopBattleHandCard(card));
 		}
 		var option = new SkillConditionCheckerOption { PlayedCard = card };
-		card.RaisePlay();
+		vfx.Register(card.RaisePlay());
 
 		if (card.IsSpell)
 		{
@@ -969,7 +969,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		MoveToCemetery(card);
 		card.deathTypes.whenDestroy = card.Skills.Any(s => s.OnWhenDestroyStart != null);
 		LogBattle(": " + card + " is destroyed");
-		card.RaiseDestroy();
+		vfx.Register(card.RaiseDestroy(processor));
 		vfx.Register(card.CardVfxCreator.CreateDestroy(card.deathTypes, this));
 		vfx.Register(RaiseAddCemeteryAfter());
 		var option = new SkillConditionCheckerOption { DestroyedCard = card };
@@ -1008,7 +1008,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		card.deathTypes.banishDestroy = true;
 		BanishList.Add(card);
 		LogBattle(": " + card + " is banished");
-		card.RaiseBanish();
+		vfx.Register(card.RaiseBanish(processor));
 		if (wasInHand)
 		{
 			vfx.Register(card.CardVfxCreator.CreateBanishHand(card.deathTypes, this));
@@ -1033,7 +1033,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		InPlayCards.Remove(card);
 		vfx.Register(StopSkills(card));
 		card.ResetState();
-		card.RaiseReturnCard();
+		vfx.Register(card.RaiseReturnCard(processor));
 		if (HandCardList.Count >= HAND_MAX)
 		{
 			MoveToCemetery(card);

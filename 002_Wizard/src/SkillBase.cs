@@ -228,13 +228,27 @@ public abstract class SkillBase
 	/// <summary>
 	/// The owner's voice line when the skill activates.
 	/// </summary>
-	protected VfxBase CreateSkillActivationVoiceVfx()
+	protected VfxBase CreateSkillActivationVoiceVfx(BattleCardBase owner = null)
 	{
-		var owner = SkillPrm.ownerCard;
+		owner = owner ?? SkillPrm.ownerCard;
 		if (owner == null || owner.SelfBattlePlayer == null || owner.SelfBattlePlayer._battleMgr.IsVirtualBattle)
 		{
 			return NullVfx.GetInstance();
 		}
 		return owner.CreateSkillActivationVoiceVfx(this);
+	}
+
+	/// <summary>
+	/// Loads a battle effect and waits for it; the loaded effect is handed to onLoaded.
+	/// </summary>
+	public class WaitEffectLoadVfx : SequentialVfxPlayer
+	{
+		public WaitEffectLoadVfx(string effectPath, EffectMgr.EngineType engineType, string sePath, IBattleResourceMgr resourceMgr, Action<EffectBattle> onLoaded)
+		{
+			if (resourceMgr != null)
+			{
+				Register(resourceMgr.LoadAndCreateEffectBattleInstance(effectPath, engineType, sePath, onLoaded));
+			}
+		}
 	}
 }

@@ -65,7 +65,7 @@ public class Skill_metamorphose : SkillBase
 			{
 				continue;
 			}
-			oldCard.RaiseMetamorphose();
+			vfx.Register(oldCard.RaiseMetamorphose(parameter.skillProcessor));
 			side.LogBattle(": " + oldCard + " becomes " + newCard);
 			pairs.Add(new MetamorphoseCardPair(oldCard, newCard));
 		}

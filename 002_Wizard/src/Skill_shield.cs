@@ -50,9 +50,9 @@ public class Skill_shield : SkillBase
     {
         // シールドのタイプ
         string shield_type = OptionValue.GetString(SkillFilterCreator.ContentKeyword.type, "all");
-        // Without a type option the shield is "all" and is logged as Shield. Any other type is
-        // logged as SpecialShield.
-        SkillGainType gainType = shield_type == "all" ? SkillGainType.Shield : SkillGainType.SpecialShield;
+        // Without a type option the shield is "all" and is logged as ShieldAll. Any other type is
+        // logged as ShieldSkill.
+        SkillGainType gainType = shield_type == "all" ? SkillGainType.ShieldAll : SkillGainType.ShieldSkill;
         string textGain = SkillPrm.ownerCard.SelfBattlePlayer._battleMgr.IsVirtualBattle ? string.Empty : BattleLogUtility.BuildTextGain(gainType, SkillPrm.ownerCard);
         ParallelVfxPlayer returnParallelVfxPlayer = ParallelVfxPlayer.Create();
         foreach (BattleCardBase card in parameter.targetCards)

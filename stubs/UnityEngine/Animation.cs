@@ -171,6 +171,9 @@ namespace UnityEngine
 		public bool enableEmission { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1f;
 
+		/// <summary>The playback position in seconds (kept as state).</summary>
+		public float time { get; set; }
+
 		/// <summary>Playing after Play, stopped after Stop; before either, as playOnAwake says.</summary>
 		public bool isPlaying => m_playing ?? playOnAwake;
 

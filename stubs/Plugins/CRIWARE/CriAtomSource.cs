@@ -60,6 +60,15 @@ public class CriAtomSource : MonoBehaviour
 		player.Start();
 	}
 
+	/// <summary>Plays the named cue of the source's cue sheet.</summary>
+	public void Play(string cueName)
+	{
+		player.Loop = loop;
+		player.CueSheet = cueSheet;
+		player.CueName = cueName;
+		player.Start();
+	}
+
 	public void Stop()
 	{
 		if (_player != null)

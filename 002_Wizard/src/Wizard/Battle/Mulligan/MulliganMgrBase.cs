@@ -17,7 +17,14 @@ namespace Wizard.Battle.Mulligan
 
 		public MulliganMgrBase()
 		{
+			AbandonList = new List<BattleCardBase>();
 		}
+
+		/// <summary>
+		/// Player cards to give back that were chosen without the controls (a battle rebuilt from
+		/// its record).
+		/// </summary>
+		public List<BattleCardBase> AbandonList { get; private set; }
 
 		public Action OnSubmit { get; set; }
 
@@ -150,7 +157,9 @@ namespace Wizard.Battle.Mulligan
 				List<int> indexes = null;
 				PlayerMlgCtrl.GetAbandonCardList(battleMgr, ref cards, ref indexes);
 			}
-			return cards ?? new List<BattleCardBase>();
+			cards = cards ?? new List<BattleCardBase>();
+			cards.AddRange(AbandonList.Where(c => !cards.Contains(c) && battleMgr.BattlePlayer.HandCardList.Contains(c)));
+			return cards;
 		}
 
 		/// <summary>

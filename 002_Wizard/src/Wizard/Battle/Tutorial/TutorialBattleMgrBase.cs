@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
+using UnityEngine;
+using Wizard.Battle.Phase;
 using Wizard.Battle.View.Vfx;
 using Wizard.BattleMgr;
 
@@ -11,11 +13,20 @@ namespace Wizard.Battle.Tutorial
 	/// A tutorial battle: the player's moves are led step by step (each turn's steps come from the
 	/// battle's script; a step allows one action on the cards it names), and the enemy plays its
 	/// scripted turns.
+	/// The script is a csv under Resources/Tutorial with the columns
+	/// kind,side,turn,action,card_id,target_card_id,count (side: player or enemy). Kinds:
+	/// leader (card_id: the class, target_card_id: its life), first (this side goes first),
+	/// deck (count copies of the card, in the order they are drawn), inplay (in play at the start),
+	/// pp (card_id: the play points at the start), ep (card_id: evolution points, target_card_id:
+	/// own turns before evolving), step (in the side's turn: the TutorialAction.ActionType, the
+	/// acting and the acted-on base card ids; player turn 0 is the mulligan).
 	/// </summary>
 	public abstract class TutorialBattleMgrBase : SingleBattleMgr
 	{
 		private readonly Queue<TutorialSingleTurnActions> _playerTurns = new Queue<TutorialSingleTurnActions>();
 		private TutorialSingleTurnActions _currentTurn;
+
+		private List<string[]> _script;
 
 		protected TutorialBattleMgrBase(IBattleMgrContentsCreator contentsCreator)
 			: base(contentsCreator)
@@ -38,14 +49,139 @@ namespace Wizard.Battle.Tutorial
 		public bool IsCardOverAbandonZone { get; private set; }
 
 		/// <summary>
+		/// The name of the battle's script under Resources/Tutorial.
+		/// </summary>
+		protected abstract string ScriptName { get; }
+
+		private IEnumerable<string[]> ScriptRows(string kind, bool isPlayer)
+		{
+			if (_script == null)
+			{
+				var text = Resources.Load<TextAsset>("Tutorial/" + ScriptName);
+				_script = Utility.ConvertCSV(text == null ? string.Empty : text.text).Cast<System.Collections.ArrayList>()
+					.Select(row => (string[])row.ToArray(typeof(string))).Where(row => row.Length >= 2).ToList();
+			}
+			string side = isPlayer ? "player" : "enemy";
+			return _script.Where(row => row[0] == kind && row[1] == side);
+		}
+
+		private static int Column(string[] row, int index, int defaultValue)
+		{
+			int value;
+			return index < row.Length && int.TryParse(row[index], out value) ? value : defaultValue;
+		}
+
+		/// <summary>
 		/// The player's steps, one entry per player turn.
 		/// </summary>
-		protected abstract IEnumerable<TutorialSingleTurnActions> CreatePlayerTurnActions();
+		protected virtual IEnumerable<TutorialSingleTurnActions> CreatePlayerTurnActions()
+		{
+			return CreateTurnActions(true);
+		}
 
 		/// <summary>
 		/// The enemy's scripted turns.
 		/// </summary>
-		protected abstract IEnumerable<TutorialSingleTurnActions> CreateEnemyTurnActions();
+		protected virtual IEnumerable<TutorialSingleTurnActions> CreateEnemyTurnActions()
+		{
+			return CreateTurnActions(false);
+		}
+
+		private IEnumerable<TutorialSingleTurnActions> CreateTurnActions(bool isPlayer)
+		{
+			var steps = ScriptRows("step", isPlayer).ToList();
+			if (steps.Count == 0)
+			{
+				yield break;
+			}
+			int first = steps.Min(row => Column(row, 2, 1));
+			int last = steps.Max(row => Column(row, 2, 1));
+			for (int turn = first; turn <= last; turn++)
+			{
+				yield return new TutorialSingleTurnActions(steps.Where(row => Column(row, 2, 1) == turn).Select(row =>
+					new TutorialAction(SkillFilterCreator.ParseEnum(row.Length > 3 ? row[3] : string.Empty, TutorialAction.ActionType.NONE), Column(row, 4, 0), Column(row, 5, 0))).ToList());
+			}
+		}
+
+		/// <summary>
+		/// The leaders, the decks and who goes first, as the script says.
+		/// </summary>
+		protected override BattleSetupInfo CreateSetupInfo()
+		{
+			var info = new BattleSetupInfo();
+			foreach (bool isPlayer in new[] { true, false })
+			{
+				var leader = ScriptRows("leader", isPlayer).FirstOrDefault();
+				int classId = leader == null ? 1 : Column(leader, 4, 1);
+				int life = leader == null ? ClassBattleCardBase.DEFAULT_MAX_LIFE : Column(leader, 5, ClassBattleCardBase.DEFAULT_MAX_LIFE);
+				var deck = ScriptRows("deck", isPlayer).SelectMany(row => Enumerable.Repeat(Column(row, 4, 0), Column(row, 6, 1))).ToList();
+				if (isPlayer)
+				{
+					info.PlayerClassId = classId;
+					info.PlayerCharaId = classId;
+					info.PlayerMaxLife = life;
+					info.PlayerDeck = deck;
+				}
+				else
+				{
+					info.EnemyClassId = classId;
+					info.EnemyCharaId = classId;
+					info.EnemyMaxLife = life;
+					info.EnemyDeck = deck;
+				}
+			}
+			info.IsPlayerFirst = !ScriptRows("first", false).Any();
+			return info;
+		}
+
+		/// <summary>
+		/// The decks keep the script's order, and the board is set as the script says.
+		/// </summary>
+		public override void SetupBattle(BattleSetupInfo info)
+		{
+			base.SetupBattle(info);
+			var processor = new SkillProcessor();
+			foreach (var side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
+			{
+				side.DeckCardList.Sort((a, b) => a.Index.CompareTo(b.Index));
+				foreach (var row in ScriptRows("inplay", side.IsPlayer))
+				{
+					for (int i = 0; i < Column(row, 6, 1); i++)
+					{
+						var card = side.CreateNextIndexCard(Column(row, 4, 0));
+						RegisterCardObject(card);
+						VfxMgr.RegisterSequentialVfx(side.PutIntoPlay(card, processor, false, null));
+					}
+				}
+				foreach (var row in ScriptRows("pp", side.IsPlayer))
+				{
+					VfxMgr.RegisterSequentialVfx(side.SetPpTotal(Column(row, 4, 0)));
+				}
+				foreach (var row in ScriptRows("ep", side.IsPlayer))
+				{
+					side.EvolCount = Column(row, 4, side.EvolCount);
+					side.EvolveWaitTurnCount = Column(row, 5, side.EvolveWaitTurnCount);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Without a mulligan the opening hands are drawn as the turns begin, and the turns' phase
+		/// follows the opening.
+		/// </summary>
+		public override VfxBase StartBattle()
+		{
+			var vfx = SequentialVfxPlayer.Create();
+			if (CurrentPhase is OpeningPhase)
+			{
+				var processor = new SkillProcessor();
+				vfx.Register(BattlePlayer.Draw(BattlePlayerBase.FIRST_DRAW_COUNT, processor).Vfx);
+				vfx.Register(BattleEnemy.Draw(BattlePlayerBase.FIRST_DRAW_COUNT, processor).Vfx);
+				vfx.Register(ChangePhase(PhaseCreator.CreateMainPhase()));
+			}
+			vfx.Register(base.StartBattle());
+			return vfx;
+		}
 
 		/// <summary>
 		/// The enemy plays its script through the tutorial AI.

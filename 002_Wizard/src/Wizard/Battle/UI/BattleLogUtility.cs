@@ -449,7 +449,7 @@ namespace Wizard.Battle.UI
 			return Data.SystemText.Get("BattleLog_0057", GetCardName(card));
 		}
 
-		public static string BuildTextGain(SkillGainType type, BattleCardBase gainFrom, int val1)
+		public static string BuildTextGain(SkillGainType type, BattleCardBase gainFrom, int val1 = 0)
 		{
 			// The gain text is wrapped in BattleLog_0005, the same wrapper BuildTextAttachSkill
 			// uses.

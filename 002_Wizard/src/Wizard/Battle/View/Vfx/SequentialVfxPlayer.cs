@@ -87,6 +87,14 @@ namespace Wizard.Battle.View.Vfx
 			_vfxList.Add(vfx);
 		}
 
+		/// <summary>
+		/// For an argument of no single type (a conditional between two kinds of vfx).
+		/// </summary>
+		public void Register(VfxBase vfx)
+		{
+			Register<VfxBase>(vfx);
+		}
+
 		public override VfxBase Cancel()
 		{
 			for (var i = _index; i < _vfxList.Count; ++i)

@@ -3,14 +3,16 @@
 // component), and a component added to one gets blank objects in its serialized fields, named
 // after the field (GameObjects and components as children of the owner, a few levels deep; a
 // field named "...prefab..." or "...original..." gets an object outside the scene, as a prefab
-// is), so a screen opens
-// with nothing drawn. The shipped prefab list (prefabs.txt under the data root) says, per prefab
-// path, which of the game's components a prefab carries and how many blank items its serialized
-// lists hold, and which of its buttons call which of the component's methods when clicked (the
+// is; a field of a game script type that the owner or a parent carries gets that one), so a
+// screen opens with nothing drawn. The shipped prefab list (prefabs.txt under the data root)
+// says, per prefab path, which of the game's components a prefab carries, how many blank items
+// its serialized lists hold, and which of its buttons call which methods when clicked (the
 // prefab's wired click events): "path<TAB>Component,Component<TAB>field=count ...<TAB>field:Method
-// ..." ('#' starts a comment; '-' for an empty column; "field.inner=count" sizes the lists of
+// ..." ('#' starts a comment; '-' for an empty column). "field.inner=count" sizes the lists of
 // what a field holds, "field.N.inner=count" those of its item N only; the path "*" sizes the
-// lists of every placeholder component of the named type).
+// lists of every placeholder component of the type named; "field:Type.Method" calls the Type
+// component found on the button or its parents when clicked; "field@Parent" puts the field's
+// object under a child of the root named Parent.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,18 +34,31 @@ namespace UnityEngine
 			public string[] Components;
 			public Dictionary<string, int> Lists = new Dictionary<string, int>();
 			public Dictionary<string, string> Clicks = new Dictionary<string, string>();
+			/// <summary>"field@Parent": the field's object sits under a child of the root named Parent.</summary>
+			public Dictionary<string, string> Parents = new Dictionary<string, string>();
 			/// <summary>For path "*": list sizes per component type, for every placeholder component of it.</summary>
 			public Dictionary<string, Dictionary<string, int>> TypeLists = new Dictionary<string, Dictionary<string, int>>();
 		}
 
-		/// <summary>A prefab's wired click event: a click on this object calls Method on Target.</summary>
+		/// <summary>
+		/// A prefab's wired click event: a click on this object calls Method on Target, or, with
+		/// TargetType, on the component of that type this object or a parent carries when clicked.
+		/// </summary>
 		internal sealed class ClickBinding : MonoBehaviour
 		{
 			public Component Target;
+			public string TargetType;
 			public string Method;
 
 			public void OnClick()
 			{
+				if (!string.IsNullOrEmpty(TargetType))
+				{
+					for (Transform t = transform; Target == null && !(t is null); t = t.m_parent)
+					{
+						Target = t.m_go.m_components.FirstOrDefault(c => c.GetType().Name == TargetType && !c.m_destroyed);
+					}
+				}
 				MethodInfo m = Target == null ? null : Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 				if (m == null)
 				{
@@ -85,6 +100,10 @@ namespace UnityEngine
 							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('=')))
 							{
 								spec.Lists[item.Split('=')[0]] = int.Parse(item.Split('=')[1]);
+							}
+							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('@')))
+							{
+								spec.Parents[item.Split('@')[0]] = item.Split('@')[1];
 							}
 						}
 						if (cols.Length > 3)
@@ -155,6 +174,7 @@ namespace UnityEngine
 						FillLists(c, spec.Lists);
 						added.Add(c);
 					}
+					PlaceUnderParents(go, added, spec.Parents);
 					BindClicks(go, added, spec.Clicks);
 				}
 				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
@@ -210,10 +230,24 @@ namespace UnityEngine
 						: f.FieldType.IsGenericType && typeof(IList).IsAssignableFrom(f.FieldType) ? f.FieldType.GetGenericArguments()[0] : null;
 					if (element != null && lists.TryGetValue(f.Name, out int count))
 					{
+						// The blank items a list got before (from its type's sizes) leave the tree.
+						foreach (object old in (f.GetValue(target) as IEnumerable) ?? new object[0])
+						{
+							GameObject oldObject = old is Component oc ? oc.gameObject : old as GameObject;
+							if (!(oldObject is null) && oldObject.m_placeholderDepth > owner.m_placeholderDepth && !(oldObject.m_transform.m_parent is null) && oldObject.m_transform.m_parent.m_go == owner)
+							{
+								owner.m_transform.m_children.Remove(oldObject.m_transform);
+								oldObject.m_transform.m_parent = null;
+								Object.DestroyImmediate(oldObject);
+							}
+						}
 						IList items = f.FieldType.IsArray ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(f.FieldType);
+						// Items are named field0, field1 ...; under a part of the prefab, after that part
+						// ("ButtonList4.buttons0"), so each can be told apart.
+						string itemName = (owner.m_placeholderDepth > 0 ? owner.name.Replace("(Clone)", "") + "." : "") + f.Name;
 						for (int i = 0; i < count; i++)
 						{
-							object item = Blank(element, f.Name + i, owner, 0) ?? (element.IsValueType ? Activator.CreateInstance(element) : null);
+							object item = Blank(element, itemName + i, owner, 0) ?? (element.IsValueType ? Activator.CreateInstance(element) : null);
 							if (f.FieldType.IsArray)
 							{
 								items[i] = item;
@@ -257,6 +291,32 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Puts the objects of the listed fields under children of the root of the given names (made if missing).</summary>
+		static void PlaceUnderParents(GameObject go, List<Component> components, Dictionary<string, string> parents)
+		{
+			foreach (KeyValuePair<string, string> entry in parents)
+			{
+				GameObject held = null;
+				foreach (Component c in components)
+				{
+					for (Type t = c.GetType(); held is null && t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+					{
+						object v = t.GetField(entry.Key, InstanceFields)?.GetValue(c);
+						held = v is Component fc ? fc.gameObject : v as GameObject;
+					}
+				}
+				if (held is null)
+				{
+					Debug.LogWarning("prefabs.txt: " + go.name + " has no object in " + entry.Key);
+					continue;
+				}
+				Transform parent = go.m_transform.Find(entry.Value);
+				held.m_transform.m_parent?.m_children.Remove(held.m_transform);
+				held.m_transform.m_parent = parent;
+				parent.m_children.Add(held.m_transform);
+			}
+		}
+
 		/// <summary>
 		/// Makes a click on each listed object call the listed method of the prefab's component
 		/// that has it. The object is the one a component's field of that name holds, else a new
@@ -267,10 +327,13 @@ namespace UnityEngine
 			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			foreach (KeyValuePair<string, string> click in clicks)
 			{
-				Component target = components.FirstOrDefault(c => c.GetType().GetMethod(click.Value, All, null, Type.EmptyTypes, null) != null);
-				if (target is null)
+				// "button:Type.Method" calls Method of the Type component found on the button or its parents when clicked.
+				string targetType = click.Value.Contains('.') ? click.Value.Substring(0, click.Value.LastIndexOf('.')) : null;
+				string method = click.Value.Substring(click.Value.LastIndexOf('.') + 1);
+				Component target = targetType != null ? null : components.FirstOrDefault(c => c.GetType().GetMethod(method, All, null, Type.EmptyTypes, null) != null);
+				if (target is null && targetType == null)
 				{
-					Debug.LogWarning("prefabs.txt: no component of " + go.name + " has " + click.Value + "()");
+					Debug.LogWarning("prefabs.txt: no component of " + go.name + " has " + method + "()");
 					continue;
 				}
 				GameObject button = null;
@@ -291,7 +354,8 @@ namespace UnityEngine
 				}
 				ClickBinding binding = (ClickBinding)button.AddComponent(typeof(ClickBinding));
 				binding.Target = target;
-				binding.Method = click.Value;
+				binding.TargetType = targetType;
+				binding.Method = method;
 			}
 		}
 
@@ -350,7 +414,8 @@ namespace UnityEngine
 						return null;
 					}
 					// A field named as a prefab or an original (what the code copies) gets an object outside the scene (like a loaded prefab); others a child.
-					bool prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("original", StringComparison.OrdinalIgnoreCase) >= 0;
+					string field = name.Substring(name.LastIndexOf('.') + 1);
+					bool prefab = field.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || field.IndexOf("original", StringComparison.OrdinalIgnoreCase) >= 0;
 					GameObject child = new GameObject(name, owner.m_isAsset || prefab) { m_placeholderDepth = owner.m_placeholderDepth + 1 };
 					if (!prefab)
 					{

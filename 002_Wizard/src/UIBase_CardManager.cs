@@ -435,7 +435,7 @@ public class UIBase_CardManager : MonoBehaviour
 		{
 			return false;
 		}
-		if (filter.CardSets.Count > 0 && !filter.CardSets.Contains(int.Parse(p.CardSetId)))
+		if (filter.CardSets.Count > 0 && !filter.CardSets.Contains(p.CardSetId))
 		{
 			return false;
 		}

@@ -1,6 +1,7 @@
 // Stands in for the game server's rankings: one period (the current month) per ranking, and the
 // month's rankings of master points, rank match wins per class and arena two pick wins, made of
-// the player and the other players the state holds (other_users), highest score first.
+// the player and the other players the state holds (other_users), highest score first; and the
+// player's master points when a new month starts.
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -46,6 +47,15 @@ namespace GameServerHandlers
 			JsonData state = request.State;
 			int wins = GameJson.GetInt(GameJson.Child(state, "ranking_score"), "two_pick_win");
 			return Ranking(state, PERIOD_TWO_PICK_WIN, wins, user => GameJson.GetInt(user, "two_pick_win"));
+		}
+
+		/// <summary>The player's master points as they stand in the new month.</summary>
+		[GameApi("rank_battle/get_latest_master_point")]
+		public static JsonData LatestMasterPoint(GameApiRequest request)
+		{
+			JsonData data = GameJson.Object();
+			data["master_point"] = GameJson.GetInt(GameJson.Child(request.State, "user_rank"), "master_point");
+			return data;
 		}
 
 		/// <summary>The player's past master point standings: none yet.</summary>

@@ -1,1 +1,75 @@
-public static class Program { public static void Main(string[] args) { } }
+// The start: does the engine's part and no more. It starts the server stand-ins on loopback and
+// points the game's server hosts at them, builds the game's scenes in code (the first scene with
+// the framework's boot and GameManagerSeed; the GameMgr scene with Wizard.SetUp, the task manager,
+// the video hosting managers and the UI root; the blank scene between scenes; the title scene),
+// loads the first scene and runs frames. Lines on standard input act as the user:
+//   tap NAME   the engine's click on the first active object of that name
+//   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
+//   wait N     run N frames
+// Without input lines it runs until the game has settled on a screen.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+	/// <summary>Frames run after each input line (a tap's effects take a few frames).</summary>
+	private const int FRAMES_PER_LINE = 30;
+
+	public static void Main(string[] args)
+	{
+		string gameServer = GameServer.Start();
+		RealtimeServer.Start();
+		WWW.Redirects[Host(Wizard.SystemDefine._applicationServerUrl)] = gameServer;
+		WWW.Redirects[Host(Wizard.SystemDefine._deckBuilderUrl)] = gameServer;
+
+		SceneManager.RegisterScene("Main", () =>
+		{
+			new GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+			new GameObject("GameManagerSeed").AddComponent<GameManagerSeed>();
+		});
+		SceneManager.RegisterScene("GameMgr", BuildGameMgr);
+		SceneManager.RegisterScene("_Blank", () => SceneManager.LoadScene(Cute.Toolbox.SceneManager.ActiveSceneType.ToString()));
+		SceneManager.RegisterScene("Title", () => new GameObject("TitleController").AddComponent<TitleController>());
+		SceneManager.LoadScene("Main");
+		Engine.RunFrames(600);
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 2);
+			switch (words[0])
+			{
+			case "tap":
+				Console.WriteLine("tap " + words[1] + (UICamera.Click(words[1]) ? string.Empty : ": nothing to tap"));
+				Engine.RunFrames(FRAMES_PER_LINE);
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+				Engine.RunFrames(FRAMES_PER_LINE);
+				break;
+			case "wait":
+				Engine.RunFrames(int.Parse(words[1]));
+				break;
+			}
+		}
+	}
+
+	/// <summary>The GameMgr scene: the game's managers under one object that survives scene changes, and the UI root.</summary>
+	private static void BuildGameMgr()
+	{
+		GameObject gameMgr = new GameObject("GameMgr");
+		gameMgr.AddComponent<Wizard.SetUp>();
+		gameMgr.AddComponent<TaskManager>();
+		new GameObject("VideoHostingManager").AddComponent<VideoHostingManager>().transform.parent = gameMgr.transform;
+		new GameObject("VideoHostingUtil").AddComponent<VideoHostingUtil>().transform.parent = gameMgr.transform;
+		UnityEngine.Object.Instantiate(Resources.Load("GameMgr/UIManager"), gameMgr.transform);
+		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
+	}
+
+	/// <summary>The host of a server address as SystemDefine writes it ("host/path/").</summary>
+	private static string Host(string url)
+	{
+		return url.Split('/')[0];
+	}
+}

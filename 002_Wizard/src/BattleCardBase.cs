@@ -251,13 +251,23 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		return vfx;
 	}
 
+	/// <summary>
+	/// The card's skill voice (its evolved one when evolved), once its voice resource is loaded.
+	/// </summary>
 	public VfxBase CreateSkillActivationVoiceVfx(SkillBase skill)
 	{
 		if (BattleCardView == null || BattleCardView.IsNullView || BattleCardView.VoiceInfo == null)
 		{
 			return NullVfx.GetInstance();
 		}
-		return NullVfx.GetInstance();
+		var voice = BattleCardView.VoiceInfo.GetSkillVoice(IsEvolution);
+		if (voice == null || string.IsNullOrEmpty(voice.Voice))
+		{
+			return NullVfx.GetInstance();
+		}
+		return SequentialVfxPlayer.Create(
+			new WaitLoadVoiceResourceVfx(BattleCardView, BattleCardView.VoiceInfo.VoiceId),
+			new PlayCRISoundVfx(BattleCardView, voice.Voice));
 	}
 
 	public bool IsOnDraw { get { return _isOnDraw; } }

@@ -13,54 +13,41 @@ namespace Wizard.Tests
 {
 	/// <summary>
 	/// The battle rules through the battle's own code, without its scene: a whole battle between
-	/// two decks of the shipped cards, and the rules a fault would break.
+	/// two decks of the shipped cards, and the rules a fault would break, grouped.
 	/// </summary>
 	[Collection("Battle")]
 	public class BattleRulesTests
 	{
 		#region Harness
 		/// <summary>
-		/// A battle run without its scene; both sides are played by the test through OperateMgr.
+		/// A practice battle run without its scene; the test acts through OperateMgr.
 		/// </summary>
 		private sealed class Battle
 		{
 			public readonly SingleBattleMgr Mgr;
 
-			public Battle(int seed, List<int> playerDeck, List<int> enemyDeck, bool playerFirst)
+			public Battle(int seed, int playerClass, int enemyClass)
 			{
 				BattleTestData.EnsureMaster();
 				Mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = seed }) { IsHeadless = true };
-				var info = new BattleSetupInfo
+				Mgr.SetupBattle(new BattleSetupInfo
 				{
-					PlayerClassId = BattleTestData.ClassOf(playerDeck),
-					EnemyClassId = BattleTestData.ClassOf(enemyDeck),
-					PlayerDeck = playerDeck,
-					EnemyDeck = enemyDeck,
-					IsPlayerFirst = playerFirst,
-				};
-				Mgr.SetupBattle(info);
+					PlayerClassId = playerClass,
+					EnemyClassId = enemyClass,
+					PlayerDeck = BattleTestData.Deck(playerClass),
+					EnemyDeck = BattleTestData.Deck(enemyClass),
+					IsPlayerFirst = true,
+				});
+				var mulligan = new SingleMulliganMgr();
+				Mgr.m_MulliganMgr = mulligan;
+				mulligan.MulliganStartDraw(true, new SkillProcessor());
+				mulligan.Submit(Mgr);
 			}
 
 			public BattlePlayer P { get { return Mgr.BattlePlayer; } }
 			public BattleEnemy E { get { return Mgr.BattleEnemy; } }
 			public OperateMgr Op { get { return Mgr.OperateMgr; } }
 
-			/// <summary>
-			/// Opening hands, no exchange, the first turn.
-			/// </summary>
-			public void Start()
-			{
-				var mulligan = new SingleMulliganMgr();
-				Mgr.m_MulliganMgr = mulligan;
-				mulligan.MulliganStartDraw(P.IsSelfTurn, new SkillProcessor());
-				mulligan.Submit(Mgr);
-			}
-
-			public BattlePlayerBase Current { get { return P.IsSelfTurn ? (BattlePlayerBase)P : E; } }
-
-			/// <summary>
-			/// A card of the side, put into its hand.
-			/// </summary>
 			public BattleCardBase ToHand(BattlePlayerBase side, int cardId)
 			{
 				var card = side.CreateNextIndexCard(cardId);
@@ -69,7 +56,7 @@ namespace Wizard.Tests
 			}
 
 			/// <summary>
-			/// A follower put into play for the side, as if it had been there since last turn.
+			/// A card put into play for the side, there since last turn unless new.
 			/// </summary>
 			public BattleCardBase ToField(BattlePlayerBase side, int cardId, bool isNew = false)
 			{
@@ -85,10 +72,12 @@ namespace Wizard.Tests
 				side.RecoverPp(pp);
 			}
 
+			public BattlePlayerBase Current { get { return P.IsSelfTurn ? (BattlePlayerBase)P : E; } }
+
 			/// <summary>
-			/// A simple policy for the side whose turn it is: play what it can (the dearest first,
-			/// targets at the strongest enemy follower), evolve once, attack (ward first, then the
-			/// leader, else the follower it can kill), end the turn.
+			/// A scripted turn of the side whose turn it is: play what it can (the dearest first,
+			/// targets at the strongest opposing follower), evolve once, attack (ward first, then
+			/// the leader, else a follower it kills), end the turn.
 			/// </summary>
 			public void PlayTurn()
 			{
@@ -155,8 +144,7 @@ namespace Wizard.Tests
 		[Fact]
 		public void OneBattleRunsToItsEnd()
 		{
-			var battle = new Battle(7, BattleTestData.Deck(2), BattleTestData.Deck(4), true);
-			battle.Start();
+			var battle = new Battle(7, 2, 4);
 			for (int turn = 0; turn < 80 && !battle.Mgr.IsBattleEndDecided; turn++)
 			{
 				battle.PlayTurn();
@@ -165,28 +153,31 @@ namespace Wizard.Tests
 			Assert.True(battle.Mgr.IsBattleEndDecided);
 			Assert.NotEqual(BattleMgrBase.BATTLE_RESULT_TYPE.NONE, battle.Mgr.BattleResult);
 			Assert.True(battle.P.Class.IsDead || battle.E.Class.IsDead || battle.P.IsShortageDeck || battle.E.IsShortageDeck);
-			Assert.True(battle.LogHas(" plays "));
+			Assert.True(battle.LogHas("Player plays "));
+			Assert.True(battle.LogHas("Enemy plays "));
 			Assert.True(battle.LogHas(" attacks "));
 			Assert.True(battle.LogHas(" evolves "));
 			Assert.True(battle.LogHas("Battle over"));
 		}
 
-		#region Costs, points and turns
 		[Fact]
-		public void PlayPointsGrowEachTurnUpToTenAndPayForCards()
+		public void PlayPointsTurnsFightsAndTheEnd()
 		{
-			var battle = new Battle(1, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			var battle = new Battle(1, 1, 1);
 			Assert.Equal(1, battle.P.PpTotal);
-			Assert.Equal(1, battle.P.Pp);
 			battle.Op.TurnEndOperation(true);
 			Assert.Equal(1, battle.E.PpTotal);
+
+			// Out of turn nothing is played.
+			var early = battle.ToHand(battle.P, BattleTestData.Follower(c => c.Cost == 1));
+			battle.Op.PlayCard(early, true, null);
+			Assert.True(early.IsInHand);
 			battle.Op.TurnEndOperation(false);
 			Assert.Equal(2, battle.P.PpTotal);
 
+			// Points cap at ten and pay for cards.
 			battle.P.SetPpTotal(12);
 			Assert.Equal(10, battle.P.PpTotal);
-
 			var card = battle.ToHand(battle.P, BattleTestData.Follower(c => c.Cost == 2 && string.IsNullOrEmpty(c.Skill)));
 			battle.GivePp(battle.P, 1);
 			battle.Op.PlayCard(card, true, null);
@@ -195,38 +186,45 @@ namespace Wizard.Tests
 			battle.Op.PlayCard(card, true, null);
 			Assert.True(card.IsOnField);
 			Assert.Equal(1, battle.P.Pp);
+
+			// Followers trade blows; the leader takes the attack.
+			var a = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk == 2 && c.Life == 2 && string.IsNullOrEmpty(c.Skill)));
+			var b = battle.ToField(battle.E, BattleTestData.Follower(c => c.Atk == 1 && c.Life == 1 && string.IsNullOrEmpty(c.Skill)));
+			battle.Op.Attack(a, b, true);
+			Assert.True(b.IsDead);
+			Assert.Equal(1, a.Life);
+			Assert.False(a.Attackable);
+			var striker = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk == 2 && string.IsNullOrEmpty(c.Skill)));
+			battle.E.DealDamage(battle.E.Class, 18 - striker.Atk, null, true);
+			battle.Op.Attack(striker, battle.E.Class, true);
+			Assert.False(battle.Mgr.IsBattleEndDecided);
+			Assert.Equal(2, battle.E.Class.Life);
+
+			// A leader at zero life loses.
+			var finisher = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk >= 2 && string.IsNullOrEmpty(c.Skill)));
+			battle.Op.Attack(finisher, battle.E.Class, true);
+			Assert.True(battle.Mgr.IsBattleEndDecided);
+			Assert.True(battle.Mgr.IsPlayerWin);
+
+			// Giving up loses.
+			var retire = new Battle(18, 1, 1);
+			retire.Mgr.PlayRetire();
+			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.LOSE, retire.Mgr.BattleResult);
+			Assert.Equal(BattleMgrBase.FINISH_TYPE.RETIRE, retire.Mgr.FinishType);
 		}
 
 		[Fact]
-		public void NothingIsDoneOutOfTurn()
+		public void DrawingTheHandLimitAndDeckOut()
 		{
-			var battle = new Battle(2, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
-			var card = battle.ToHand(battle.E, BattleTestData.Follower(c => c.Cost == 1));
-			battle.GivePp(battle.E, 5);
-			battle.Op.PlayCard(card, false, null);
-			Assert.True(card.IsInHand);
-		}
-		#endregion
-
-		#region Drawing, hand limit and deck-out
-		[Fact]
-		public void TheTurnDrawsOneCard()
-		{
-			var battle = new Battle(3, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			var battle = new Battle(3, 1, 1);
 			int hand = battle.E.HandCardList.Count;
 			int deck = battle.E.DeckCardList.Count;
 			battle.Op.TurnEndOperation(true);
 			Assert.Equal(hand + 1, battle.E.HandCardList.Count);
 			Assert.Equal(deck - 1, battle.E.DeckCardList.Count);
-		}
 
-		[Fact]
-		public void ACardDrawnIntoAFullHandIsDestroyed()
-		{
-			var battle = new Battle(4, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			// A card drawn into a full hand is destroyed.
+			battle.Op.TurnEndOperation(false);
 			while (battle.E.HandCardList.Count < BattlePlayerBase.HAND_MAX)
 			{
 				battle.ToHand(battle.E, BattleTestData.Follower(c => c.Cost == 1));
@@ -236,13 +234,9 @@ namespace Wizard.Tests
 			Assert.Equal(BattlePlayerBase.HAND_MAX, battle.E.HandCardList.Count);
 			Assert.False(top.IsInHand);
 			Assert.Contains(top, battle.E.CemeteryList);
-		}
 
-		[Fact]
-		public void DrawingFromAnEmptyDeckLoses()
-		{
-			var battle = new Battle(5, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			// Drawing from an empty deck loses.
+			battle.Op.TurnEndOperation(false);
 			battle.E.DeckClear();
 			battle.Op.TurnEndOperation(true);
 			Assert.True(battle.E.IsShortageDeck);
@@ -250,132 +244,79 @@ namespace Wizard.Tests
 			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.WIN, battle.Mgr.BattleResult);
 			Assert.Equal(BattleMgrBase.FINISH_TYPE.DECK_OUT, battle.Mgr.FinishType);
 		}
-		#endregion
-
-		#region Attacks and keywords
-		[Fact]
-		public void FollowersFightAndTheLeaderTakesDamage()
-		{
-			var battle = new Battle(6, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
-			var a = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk == 2 && c.Life == 2 && string.IsNullOrEmpty(c.Skill)));
-			var b = battle.ToField(battle.E, BattleTestData.Follower(c => c.Atk == 1 && c.Life == 1 && string.IsNullOrEmpty(c.Skill)));
-			battle.Op.Attack(a, b, true);
-			Assert.True(b.IsDead);
-			Assert.Equal(1, a.Life);
-			Assert.False(a.Attackable);
-
-			var c2 = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk == 2 && string.IsNullOrEmpty(c.Skill)));
-			battle.Op.Attack(c2, battle.E.Class, true);
-			Assert.Equal(18, battle.E.Class.Life);
-		}
 
 		[Fact]
-		public void ANewFollowerCannotAttackButStormCanAndRushOnlyFollowers()
+		public void Keywords()
 		{
-			var battle = new Battle(8, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			// Storm attacks at once; rush at once but only followers; a new follower waits.
+			var battle = new Battle(8, 4, 1);
 			var enemy = battle.ToField(battle.E, BattleTestData.Follower(c => c.Life >= 3 && string.IsNullOrEmpty(c.Skill)));
 			var plain = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)), true);
 			Assert.False(OperateMgr.CanAttack(plain, battle.E.Class));
 			Assert.False(OperateMgr.CanAttack(plain, enemy));
-
 			var storm = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "quick"), true);
 			Assert.True(storm.IsQuick);
 			Assert.True(OperateMgr.CanAttack(storm, battle.E.Class));
-
 			var rush = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "rush"), true);
 			Assert.False(OperateMgr.CanAttack(rush, battle.E.Class));
 			Assert.True(OperateMgr.CanAttack(rush, enemy));
-		}
 
-		[Fact]
-		public void WardMustBeAttackedFirst()
-		{
-			var battle = new Battle(9, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
-			var ward = battle.ToField(battle.E, BattleTestData.Follower(c => c.Skill == "guard"));
-			var other = battle.ToField(battle.E, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
-			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
-			Assert.True(ward.IsGuard);
-			Assert.False(OperateMgr.CanAttack(attacker, battle.E.Class));
-			Assert.False(OperateMgr.CanAttack(attacker, other));
-			Assert.True(OperateMgr.CanAttack(attacker, ward));
-			battle.Op.Attack(attacker, battle.E.Class, true);
-			Assert.Equal(20, battle.E.Class.Life);
-		}
-
-		[Fact]
-		public void BaneDestroysWhatItDamages()
-		{
-			var battle = new Battle(10, BattleTestData.Deck(5), BattleTestData.Deck(1), true);
-			battle.Start();
-			var bane = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "killer"));
-			var big = battle.ToField(battle.E, BattleTestData.Follower(c => c.Life > bane.Atk + 1 && string.IsNullOrEmpty(c.Skill)));
-			battle.Op.Attack(bane, big, true);
-			Assert.True(big.IsDead);
-		}
-
-		[Fact]
-		public void DrainHealsTheLeaderByTheDamageDealt()
-		{
-			var battle = new Battle(11, BattleTestData.Deck(6), BattleTestData.Deck(1), true);
-			battle.Start();
-			var drain = battle.ToField(battle.P, BattleTestData.Follower(c => c.Skill == "drain"));
-			battle.P.DealDamage(battle.P.Class, 10, null, true);
-			battle.Op.Attack(drain, battle.E.Class, true);
-			Assert.Equal(10 + drain.Atk, battle.P.Class.Life);
-		}
-
-		[Fact]
-		public void AmbushCannotBeAttackedUntilItAttacks()
-		{
-			var battle = new Battle(12, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			// Ambush can't be attacked until it attacks.
 			var ambush = battle.ToField(battle.E, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
 			ambush.SkillApplyInformation.GiveSneak();
-			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
 			Assert.True(ambush.IsSneak);
-			Assert.False(OperateMgr.CanAttack(attacker, ambush));
+			Assert.False(OperateMgr.CanAttack(storm, ambush));
 			var ambusher = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
 			ambusher.SkillApplyInformation.GiveSneak();
 			battle.Op.Attack(ambusher, battle.E.Class, true);
 			Assert.False(ambusher.IsSneak);
-		}
-		#endregion
 
-		#region Skills and their timings
+			// Ward is attacked first.
+			var ward = battle.ToField(battle.E, BattleTestData.Follower(c => c.Skill == "guard"));
+			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			Assert.True(ward.IsGuard);
+			Assert.False(OperateMgr.CanAttack(attacker, battle.E.Class));
+			Assert.False(OperateMgr.CanAttack(attacker, enemy));
+			Assert.True(OperateMgr.CanAttack(attacker, ward));
+			battle.Op.Attack(attacker, battle.E.Class, true);
+			Assert.Equal(20 - ambusher.Atk, battle.E.Class.Life);
+
+			// Bane destroys what it damages.
+			var necro = new Battle(10, 5, 1);
+			var bane = necro.ToField(necro.P, BattleTestData.Follower(c => c.Skill == "killer"));
+			var big = necro.ToField(necro.E, BattleTestData.Follower(c => c.Life > bane.Atk + 1 && string.IsNullOrEmpty(c.Skill)));
+			necro.Op.Attack(bane, big, true);
+			Assert.True(big.IsDead);
+
+			// Drain heals the leader by the damage dealt.
+			var vampire = new Battle(11, 6, 1);
+			var drain = vampire.ToField(vampire.P, BattleTestData.Follower(c => c.Skill == "drain"));
+			vampire.P.DealDamage(vampire.P.Class, 10, null, true);
+			vampire.Op.Attack(drain, vampire.E.Class, true);
+			Assert.Equal(10 + drain.Atk, vampire.P.Class.Life);
+		}
+
 		[Fact]
-		public void FanfareRunsWhenPlayedWithItsTarget()
+		public void SkillTimingsAndEvolving()
 		{
-			var battle = new Battle(13, BattleTestData.Deck(4), BattleTestData.Deck(1), true);
-			battle.Start();
+			// Fanfare: a spell played with its target.
+			var battle = new Battle(13, 4, 5);
 			var spell = battle.ToHand(battle.P, BattleTestData.Card(c => c.Skill == "damage" && c.SkillTarget.Contains("select=user") && c.CharType == CardBasePrm.CharaType.SPELL));
 			var target = battle.ToField(battle.E, BattleTestData.Follower(c => c.Life <= 2 && string.IsNullOrEmpty(c.Skill)));
 			battle.GivePp(battle.P, 10);
 			battle.Op.PlayCard(spell, true, new List<BattleCardBase> { target });
 			Assert.True(target.IsDead);
 			Assert.Contains(spell, battle.P.CemeteryList);
-		}
 
-		[Fact]
-		public void LastWordsRunWhenDestroyed()
-		{
-			var battle = new Battle(14, BattleTestData.Deck(5), BattleTestData.Deck(1), true);
-			battle.Start();
+			// Last words: a follower destroyed leaves its token.
 			var lastWords = battle.ToField(battle.E, BattleTestData.Follower(c => c.SkillTiming == "when_destroy" && c.Skill == "summon_token"));
 			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk >= lastWords.Life && string.IsNullOrEmpty(c.Skill)));
 			battle.Op.Attack(attacker, lastWords, true);
 			Assert.True(lastWords.IsDead);
 			Assert.Single(battle.E.InPlayCards);
 			Assert.NotEqual(lastWords.CardId, battle.E.InPlayCards[0].CardId);
-		}
 
-		[Fact]
-		public void EndOfTurnSkillsRunAtTheEndOfTheirSidesTurn()
-		{
-			var battle = new Battle(15, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			// End of turn: an amulet heals at the end of its side's turn only.
 			var amulet = battle.ToField(battle.P, BattleTestData.Card(c => c.SkillTiming == "self_turn_end" && c.Skill == "heal"));
 			battle.P.DealDamage(battle.P.Class, 5, null, true);
 			battle.Op.TurnEndOperation(true);
@@ -383,13 +324,8 @@ namespace Wizard.Tests
 			int life = battle.P.Class.Life;
 			battle.Op.TurnEndOperation(false);
 			Assert.Equal(life, battle.P.Class.Life);
-		}
 
-		[Fact]
-		public void EvolvingSpendsAPointOnceATurnAfterTheWait()
-		{
-			var battle = new Battle(16, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
+			// Evolving spends a point, once a turn, after the wait.
 			var card = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill) && c.EvoAtk > c.Atk));
 			Assert.False(battle.P.CanEvolution(card, false));
 			battle.P.EvolveWaitTurnCount = 0;
@@ -401,27 +337,6 @@ namespace Wizard.Tests
 			var second = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
 			Assert.False(battle.P.CanEvolution(second, false));
 		}
-		#endregion
-
-		#region The end
-		[Fact]
-		public void ALeaderAtZeroLifeLosesAndSurrenderLoses()
-		{
-			var battle = new Battle(17, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			battle.Start();
-			var attacker = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
-			battle.E.DealDamage(battle.E.Class, 20 - attacker.Atk, null, true);
-			battle.Op.Attack(attacker, battle.E.Class, true);
-			Assert.True(battle.Mgr.IsBattleEndDecided);
-			Assert.True(battle.Mgr.IsPlayerWin);
-
-			var retire = new Battle(18, BattleTestData.Deck(1), BattleTestData.Deck(1), true);
-			retire.Start();
-			retire.Mgr.PlayRetire();
-			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.LOSE, retire.Mgr.BattleResult);
-			Assert.Equal(BattleMgrBase.FINISH_TYPE.RETIRE, retire.Mgr.FinishType);
-		}
-		#endregion
 	}
 }
 #endif

@@ -16,10 +16,24 @@ namespace Wizard.Tests
 	{
 		private static readonly object _lock = new object();
 
+		/// <summary>
+		/// What the start sets up before a battle: the framework's managers (BootSystem, as the
+		/// first scene carries it), the game manager, and the card master read by the client's
+		/// loader.
+		/// </summary>
 		public static void EnsureMaster()
 		{
 			lock (_lock)
 			{
+				if (Cute.Toolbox.ResourcesManager == null)
+				{
+					new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+					UnityEngine.Engine.RunUntil(() => Cute.Toolbox.ResourcesManager != null, 10);
+				}
+				if (GameMgr.GetIns() == null)
+				{
+					GameMgr.CreateIns();
+				}
 				if (Data.Master != null && Data.Master.CardList != null && Data.Master.CardList.Count > 0)
 				{
 					return;
@@ -37,7 +51,7 @@ namespace Wizard.Tests
 			{
 				EnsureMaster();
 				return CardMaster.GetInstance().GetAllCardParameters()
-					.Where(c => c.CharType != CardBasePrm.CharaType.CLASS && c.CardId == c.BaseCardId && c.CardSetId != 90000);
+					.Where(c => c.CharType != CardBasePrm.CharaType.CLASS && c.CardId == c.BaseCardId && c.CardSetId != "90000");
 			}
 		}
 

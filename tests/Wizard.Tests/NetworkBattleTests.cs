@@ -1,0 +1,473 @@
+// The network battles need the whole client (the screens, the battle core and its views), which is
+// held out of the client's build until the hub classes build (Wizard.csproj: new client files that
+// don't compile yet). Remove this #if once it builds.
+#if NETWORK_BATTLE_TESTS
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using LitJson;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Wizard.RoomMatch;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Wizard.Tests
+{
+	/// <summary>
+	/// Network battles between two game instances in one process, each booted from the start
+	/// against its own application server (its own user) and both against one realtime server:
+	/// rank and free matches, a room with a watcher, a two pick run, a replay, and a battle
+	/// resumed after its connection dropped. Each battle is ended by a retire at the first turn,
+	/// and both sides must reach their result screen.
+	/// </summary>
+	[Collection("NetworkBattle")]
+	public class NetworkBattleTests
+	{
+		private const int FRAMES = 60 * 120;
+
+		static NetworkBattleTests()
+		{
+			RealtimeServer.Start();
+		}
+
+		[Fact]
+		public void RankMatchReachesTheResultOfBoth()
+		{
+			using (var a = new Game(910000001))
+			using (var b = new Game(910000002))
+			{
+				a.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+				b.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+				PlayToResult(a, b);
+				Assert.True(a.Get<int>("RankPoint") < b.Get<int>("RankPoint"));
+			}
+		}
+
+		[Fact]
+		public void FreeMatchReachesTheResultOfBoth()
+		{
+			using (var a = new Game(910000011))
+			using (var b = new Game(910000012))
+			{
+				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				PlayToResult(a, b);
+			}
+		}
+
+		[Fact]
+		public void RoomIsCreatedEnteredPlayedAndWatched()
+		{
+			using (var owner = new Game(910000021))
+			using (var visitor = new Game(910000022))
+			using (var watcher = new Game(910000023))
+			{
+				owner.Do("JoinRoom", (int)RoomConnectController.eMODE.OWNER, 0);
+				Assert.True(Run(() => owner.Get<int>("RoomId") != 0, owner));
+				int roomId = owner.Get<int>("RoomId");
+				visitor.Do("JoinRoom", (int)RoomConnectController.eMODE.VISITOR, roomId);
+				Assert.True(Run(() => owner.Get<bool>("OpponentInRoom"), owner, visitor));
+				owner.Do("RoomReady");
+				visitor.Do("RoomReady");
+				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle"), owner, visitor));
+				watcher.Do("JoinRoom", (int)RoomConnectController.eMODE.WATCHER, roomId);
+				Assert.True(Run(() => watcher.Get<bool>("InBattle"), owner, visitor, watcher));
+				PlayToResult(owner, visitor, watcher);
+			}
+		}
+
+		[Fact]
+		public void TwoPickRunDraftsAndBattles()
+		{
+			using (var a = new Game(910000031))
+			using (var b = new Game(910000032))
+			{
+				foreach (var game in new[] { a, b })
+				{
+					game.Do("TwoPickDraft");
+					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX, game), "the draft ends with a full deck");
+					game.Do("StartMatch", (int)DataMgr.BattleType.TWO_PICK);
+				}
+				PlayToResult(a, b);
+			}
+		}
+
+		[Fact]
+		public void ReplayOfAFinishedMatchReachesItsResult()
+		{
+			using (var a = new Game(910000041))
+			using (var b = new Game(910000042))
+			{
+				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				PlayToResult(a, b);
+				a.Do("StartReplay");
+				Assert.True(Run(() => a.Get<bool>("InBattle"), a));
+				Assert.True(Run(() => a.Get<bool>("AtResult"), a), "the replay reaches its result");
+			}
+		}
+
+		[Fact]
+		public void DroppedConnectionRecoversTheBattle()
+		{
+			using (var a = new Game(910000051))
+			using (var b = new Game(910000052))
+			{
+				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the first turn starts");
+				Game first = a.Get<bool>("InTurn") ? a : b;
+				Game second = first == a ? b : a;
+				Assert.True(RealtimeServer.DropConnections(first.ViewerId) > 0);
+				first.Do("EndTurn");
+				Assert.True(Run(() => second.Get<bool>("InTurn"), a, b), "the turn end sent after the drop arrives");
+				second.Do("Retire");
+				Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b));
+			}
+		}
+
+		/// <summary>Both players through the mulligan; the side at turn retires.</summary>
+		private static void PlayToResult(Game a, Game b, params Game[] others)
+		{
+			Game[] all = new[] { a, b }.Concat(others).ToArray();
+			Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), all), "the first turn starts");
+			(a.Get<bool>("InTurn") ? a : b).Do("Retire");
+			Assert.True(Run(() => all.All(g => g.Get<bool>("AtResult")), all), "every side reaches its result screen");
+		}
+
+		/// <summary>Runs the games' frames in turn until the condition holds.</summary>
+		private static bool Run(Func<bool> condition, params Game[] games)
+		{
+			for (int i = 0; i < FRAMES; i++)
+			{
+				if (condition())
+				{
+					return true;
+				}
+				foreach (Game game in games)
+				{
+					game.Do("Step");
+				}
+			}
+			return condition();
+		}
+
+		/// <summary>
+		/// One game instance: the client, the engine, the plug-ins and the application server are
+		/// loaded again into a load context of their own (their statics are the instance's), while
+		/// the realtime server is shared.
+		/// </summary>
+		private sealed class Game : IDisposable
+		{
+			private readonly object _client;
+
+			public Game(int viewerId)
+			{
+				ViewerId = viewerId;
+				var context = new InstanceContext();
+				Assembly tests = context.LoadFromAssemblyPath(typeof(NetworkBattleTests).Assembly.Location);
+				_client = Activator.CreateInstance(tests.GetType(typeof(GameClient).FullName), viewerId);
+				Do("Boot");
+				Assert.True(Run(() => Get<bool>("AtMyPage"), this), "the game reaches its home screen");
+			}
+
+			public int ViewerId { get; private set; }
+
+			public void Do(string name, params object[] args)
+			{
+				Invoke(name, args);
+			}
+
+			public T Get<T>(string name)
+			{
+				return (T)_client.GetType().GetProperty(name).GetValue(_client);
+			}
+
+			private object Invoke(string name, object[] args)
+			{
+				try
+				{
+					return _client.GetType().GetMethod(name).Invoke(_client, args);
+				}
+				catch (TargetInvocationException e)
+				{
+					throw e.InnerException;
+				}
+			}
+
+			public void Dispose()
+			{
+				Do("Quit");
+			}
+		}
+
+		private sealed class InstanceContext : AssemblyLoadContext
+		{
+			private static readonly string[] Shared = { "RealtimeServer", "xunit", "Microsoft." };
+			private readonly string _dir = Path.GetDirectoryName(typeof(NetworkBattleTests).Assembly.Location);
+
+			protected override Assembly Load(AssemblyName name)
+			{
+				if (Shared.Any(s => name.Name.StartsWith(s, StringComparison.Ordinal)))
+				{
+					return null;
+				}
+				string path = Path.Combine(_dir, name.Name + ".dll");
+				return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The player of one game instance (runs inside the instance's load context): what its taps
+	/// call on the screens, and what the tests read back.
+	/// </summary>
+	public sealed class GameClient
+	{
+		private readonly int _viewerId;
+
+		public GameClient(int viewerId)
+		{
+			_viewerId = viewerId;
+		}
+
+		/// <summary>Its own user (a viewer id of its own) on its own application server; then the first scene.</summary>
+		public void Boot()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + _viewerId + "-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Application.DataRoot = dir;
+			JsonData state = JsonMapper.ToObject(File.ReadAllText(GameServer.InitialStatePath));
+			state["signup_viewer_id"] = _viewerId;
+			string stateFile = Path.Combine(dir, "user.json");
+			File.WriteAllText(stateFile, state.ToJson());
+			string url = GameServer.Start(stateFile);
+			foreach (string host in new[] { "app.game.example", "portal.game.example" })
+			{
+				WWW.Redirects[host] = url;
+			}
+			SceneManager.RegisterScene("GameMgr", () =>
+			{
+				new GameObject("GameMgr").AddComponent<SetUp>();
+				GameObject ui = Engine.NewPlaceholder("UIManager");
+				var root = new GameObject("UIRoot");
+				root.transform.parent = ui.transform;
+				new GameObject("CameraUI").transform.parent = root.transform;
+				ui.AddComponent<UIManager>();
+			});
+			SceneManager.RegisterScene("First", () =>
+			{
+				new GameObject("BootSystem").AddComponent<Cute.BootSystem>();
+				new GameObject("GameManagerSeed").AddComponent<GameManagerSeed>();
+			});
+			SceneManager.LoadScene("First");
+		}
+
+		public void Step()
+		{
+			Engine.Step();
+			if (Scene == UIManager.ViewScene.Title && !_titleTapped && Object.FindObjectOfType<TitleUI>() != null)
+			{
+				_titleTapped = true;
+				Tap(Object.FindObjectOfType<TitleUI>(), "OnClickStartButton", (GameObject)null);
+			}
+		}
+
+		private bool _titleTapped;
+
+		public void Quit()
+		{
+			Engine.Reset();
+			GameServer.Stop();
+		}
+
+		private static UIManager.ViewScene Scene
+		{
+			get { return UIManager.GetInstance() != null ? UIManager.GetInstance().GetCurrentScene() : UIManager.ViewScene.None; }
+		}
+
+		public bool AtMyPage
+		{
+			get { return Scene == UIManager.ViewScene.MyPage && !UIManager.GetInstance().IsLocked(); }
+		}
+
+		/// <summary>The deck chosen (the first class's default deck) and the match screen opened, as the deck choice does.</summary>
+		public void StartMatch(int battleType)
+		{
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgrIns();
+			dataMgr.m_BattleType = (DataMgr.BattleType)battleType;
+			if (dataMgr.m_BattleType != DataMgr.BattleType.TWO_PICK)
+			{
+				dataMgr.SetPlayerCharaIdByClassId(1);
+				dataMgr.SetSelectDeckId(1);
+				dataMgr.SetSelectDefDeck(true);
+			}
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.RankMatch);
+		}
+
+		private static NetworkBattleManagerBase NetworkBattle
+		{
+			get { return BattleMgrBase.GetIns() as NetworkBattleManagerBase; }
+		}
+
+		public bool InBattle
+		{
+			get { return BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().m_SBattleLoad != null && BattleMgrBase.GetIns().m_SBattleLoad.isLoadEnd; }
+		}
+
+		/// <summary>The player's turn has begun (the mulligans are through); the mulligan is submitted as it comes.</summary>
+		public bool InTurn
+		{
+			get
+			{
+				BattleMgrBase mgr = BattleMgrBase.GetIns();
+				if (!InBattle || mgr.IsBattleEndDecided)
+				{
+					return false;
+				}
+				var mulligan = mgr.m_MulliganMgr as Wizard.Battle.Mulligan.NetworkMulliganMgr;
+				if (mulligan != null && !mulligan.IsPlayerSubmitted && mgr.BattlePlayer.HandCardList.Count > 0 && !GameMgr.GetIns().IsWatchBattle)
+				{
+					mgr.MulliganSubmit();
+				}
+				return mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd && (mulligan == null || mulligan.IsOpponentSubmitted);
+			}
+		}
+
+		public void EndTurn()
+		{
+			BattleMgrBase.GetIns().OperateMgr.TurnEndOperation(true);
+		}
+
+		public void Retire()
+		{
+			BattleMgrBase.GetIns().PlayRetire();
+		}
+
+		public bool AtResult
+		{
+			get
+			{
+				BattleResultNewControl result = Object.FindObjectOfType<BattleResultNewControl>();
+				return result != null && result.IsResultOn;
+			}
+		}
+
+		/// <summary>The player's rank points as its application server keeps them.</summary>
+		public int RankPoint
+		{
+			get
+			{
+				lock (GameServer.SyncRoot)
+				{
+					return GameJson.GetInt(GameJson.Child(GameServer.State, "user_rank"), "battle_point");
+				}
+			}
+		}
+
+		/// <summary>Creates, enters or watches a room from the home screen.</summary>
+		public void JoinRoom(int mode, int roomId)
+		{
+			MyPageUINew myPage = MyPageUINew.GetInstance();
+			myPage.StartCoroutine(myPage.JoinRoom((RoomConnectController.eMODE)mode, RoomConnectController.eRule.Normal, roomId, true, false));
+		}
+
+		public int RoomId
+		{
+			get { return RoomBase.ConnectController != null && Scene == UIManager.ViewScene.Room ? RoomBase.ConnectController.RoomID : 0; }
+		}
+
+		public bool OpponentInRoom
+		{
+			get
+			{
+				RoomBase room = Object.FindObjectOfType<RoomBase>();
+				return room != null && room.IsExistOppo;
+			}
+		}
+
+		/// <summary>The ready button of the room.</summary>
+		public void RoomReady()
+		{
+			Tap(Object.FindObjectOfType<RoomBase>(), "OnBtnReady", (GameObject)null);
+		}
+
+		/// <summary>The arena entry paid with rupies, the first class offered, then the left card of each pair.</summary>
+		public void TwoPickDraft()
+		{
+			GameMgr.GetIns().GetDataMgrIns().m_BattleType = DataMgr.BattleType.TWO_PICK;
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.TwoPick);
+			_twoPickStep = 1;
+		}
+
+		private int _twoPickStep;
+
+		public int TwoPickDeckCount
+		{
+			get
+			{
+				var ui = Object.FindObjectOfType<TwoPickUI>();
+				if (ui == null || UIManager.GetInstance().IsLocked())
+				{
+					return 0;
+				}
+				if (_twoPickStep == 1)
+				{
+					_twoPickStep = 2;
+					Tap(ui, "Entry");
+				}
+				var classSelect = Object.FindObjectOfType<TwoPickClassSelectBase>();
+				if (_twoPickStep == 2 && classSelect != null && classSelect.IsButtonEnable)
+				{
+					_twoPickStep = 3;
+					Tap(classSelect, "OnClickClass", 0);
+				}
+				var cardSelect = Object.FindObjectOfType<TwoPickCardSelectBase>();
+				if (_twoPickStep == 3 && cardSelect != null && cardSelect.IsButtonEnable)
+				{
+					Tap(cardSelect, "OnClickPair", TwoPickCardSelectBase.PICK_SIDE.LEFT);
+				}
+				var deck = Data.TwoPickInfo != null ? Data.TwoPickInfo.deckInfo : null;
+				return deck != null && deck.cardIds != null ? deck.cardIds.Length : 0;
+			}
+		}
+
+		/// <summary>The replay list of the profile: its newest match's row and its replay button.</summary>
+		public void StartReplay()
+		{
+			var task = new ReplayInfoTask();
+			task.SetParameter();
+			UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
+			{
+				var row = Engine.NewPlaceholder("ReplayDialogContent").AddComponent<ReplayDialogContent>();
+				row.StartCoroutine(row.Setup(Data.ReplayInfo.Items.First(), new System.Collections.Generic.List<string>()));
+				row.ReplayButtonClicked();
+			}));
+		}
+
+		/// <summary>What a tap on the object's button calls.</summary>
+		private static void Tap(object target, string handler, params object[] args)
+		{
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(m => m.Name == handler && m.GetParameters().Length == args.Length);
+				if (method != null)
+				{
+					object result = method.Invoke(target, args);
+					if (result is IEnumerator routine && target is MonoBehaviour behaviour)
+					{
+						behaviour.StartCoroutine(routine);
+					}
+					return;
+				}
+			}
+			throw new MissingMethodException(target.GetType().Name, handler);
+		}
+	}
+}
+#endif

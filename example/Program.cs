@@ -6,8 +6,10 @@
 //   tap NAME   the engine's click on the first active object of that name
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
+//   show       print what the current screen shows (its labels' texts)
 // Without input lines it runs until the game has settled on a screen.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -17,6 +19,60 @@ public static class Program
 	private const int FRAMES_PER_LINE = 30;
 
 	public static void Main(string[] args)
+	{
+		GameStart.Boot();
+		RunFrames(600);
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 2);
+			switch (words[0])
+			{
+			case "tap":
+				Console.WriteLine("tap " + words[1] + (UICamera.Click(words[1]) ? string.Empty : ": nothing to tap"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+				RunFrames(FRAMES_PER_LINE);
+				break;
+			case "wait":
+				RunFrames(int.Parse(words[1]));
+				break;
+			case "show":
+				Console.WriteLine(GameStart.Show());
+				break;
+			}
+		}
+	}
+
+	private static UIManager.ViewScene s_shownScene = UIManager.ViewScene.None;
+
+	/// <summary>Runs frames, printing the screen's name each time the game changes screens.</summary>
+	private static void RunFrames(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			Engine.Step();
+			UIManager ui = UIManager.GetInstance();
+			if (ui != null && ui.GetCurrentScene() != s_shownScene)
+			{
+				s_shownScene = ui.GetCurrentScene();
+				Console.WriteLine("[View] " + s_shownScene);
+			}
+		}
+	}
+}
+
+/// <summary>What the engine does before the game's first frame (the tests start the game this way too).</summary>
+public static class GameStart
+{
+	/// <summary>
+	/// Starts the server stand-ins (the game server on a fresh copy of its user state), points the
+	/// game's hosts at them, registers the scenes and loads the first one; frames are the caller's.
+	/// </summary>
+	public static void Boot()
 	{
 		string gameServer = GameServer.Start();
 		RealtimeServer.Start();
@@ -32,27 +88,6 @@ public static class Program
 		SceneManager.RegisterScene("_Blank", () => SceneManager.LoadScene(Cute.Toolbox.SceneManager.ActiveSceneType.ToString()));
 		SceneManager.RegisterScene("Title", () => new GameObject("TitleController").AddComponent<TitleController>());
 		SceneManager.LoadScene("Main");
-		Engine.RunFrames(600);
-
-		string line;
-		while ((line = Console.ReadLine()) != null)
-		{
-			string[] words = line.Trim().Split(new[] { ' ' }, 2);
-			switch (words[0])
-			{
-			case "tap":
-				Console.WriteLine("tap " + words[1] + (UICamera.Click(words[1]) ? string.Empty : ": nothing to tap"));
-				Engine.RunFrames(FRAMES_PER_LINE);
-				break;
-			case "key":
-				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
-				Engine.RunFrames(FRAMES_PER_LINE);
-				break;
-			case "wait":
-				Engine.RunFrames(int.Parse(words[1]));
-				break;
-			}
-		}
 	}
 
 	/// <summary>The GameMgr scene: the game's managers under one object that survives scene changes, and the UI root.</summary>
@@ -65,6 +100,32 @@ public static class Program
 		new GameObject("VideoHostingUtil").AddComponent<VideoHostingUtil>().transform.parent = gameMgr.transform;
 		UnityEngine.Object.Instantiate(Resources.Load("GameMgr/UIManager"), gameMgr.transform);
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
+	}
+
+	/// <summary>The current screen's name and the texts of its shown labels.</summary>
+	public static string Show()
+	{
+		UIManager ui = UIManager.GetInstance();
+		UIBase view = (ui == null) ? null : ui.GetUiBaseOfCurrentScene();
+		if (view == null)
+		{
+			return "(no screen)";
+		}
+		List<string> texts = new List<string>();
+		List<UILabel> labels = new List<UILabel>(view.GetComponentsInChildren<UILabel>());
+		if (ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageUINew.GetInstance() != null)
+		{
+			// My page's menus are its sub view.
+			labels.AddRange(MyPageUINew.GetInstance().GetComponentsInChildren<UILabel>());
+		}
+		foreach (UILabel label in labels)
+		{
+			if (!string.IsNullOrEmpty(label.text))
+			{
+				texts.Add(label.name + ": " + label.text);
+			}
+		}
+		return "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
 	}
 
 	/// <summary>The host of a server address as SystemDefine writes it ("host/path/").</summary>

@@ -196,12 +196,12 @@ namespace UnityEngine
 			results.AddRange(GetComponents<T>());
 		}
 
+		/// <summary>
+		/// Without includeInactive, children switched off are skipped with theirs; the object asked
+		/// answers for itself and its children even where it or its parents are off.
+		/// </summary>
 		internal void CollectInChildren(Type type, bool includeInactive, List<Component> results, bool firstOnly)
 		{
-			if (!includeInactive && !activeInHierarchy)
-			{
-				return;
-			}
 			foreach (Component c in m_components)
 			{
 				if (type.IsInstanceOfType(c) && !c.m_destroyed)
@@ -215,7 +215,10 @@ namespace UnityEngine
 			}
 			foreach (Transform child in m_transform.m_children.ToArray())
 			{
-				child.m_go.CollectInChildren(type, includeInactive, results, firstOnly);
+				if (includeInactive || child.m_go.activeSelf)
+				{
+					child.m_go.CollectInChildren(type, includeInactive, results, firstOnly);
+				}
 				if (firstOnly && results.Count > 0)
 				{
 					return;

@@ -12,7 +12,8 @@
 // what a field holds, "field.N.inner=count" those of its item N only; the path "*" sizes the
 // lists of every placeholder component of the type named; "field:Type.Method" calls the Type
 // component found on the button or its parents when clicked; "field@Parent" puts the field's
-// object under a child of the root named Parent.
+// object under a child of the root named Parent; "Child+Type" gives the root a child of that name
+// with a component of that type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,6 +37,8 @@ namespace UnityEngine
 			public Dictionary<string, string> Clicks = new Dictionary<string, string>();
 			/// <summary>"field@Parent": the field's object sits under a child of the root named Parent.</summary>
 			public Dictionary<string, string> Parents = new Dictionary<string, string>();
+			/// <summary>"Child+Type": a child of the root of that name carries a component of that type.</summary>
+			public List<KeyValuePair<string, string>> Children = new List<KeyValuePair<string, string>>();
 			/// <summary>For path "*": list sizes per component type, for every placeholder component of it.</summary>
 			public Dictionary<string, Dictionary<string, int>> TypeLists = new Dictionary<string, Dictionary<string, int>>();
 		}
@@ -94,7 +97,7 @@ namespace UnityEngine
 							continue;
 						}
 						PrefabSpec spec = new PrefabSpec();
-						spec.Components = cols.Length > 1 ? cols[1].Split(',').Select(c => c.Trim()).Where(c => c.Length > 0).ToArray() : new string[0];
+						spec.Components = cols.Length > 1 ? cols[1].Split(',').Select(c => c.Trim()).Where(c => c.Length > 0 && c != "-").ToArray() : new string[0];
 						if (cols.Length > 2)
 						{
 							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('=')))
@@ -104,6 +107,10 @@ namespace UnityEngine
 							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('@')))
 							{
 								spec.Parents[item.Split('@')[0]] = item.Split('@')[1];
+							}
+							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('+')))
+							{
+								spec.Children.Add(new KeyValuePair<string, string>(item.Split('+')[0], item.Split('+')[1]));
 							}
 						}
 						if (cols.Length > 3)
@@ -173,6 +180,14 @@ namespace UnityEngine
 						Component c = go.AddComponent(t);
 						FillLists(c, spec.Lists);
 						added.Add(c);
+					}
+					foreach (KeyValuePair<string, string> child in spec.Children)
+					{
+						Type childType = FindType(child.Value);
+						if (childType != null)
+						{
+							go.m_transform.Find(child.Key).m_go.AddComponent(childType);
+						}
 					}
 					PlaceUnderParents(go, added, spec.Parents);
 					BindClicks(go, added, spec.Clicks);
@@ -365,13 +380,35 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(InstanceFields))
 				{
-					if (Cloner.IsSerialized(f) && f.GetValue(target) == null)
+					if (!Cloner.IsSerialized(f))
+					{
+						continue;
+					}
+					object current = f.GetValue(target);
+					if (current == null)
 					{
 						object v = Blank(f.FieldType, f.Name, owner, nesting);
 						if (v != null)
 						{
 							f.SetValue(target, v);
 						}
+					}
+					else if (current is Array array && array.Length > 0)
+					{
+						// An array the script sizes itself gets blank items where it holds none (as
+						// the prefab's data would fill it).
+						for (int i = 0; i < array.Length; i++)
+						{
+							if (array.GetValue(i) == null)
+							{
+								array.SetValue(Blank(f.FieldType.GetElementType(), f.Name + i, owner, nesting), i);
+							}
+						}
+					}
+					else if (!f.FieldType.IsValueType && !(current is Object) && !(current is string) && !(current is IList) && Cloner.Marked(f.FieldType) && nesting < 3)
+					{
+						// A serializable part the script creates itself gets the prefab's objects too.
+						FillFields(current, current.GetType(), owner, nesting + 1);
 					}
 				}
 			}

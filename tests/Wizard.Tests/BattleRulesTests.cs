@@ -1,7 +1,3 @@
-// The battle core (BattleMgrBase, the cards, the skills) is held out of the client's build until
-// the hub classes it uses build (Wizard.csproj: new client files that don't compile yet). Remove
-// this #if once it builds.
-#if BATTLE_RULES_TESTS
 using System.Collections.Generic;
 using System.Linq;
 using Wizard;
@@ -339,4 +335,3 @@ namespace Wizard.Tests
 		}
 	}
 }
-#endif

@@ -1,7 +1,3 @@
-// The master classes (Data, Master, CardMaster) are held out of the client's build until the hub
-// classes they use build (Wizard.csproj: new client files that don't compile yet). Remove this #if
-// once they build.
-#if MASTER_DATA_TESTS
 using UnityEngine;
 using Wizard;
 using Xunit;
@@ -46,4 +42,3 @@ namespace Wizard.Tests
 		}
 	}
 }
-#endif

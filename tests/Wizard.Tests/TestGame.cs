@@ -1,0 +1,56 @@
+using UnityEngine;
+using Xunit;
+
+// The game and its engine stand-in are one per process: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The game started once per test run as the example starts it (GameStart.Boot), and the user's
+/// input lines of the example (tap, wait) for the tests that walk through its screens.
+/// </summary>
+public static class TestGame
+{
+	private static bool s_booted;
+
+	/// <summary>The screen the game shows now.</summary>
+	public static UIManager.ViewScene Scene
+	{
+		get { return UIManager.GetInstance() != null ? UIManager.GetInstance().GetCurrentScene() : UIManager.ViewScene.None; }
+	}
+
+	/// <summary>Boots the game once, to its title screen; later calls leave it where it is.</summary>
+	public static void Boot()
+	{
+		if (!s_booted)
+		{
+			s_booted = true;
+			GameStart.Boot();
+			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<TitleUI>() != null, 3000), "the game reaches its title");
+			Engine.RunFrames(60);
+		}
+	}
+
+	/// <summary>From the title (booting there first) or any screen, to my page.</summary>
+	public static void ToMyPage()
+	{
+		Boot();
+		if (Scene == UIManager.ViewScene.Title)
+		{
+			Tap("BtnTouchStart");
+			Tap("button2");
+			Engine.RunUntil(() => Scene == UIManager.ViewScene.LoginBonus || Scene == UIManager.ViewScene.MyPage, 3000);
+		}
+		if (Scene != UIManager.ViewScene.MyPage)
+		{
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
+		}
+		Assert.True(Engine.RunUntil(() => Scene == UIManager.ViewScene.MyPage && !UIManager.GetInstance().IsLocked(), 3000), "the game reaches my page");
+	}
+
+	/// <summary>The example's "tap NAME": the engine's click on the first active object of that name, then a few frames.</summary>
+	public static void Tap(string name)
+	{
+		Assert.True(UICamera.Click(name), "there is a " + name + " to tap");
+		Engine.RunFrames(30);
+	}
+}

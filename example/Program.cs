@@ -4,6 +4,10 @@
 // the video hosting managers and the UI root; the blank scene between scenes; the title scene),
 // loads the first scene and runs frames. Lines on standard input act as the user:
 //   tap NAME   the engine's click on the first active object of that name
+//   touch NAME a touch on the board (the battle's cards and leaders): the pointer goes over the
+//              first active object of that name, presses and lets go
+//   drag NAME TARGET  presses on NAME, moves the pointer up over TARGET (an object's name, or
+//              "up" for the board above) and lets go there (a card played, an attack)
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
 //   show       print what the current screen shows (its labels' texts)
@@ -33,6 +37,11 @@ public static class Program
 				Console.WriteLine("tap " + words[1] + (UICamera.Click(words[1]) ? string.Empty : ": nothing to tap"));
 				RunFrames(FRAMES_PER_LINE);
 				break;
+			case "touch":
+			case "drag":
+				Console.WriteLine(line.Trim() + (Gesture(words[0], words[1]) ? string.Empty : ": nothing to touch"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 				RunFrames(FRAMES_PER_LINE);
@@ -45,6 +54,39 @@ public static class Program
 				break;
 			}
 		}
+	}
+
+	/// <summary>Screen point of a press on the board, and how far up a drag moves the pointer.</summary>
+	private static readonly Vector2 PRESS_POINT = new Vector2(960f, 400f);
+	private static readonly Vector2 DRAG_MOVE = new Vector2(0f, 300f);
+
+	/// <summary>
+	/// A touch (press and let go on one object) or a drag (press on one object, move up over
+	/// another, let go), a few frames apart as a finger does it.
+	/// </summary>
+	private static bool Gesture(string kind, string args)
+	{
+		string[] names = args.Split(' ');
+		GameObject from = GameObject.Find(names[0]);
+		GameObject to = (kind == "drag" && names.Length > 1 && names[1] != "up") ? GameObject.Find(names[1]) : null;
+		if (from == null || (kind == "drag" && names.Length > 1 && names[1] != "up" && to == null))
+		{
+			return false;
+		}
+		Physics.PointerOver(from);
+		Input.SetMousePosition(PRESS_POINT);
+		Input.HoldKey(KeyCode.Mouse0, true);
+		RunFrames(5);
+		if (kind == "drag")
+		{
+			Physics.PointerOver(to);
+			Input.SetMousePosition(PRESS_POINT + DRAG_MOVE);
+			RunFrames(5);
+		}
+		Input.HoldKey(KeyCode.Mouse0, false);
+		RunFrames(2);
+		Physics.PointerOver(null);
+		return true;
 	}
 
 	private static UIManager.ViewScene s_shownScene = UIManager.ViewScene.None;

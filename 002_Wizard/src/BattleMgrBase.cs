@@ -52,10 +52,25 @@ public abstract class BattleMgrBase
 	/// </summary>
 	public static bool IsForecast;
 	public static bool isTutorial;
-	public static bool UseKeyboard;
-	public static bool UseMouseControl = true;
-	public static bool UseKeyboardEvolutionShortcut;
-	public static bool UseKeyboardTurnEndSpaceShortcut;
+	/// <summary>
+	/// The user's control settings (the settings dialog sets them in InputMgr; a battle first reads
+	/// the saved ones): keyboard play and its shortcuts, and the mouse (off: the touch controls).
+	/// </summary>
+	public static bool UseKeyboard { get { return InputMgr.KeyboardControl; } }
+	public static bool UseMouseControl { get { return InputMgr.MouseControl; } }
+	public static bool UseKeyboardEvolutionShortcut { get { return InputMgr.KeyboardControl && InputMgr.KeyboardControlEvolution; } }
+	public static bool UseKeyboardTurnEndSpaceShortcut { get { return InputMgr.KeyboardControl && InputMgr.KeyboardControlSpace; } }
+
+	/// <summary>
+	/// The saved control settings, as the battle starts with them.
+	/// </summary>
+	public static void LoadControlSettings()
+	{
+		InputMgr.MouseControl = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.MOUSE_CONTROL);
+		InputMgr.KeyboardControl = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.KEYBOARD_CONTROL);
+		InputMgr.KeyboardControlEvolution = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.KEYBOARD_SHORTCUT_EVOLUTION);
+		InputMgr.KeyboardControlSpace = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.KEYBOARD_SHORTCUT_SPACE);
+	}
 
 	protected readonly IBattleMgrContentsCreator _contentsCreator;
 	private System.Random _random;
@@ -340,6 +355,7 @@ public abstract class BattleMgrBase
 	/// </summary>
 	public virtual void LoadBattleScene(Transform root)
 	{
+		LoadControlSettings();
 		m_Battle3DContainer = CreateChild(root, "Battle3DContainer");
 		m_BtlContainer = CreateChild(root, "BattleContainer");
 		m_CardHolder = CreateChild(m_BtlContainer.transform, "HandDeck");
@@ -374,7 +390,8 @@ public abstract class BattleMgrBase
 		if (battleUIContainer != null)
 		{
 			m_PanelMgr = battleUIContainer.GetComponent<PanelMgr>();
-			m_ArrowControl = battleUIContainer.GetComponent<ArrowControl>();
+			// The attack arrow hides its own object until it is drawn.
+			m_ArrowControl = battleUIContainer.GetComponentInChildren<ArrowControl>(true);
 			m_BattleCamera = battleUIContainer.GetComponent<BattleCamera>();
 		}
 
@@ -458,9 +475,15 @@ public abstract class BattleMgrBase
 		foreach (var side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
 		{
 			bool isPlayer = side.IsPlayer;
-			side.SetupView(isPlayer ? info.PlayerStatusPanel : info.EnemyStatusPanel, m_BtlUIContainer, m_BtlContainer, m_Battle3DContainer);
+			// The leader first: the side's hand view holds its leader's card view.
 			side.CreateClass(isPlayer ? info.PlayerClassId : info.EnemyClassId, isPlayer ? info.PlayerCharaId : info.EnemyCharaId,
 				isPlayer ? info.PlayerMaxLife : info.EnemyMaxLife);
+			side.SetupView(isPlayer ? info.PlayerStatusPanel : info.EnemyStatusPanel, m_BtlUIContainer, m_BtlContainer, m_Battle3DContainer);
+			// The leader's emotes, with the lines of the leader's emotion master.
+			var dataMgr = GameMgr.GetIns().GetDataMgrIns();
+			side.Emotion = isPlayer
+				? (Wizard.Battle.Player.Emotion.IEmotion)new Wizard.Battle.Player.Emotion.PlayerEmotion(side.Class.ClassBattleCardView, dataMgr.GetPlayerEmotionData)
+				: new Wizard.Battle.Player.Emotion.EnemyEmotion(side.Class.ClassBattleCardView, dataMgr.GetEnemyEmotionData);
 			RegisterCardObject(side.Class);
 			side.InitDeck(isPlayer ? info.PlayerDeck : info.EnemyDeck);
 			foreach (var card in side.DeckCardList)

@@ -78,13 +78,33 @@ public class ClassSelectionPage : UIBase
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.AreaSelect);
 			break;
 		case eMode.PracticeSelect:
-			dataMgrIns.m_BattleType = DataMgr.BattleType.PRACTICE;
-			UIManager.GetInstance().CreateDeckDialog(classId, true, null, deckSelectEnd.OnSelectDeck, true, null, true, false);
+			StartPractice(classId);
 			break;
 		case eMode.DeckEdit:
 			DeckCardEditUI.CurrentClassType = (CardBasePrm.ClanType)classId;
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckCardEdit);
 			break;
 		}
+	}
+
+	/// <summary>
+	/// The practice opponent: the chosen class's leader with its AI deck at the first practice
+	/// level not yet cleared (the last when all are), then the battle (the player's deck was chosen
+	/// before this page).
+	/// </summary>
+	private static void StartPractice(int classId)
+	{
+		DataMgr dataMgrIns = GameMgr.GetIns().GetDataMgrIns();
+		dataMgrIns.m_BattleType = DataMgr.BattleType.PRACTICE;
+		List<PracticeData> levels = (Wizard.Data.PracticeDataMgr != null) ? Wizard.Data.PracticeDataMgr.GetClassDataList(classId) : new List<PracticeData>();
+		PracticeData practice = levels.Find((PracticeData p) => !p.IsClear) ?? ((levels.Count > 0) ? levels[levels.Count - 1] : null);
+		int level = (practice != null) ? practice.Difficulty : 1;
+		dataMgrIns.SetEnemyCharaId(dataMgrIns.GetCharaPrmByClassId(classId).chara_id);
+		dataMgrIns.SetCurrentEnemyDeckDataFromAIDeck(classId, level, level, 0);
+		dataMgrIns.SetEnemySleeveId(3000011);
+		dataMgrIns.LoadEnemyClassData();
+		UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
+		changeViewSceneParam.IsShow_CardIntroduction = true;
+		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, changeViewSceneParam);
 	}
 }

@@ -1,5 +1,9 @@
-// Stand-in for the Unity engine's physics queries (rays hit nothing), colliders and layers.
+// Stand-in for the Unity engine's physics queries, colliders and layers. Nothing is drawn or
+// simulated, so no geometry says what a ray meets: what lies under the pointer is the object the
+// user's input put it over (PointerOver), and any ray hits the enabled colliders of that object
+// and its active children; with nothing under the pointer a ray hits nothing.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -29,22 +33,40 @@ namespace UnityEngine
 		public float distance { get; set; }
 	}
 
-	/// <summary>Ray queries: nothing is drawn or simulated, so a ray hits nothing.</summary>
+	/// <summary>Ray queries: a ray hits the colliders of the object under the pointer.</summary>
 	public static class Physics
 	{
+		static GameObject s_pointerObject;
+
+		/// <summary>Puts the pointer over an object (null: over nothing), as the user's input says.</summary>
+		public static void PointerOver(GameObject go)
+		{
+			s_pointerObject = go;
+		}
+
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
-			hitInfo = default(RaycastHit);
-			return false;
+			return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
 		{
-			hitInfo = default(RaycastHit);
-			return false;
+			RaycastHit[] hits = RaycastAll(origin, direction, maxDistance);
+			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
+			return hits.Length > 0;
 		}
 
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) => new RaycastHit[0];
+		/// <summary>The hits: the colliders of the object under the pointer, then its children's.</summary>
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
+		{
+			if (s_pointerObject == null || !s_pointerObject.activeInHierarchy)
+			{
+				return new RaycastHit[0];
+			}
+			return s_pointerObject.GetComponentsInChildren<Collider>(false).Where(c => c.enabled)
+				.Select(c => new RaycastHit { collider = c, point = c.transform.position, distance = Vector3.Distance(origin, c.transform.position) })
+				.Where(h => h.distance <= maxDistance).ToArray();
+		}
 	}
 
 	public class Collider : Component

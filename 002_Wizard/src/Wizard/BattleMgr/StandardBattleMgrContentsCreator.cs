@@ -22,7 +22,8 @@ namespace Wizard.BattleMgr
 		public StandardBattleMgrContentsCreator(IRecoveryRecordManager recoveryRecordManager)
 		{
 			_recoveryRecordManager = recoveryRecordManager;
-			RandomSeed = Environment.TickCount;
+			// Drawn from the engine's generator, which the engine seeds as it starts.
+			RandomSeed = UnityEngine.Random.Range(0, int.MaxValue);
 		}
 
 		public int RandomSeed { get; set; }

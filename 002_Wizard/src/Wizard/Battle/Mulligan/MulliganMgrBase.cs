@@ -127,6 +127,8 @@ namespace Wizard.Battle.Mulligan
 					{
 						if (!handView.CardViewList.Contains(card.BattleCardView))
 						{
+							// The kept cards leave the mulligan zones for the hand.
+							handView.GetHandControl().AttachCardView(card.BattleCardView);
 							handView.AddCardToView(card.BattleCardView, HandViewBase.REARRANGE_TIME);
 						}
 					}

@@ -132,6 +132,11 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		BattleCardView = CreateView(CreateViewBuildInfo(buildInfo), buildInfo.isNullView || buildInfo.gameObject == null);
 		CardVfxCreator = CreateVfxCreator(buildInfo.isPlayer, BattleCardView, buildInfo.isNullView || buildInfo.gameObject == null);
 		BuildSkills();
+		if (!buildInfo.isNullView && BattleCardView.GameObject != null)
+		{
+			// The card's icons (can attack, ward, last words ...) follow its skills.
+			BattleCardView.SetupIconAnimations(this, Skills);
+		}
 	}
 
 	#region Views

@@ -348,6 +348,7 @@ public abstract class BattleMgrBase
 	private const string BATTLE_START = "Prefab/UI/BattleStart";
 	private const string SIDE_LOG_PLAYER = "Prefab/UI/SideLogP";
 	private const string SIDE_LOG_ENEMY = "Prefab/UI/SideLogE";
+	private const string BATTLE_RESULT = "Prefab/UI/BattleResultNew";
 
 	/// <summary>
 	/// Makes the battle scene under the loader (the containers the sides' views lay out in, the
@@ -384,6 +385,8 @@ public abstract class BattleMgrBase
 		_attackArrowHead = InstantiatePrefab(ARROW_HEAD, m_BtlContainer.transform);
 		m_MulliganInfo = InstantiatePrefab(MULLIGAN_INFO, m_BtlUIContainer.transform).GetComponent<MulliganInfoControl>();
 		m_BattleStartControl = InstantiatePrefab(BATTLE_START, m_BtlUIContainer.transform).GetComponent<BattleStartControl>();
+		// The result screen waits hidden from the start (it readies itself as it starts).
+		m_BattleResultControl = InstantiatePrefab(BATTLE_RESULT, m_BtlUIContainer.transform).GetComponent<BattleResultNewControl>();
 		m_PSideLogControl = InstantiatePrefab(SIDE_LOG_PLAYER, m_BtlUIContainer.transform).GetComponent<SideLogControl>();
 		m_ESideLogControl = InstantiatePrefab(SIDE_LOG_ENEMY, m_BtlUIContainer.transform).GetComponent<SideLogControl>();
 		var battleUIContainer = m_BtlUIContainer.GetComponent<BattleUIContainer>();
@@ -479,11 +482,14 @@ public abstract class BattleMgrBase
 			side.CreateClass(isPlayer ? info.PlayerClassId : info.EnemyClassId, isPlayer ? info.PlayerCharaId : info.EnemyCharaId,
 				isPlayer ? info.PlayerMaxLife : info.EnemyMaxLife);
 			side.SetupView(isPlayer ? info.PlayerStatusPanel : info.EnemyStatusPanel, m_BtlUIContainer, m_BtlContainer, m_Battle3DContainer);
-			// The leader's emotes, with the lines of the leader's emotion master.
-			var dataMgr = GameMgr.GetIns().GetDataMgrIns();
-			side.Emotion = isPlayer
-				? (Wizard.Battle.Player.Emotion.IEmotion)new Wizard.Battle.Player.Emotion.PlayerEmotion(side.Class.ClassBattleCardView, dataMgr.GetPlayerEmotionData)
-				: new Wizard.Battle.Player.Emotion.EnemyEmotion(side.Class.ClassBattleCardView, dataMgr.GetEnemyEmotionData);
+			if (!side.IsNullView)
+			{
+				// The leader's emotes, with the lines of the leader's emotion master.
+				var dataMgr = GameMgr.GetIns().GetDataMgrIns();
+				side.Emotion = isPlayer
+					? (Wizard.Battle.Player.Emotion.IEmotion)new Wizard.Battle.Player.Emotion.PlayerEmotion(side.Class.ClassBattleCardView, dataMgr.GetPlayerEmotionData)
+					: new Wizard.Battle.Player.Emotion.EnemyEmotion(side.Class.ClassBattleCardView, dataMgr.GetEnemyEmotionData);
+			}
 			RegisterCardObject(side.Class);
 			side.InitDeck(isPlayer ? info.PlayerDeck : info.EnemyDeck);
 			foreach (var card in side.DeckCardList)

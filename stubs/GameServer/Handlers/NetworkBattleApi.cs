@@ -36,8 +36,8 @@ namespace GameServerHandlers
 
 		private const int WIN_BATTLE_POINT = 100;
 		private const int LOSE_BATTLE_POINT = 50;
-		private const int WIN_CLASS_EXPERIENCE = 100;
-		private const int LOSE_CLASS_EXPERIENCE = 50;
+		internal const int WIN_CLASS_EXPERIENCE = 100;
+		internal const int LOSE_CLASS_EXPERIENCE = 50;
 
 		private static readonly HttpClient s_http = new HttpClient();
 
@@ -356,7 +356,7 @@ namespace GameServerHandlers
 			return BATTLE_RESULT_LOSE;
 		}
 
-		private static void AddClassExperience(JsonData state, int classId, int experience, JsonData data)
+		internal static void AddClassExperience(JsonData state, int classId, int experience, JsonData data)
 		{
 			JsonData classes = GameJson.List(state, "user_class_list");
 			JsonData levels = GameJson.List(state, "class_exp");

@@ -171,7 +171,7 @@ public class Mail : UIBase
 
 	/// <summary>
 	/// The row ReceiveReward copies for each received item: an expand button, a button table with
-	/// the shortcut buttons, the item's picture, name and the not-usable label.
+	/// the shortcut buttons (with their captions), the item's picture, name and the not-usable label.
 	/// </summary>
 	private static GameObject CreateRewardItemTemplate()
 	{
@@ -190,6 +190,9 @@ public class Mail : UIBase
 			NewChild(nguiObjs.objs[1], "ActionButton").AddComponent<UIButton>(),
 			NewChild(nguiObjs.objs[1], "ActionButtonAlone").AddComponent<UIButton>()
 		};
+		// The shortcut buttons' captions.
+		NewChild(nguiObjs.buttons[1].gameObject, "Label").AddComponent<UILabel>();
+		NewChild(nguiObjs.buttons[2].gameObject, "Label").AddComponent<UILabel>();
 		nguiObjs.labels = new UILabel[3]
 		{
 			NewChild(gameObject, "Name").AddComponent<UILabel>(),

@@ -1,18 +1,73 @@
 // Stands in for the game server's story info: the chapters of the story (story_master_list) and
-// how far the player got in each (user_story_list), as the area select screen shows them.
+// how far the player got in each (user_story_list), as the area select screen shows them. The
+// first chapter of each story is open from the start: the server records it the first time the
+// player asks for the story info.
+using System.Collections.Generic;
 using LitJson;
 
 namespace GameServerHandlers
 {
 	public static class StoryApi
 	{
+		/// <summary>The result code of a start of a chapter that is not open.</summary>
+		private const int RC_CHAPTER_NOT_OPEN = 300;
+
 		[GameApi("story/info")]
 		public static JsonData Info(GameApiRequest request)
 		{
+			JsonData masters = GameJson.List(request.State, "story_master_list");
+			JsonData users = GameJson.List(request.State, "user_story_list");
+			HashSet<int> started = new HashSet<int>();
+			foreach (JsonData user in users)
+			{
+				started.Add(GameJson.GetInt(user, "story_id"));
+			}
+			foreach (JsonData master in masters)
+			{
+				int storyId = GameJson.GetInt(master, "story_id");
+				if (!started.Contains(storyId))
+				{
+					started.Add(storyId);
+					users.Add(NewUserStory(storyId, GameJson.GetInt(master, "chapter_id")));
+					request.Save();
+				}
+			}
 			JsonData data = GameJson.Object();
-			data["story_master_list"] = GameJson.Copy(GameJson.List(request.State, "story_master_list"));
-			data["user_story_list"] = GameJson.Copy(GameJson.List(request.State, "user_story_list"));
+			data["story_master_list"] = GameJson.Copy(masters);
+			data["user_story_list"] = GameJson.Copy(users);
 			return data;
+		}
+
+		/// <summary>The player starts a chapter (its scenario, then its battle): one more play of it.</summary>
+		[GameApi("story/start")]
+		public static JsonData Start(GameApiRequest request)
+		{
+			int storyId = request.GetInt("story_id");
+			int chapterId = request.GetInt("chapter_id");
+			foreach (JsonData user in GameJson.List(request.State, "user_story_list"))
+			{
+				if (GameJson.GetInt(user, "story_id") == storyId && GameJson.GetInt(user, "chapter_id") == chapterId)
+				{
+					user["play_count"] = GameJson.GetInt(user, "play_count") + 1;
+					request.Save();
+					return GameJson.Object();
+				}
+			}
+			// A chapter the player has not opened.
+			throw new GameApiException(RC_CHAPTER_NOT_OPEN);
+		}
+
+		/// <summary>A chapter the player may play and has not finished yet.</summary>
+		internal static JsonData NewUserStory(int storyId, int chapterId)
+		{
+			JsonData user = GameJson.Object();
+			user["story_id"] = storyId;
+			user["chapter_id"] = chapterId;
+			user["is_finish"] = 0;
+			user["play_count"] = 0;
+			user["win"] = 0;
+			user["lose"] = 0;
+			return user;
 		}
 	}
 }

@@ -54,6 +54,8 @@ namespace Wizard.Title
             // reports IsFinished, so reordering changes what state each step sees.
             var procList = new List<ITitleProc>()
             {
+                new TOSAgreement(m_coroutineObj),
+                new PrivacyPolicyAgreement(m_coroutineObj),
                 m_userInfoRequest,                                  // (0)サーバーのバージョンチェック・決済不整合チェック・ユーザーデータ取得
                 new VideoHostingTitleProc(),                        // (1)動画配信の対応　
                 new UserNameInput(m_coroutineObj),                  // (2)ユーザー名入力

@@ -1,0 +1,319 @@
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The screens outside battle that the title, my page's menus and the footer lead to: title jobs,
+/// story, profile, missions, presents, friends and settings, walked with their own buttons.
+/// </summary>
+public class ScreenTests2
+{
+	[Fact]
+	public void TitleSignsUpAsksForTheNewTermsAndLooksUpATransitionCode()
+	{
+		TestGame.Boot();
+		if (TestGame.Scene != UIManager.ViewScene.Title)
+		{
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Title);
+			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Title && !UIManager.GetInstance().IsLocked(), 3000));
+		}
+		int viewerId;
+		lock (GameServer.SyncRoot)
+		{
+			// A code the player set for this account (on another device).
+			GameServer.State["transition_code_password"] = "abcdEFGH12345678";
+			// New versions of the terms and the privacy policy.
+			GameServer.State["agreement"]["tos_id"] = 2;
+			GameServer.State["agreement"]["policy_id"] = 2;
+		}
+
+		// The title's menu.
+		Tap("ButtonMenu");
+		Assert.Equal(Wizard.Data.SystemText.Get("Title_0006"), Dialog().GetTitleText());
+		TapInDialog("_closeButton");
+
+		// Data transfer: the player logs in (a new player signs up first: the server hands out
+		// its viewer id), then the transfer menu, the viewer id and password of the account to
+		// take over.
+		Tap("ButtonTransfer");
+		Assert.True(Engine.RunUntil(() => Dialog() != null, 600));
+		lock (GameServer.SyncRoot)
+		{
+			viewerId = (int)GameServer.State["viewer_id"];
+			Assert.Equal((int)GameServer.State["signup_viewer_id"], viewerId);
+		}
+		Assert.Equal(viewerId, Cute.Certification.ViewerId);
+		TapInDialog("button1");
+		TapInDialog("_inputCodeButton");
+		Dialog().InputAreaObjs.labels[0].text = viewerId.ToString();
+		TapInDialog("button1");
+		Dialog().InputAreaObjs.labels[0].text = "abcdEFGH12345678";
+		TapInDialog("button1");
+		// The code opens this very account.
+		Assert.Equal(Wizard.Data.SystemText.Get("Account_0076"), Dialog().GetText());
+		while (Dialog() != null)
+		{
+			Dialog().CloseWithoutSelect();
+			Engine.RunFrames(30);
+		}
+
+		// The language the server allows for this device is set.
+		Assert.Contains(Cute.CustomPreference.GetLanguage(), Global.LanguageList.Keys);
+
+		// Start: the new terms and privacy policy are shown and agreed to, then the game goes on.
+		Tap("BtnTouchStart");
+		Assert.True(Engine.RunUntil(() => Dialog() != null, 600), "the terms are shown");
+		TapInDialog("button1");
+		Assert.True(Engine.RunUntil(() => Dialog() != null, 600), "the privacy policy is shown");
+		TapInDialog("button1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.LoginBonus || TestGame.Scene == UIManager.ViewScene.MyPage, 3000));
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(2, (int)GameServer.State["agreement"]["tos_agreed_id"]);
+			Assert.Equal(2, (int)GameServer.State["agreement"]["policy_agreed_id"]);
+		}
+
+		// On to my page; a second start shows my page's first guide, which the player follows.
+		Home();
+	}
+
+	[Fact]
+	public void StoryGoesFromTheClassToItsChapterAndPlaysTheScenario()
+	{
+		Home();
+		Menu(1);
+		Tap("ButtonList1.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_1") != null, 600));
+		Tap("Class_1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && GameStart.Show().Contains("The Forest Road"), 1200), "the area select shows the class's chapters");
+
+		Tap("ChapterListObj.buttons0");
+		TapInDialog("button1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Prologue && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.Contains("Liora", GameStart.Show());
+		lock (GameServer.SyncRoot)
+		{
+			JsonData chapter = Enumerable.Range(0, GameServer.State["user_story_list"].Count).Select(i => GameServer.State["user_story_list"][i]).First(s => (int)s["story_id"] == 1 && (int)s["chapter_id"] == 1);
+			Assert.True((int)chapter["play_count"] >= 1);
+		}
+
+		// The prologue's title shows, then a tap goes on to the scenario.
+		Engine.RunFrames(300);
+		Tap("BgArea");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Scenario && GameStart.Show().Contains("The forest road winds"), 1200));
+		Tap("m_objColliderBg");
+		Engine.RunFrames(200);
+		Assert.Contains("Someone is standing in the path.", GameStart.Show());
+
+		// Back to my page before the chapter's battle.
+		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
+		TestGame.ToMyPage();
+	}
+
+	[Fact]
+	public void ProfileShowsThePlayerAndRankingsListTheTop()
+	{
+		Home();
+		Menu(6);
+		Tap("ProfileButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.Contains("Player", GameStart.Show());
+
+		TestGame.ToMyPage();
+		Menu(6);
+		Tap("RankingButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Ranking && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.Contains("_label_playerName: Cid", GameStart.Show());
+		TestGame.ToMyPage();
+	}
+
+	[Fact]
+	public void MissionsListTheMissionsAndAchievements()
+	{
+		Home();
+		Tap("MissionButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Mission && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.Contains("Play 10 followers  3/10", GameStart.Show());
+		Tap("AchievementTabButton");
+		Assert.Contains("Reach level 2 with any class", GameStart.Show());
+		TestGame.ToMyPage();
+	}
+
+	[Fact]
+	public void APresentReceivedLandsInTheInventoryAndTheHistory()
+	{
+		Home();
+		int rupies;
+		lock (GameServer.SyncRoot)
+		{
+			rupies = (int)GameServer.State["user_crystal_count"]["rupy"];
+		}
+		Tap("MailButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Mail && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.Contains("500 Rupies", GameStart.Show());
+		Tap("Receive_4");
+		Engine.RunFrames(60);
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(rupies + 500, (int)GameServer.State["user_crystal_count"]["rupy"]);
+		}
+		Assert.DoesNotContain("Present_4", GameStart.Show());
+		while (Dialog() != null)
+		{
+			Dialog().CloseWithoutSelect();
+			Engine.RunFrames(30);
+		}
+
+		// The item history lists it.
+		TestGame.ToMyPage();
+		Menu(6);
+		Tap("ItemHistoryButton");
+		Assert.Contains("500 Rupies", Dialog().GetText());
+		TapInDialog("_closeButton");
+	}
+
+	[Fact]
+	public void FriendsSearchApplyAcceptAndPlayedTogether()
+	{
+		Home();
+		Tap("FriendButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Friend && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.Contains("Ayla", GameStart.Show());
+
+		// Search Dana and apply.
+		Tap("SearchTab");
+		Tap("_searchInput");
+		Object.FindObjectsOfType<UIInput>().First(i => i.name == "_searchInput").value = "100000004";
+		Tap("SearchButton");
+		Assert.Contains("Dana", GameStart.Show());
+		Tap("Apply_100000004");
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Contains(100000004, Ids(GameServer.State["friend_apply_send_list"]));
+		}
+
+		// Accept the application received.
+		Tap("ReceiveTab");
+		int applyId;
+		int applicant;
+		lock (GameServer.SyncRoot)
+		{
+			applyId = (int)GameServer.State["friend_apply_receive_list"][0]["apply_id"];
+			applicant = (int)GameServer.State["friend_apply_receive_list"][0]["viewer_id"];
+		}
+		Tap("Approve_" + applyId);
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Contains(applicant, Ids(GameServer.State["friend_list"]));
+		}
+		Tap("FriendListTab");
+		Assert.Contains("Friend_" + applicant, GameStart.Show());
+
+		// Played together.
+		TestGame.ToMyPage();
+		Menu(6);
+		Tap("PlayedTogetherButton");
+		Assert.Contains("Cid", Dialog().GetText());
+		TapInDialog("_closeButton");
+	}
+
+	[Fact]
+	public void SettingsSaveTheInvitationSettingOnTheServer()
+	{
+		Home();
+		bool before;
+		lock (GameServer.SyncRoot)
+		{
+			before = ReceivesInvites();
+		}
+		Menu(6);
+		Tap("SettingButton");
+		Wizard.Dialog.Setting.SettingBase setting = Dialog().GetComponentInChildren<Wizard.Dialog.Setting.SettingBase>();
+		Assert.NotNull(setting);
+		GameObject toggle = setting.FindItem(Wizard.Dialog.Setting.SettingBase.ID.INVITATION_FRIEND_ROOM).GetComponentsInChildren<UIToggle>(true).First().gameObject;
+		Assert.True(UICamera.Click(toggle));
+		Engine.RunFrames(10);
+		TapInDialog("button1");
+		Engine.RunFrames(60);
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(!before, ReceivesInvites());
+		}
+	}
+
+	/// <summary>
+	/// My page with its home menu (the mail, mission and friend buttons). The first time my page
+	/// opens, it shows its tips and first guide; the player follows them.
+	/// </summary>
+	private static void Home()
+	{
+		TestGame.ToMyPage();
+		if (Wizard.FirstTips.IsFirstTipsOpen(Wizard.FirstTips.TipsType.MyPage))
+		{
+			Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Wizard.FirstTips>().Length > 0, 1200), "my page shows its tips");
+			for (int i = 0; i < 10 && Object.FindObjectsOfType<Wizard.FirstTips>().Length > 0; i++)
+			{
+				UICamera.Click(Object.FindObjectsOfType<Wizard.FirstTips>()[0].gameObject);
+				Engine.RunFrames(30);
+			}
+			Assert.True(Engine.RunUntil(() => Dialog() != null, 600), "my page shows its first guide");
+			TapInDialog("button1");
+			// The guide leads to the story.
+			Menu(1);
+			Tap("ButtonList1.buttons0");
+			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && !UIManager.GetInstance().IsLocked(), 1200));
+			TestGame.ToMyPage();
+		}
+		if (UIManager.GetInstance()._Footer.CurrentIndex != 0)
+		{
+			Menu(0);
+		}
+	}
+
+	/// <summary>My page's menu of that footer button, once its cards have moved in.</summary>
+	private static void Menu(int index)
+	{
+		Tap("prefabFooter._underButtons" + index);
+		Engine.RunFrames(120);
+	}
+
+	/// <summary>TestGame.Tap, telling the screen and its buttons when there is nothing of that name.</summary>
+	private static void Tap(string name)
+	{
+		if (GameObject.Find(name) == null)
+		{
+			string buttons = string.Join(" ", Object.FindObjectsOfType<UIButton>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.name));
+			Assert.Fail("no " + name + " on " + TestGame.Scene + " (dialog " + (Dialog() != null ? Dialog().Describe() : "none") + "): " + buttons);
+		}
+		TestGame.Tap(name);
+	}
+
+	/// <summary>The dialog in front.</summary>
+	private static DialogBase Dialog()
+	{
+		return UIManager.GetInstance().NowOpenDialog;
+	}
+
+	/// <summary>Taps the named button of the dialog in front.</summary>
+	private static void TapInDialog(string name)
+	{
+		DialogBase dialog = Dialog();
+		Assert.NotNull(dialog);
+		Transform button = dialog.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name && t.gameObject.activeInHierarchy);
+		Assert.True(button != null, "the dialog has a " + name);
+		Assert.True(UICamera.Click(button.gameObject));
+		Engine.RunFrames(30);
+	}
+
+	private static int[] Ids(JsonData list)
+	{
+		return Enumerable.Range(0, list.Count).Select(i => (int)list[i]["viewer_id"]).ToArray();
+	}
+
+	private static bool ReceivesInvites()
+	{
+		JsonData config = GameServer.State.ContainsKey("user_config") ? GameServer.State["user_config"] : null;
+		return config == null || !config.ContainsKey("receive_invitation") || (int)config["receive_invitation"] != 0;
+	}
+}

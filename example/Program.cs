@@ -7,6 +7,7 @@
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
 //   show       print what the current screen shows (its labels' texts)
+//   type TEXT  types TEXT into the input last tapped (its UIInput, else its label)
 // Without input lines it runs until the game has settled on a screen.
 using System;
 using System.Collections.Generic;
@@ -43,8 +44,30 @@ public static class Program
 			case "show":
 				Console.WriteLine(GameStart.Show());
 				break;
+			case "type":
+				Console.WriteLine("type " + words[1] + (Type(words[1]) ? string.Empty : ": no input tapped"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
 			}
 		}
+	}
+
+	/// <summary>Types the text into the input that was tapped last, or into that object's label.</summary>
+	private static bool Type(string text)
+	{
+		GameObject go = UICamera.selectedObject;
+		UIInput input = go != null ? go.GetComponentInParent<UIInput>() : null;
+		if (input != null)
+		{
+			input.value = text;
+			return true;
+		}
+		UILabel label = go != null ? go.GetComponentInChildren<UILabel>() : null;
+		if (label != null)
+		{
+			label.text = text;
+		}
+		return label != null;
 	}
 
 	private static UIManager.ViewScene s_shownScene = UIManager.ViewScene.None;
@@ -102,7 +125,7 @@ public static class GameStart
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
 	}
 
-	/// <summary>The current screen's name and the texts of its shown labels.</summary>
+	/// <summary>The current screen's name and the texts of its shown labels (and those of the dialog in front).</summary>
 	public static string Show()
 	{
 		UIManager ui = UIManager.GetInstance();
@@ -125,7 +148,22 @@ public static class GameStart
 				texts.Add(label.name + ": " + label.text);
 			}
 		}
-		return "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
+		string shown = "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
+		DialogBase dialog = ui.NowOpenDialog;
+		if (dialog != null && dialog.gameObject.activeInHierarchy)
+		{
+			// A dialog in front (e.g. the settings): its labels too.
+			List<string> dialogTexts = new List<string>();
+			foreach (UILabel label in dialog.GetComponentsInChildren<UILabel>())
+			{
+				if (!string.IsNullOrEmpty(label.text))
+				{
+					dialogTexts.Add(label.name + ": " + label.text);
+				}
+			}
+			shown += " || [Dialog] " + string.Join(" | ", dialogTexts);
+		}
+		return shown;
 	}
 
 	/// <summary>The host of a server address as SystemDefine writes it ("host/path/").</summary>

@@ -58,8 +58,16 @@ public class ScreenTests2
 			Engine.RunFrames(30);
 		}
 
-		// The language the server allows for this device is set.
+		// The language the server allows for this device is set; the language dialog offers the
+		// server's languages and keeps the choice.
 		Assert.Contains(Cute.CustomPreference.GetLanguage(), Global.LanguageList.Keys);
+		bool kept = false;
+		UIManager.GetInstance().CreateSwitchLanguageDialog(false, null, () => kept = true);
+		Engine.RunFrames(30);
+		Assert.Contains(Global.LanguageList[Cute.CustomPreference.GetLanguage()], GameStart.Show());
+		TapInDialog("button1");
+		Assert.True(kept);
+		Assert.Equal("1", Cute.Toolbox.SavedataManager.GetString(Cute.SavedataManager.LANGUAGE_FIRST_SET, string.Empty));
 
 		// Start: the new terms and privacy policy are shown and agreed to, then the game goes on.
 		Tap("BtnTouchStart");

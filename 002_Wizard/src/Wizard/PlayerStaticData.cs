@@ -49,9 +49,10 @@ namespace Wizard
 			get { return Detail != null ? Detail.user_crystal_count : null; }
 		}
 
+		/// <summary>The signed-up player's viewer id (the login keeps it).</summary>
 		public static int UserViewerID
 		{
-			get { return GameMgr.GetIns() != null ? GameMgr.GetIns().GetViewerID() : 0; }
+			get { return Cute.Certification.ViewerId; }
 		}
 
 		public static string UserName

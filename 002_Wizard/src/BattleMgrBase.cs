@@ -144,9 +144,26 @@ public abstract class BattleMgrBase
 	public IEnemyAI _EnemyAI;
 
 	/// <summary>
-	/// The battle runs without its scene: views are left out (the tests run it so).
+	/// The battle runs without its scene: views are left out (the tests run it so), and so are
+	/// their visual steps, dropped as they come (as during a recovery), so that whoever waits for
+	/// the steps to end (the enemy AI) goes on at once.
 	/// </summary>
-	public bool IsHeadless { get; set; }
+	public bool IsHeadless
+	{
+		get { return _isHeadless; }
+		set
+		{
+			_isHeadless = value;
+			if (value)
+			{
+				var vfxMgr = new RecoveryVfxMgr();
+				vfxMgr.StartDataRecovery();
+				VfxMgr = vfxMgr;
+			}
+		}
+	}
+
+	private bool _isHeadless;
 
 	/// <summary>
 	/// A simulation for the AI.

@@ -7,4 +7,14 @@ public class VirtualBattleMgr : BattleMgrBase
 		: base(real)
 	{
 	}
+
+	/// <summary>
+	/// The simulated sides an action runs on next (the board check after it reads them).
+	/// </summary>
+	public void UseSides(BattlePlayerBase side)
+	{
+		var other = side.Opponent;
+		BattlePlayer = (BattlePlayer)(side.IsPlayer ? side : other);
+		BattleEnemy = (BattleEnemy)(side.IsPlayer ? other : side);
+	}
 }

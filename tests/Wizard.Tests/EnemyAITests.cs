@@ -1,6 +1,3 @@
-// The enemy AI stands on the battle core, which is held out of the client's build until the hub
-// classes it uses build (see BattleRulesTests). Remove this #if once it builds.
-#if BATTLE_RULES_TESTS
 using System.Linq;
 using UnityEngine;
 using Wizard;
@@ -20,11 +17,7 @@ namespace Wizard.Tests
 		[Fact]
 		public void TheEnemyAITakesLethalWhenItIsOnTheBoard()
 		{
-			if (GameMgr.GetIns() == null || GameMgr.GetIns().GetDataMgrIns() == null)
-			{
-				GameMgr.CreateIns();
-				GameMgr.GetIns().CreateMgrIns(new GameObject("GameMgr"));
-			}
+			TestGame.Boot();
 			BattleTestData.EnsureMaster();
 			var mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = 31 }) { IsHeadless = true };
 			mgr.SetupBattle(new BattleSetupInfo
@@ -75,4 +68,3 @@ namespace Wizard.Tests
 		}
 	}
 }
-#endif

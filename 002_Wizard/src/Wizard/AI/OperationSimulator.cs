@@ -29,13 +29,27 @@ namespace Wizard
 			return found == null ? null : new List<BattleCardBase> { found };
 		}
 
+		/// <summary>
+		/// The virtual manager's board check works on the sides of this pair.
+		/// </summary>
+		private static OperateMgr OperateOn(BattleCardBase card)
+		{
+			var side = card.SelfBattlePlayer;
+			var virtualMgr = side._battleMgr as VirtualBattleMgr;
+			if (virtualMgr != null)
+			{
+				virtualMgr.UseSides(side);
+			}
+			return side._battleMgr.OperateMgr;
+		}
+
 		public static BattlePlayerPair Play(BattlePlayerPair source, BattleCardBase card, BattleCardBase target)
 		{
 			var pair = source.VirtualClone(CloneActualFlags.All);
 			var playCard = Find(pair, card);
 			if (playCard != null)
 			{
-				playCard.SelfBattlePlayer._battleMgr.OperateMgr.PlayCard(playCard, playCard.IsPlayer, Targets(pair, target));
+				OperateOn(playCard).PlayCard(playCard, playCard.IsPlayer, Targets(pair, target));
 			}
 			return pair;
 		}
@@ -46,7 +60,7 @@ namespace Wizard
 			var evoCard = Find(pair, card);
 			if (evoCard != null)
 			{
-				evoCard.SelfBattlePlayer._battleMgr.OperateMgr.EvolutionCard(evoCard, evoCard.IsPlayer, Targets(pair, target));
+				OperateOn(evoCard).EvolutionCard(evoCard, evoCard.IsPlayer, Targets(pair, target));
 			}
 			return pair;
 		}
@@ -58,7 +72,7 @@ namespace Wizard
 			var targetCard = Find(pair, target);
 			if (attackCard != null && targetCard != null)
 			{
-				attackCard.SelfBattlePlayer._battleMgr.OperateMgr.Attack(attackCard, targetCard, attackCard.IsPlayer);
+				OperateOn(attackCard).Attack(attackCard, targetCard, attackCard.IsPlayer);
 			}
 			return pair;
 		}

@@ -59,6 +59,50 @@ namespace Wizard.Tests
 			Assert.True(bait.IsOnField);
 		}
 
+		[Theory]
+		[InlineData(61, 7, 6, AI_LOGIC_LV.MIDDLE)]
+		[InlineData(50, 6, 5, AI_LOGIC_LV.WEAK)]
+		public void EveryEnemyTurnGoesThroughTheAIAndEnds(int seed, int playerClass, int enemyClass, AI_LOGIC_LV level)
+		{
+			// Its attacks made before its plays act on the live board, not on the copy it planned
+			// them on (else the turn never ends).
+			TestGame.Boot();
+			BattleTestData.EnsureMaster();
+			var mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = seed }) { IsHeadless = true };
+			mgr.SetupBattle(new BattleSetupInfo
+			{
+				PlayerClassId = playerClass,
+				EnemyClassId = enemyClass,
+				PlayerDeck = BattleTestData.Deck(playerClass),
+				EnemyDeck = BattleTestData.Deck(enemyClass),
+				IsPlayerFirst = true,
+			});
+			var ai = new EnemyAI();
+			string deck = GameMgr.GetIns().GetDataMgrIns().m_AIDataLibrary.DeckFileNameList.GetFileName(enemyClass, 0);
+			Assert.True(ai.SetUpBattleState(enemyClass, level, deck, deck, string.Empty));
+			mgr._EnemyAI = ai;
+			var mulligan = new SingleMulliganMgr();
+			mgr.m_MulliganMgr = mulligan;
+			mulligan.MulliganStartDraw(true, new SkillProcessor());
+			mulligan.Submit(mgr);
+
+			var player = mgr.BattlePlayer;
+			for (int turn = 0; turn < 30 && !mgr.IsBattleEndDecided; turn++)
+			{
+				// The player plays its dearest card that wants no target and ends its turn.
+				var card = player.HandCardList.Where(c => c.Movable(true) && !OperateMgr.GetSelectTypeSkill(c, false).Any()).OrderByDescending(c => c.Cost).FirstOrDefault();
+				if (card != null)
+				{
+					mgr.OperateMgr.PlayCard(card, true, null);
+				}
+				mgr.OperateMgr.TurnEndOperation(true);
+				ai.ExecuteEnemyAI(false);
+				Assert.True(Engine.RunUntil(() => mgr.IsBattleEndDecided || player.IsSelfTurn, 3000), "the enemy's turn " + mgr.TurnCount + " ends");
+			}
+			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy plays "));
+			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy: ") && l.Contains(" attacks "));
+		}
+
 		private static BattleCardBase Put(BattlePlayerBase side, int cardId)
 		{
 			var card = side.CreateNextIndexCard(cardId);

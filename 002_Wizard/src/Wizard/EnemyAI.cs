@@ -2625,8 +2625,10 @@ namespace Wizard
             }
 
 
-            instantAttacker = firstInstantAttacker;
-            instantAttackTarget = firstInstantAttackTarget;
+            // The greedy and self-destroying plans pick cards of the virtual copy: the attack is
+            // carried out by the live cards of the same index.
+            instantAttacker = firstInstantAttacker == null ? null : FindCardFromCardIndex(this.ALLY.ClassAndInPlayCardList, firstInstantAttacker.Index);
+            instantAttackTarget = firstInstantAttackTarget == null ? null : FindCardFromCardIndex(sourcePair, firstInstantAttackTarget.Index, false);
         }
 
         private IEnumerator _InstantAttack() {

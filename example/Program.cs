@@ -71,10 +71,11 @@ public static class GameStart
 	/// <summary>
 	/// Starts the server stand-ins (the game server on a fresh copy of its user state), points the
 	/// game's hosts at them, registers the scenes and loads the first one; frames are the caller's.
+	/// A state file given keeps the game server's user state there (a game instance of its own).
 	/// </summary>
-	public static void Boot()
+	public static void Boot(string stateFile = null)
 	{
-		string gameServer = GameServer.Start();
+		string gameServer = GameServer.Start(stateFile);
 		RealtimeServer.Start();
 		WWW.Redirects[Host(Wizard.SystemDefine._applicationServerUrl)] = gameServer;
 		WWW.Redirects[Host(Wizard.SystemDefine._deckBuilderUrl)] = gameServer;

@@ -329,6 +329,8 @@ public abstract class BattleMgrBase
 	private const string DETAIL_PANEL = "Prefab/UI/DetailPanel";
 	private const string ALERT_DIALOGUE = "Prefab/UI/AlertDialogue";
 	private const string ARROW_HEAD = "Prefab/UI/ArrowHead";
+	private const string ARROW = "Prefab/UI/Arrow";
+	private const string BATTLE_RESULT = "Prefab/UI/BattleResultNew";
 	private const string MULLIGAN_INFO = "Prefab/UI/MulliganInfo";
 	private const string BATTLE_START = "Prefab/UI/BattleStart";
 	private const string SIDE_LOG_PLAYER = "Prefab/UI/SideLogP";
@@ -374,9 +376,13 @@ public abstract class BattleMgrBase
 		if (battleUIContainer != null)
 		{
 			m_PanelMgr = battleUIContainer.GetComponent<PanelMgr>();
-			m_ArrowControl = battleUIContainer.GetComponent<ArrowControl>();
 			m_BattleCamera = battleUIContainer.GetComponent<BattleCamera>();
 		}
+
+		// The attack arrow is an object of its own: it hides itself until an attack is aimed.
+		m_ArrowControl = InstantiatePrefab(ARROW, m_BtlUIContainer.transform).GetComponent<ArrowControl>();
+		// The result screen is part of the battle screen from its start (it hides itself until the end).
+		m_BattleResultControl = InstantiatePrefab(BATTLE_RESULT, m_BtlUIContainer.transform).GetComponent<BattleResultNewControl>();
 
 		m_BackGround = CreateBackGround();
 		m_BackGround.Setup(m_BattleCamera);
@@ -458,9 +464,10 @@ public abstract class BattleMgrBase
 		foreach (var side in new BattlePlayerBase[] { BattlePlayer, BattleEnemy })
 		{
 			bool isPlayer = side.IsPlayer;
-			side.SetupView(isPlayer ? info.PlayerStatusPanel : info.EnemyStatusPanel, m_BtlUIContainer, m_BtlContainer, m_Battle3DContainer);
+			// The leader first: the side's hand view holds its leader's card view.
 			side.CreateClass(isPlayer ? info.PlayerClassId : info.EnemyClassId, isPlayer ? info.PlayerCharaId : info.EnemyCharaId,
 				isPlayer ? info.PlayerMaxLife : info.EnemyMaxLife);
+			side.SetupView(isPlayer ? info.PlayerStatusPanel : info.EnemyStatusPanel, m_BtlUIContainer, m_BtlContainer, m_Battle3DContainer);
 			RegisterCardObject(side.Class);
 			side.InitDeck(isPlayer ? info.PlayerDeck : info.EnemyDeck);
 			foreach (var card in side.DeckCardList)

@@ -14,6 +14,9 @@ public class SBattleLoad : MonoBehaviour
 	/// </summary>
 	public GameObject LifePoolIcon;
 
+	/// <summary>The list of the battle's effects.</summary>
+	private const string BATTLE_EFFECT_LIST = "Json/EffectBattleData";
+
 	public event Action OnEndWaitCallBack;
 
 	public bool isLoadEnd { get; private set; }
@@ -30,6 +33,13 @@ public class SBattleLoad : MonoBehaviour
 	private IEnumerator Load()
 	{
 		while (BattleMgrBase.GetIns() == null)
+		{
+			yield return null;
+		}
+		// The battle's pooled effects (class appearance, attacks, damage, buff marks...).
+		bool isEffectLoaded = false;
+		GameMgr.GetIns().GetEffectMgrIns().InitCommonEffect(BATTLE_EFFECT_LIST, true, false, true, () => isEffectLoaded = true);
+		while (!isEffectLoaded)
 		{
 			yield return null;
 		}

@@ -18,9 +18,13 @@ internal sealed partial class BattleHub
 	/// <summary>The battle each waiting player was matched into, by kind and viewer id.</summary>
 	private readonly Dictionary<string, long> _matched = new Dictionary<string, long>();
 
+	/// <summary>The matching owners (the player who waited), by kind and viewer id: they wait for the other's Matched.</summary>
+	private readonly HashSet<string> _owners = new HashSet<string>();
+
 	/// <summary>
 	/// A player asks to be matched: the first one waits; the next one of the same kind with another
-	/// viewer id makes a battle with them. Both learn the battle id on their next ask.
+	/// viewer id makes a battle with them and learns it at once; the one who waited learns it on
+	/// its next ask and is the matching's owner.
 	/// </summary>
 	private Dictionary<string, object> MatchingEntry(Dictionary<string, object> request)
 	{
@@ -30,7 +34,9 @@ internal sealed partial class BattleHub
 		long battleId;
 		if (_matched.TryGetValue(key, out battleId))
 		{
-			return new Dictionary<string, object> { { "state", "matched" }, { "battle_id", battleId } };
+			bool owner = _owners.Remove(key);
+			_matched.Remove(key);
+			return new Dictionary<string, object> { { "state", "matched" }, { "battle_id", battleId }, { "owner", owner } };
 		}
 		List<Profile> queue;
 		if (!_queues.TryGetValue(kind, out queue))
@@ -48,8 +54,8 @@ internal sealed partial class BattleHub
 		queue.Remove(opponent);
 		Battle battle = NewBattle(kind, null, new[] { opponent, profile });
 		_matched[kind + ":" + opponent.ViewerId] = battle.Id;
-		_matched[key] = battle.Id;
-		return new Dictionary<string, object> { { "state", "matched" }, { "battle_id", battle.Id } };
+		_owners.Add(kind + ":" + opponent.ViewerId);
+		return new Dictionary<string, object> { { "state", "matched" }, { "battle_id", battle.Id }, { "owner", false } };
 	}
 
 	private Dictionary<string, object> MatchingCancel(Dictionary<string, object> request)
@@ -62,6 +68,7 @@ internal sealed partial class BattleHub
 			queue.RemoveAll(p => p.ViewerId == viewerId);
 		}
 		_matched.Remove(kind + ":" + viewerId);
+		_owners.Remove(kind + ":" + viewerId);
 		return new Dictionary<string, object> { { "result", 1 } };
 	}
 

@@ -69,6 +69,8 @@ namespace Cute
 			}
 			if (ViewerId != 0)
 			{
+				// The game's managers read the player's id from GameMgr (battles, rooms, rankings).
+				GameMgr.GetIns().SetViewerID(ViewerId);
 				Toolbox.BootNetwork.StartGameStartCheck();
 			}
 		}

@@ -17,6 +17,7 @@ namespace GameServerHandlers
 
 		private const int MATCHING_WAITING = 3003;
 		private const int MATCHING_SUCCEEDED = 3004;
+		private const int MATCHING_SUCCEEDED_OWNER = 3007;
 		private const int MATCHING_TIMEOUT_PERIOD = 90;
 		private const int MATCHING_RETRY_PERIOD = 1;
 
@@ -60,6 +61,12 @@ namespace GameServerHandlers
 				}
 				return url;
 			}
+		}
+
+		/// <summary>The realtime server as the client's node server URL names it: host and port (the client puts the scheme before it).</summary>
+		internal static string NodeServerAddress
+		{
+			get { return new Uri(NodeServerUrl).Authority + "/"; }
 		}
 
 		/// <summary>Asks the realtime server stand-in; the reply's JSON.</summary>
@@ -199,11 +206,11 @@ namespace GameServerHandlers
 			JsonData data = GameJson.Object();
 			data["timeout_period"] = MATCHING_TIMEOUT_PERIOD;
 			data["retry_period"] = MATCHING_RETRY_PERIOD;
-			data["node_server_url"] = NodeServerUrl;
+			data["node_server_url"] = NodeServerAddress;
 			if (GameJson.GetString(reply, "state") == "matched")
 			{
 				string battleId = reply["battle_id"].ToString();
-				data["matching_state"] = MATCHING_SUCCEEDED;
+				data["matching_state"] = reply.Keys.Contains("owner") && (bool)reply["owner"] ? MATCHING_SUCCEEDED_OWNER : MATCHING_SUCCEEDED;
 				data["battle_id"] = battleId;
 				StartBattle(request, kind, battleId, deck);
 			}
@@ -472,7 +479,7 @@ namespace GameServerHandlers
 
 			JsonData data = GameJson.Object();
 			data["battle_id"] = log["battle_id"];
-			data["node_server_url"] = NodeServerUrl;
+			data["node_server_url"] = NodeServerAddress;
 			data["field_id"] = log["field_id"];
 			data["seed"] = log["seed"];
 			data["first_turn"] = log["first_viewer_id"];

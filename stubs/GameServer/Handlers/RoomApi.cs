@@ -61,7 +61,7 @@ namespace GameServerHandlers
 			JsonData data = GameJson.Object();
 			data["room_id"] = reply["room_id"];
 			data["display_room_id"] = reply["room_id"];
-			data["node_server_url"] = NetworkBattleApi.NodeServerUrl;
+			data["node_server_url"] = NetworkBattleApi.NodeServerAddress;
 			return data;
 		}
 
@@ -99,7 +99,7 @@ namespace GameServerHandlers
 			data["room_id"] = ask["room_id"];
 			data["display_room_id"] = ask["room_id"];
 			data["room_type"] = reply["rule"];
-			data["node_server_url"] = NetworkBattleApi.NodeServerUrl;
+			data["node_server_url"] = NetworkBattleApi.NodeServerAddress;
 			return data;
 		}
 
@@ -118,7 +118,7 @@ namespace GameServerHandlers
 				data["visitor_info"] = WatchUserInfo(reply["guest"]);
 			}
 			data["room_type"] = reply["rule"];
-			data["node_server_url"] = NetworkBattleApi.NodeServerUrl;
+			data["node_server_url"] = NetworkBattleApi.NodeServerAddress;
 			data["is_admin"] = 0;
 			return data;
 		}
@@ -240,7 +240,7 @@ namespace GameServerHandlers
 			JsonData data = GameJson.Object();
 			data["battle_state"] = GameJson.GetInt(reply, "battle_state");
 			data["matching_state"] = GameJson.GetInt(reply, "matching_state") == 1 ? MATCHING_STATE_OWNER : MATCHING_STATE_SUCCESS;
-			data["node_server_url"] = NetworkBattleApi.NodeServerUrl;
+			data["node_server_url"] = NetworkBattleApi.NodeServerAddress;
 			return data;
 		}
 

@@ -98,6 +98,7 @@ public static class GameStart
 		gameMgr.AddComponent<TaskManager>();
 		new GameObject("VideoHostingManager").AddComponent<VideoHostingManager>().transform.parent = gameMgr.transform;
 		new GameObject("VideoHostingUtil").AddComponent<VideoHostingUtil>().transform.parent = gameMgr.transform;
+		new GameObject("VideoHostingInitializer").AddComponent<VideoHostingInitializer>().transform.parent = gameMgr.transform;
 		UnityEngine.Object.Instantiate(Resources.Load("GameMgr/UIManager"), gameMgr.transform);
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
 	}

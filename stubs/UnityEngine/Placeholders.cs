@@ -12,8 +12,9 @@
 // what a field holds, "field.N.inner=count" those of its item N only; the path "*" sizes the
 // lists of every placeholder component of the type named; "field:Type.Method" calls the Type
 // component found on the button or its parents when clicked; "field@Parent" puts the field's
-// object under a child of the root named Parent; "Child+Type" gives the root a child of that name
-// with a component of that type.
+// object under a child of the root named Parent ("field@" takes it out of the tree: a prefab of
+// its own that the field refers to); "Child+Type" gives the root a child of that name with a
+// component of that type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -186,7 +187,8 @@ namespace UnityEngine
 						Type childType = FindType(child.Value);
 						if (childType != null)
 						{
-							go.m_transform.Find(child.Key).m_go.AddComponent(childType);
+							// Its fields count as the prefab's: listed buttons and parents are looked up there too.
+							added.Add(go.m_transform.Find(child.Key).m_go.AddComponent(childType));
 						}
 					}
 					PlaceUnderParents(go, added, spec.Parents);
@@ -306,7 +308,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Puts the objects of the listed fields under children of the root of the given names (made if missing).</summary>
+		/// <summary>Puts the objects of the listed fields under children of the root of the given names (made if missing), or out of the tree.</summary>
 		static void PlaceUnderParents(GameObject go, List<Component> components, Dictionary<string, string> parents)
 		{
 			foreach (KeyValuePair<string, string> entry in parents)
@@ -325,8 +327,14 @@ namespace UnityEngine
 					Debug.LogWarning("prefabs.txt: " + go.name + " has no object in " + entry.Key);
 					continue;
 				}
-				Transform parent = go.m_transform.Find(entry.Value);
 				held.m_transform.m_parent?.m_children.Remove(held.m_transform);
+				if (entry.Value.Length == 0)
+				{
+					// "field@": a prefab of its own that the field refers to, outside the tree.
+					held.m_transform.m_parent = null;
+					continue;
+				}
+				Transform parent = go.m_transform.Find(entry.Value);
 				held.m_transform.m_parent = parent;
 				parent.m_children.Add(held.m_transform);
 			}

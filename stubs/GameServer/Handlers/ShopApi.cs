@@ -2,8 +2,9 @@
 // micro-transaction steps), the sleeve shop and the build deck shop. The products are the
 // catalogue Data/shop.json; purchases are kept in the user state under "shop". Buying with
 // crystals or rupies the user holds takes them from the state and gives the product. A crystal
-// purchase with money is paid only when Steam authorized its order, which no stand-in does by
-// itself: the order stays unpaid and nothing is credited.
+// purchase with money opens a Steam order (Steamworks.SteamMicroTxn) and is credited only when
+// Steam settles it, which it does only for an order the user authorized: the stand-in answers
+// unpaid unless a test's own call authorizes it.
 using System;
 using System.IO;
 using System.Text;
@@ -93,7 +94,7 @@ namespace GameServerHandlers
 
 		/// <summary>
 		/// Opens a Steam micro-transaction order for the product. Steam then asks the user to
-		/// authorize it; the order is paid only once it is authorized and finished.
+		/// authorize it; the order is paid only once it is authorized and settled.
 		/// </summary>
 		[GameApi("steam/micro_txn_init")]
 		public static JsonData SteamMicroTxnInit(GameApiRequest request)
@@ -112,12 +113,17 @@ namespace GameServerHandlers
 			order["status"] = "init";
 			GameJson.List(payment, "orders").Add(order);
 			request.Save();
+			ulong steamId;
+			uint appId;
+			ulong.TryParse(request.GetString("steam_id"), out steamId);
+			uint.TryParse(request.GetString("app_id"), out appId);
+			Steamworks.SteamMicroTxn.InitTxn((ulong)orderId, appId, steamId, item["store_product_id"].ToString());
 			return GameJson.Object();
 		}
 
 		/// <summary>
 		/// Finishes a crystal purchase with money: the Steam order the user authorized is settled
-		/// and its crystals credited. Without such an order nothing is paid.
+		/// with Steam and its crystals credited. Without such an order nothing is paid.
 		/// </summary>
 		[GameApi("payment_pc/finish")]
 		public static JsonData PaymentPCFinish(GameApiRequest request)
@@ -136,7 +142,9 @@ namespace GameServerHandlers
 					order = orders[i];
 				}
 			}
-			if (order == null)
+			uint appId;
+			uint.TryParse(request.GetString("steam_app_id"), out appId);
+			if (order == null || !Steamworks.SteamMicroTxn.FinalizeTxn(ulong.Parse(orderId), appId))
 			{
 				throw new GameApiException(RC_PAYMENT_NOT_AUTHORIZED);
 			}
@@ -275,6 +283,15 @@ namespace GameServerHandlers
 		public static JsonData SleeveList(GameApiRequest request)
 		{
 			return GameJson.Copy(GameJson.List(request.State, "user_sleeve_list"));
+		}
+
+		/// <summary>The emblems the user holds (the sleeve shop reads them: emblems are sleeve product rewards).</summary>
+		[GameApi("emblem/emblem_list")]
+		public static JsonData EmblemList(GameApiRequest request)
+		{
+			JsonData data = GameJson.Object();
+			data["user_emblem_list"] = GameJson.Copy(GameJson.List(request.State, "user_emblem_list"));
+			return data;
 		}
 
 		#endregion

@@ -1,7 +1,6 @@
 // Stands in for Steamworks.NET's SteamAPI: the pump that hands Steam's answers to registered
-// callbacks. No Steam client runs here, so Steam answers nothing by itself: in particular no
-// micro-transaction is ever authorized (the PC shop stays unpaid). A test may post the answer it
-// wants to check with PostCallback; nothing in the stand-ins posts a paid one.
+// callbacks. No Steam client runs here: the only answers are those of SteamMicroTxn, which
+// answers every micro-transaction unpaid unless a test's own call authorizes it.
 using System;
 using System.Collections.Generic;
 

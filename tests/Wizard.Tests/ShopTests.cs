@@ -1,0 +1,162 @@
+using System.Linq;
+using Cute;
+using LitJson;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shop (crystals, sleeves), video hosting, sharing and web views, reached from my page
+/// through the screens' own buttons and handlers.
+/// </summary>
+public class ShopTests
+{
+	[Fact]
+	public void TheCrystalShopListsTheServersProductsAndMoneyStaysUnpaidUnlessSteamAuthorizes()
+	{
+		OpenShopMenu();
+		TestGame.Tap("ButtonList5.buttons2");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("Product_pc_crystal_0100") != null, 600), "the crystal products are listed");
+		Assert.Equal(new[] { "pc_crystal_0100", "pc_crystal_0500", "pc_crystal_1000" }, PaymentPC.GetInstance().ProductIdList);
+
+		int crystals = ServerCount("crystal");
+		TestGame.Tap("Product_pc_crystal_0100");
+		TestGame.Tap("button1");
+		Engine.RunFrames(60);
+		Assert.Equal(SteamMicroTxn.OrderStatus.Denied, SteamMicroTxn.Orders.Last().Status);
+		Assert.Equal(crystals, ServerCount("crystal"));
+
+		SteamMicroTxn.AuthorizeNextOrder();
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => ServerCount("crystal") == crystals + 100, 600), "an authorized order is credited");
+		Assert.Equal(SteamMicroTxn.OrderStatus.Succeeded, SteamMicroTxn.Orders.Last().Status);
+		CloseDialogs();
+	}
+
+	[Fact]
+	public void SleevesBoughtWithCrystalsOrRupiesLandInTheUsersState()
+	{
+		OpenSleeveShop();
+		int crystals = ServerCount("free_crystal") + ServerCount("crystal");
+		BuySleeve(102, "m_buttonCrystal");
+		Assert.Equal(crystals - 100, ServerCount("free_crystal") + ServerCount("crystal"));
+		Assert.Contains(3000102, ServerSleeves());
+
+		int rupies = ServerCount("rupy");
+		BuySleeve(101, "m_buttonRupy");
+		Assert.Equal(rupies - 1000, ServerCount("rupy"));
+		Assert.Contains(3000101, ServerSleeves());
+	}
+
+	[Fact]
+	public void ABroadcastStartsAndStopsThroughTheHud()
+	{
+		TestGame.ToMyPage();
+		// What the publish mode switch of the video hosting settings does.
+		VideoHostingUtil.SetPublishModeEnable(true);
+		VideoHostingUtil.CheckAndCreateHUD(VideoHostingUtil.HUDScene.Home);
+		Engine.RunFrames(30);
+
+		TestGame.Tap("_buttonPlay");
+		Assert.True(NicoNico.SharedInstance.Publisher.IsPublishing);
+		Assert.Equal(Wizard.Data.SystemText.Get("VideoHosting_0018"), GameObject.Find("_labelStatus").GetComponent<UILabel>().text);
+
+		TestGame.Tap("_buttonPlay");
+		Assert.False(NicoNico.SharedInstance.Publisher.IsPublishing);
+		CloseDialogs();
+		VideoHostingUtil.SetPublishModeEnable(false);
+		VideoHostingUtil.CheckAndCreateHUD(VideoHostingUtil.HUDScene.Home);
+		Engine.RunFrames(10);
+	}
+
+	[Fact]
+	public void SharesAndWebViewsOpenTheirUrlsAndAchievementsAreReported()
+	{
+		TestGame.ToMyPage();
+		MyPageUINew.GetInstance().ChangeMenu((int)Wizard.Footer.FooterUI.OTHER);
+		Engine.RunFrames(30);
+		TestGame.Tap("HelpButton");
+		TestGame.Tap("button1");
+		Assert.Equal(Wizard.Data.SystemText.Get("URL_0011_steam"), Application.OpenedUrls.Last());
+		TestGame.Tap("TermsButton");
+		TestGame.Tap("button1");
+		Assert.Equal(Wizard.Data.SystemText.Get("URL_0005_steam"), Application.OpenedUrls.Last());
+
+		UIManager.GetInstance().OpenWebView(UIManager.WebViewType.INFO);
+		TestGame.Tap("button1");
+		Assert.Equal(Wizard.Data.SystemText.Get("URL_0004_steam"), Application.OpenedUrls.Last());
+		UIManager.GetInstance().OpenWebView(UIManager.WebViewType.PRIVACY_POLICY);
+		TestGame.Tap("button1");
+		Assert.Equal(Wizard.Data.SystemText.Get("URL_0007_steam"), Application.OpenedUrls.Last());
+		UIManager.GetInstance().OpenGachaRateWebView(10001);
+		TestGame.Tap("button1");
+		Assert.Equal(Wizard.Data.SystemText.Get("URL_0010_steam", "10001"), Application.OpenedUrls.Last());
+
+		new GameObject("TwitterShareObject").AddComponent<Twitter>().TweetDataFromPortal(new[] { 100011010, 100011010, 100011020 }, CardBasePrm.ClanType.MIN, Wizard.GenerateDeckCodeTask.SubmitDeckType.TWO_PICK);
+		Assert.True(Engine.RunUntil(() => GameObject.Find("button1") != null, 600), "the share asks to open the browser");
+		TestGame.Tap("button1");
+		Assert.StartsWith("http://twitter.com/intent/tweet?text=", Application.OpenedUrls.Last());
+
+		AchievementManager.ReleaseAchievement("first_purchase");
+		Assert.Contains(new System.Collections.Generic.KeyValuePair<string, double>("first_purchase", 100.0), Social.Reports);
+		CloseDialogs();
+	}
+
+	/// <summary>My page's shop menu (the footer's shop button), once its cards have stopped moving.</summary>
+	private static void OpenShopMenu()
+	{
+		TestGame.ToMyPage();
+		MyPageUINew.GetInstance().ChangeMenu((int)Wizard.Footer.FooterUI.SHOP);
+		Assert.True(Engine.RunUntil(() => GameObject.Find("ButtonList5") != null && !GameObject.Find("ButtonList5").GetComponent<MyPageIconMove>().IsCardMoving, 600));
+		Engine.RunFrames(30);
+	}
+
+	/// <summary>My page's shop menu, its supply card, then the sleeve shop with its plates filled.</summary>
+	private static void OpenSleeveShop()
+	{
+		OpenShopMenu();
+		TestGame.Tap("ButtonList5.buttons0");
+		TestGame.Tap("InfoSupply.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.CardSleevePurchasePage && !UIManager.GetInstance().IsLocked()
+			&& Object.FindObjectsOfType<CardSleevePlate>().Any(p => p.ProductInfo != null), 3000), "the sleeve shop lists its products");
+	}
+
+	/// <summary>The product's plate's buy button, the currency's button, then the confirm dialog's buy.</summary>
+	private static void BuySleeve(int productId, string currencyButton)
+	{
+		CardSleevePlate plate = Object.FindObjectsOfType<CardSleevePlate>().First(p => p.ProductInfo != null && p.ProductInfo.product_id == productId);
+		Assert.True(UICamera.Click(plate.transform.Find("m_BtnBuy").gameObject));
+		Engine.RunFrames(30);
+		TestGame.Tap(currencyButton);
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked(), 600));
+		Engine.RunFrames(60);
+		CloseDialogs();
+	}
+
+	private static void CloseDialogs()
+	{
+		foreach (DialogBase dialog in Object.FindObjectsOfType<DialogBase>())
+		{
+			dialog.Close();
+		}
+		Engine.RunFrames(30);
+	}
+
+	private static int ServerCount(string key)
+	{
+		lock (GameServer.SyncRoot)
+		{
+			return (int)GameServer.State["user_crystal_count"][key];
+		}
+	}
+
+	private static int[] ServerSleeves()
+	{
+		lock (GameServer.SyncRoot)
+		{
+			JsonData list = GameServer.State["user_sleeve_list"];
+			return Enumerable.Range(0, list.Count).Select(i => (int)list[i]["sleeve_id"]).ToArray();
+		}
+	}
+}

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop (crystals, sleeves), video hosting, sharing and web views, reached from my page
+/// The shop (crystals, sleeves, class skins), video hosting, sharing and web views, reached from my page
 /// through the screens' own buttons and handlers.
 /// </summary>
 public class ShopTests
@@ -15,7 +15,7 @@ public class ShopTests
 	public void TheCrystalShopListsTheServersProductsAndMoneyStaysUnpaidUnlessSteamAuthorizes()
 	{
 		OpenShopMenu();
-		TestGame.Tap("ButtonList5.buttons2");
+		TapWhenReady("ButtonList5.buttons2");
 		Assert.True(Engine.RunUntil(() => GameObject.Find("Product_pc_crystal_0100") != null, 600), "the crystal products are listed");
 		Assert.Equal(new[] { "pc_crystal_0100", "pc_crystal_0500", "pc_crystal_1000" }, PaymentPC.GetInstance().ProductIdList);
 
@@ -34,7 +34,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void SleevesBoughtWithCrystalsOrRupiesLandInTheUsersState()
+	public void SleevesBoughtWithCrystalsOrRupiesLandInTheUsersStateAndClassSkinsList()
 	{
 		OpenSleeveShop();
 		int crystals = ServerCount("free_crystal") + ServerCount("crystal");
@@ -46,6 +46,13 @@ public class ShopTests
 		BuySleeve(101, "m_buttonRupy");
 		Assert.Equal(rupies - 1000, ServerCount("rupy"));
 		Assert.Contains(3000101, ServerSleeves());
+
+		OpenShopMenu();
+		TapWhenReady("ButtonList5.buttons0");
+		TapWhenReady("InfoSupply.buttons1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSkinPurchasePage && !UIManager.GetInstance().IsLocked(), 3000), "the class skin shop opens");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("SkinPlate_201") != null, 600), "the class skins are listed");
+		Assert.Equal(new[] { 101, 201 }, Object.FindObjectOfType<ClassSkinPurchasePage>().ProductList.Select(p => p.leader_skin_id));
 	}
 
 	[Fact]
@@ -111,14 +118,21 @@ public class ShopTests
 		Engine.RunFrames(30);
 	}
 
+	/// <summary>A tap once the screen is not locked and the object is shown.</summary>
+	private static void TapWhenReady(string name)
+	{
+		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked() && GameObject.Find(name) != null, 600), name + " is shown");
+		TestGame.Tap(name);
+	}
+
 	/// <summary>My page's shop menu, its supply card, then the sleeve shop with its plates filled.</summary>
 	private static void OpenSleeveShop()
 	{
 		OpenShopMenu();
-		TestGame.Tap("ButtonList5.buttons0");
-		TestGame.Tap("InfoSupply.buttons0");
+		TapWhenReady("ButtonList5.buttons0");
+		TapWhenReady("InfoSupply.buttons0");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.CardSleevePurchasePage && !UIManager.GetInstance().IsLocked()
-			&& Object.FindObjectsOfType<CardSleevePlate>().Any(p => p.ProductInfo != null), 3000), "the sleeve shop lists its products");
+			&& Object.FindObjectsOfType<CardSleevePlate>().Any(p => p.ProductInfo != null), 3000), "the sleeve shop lists its products: " + TestGame.Scene + " locked " + UIManager.GetInstance().IsLocked() + " plates " + Object.FindObjectsOfType<CardSleevePlate>().Length + " " + Object.FindObjectsOfType<DialogBase>().Length);
 	}
 
 	/// <summary>The product's plate's buy button, the currency's button, then the confirm dialog's buy.</summary>

@@ -1,8 +1,8 @@
 // Stands in for the game server's shop APIs: the PC crystal shop (its product list and the Steam
-// micro-transaction steps), the sleeve shop and the build deck shop. The products are the
-// catalogue Data/shop.json; purchases are kept in the user state under "shop". Buying with
-// crystals or rupies the user holds takes them from the state and gives the product. A crystal
-// purchase with money opens a Steam order (Steamworks.SteamMicroTxn) and is credited only when
+// micro-transaction steps), the sleeve shop, the build deck shop and the class skin listing. The
+// products are the catalogue Data/shop.json; purchases are kept in the user state under "shop".
+// Buying with crystals or rupies the user holds takes them from the state and gives the product.
+// A crystal purchase with money opens a Steam order (Steamworks.SteamMicroTxn) and is credited only when
 // Steam settles it, which it does only for an order the user authorized: the stand-in answers
 // unpaid unless a test's own call authorizes it.
 using System;
@@ -399,6 +399,51 @@ namespace GameServerHandlers
 			}
 			deck["cardID"] = ids;
 			return deck;
+		}
+
+		#endregion
+
+		#region Class skin shop
+
+		/// <summary>The class skin series on sale and their skins, with which the user owns.</summary>
+		[GameApi("leader_skin/products")]
+		public static JsonData LeaderSkinProducts(GameApiRequest request)
+		{
+			JsonData owned = GameJson.List(request.State, "user_leader_skin_list");
+			JsonData seriesList = Catalogue["leader_skin_series"];
+			JsonData list = GameJson.Array();
+			for (int i = 0; i < seriesList.Count; i++)
+			{
+				JsonData products = GameJson.Array();
+				bool completed = true;
+				JsonData saleProducts = seriesList[i]["products"];
+				for (int j = 0; j < saleProducts.Count; j++)
+				{
+					JsonData product = SaleInfo(saleProducts[j]);
+					int skinId = GameJson.GetInt(saleProducts[j], "leader_skin_id");
+					product["leader_skin_id"] = skinId;
+					product["name"] = saleProducts[j]["name"];
+					product["cv_name"] = saleProducts[j]["cv_name"];
+					product["description"] = saleProducts[j]["description"];
+					bool isOwned = false;
+					for (int k = 0; k < owned.Count; k++)
+					{
+						isOwned |= GameJson.GetInt(owned[k], "leader_skin_id") == skinId && GameJson.GetInt(owned[k], "is_owned") != 0;
+					}
+					product["is_purchased"] = isOwned;
+					completed &= isOwned;
+					products.Add(product);
+				}
+				JsonData series = GameJson.Object();
+				series["series_id"] = seriesList[i]["series_id"];
+				series["is_completed"] = completed;
+				series["reward_status"] = 0;
+				series["products"] = products;
+				list.Add(series);
+			}
+			JsonData data = GameJson.Object();
+			data["series_list"] = list;
+			return data;
 		}
 
 		#endregion

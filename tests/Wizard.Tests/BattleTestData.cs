@@ -10,35 +10,14 @@ namespace Wizard.Tests
 	/// </summary>
 	internal static class BattleTestData
 	{
-		private static readonly object _lock = new object();
 
 		/// <summary>
-		/// What the start sets up before a battle: the framework's managers (BootSystem, as the
-		/// first scene carries it), the game manager, and the card master read by the client's
-		/// loader.
+		/// What the start sets up before a battle: the game booted to its title, with its managers
+		/// and the masters its title steps load.
 		/// </summary>
 		public static void EnsureMaster()
 		{
-			lock (_lock)
-			{
-				if (Cute.Toolbox.ResourcesManager == null)
-				{
-					new UnityEngine.GameObject("BootSystem").AddComponent<Cute.BootSystem>();
-					UnityEngine.Engine.RunUntil(() => Cute.Toolbox.ResourcesManager != null, 10);
-				}
-				if (GameMgr.GetIns() == null)
-				{
-					GameMgr.CreateIns();
-				}
-				if (Data.Master != null && Data.Master.CardList != null && Data.Master.CardList.Count > 0)
-				{
-					return;
-				}
-				var master = new Master();
-				master.StartLoadCardNameText(Cute.Toolbox.ResourcesManager.GetAssetTypePath("text/cardnametextmaster", Cute.ResourcesManager.AssetLoadPathType.Master, true));
-				master.StartLoadCard(Cute.Toolbox.ResourcesManager.GetAssetTypePath("card/card_master", Cute.ResourcesManager.AssetLoadPathType.Master, true));
-				Data.Master = master;
-			}
+			TestGame.Boot();
 		}
 
 		private static IEnumerable<CardMaster.CardParameter> Collectible

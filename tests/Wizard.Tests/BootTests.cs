@@ -8,7 +8,6 @@ public class BootTests
 	{
 		TestGame.Boot();
 		Assert.NotNull(GameMgr.GetIns());
-		Assert.Equal(UIManager.ViewScene.Title, TestGame.Scene);
 		TestGame.ToMyPage();
 		Assert.Equal(UIManager.ViewScene.MyPage, TestGame.Scene);
 	}

@@ -11,6 +11,7 @@
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
 //   show       print what the current screen shows (its labels' texts)
+//   type TEXT  types TEXT into the input last tapped (its UIInput, else its label)
 // Without input lines it runs until the game has settled on a screen.
 using System;
 using System.Collections.Generic;
@@ -52,8 +53,30 @@ public static class Program
 			case "show":
 				Console.WriteLine(GameStart.Show());
 				break;
+			case "type":
+				Console.WriteLine("type " + words[1] + (Type(words[1]) ? string.Empty : ": no input tapped"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
 			}
 		}
+	}
+
+	/// <summary>Types the text into the input that was tapped last, or into that object's label.</summary>
+	private static bool Type(string text)
+	{
+		GameObject go = UICamera.selectedObject;
+		UIInput input = go != null ? go.GetComponentInParent<UIInput>() : null;
+		if (input != null)
+		{
+			input.value = text;
+			return true;
+		}
+		UILabel label = go != null ? go.GetComponentInChildren<UILabel>() : null;
+		if (label != null)
+		{
+			label.text = text;
+		}
+		return label != null;
 	}
 
 	/// <summary>Screen point of a press on the board, and how far up a drag moves the pointer.</summary>
@@ -113,10 +136,11 @@ public static class GameStart
 	/// <summary>
 	/// Starts the server stand-ins (the game server on a fresh copy of its user state), points the
 	/// game's hosts at them, registers the scenes and loads the first one; frames are the caller's.
+	/// A state file given keeps the game server's user state there (a game instance of its own).
 	/// </summary>
-	public static void Boot()
+	public static void Boot(string stateFile = null)
 	{
-		string gameServer = GameServer.Start();
+		string gameServer = GameServer.Start(stateFile);
 		RealtimeServer.Start();
 		WWW.Redirects[Host(Wizard.SystemDefine._applicationServerUrl)] = gameServer;
 		WWW.Redirects[Host(Wizard.SystemDefine._deckBuilderUrl)] = gameServer;
@@ -140,11 +164,12 @@ public static class GameStart
 		gameMgr.AddComponent<TaskManager>();
 		new GameObject("VideoHostingManager").AddComponent<VideoHostingManager>().transform.parent = gameMgr.transform;
 		new GameObject("VideoHostingUtil").AddComponent<VideoHostingUtil>().transform.parent = gameMgr.transform;
+		new GameObject("VideoHostingInitializer").AddComponent<VideoHostingInitializer>().transform.parent = gameMgr.transform;
 		UnityEngine.Object.Instantiate(Resources.Load("GameMgr/UIManager"), gameMgr.transform);
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
 	}
 
-	/// <summary>The current screen's name and the texts of its shown labels.</summary>
+	/// <summary>The current screen's name and the texts of its shown labels (and those of the dialog in front).</summary>
 	public static string Show()
 	{
 		UIManager ui = UIManager.GetInstance();
@@ -167,7 +192,22 @@ public static class GameStart
 				texts.Add(label.name + ": " + label.text);
 			}
 		}
-		return "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
+		string shown = "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
+		DialogBase dialog = ui.NowOpenDialog;
+		if (dialog != null && dialog.gameObject.activeInHierarchy)
+		{
+			// A dialog in front (e.g. the settings): its labels too.
+			List<string> dialogTexts = new List<string>();
+			foreach (UILabel label in dialog.GetComponentsInChildren<UILabel>())
+			{
+				if (!string.IsNullOrEmpty(label.text))
+				{
+					dialogTexts.Add(label.name + ": " + label.text);
+				}
+			}
+			shown += " || [Dialog] " + string.Join(" | ", dialogTexts);
+		}
+		return shown;
 	}
 
 	/// <summary>The host of a server address as SystemDefine writes it ("host/path/").</summary>

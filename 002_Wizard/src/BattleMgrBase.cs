@@ -159,9 +159,26 @@ public abstract class BattleMgrBase
 	public IEnemyAI _EnemyAI;
 
 	/// <summary>
-	/// The battle runs without its scene: views are left out (the tests run it so).
+	/// The battle runs without its scene: views are left out (the tests run it so), and so are
+	/// their visual steps, dropped as they come (as during a recovery), so that whoever waits for
+	/// the steps to end (the enemy AI) goes on at once.
 	/// </summary>
-	public bool IsHeadless { get; set; }
+	public bool IsHeadless
+	{
+		get { return _isHeadless; }
+		set
+		{
+			_isHeadless = value;
+			if (value)
+			{
+				var vfxMgr = new RecoveryVfxMgr();
+				vfxMgr.StartDataRecovery();
+				VfxMgr = vfxMgr;
+			}
+		}
+	}
+
+	private bool _isHeadless;
 
 	/// <summary>
 	/// A simulation for the AI.
@@ -344,6 +361,7 @@ public abstract class BattleMgrBase
 	private const string DETAIL_PANEL = "Prefab/UI/DetailPanel";
 	private const string ALERT_DIALOGUE = "Prefab/UI/AlertDialogue";
 	private const string ARROW_HEAD = "Prefab/UI/ArrowHead";
+	private const string BATTLE_RESULT = "Prefab/UI/BattleResultNew";
 	private const string MULLIGAN_INFO = "Prefab/UI/MulliganInfo";
 	private const string BATTLE_START = "Prefab/UI/BattleStart";
 	private const string SIDE_LOG_PLAYER = "Prefab/UI/SideLogP";
@@ -397,6 +415,9 @@ public abstract class BattleMgrBase
 			m_ArrowControl = battleUIContainer.GetComponentInChildren<ArrowControl>(true);
 			m_BattleCamera = battleUIContainer.GetComponent<BattleCamera>();
 		}
+
+		// The result screen is part of the battle screen from its start (it hides itself until the end).
+		m_BattleResultControl = InstantiatePrefab(BATTLE_RESULT, m_BtlUIContainer.transform).GetComponent<BattleResultNewControl>();
 
 		m_BackGround = CreateBackGround();
 		m_BackGround.Setup(m_BattleCamera);

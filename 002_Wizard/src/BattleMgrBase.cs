@@ -366,7 +366,6 @@ public abstract class BattleMgrBase
 	private const string BATTLE_START = "Prefab/UI/BattleStart";
 	private const string SIDE_LOG_PLAYER = "Prefab/UI/SideLogP";
 	private const string SIDE_LOG_ENEMY = "Prefab/UI/SideLogE";
-	private const string BATTLE_RESULT = "Prefab/UI/BattleResultNew";
 
 	/// <summary>
 	/// Makes the battle scene under the loader (the containers the sides' views lay out in, the
@@ -403,8 +402,6 @@ public abstract class BattleMgrBase
 		_attackArrowHead = InstantiatePrefab(ARROW_HEAD, m_BtlContainer.transform);
 		m_MulliganInfo = InstantiatePrefab(MULLIGAN_INFO, m_BtlUIContainer.transform).GetComponent<MulliganInfoControl>();
 		m_BattleStartControl = InstantiatePrefab(BATTLE_START, m_BtlUIContainer.transform).GetComponent<BattleStartControl>();
-		// The result screen waits hidden from the start (it readies itself as it starts).
-		m_BattleResultControl = InstantiatePrefab(BATTLE_RESULT, m_BtlUIContainer.transform).GetComponent<BattleResultNewControl>();
 		m_PSideLogControl = InstantiatePrefab(SIDE_LOG_PLAYER, m_BtlUIContainer.transform).GetComponent<SideLogControl>();
 		m_ESideLogControl = InstantiatePrefab(SIDE_LOG_ENEMY, m_BtlUIContainer.transform).GetComponent<SideLogControl>();
 		var battleUIContainer = m_BtlUIContainer.GetComponent<BattleUIContainer>();

@@ -18,7 +18,7 @@ namespace Wizard.Tests
 		public void TheEnemyAITakesLethalWhenItIsOnTheBoard()
 		{
 			TestGame.Boot();
-			BattleTestData.EnsureMaster();
+			EnsureAIMaster();
 			var mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = 31 }) { IsHeadless = true };
 			mgr.SetupBattle(new BattleSetupInfo
 			{
@@ -67,7 +67,7 @@ namespace Wizard.Tests
 			// Its attacks made before its plays act on the live board, not on the copy it planned
 			// them on (else the turn never ends).
 			TestGame.Boot();
-			BattleTestData.EnsureMaster();
+			EnsureAIMaster();
 			var mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = seed }) { IsHeadless = true };
 			mgr.SetupBattle(new BattleSetupInfo
 			{
@@ -78,7 +78,7 @@ namespace Wizard.Tests
 				IsPlayerFirst = true,
 			});
 			var ai = new EnemyAI();
-			string deck = GameMgr.GetIns().GetDataMgrIns().m_AIDataLibrary.DeckFileNameList.GetFileName(enemyClass, 0);
+			string deck = Data.Master.AIDeckFileNameList.GetFileName(enemyClass, 0);
 			Assert.True(ai.SetUpBattleState(enemyClass, level, deck, deck, string.Empty));
 			mgr._EnemyAI = ai;
 			var mulligan = new SingleMulliganMgr();
@@ -101,6 +101,28 @@ namespace Wizard.Tests
 			}
 			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy plays "));
 			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy: ") && l.Contains(" attacks "));
+		}
+
+		/// <summary>
+		/// The card master (BattleTestData) and the AI master as the master loader reads them at
+		/// login (Master.Refresh): the deck file list, the AI decks, the common data and policies.
+		/// </summary>
+		private static void EnsureAIMaster()
+		{
+			BattleTestData.EnsureMaster();
+			var master = Data.Master;
+			if (master.AIDeckDic != null)
+			{
+				return;
+			}
+			var resources = Cute.Toolbox.ResourcesManager;
+			System.Func<string, string> path = name => resources.GetAssetTypePath(name, Cute.ResourcesManager.AssetLoadPathType.Master, true);
+			master.AIDeckFileNameList = new AIDeckFileNameList(Cute.Utility.ConvertCSV(resources.LoadObject(path("ai/ai_deck_filelist")).ToString()));
+			master.StartLoadAIStyleCommonParam(path("ai/ai_style_common"));
+			master.StartLoadAIExecuteLineData(path("ai/ai_execute_line"));
+			master.StartLoadAICommonData(new[] { "ai/ai_common" });
+			master.StartLoadAIAllyCommonData(new[] { "ai/ai_ally_common" });
+			master.StartLoadAIDeckData(master.AIDeckFileNameList.GetFileNameList().ToArray());
 		}
 
 		private static BattleCardBase Put(BattlePlayerBase side, int cardId)

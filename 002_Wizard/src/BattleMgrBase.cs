@@ -361,6 +361,7 @@ public abstract class BattleMgrBase
 	private const string DETAIL_PANEL = "Prefab/UI/DetailPanel";
 	private const string ALERT_DIALOGUE = "Prefab/UI/AlertDialogue";
 	private const string ARROW_HEAD = "Prefab/UI/ArrowHead";
+	private const string BATTLE_RESULT = "Prefab/UI/BattleResultNew";
 	private const string MULLIGAN_INFO = "Prefab/UI/MulliganInfo";
 	private const string BATTLE_START = "Prefab/UI/BattleStart";
 	private const string SIDE_LOG_PLAYER = "Prefab/UI/SideLogP";
@@ -411,6 +412,9 @@ public abstract class BattleMgrBase
 			m_ArrowControl = battleUIContainer.GetComponentInChildren<ArrowControl>(true);
 			m_BattleCamera = battleUIContainer.GetComponent<BattleCamera>();
 		}
+
+		// The result screen is part of the battle screen from its start (it hides itself until the end).
+		m_BattleResultControl = InstantiatePrefab(BATTLE_RESULT, m_BtlUIContainer.transform).GetComponent<BattleResultNewControl>();
 
 		m_BackGround = CreateBackGround();
 		m_BackGround.Setup(m_BattleCamera);

@@ -5,8 +5,8 @@ using Xunit;
 
 /// <summary>
 /// Battles reached from the start the way the game's buttons reach them, played with the user's
-/// touches: a practice battle against the enemy AI from my page to its result and back, and a
-/// tutorial battle.
+/// touches: a practice battle against the enemy AI from my page to its result and back, and the
+/// story's first battle, its class's tutorial battle.
 /// </summary>
 [Collection("The started game's battles")]
 public class BattleFromStartTests
@@ -35,13 +35,7 @@ public class BattleFromStartTests
 		WaitForPlayerTurn(battle);
 		int handBefore = battle.BattlePlayer.HandCardList.Count;
 
-		// The touch controls, as the battle menu's settings set them.
-		TestGame.Tap("BattleMenuBtn");
-		TestGame.Tap("button1");
-		TestGame.Tap(MOUSE_CONTROL_TOGGLE);
-		TestGame.Tap("_closeButton");
-		TestGame.Tap("_closeButton");
-		Assert.False(BattleMgrBase.UseMouseControl);
+		UseTouchControls();
 
 		// A follower the play points pay for, dragged up from the hand onto the field.
 		BattleCardBase card = battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp).OrderBy(c => c.Cost).First();
@@ -78,6 +72,68 @@ public class BattleFromStartTests
 		Assert.Equal(expBefore + 50, ClassExperience(1));
 		TestGame.Tap("HomeBtnObj.buttons0");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.MyPage, 1200), "back to my page");
+	}
+
+	[Fact]
+	public void StoryTutorialBattleFromTheQuestStart()
+	{
+		TestGame.ToMyPage();
+		OpenQuestMenu();
+
+		// The story: the class, its first chapter, the prologue and the scenario before the battle.
+		TestGame.Tap("ButtonList1.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_1") != null, 600));
+		TestGame.Tap("Class_1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && GameObject.Find("ChapterListObj.buttons0") != null && !UIManager.GetInstance().IsLocked(), 1200), "the class's chapters");
+		Engine.RunFrames(300);
+		TestGame.Tap("ChapterListObj.buttons0");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("button1") != null, 600), "the chapter's start dialog");
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Prologue && !UIManager.GetInstance().IsLocked(), 1200), "the prologue");
+		Engine.RunFrames(300);
+		TestGame.Tap("BgArea");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Scenario, 1200), "the scenario");
+		for (int i = 0; i < 30 && TestGame.Scene == UIManager.ViewScene.Scenario; i++)
+		{
+			if (GameObject.Find("m_objColliderBg") != null)
+			{
+				TestGame.Tap("m_objColliderBg");
+			}
+			Engine.RunFrames(30);
+		}
+
+		// The first chapter's battle is the class's story tutorial, set up by its script.
+		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() is Wizard.Battle.Tutorial.StoryTutorialElfBattleMgr, 1200), "the story tutorial battle");
+		var battle = (Wizard.Battle.Tutorial.TutorialBattleMgrBase)BattleMgrBase.GetIns();
+		WaitForPlayerTurn(battle);
+		Assert.Equal(6, battle.BattleEnemy.Class.Life);
+		BattleCardBase follower = battle.BattlePlayer.InPlayCards.Single(c => c.BaseParameter.BaseCardId == 100111010);
+		BattleCardBase enemyFollower = battle.BattleEnemy.InPlayCards.Single(c => c.BaseParameter.BaseCardId == 100211010);
+		Assert.Equal(TutorialAction.ActionType.EVOLVE, battle.CurrentAction.actionType);
+
+		// The follower in play attacks the enemy's; the enemy then plays its scripted turn.
+		UseTouchControls();
+		Drag(follower.GameObject, enemyFollower.GameObject);
+		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
+		Assert.Contains(battle.LogLines, l => l.StartsWith("Player: " + follower) && l.Contains(" attacks " + enemyFollower));
+		TestGame.Tap("TurnEndBtn");
+		WaitForPlayerTurn(battle);
+		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy plays ") && l.Contains("Pike Sergeant"));
+	}
+
+	/// <summary>The touch controls, as the battle menu's settings set them.</summary>
+	private static void UseTouchControls()
+	{
+		if (!BattleMgrBase.UseMouseControl)
+		{
+			return;
+		}
+		TestGame.Tap("BattleMenuBtn");
+		TestGame.Tap("button1");
+		TestGame.Tap(MOUSE_CONTROL_TOGGLE);
+		TestGame.Tap("_closeButton");
+		TestGame.Tap("_closeButton");
+		Assert.False(BattleMgrBase.UseMouseControl);
 	}
 
 	/// <summary>

@@ -40,7 +40,11 @@ public static class Program
 				break;
 			case "touch":
 			case "drag":
-				Console.WriteLine(line.Trim() + (Gesture(words[0], words[1]) ? string.Empty : ": nothing to touch"));
+				Console.WriteLine(line.Trim());
+				if (!Gesture(words[0], words[1]))
+				{
+					Console.WriteLine("  nothing to touch");
+				}
 				RunFrames(FRAMES_PER_LINE);
 				break;
 			case "key":

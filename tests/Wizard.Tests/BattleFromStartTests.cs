@@ -37,8 +37,15 @@ public class BattleFromStartTests
 
 		UseTouchControls();
 
-		// A follower the play points pay for, dragged up from the hand onto the field.
-		BattleCardBase card = battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp).OrderBy(c => c.Cost).First();
+		// A follower the play points pay for (the turns end until there is one), dragged up from
+		// the hand onto the field.
+		for (int i = 0; i < 5 && PlayableFollower(battle) == null; i++)
+		{
+			TestGame.Tap("TurnEndBtn");
+			WaitForPlayerTurn(battle);
+		}
+		handBefore = battle.BattlePlayer.HandCardList.Count;
+		BattleCardBase card = PlayableFollower(battle);
 		Drag(card.GameObject, null);
 		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
 		Assert.Contains(card, battle.BattlePlayer.InPlayCards);
@@ -111,14 +118,26 @@ public class BattleFromStartTests
 		BattleCardBase enemyFollower = battle.BattleEnemy.InPlayCards.Single(c => c.BaseParameter.BaseCardId == 100211010);
 		Assert.Equal(TutorialAction.ActionType.EVOLVE, battle.CurrentAction.actionType);
 
-		// The follower in play attacks the enemy's; the enemy then plays its scripted turn.
+		// The steps: the follower in play evolves (a touch opens its detail, whose evolve button
+		// evolves it), then attacks the enemy's; the enemy then plays its scripted turn.
 		UseTouchControls();
+		Touch(follower.GameObject);
+		TestGame.Tap("EvolutionButton");
+		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && follower.IsEvolution, 600), "the follower evolves");
+		Assert.Contains("Player evolves " + follower + " (3/3)", battle.LogLines);
+		Assert.Equal(TutorialAction.ActionType.ATTACK, battle.CurrentAction.actionType);
 		Drag(follower.GameObject, enemyFollower.GameObject);
 		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
 		Assert.Contains(battle.LogLines, l => l.StartsWith("Player: " + follower) && l.Contains(" attacks " + enemyFollower));
+		Assert.Equal(TutorialAction.ActionType.PLAY, battle.CurrentAction.actionType);
 		TestGame.Tap("TurnEndBtn");
 		WaitForPlayerTurn(battle);
 		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy plays ") && l.Contains("Pike Sergeant"));
+	}
+
+	private static BattleCardBase PlayableFollower(BattleMgrBase battle)
+	{
+		return battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp).OrderBy(c => c.Cost).FirstOrDefault();
 	}
 
 	/// <summary>The touch controls, as the battle menu's settings set them.</summary>
@@ -163,6 +182,19 @@ public class BattleFromStartTests
 	private static void WaitForPlayerTurn(BattleMgrBase battle)
 	{
 		Assert.True(Engine.RunUntil(() => battle.BattlePlayer.IsSelfTurn && battle.VfxMgr.IsEnd && battle.TouchControl.GetState() == OldTouchControl.STATE.WAIT, 3000), "the player's turn");
+		Engine.RunFrames(30);
+	}
+
+	/// <summary>The start's "touch": press on an object and let go.</summary>
+	private static void Touch(GameObject target)
+	{
+		Physics.PointerOver(target);
+		Input.SetMousePosition(new Vector2(960f, 400f));
+		Input.HoldKey(KeyCode.Mouse0, true);
+		Engine.RunFrames(5);
+		Input.HoldKey(KeyCode.Mouse0, false);
+		Engine.RunFrames(2);
+		Physics.PointerOver(null);
 		Engine.RunFrames(30);
 	}
 

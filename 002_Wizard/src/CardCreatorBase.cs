@@ -23,6 +23,9 @@ public abstract class CardCreatorBase
 		var root = LoadRootObject();
 		var card = root == null ? new GameObject() : (GameObject)Object.Instantiate(root);
 		card.name = "Card_" + cardId;
+		// The card's id, for the views that open a tapped card (card detail).
+		CharIdx charIdx = card.GetComponent<CharIdx>() ?? card.AddComponent<CharIdx>();
+		charIdx.SetCardId(cardId);
 		if (parent != null)
 		{
 			card.transform.parent = parent;

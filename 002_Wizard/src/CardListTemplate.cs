@@ -18,6 +18,9 @@ public class CardListTemplate : MonoBehaviour
 	[SerializeField]
 	private GameObject _numBadge;
 
+	/// <summary>The card's name, as its face shows it.</summary>
+	private UILabel _nameLabel;
+
 	private int _cardId;
 
 	private int _num;
@@ -43,6 +46,16 @@ public class CardListTemplate : MonoBehaviour
 			_cardTexture = AddTexture("Card", layer);
 			_cardTexture.depth = _frameTexture.depth - 1;
 		}
+		if (_nameLabel == null)
+		{
+			GameObject nameObj = new GameObject("NameLabel");
+			nameObj.layer = layer;
+			nameObj.transform.parent = base.transform;
+			_nameLabel = nameObj.AddComponent<UILabel>();
+		}
+		Wizard.CardMaster master = Wizard.CardMaster.GetInstance();
+		Wizard.CardMaster.CardParameter card = (master != null) ? master.GetCardParameterFromId(cardId) : null;
+		_nameLabel.text = (card != null) ? card.CardName : string.Empty;
 		if (_numBadge == null)
 		{
 			_numBadge = new GameObject("NumBadge");

@@ -63,7 +63,7 @@ public class CardPackManager : MonoBehaviour
 		{
 			yield return null;
 		}
-		Debug.Log("[CardPack] opened " + packConfig.gacha_title + ": " + string.Join(",", list.ConvertAll(i => i.ToString()).ToArray()));
+		Debug.Log("[CardPack] opened " + packConfig.gacha_title + ": " + string.Join(", ", list.ConvertAll(CardName).ToArray()));
 		GameMgr.GetIns().GetSoundMgrIns().PlaySe(Se.TYPE.SYS_GACHA_OPEN);
 		List<UIBase_CardManager.CardObjData> cardList2DObjs = uIManager.getCardList2DObjs();
 		for (int i = 0; i < cardList2DObjs.Count; i++)
@@ -79,9 +79,19 @@ public class CardPackManager : MonoBehaviour
 			cardList2DObjs[j].CardObj.SetActive(false);
 		}
 		_gachaUI.m_IsResult = true;
+		// The shop was covered by the opening: it opens again (not closed, which would drop it) and
+		// shows the result.
+		_gachaUI.gameObject.SetActive(false);
 		UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
+		changeViewSceneParam.IsInactive_AllView = false;
 		changeViewSceneParam.IsDestroy_CurrentView = false;
 		changeViewSceneParam.IsFadeout = false;
 		uIManager.ChangeViewScene(UIManager.ViewScene.Gacha, changeViewSceneParam);
+	}
+
+	private static string CardName(int cardId)
+	{
+		CardMaster.CardParameter card = CardMaster.GetInstance().GetCardParameterFromId(cardId);
+		return (card != null) ? card.CardName : cardId.ToString();
 	}
 }

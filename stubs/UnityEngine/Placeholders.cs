@@ -13,7 +13,8 @@
 // lists of every placeholder component of the type named; "field:Type.Method" calls the Type
 // component found on the button or its parents when clicked; "field@Parent" puts the field's
 // object under a child of the root named Parent; "Child+Type" gives the root a child of that name
-// with a component of that type.
+// with a component of that type (a first path part naming a field of the root's components is the
+// object that field holds: "field/child+Type").
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -138,6 +139,30 @@ namespace UnityEngine
 			return found;
 		}
 
+		/// <summary>
+		/// The object at a path below the root ("a/b"); a first part that names a field of the
+		/// root's components stands for the object that field holds (a prefab of its own, such as
+		/// an original the code copies).
+		/// </summary>
+		static GameObject ChildOf(GameObject go, List<Component> added, string path)
+		{
+			string first = path.Split('/')[0];
+			foreach (Component c in added)
+			{
+				for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				{
+					FieldInfo f = t.GetField(first, InstanceFields);
+					object held = f == null ? null : f.GetValue(c);
+					GameObject heldObject = held is Component hc ? hc.gameObject : held as GameObject;
+					if (!(heldObject is null))
+					{
+						return path.Length == first.Length ? heldObject : heldObject.m_transform.Find(path.Substring(first.Length + 1)).m_go;
+					}
+				}
+			}
+			return go.m_transform.Find(path).m_go;
+		}
+
 		/// <summary>Whether the prefab list names this path.</summary>
 		public static bool IsListedPrefab(string path)
 		{
@@ -186,7 +211,7 @@ namespace UnityEngine
 						Type childType = FindType(child.Value);
 						if (childType != null)
 						{
-							go.m_transform.Find(child.Key).m_go.AddComponent(childType);
+							ChildOf(go, added, child.Key).AddComponent(childType);
 						}
 					}
 					PlaceUnderParents(go, added, spec.Parents);
@@ -462,6 +487,11 @@ namespace UnityEngine
 					return type == typeof(GameObject) ? (object)child : child.GetComponent(type);
 				}
 				return CreateAsset(type, name);
+			}
+			if (type == typeof(AnimationCurve))
+			{
+				// A curve the prefab set up: a straight line from 0 to 1.
+				return AnimationCurve.Linear(0f, 0f, 1f, 1f);
 			}
 			if (!type.IsValueType && Cloner.Marked(type) && nesting < 3)
 			{

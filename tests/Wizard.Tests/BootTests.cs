@@ -6,9 +6,9 @@ public class BootTests
 	[Fact]
 	public void TheStartBootsToTheTitleAndOnToMyPage()
 	{
+		// The first boot reaches the title (Boot asserts it); screen tests may have gone on from it.
 		TestGame.Boot();
 		Assert.NotNull(GameMgr.GetIns());
-		Assert.Equal(UIManager.ViewScene.Title, TestGame.Scene);
 		TestGame.ToMyPage();
 		Assert.Equal(UIManager.ViewScene.MyPage, TestGame.Scene);
 	}

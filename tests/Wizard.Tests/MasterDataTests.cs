@@ -16,6 +16,20 @@ namespace Wizard.Tests
 			{
 				Cute.Toolbox.ResourcesManager = new GameObject("ResourcesManager").AddComponent<Cute.ResourcesManager>();
 			}
+			// The game the other tests share keeps its own master.
+			Master shared = Data.Master;
+			try
+			{
+				CheckShippedCard();
+			}
+			finally
+			{
+				Data.Master = shared;
+			}
+		}
+
+		private static void CheckShippedCard()
+		{
 			Master master = new Master();
 			master.StartLoadCardNameText(Cute.Toolbox.ResourcesManager.GetAssetTypePath("text/cardnametextmaster", Cute.ResourcesManager.AssetLoadPathType.Master, true));
 			master.StartLoadSkillDescText(Cute.Toolbox.ResourcesManager.GetAssetTypePath("text/skilldesctextmaster", Cute.ResourcesManager.AssetLoadPathType.Master, true));

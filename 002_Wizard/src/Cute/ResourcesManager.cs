@@ -153,10 +153,11 @@ namespace Cute
 
 		static ResourcesManager()
 		{
-			// Untyped loads of a kind's folder give that kind's placeholder.
+			// Untyped loads of a kind's folder or bundle give that kind's placeholder.
 			foreach (KeyValuePair<AssetLoadPathType, Type> pair in AssetTypes)
 			{
 				Resources.PlaceholderTypes[pair.Key.ToString() + "/"] = pair.Value;
+				Resources.PlaceholderTypes[pair.Key.ToString().ToLowerInvariant() + "_"] = pair.Value;
 			}
 		}
 

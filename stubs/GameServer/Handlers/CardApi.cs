@@ -120,7 +120,10 @@ namespace GameServerHandlers
 			return data;
 		}
 
-		/// <summary>card_id_number_array: a JSON object text of card id to count (both as text).</summary>
+		/// <summary>
+		/// card_id_number_array: a JSON object text of card id to "count,owned count" (as text; the
+		/// owned count the client knows is not needed).
+		/// </summary>
 		private static Dictionary<int, int> CardNumbers(GameApiRequest request)
 		{
 			Dictionary<int, int> cards = new Dictionary<int, int>();
@@ -129,7 +132,7 @@ namespace GameServerHandlers
 			{
 				int cardId;
 				int number;
-				if (!int.TryParse(key, out cardId) || !int.TryParse(dict[key].ToString(), out number) || number <= 0)
+				if (!int.TryParse(key, out cardId) || !int.TryParse(dict[key].ToString().Split(',')[0], out number) || number <= 0)
 				{
 					throw new GameApiException(RC_CARD_ERROR);
 				}

@@ -1,6 +1,6 @@
-// Stands in for the deck builder's API: it turns a deck into a short deck code and a deck code
-// back into its deck, and draws a deck's image for sharing (a blank picture). Codes are kept in
-// the user state.
+// Stands in for the deck builder's API: it turns a deck into a short deck code (the same deck,
+// the same code) and a deck code back into its deck, and draws a deck's image for sharing (a
+// blank picture). Codes are kept in the user state.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -22,29 +22,40 @@ namespace GameServerHandlers
 		/// <summary>A blank 1x1 PNG picture.</summary>
 		private static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
 
-		private static readonly Random s_random = new Random();
-
 		/// <summary>Gives a deck (clan, deck_format, cardID) its code.</summary>
 		[GameApi("deck_code")]
 		public static JsonData GenerateDeckCode(GameApiRequest request)
 		{
 			JsonData codes = GameJson.Child(request.State, "deck_codes");
-			string code;
-			do
-			{
-				StringBuilder text = new StringBuilder();
-				for (int i = 0; i < CODE_LENGTH; i++)
-				{
-					text.Append(CODE_CHARACTERS[s_random.Next(CODE_CHARACTERS.Length)]);
-				}
-				code = text.ToString();
-			}
-			while (codes.ContainsKey(code));
-
 			JsonData deck = GameJson.Object();
 			deck["clan"] = request.GetInt("clan");
 			deck["deck_format"] = request.GetInt("deck_format");
 			deck["cardID"] = request.Params.ContainsKey("cardID") && request.Params["cardID"] != null ? GameJson.Copy(request.Params["cardID"]) : GameJson.Array();
+
+			// The same deck always gets the same code (a hash of the deck); another deck that
+			// would share it takes the next free one.
+			string text = deck.ToJson();
+			uint hash = 2166136261;
+			foreach (char c in text)
+			{
+				hash = (hash ^ c) * 16777619;
+			}
+			string code;
+			for (uint salt = 0; ; salt++)
+			{
+				StringBuilder chars = new StringBuilder();
+				uint value = hash + salt * 2654435761;
+				for (int i = 0; i < CODE_LENGTH; i++)
+				{
+					chars.Append(CODE_CHARACTERS[(int)(value % (uint)CODE_CHARACTERS.Length)]);
+					value /= (uint)CODE_CHARACTERS.Length;
+				}
+				code = chars.ToString();
+				if (!codes.ContainsKey(code) || codes[code].ToJson() == text)
+				{
+					break;
+				}
+			}
 			codes[code] = deck;
 			request.Save();
 

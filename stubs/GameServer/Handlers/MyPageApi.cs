@@ -1,12 +1,32 @@
 // Stands in for the game server's my page APIs: the home screen's figures (name, currencies,
 // counts of unreceived mission rewards, friend applications, invitations and presents), the
-// user's invitation settings, and the news (which has nothing to show).
+// user's invitation settings, the banners (Data/mypage.json), and the news (which has nothing
+// to show).
+using System;
+using System.IO;
+using System.Text;
 using LitJson;
 
 namespace GameServerHandlers
 {
 	public static class MyPageApi
 	{
+		private static JsonData s_content;
+
+		/// <summary>My page's content (GameServerData/mypage.json).</summary>
+		private static JsonData Content
+		{
+			get
+			{
+				if (s_content == null)
+				{
+					string path = Path.Combine(AppContext.BaseDirectory, "GameServerData", "mypage.json");
+					s_content = JsonMapper.ToObject(File.ReadAllText(path, Encoding.UTF8));
+				}
+				return s_content;
+			}
+		}
+
 		/// <summary>What my page shows of the player; the counts come from the other areas' state.</summary>
 		[GameApi("mypage/index")]
 		public static JsonData Index(GameApiRequest request)
@@ -31,7 +51,7 @@ namespace GameServerHandlers
 			data["can_give_daily_login_bonus"] = false;
 			data["user_config"] = GameJson.Copy(UserConfig(state));
 			data["friend_battle_invite_count"] = GameJson.List(state, "friend_battle_invitation_list").Count;
-			data["banner"] = GameJson.Array();
+			data["banner"] = GameJson.Copy(Content["banner"]);
 			return data;
 		}
 

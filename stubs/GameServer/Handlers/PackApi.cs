@@ -17,10 +17,10 @@ namespace GameServerHandlers
 		/// <summary>The item (ticket) id of a pack ticket.</summary>
 		private const int ITEM_PACK_TICKET = 1;
 
-		// The client's CardPackType numbers.
-		private const int TYPE_CRYSTAL = 1;
-		private const int TYPE_TICKET = 4;
-		private const int TYPE_RUPY = 6;
+		// The client's CardPackType numbers of the buttons the pack screen has (several packs at once).
+		private const int TYPE_CRYSTAL = 2;
+		private const int TYPE_TICKET = 5;
+		private const int TYPE_RUPY = 7;
 
 		private const int GACHA_ID_CRYSTAL = 1;
 		private const int GACHA_ID_TICKET = 2;
@@ -46,6 +46,7 @@ namespace GameServerHandlers
 			JsonData pack = GameJson.Object();
 			pack["parent_gacha_id"] = PACK_CARD_SET_ID;
 			pack["gacha_type"] = 1;
+			pack["gacha_title"] = "Basic Card Pack";
 			pack["gacha_detail"] = "8 cards a pack; the last is silver or better.";
 			pack["commence_date"] = "2016-01-01 00:00:00";
 			pack["complete_date"] = "2099-12-31 23:59:59";

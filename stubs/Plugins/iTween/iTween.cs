@@ -233,7 +233,8 @@ public class iTween : MonoBehaviour
 
 	private void Update()
 	{
-		if (_done)
+		// A component nothing started (asked of a placeholder) runs no tween.
+		if (_done || _args == null)
 		{
 			return;
 		}

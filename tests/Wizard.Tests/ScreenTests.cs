@@ -1,0 +1,337 @@
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The screens outside battle reached from my page through its own buttons: my page itself, the
+/// deck list and editor, the card list and detail, card craft and destruct, and the card packs.
+/// </summary>
+public class ScreenTests
+{
+	private const int DECK_MENU = 4;
+	private const int SHOP_MENU = 5;
+
+	/// <summary>A card of the shipped master that the user state holds from the start.</summary>
+	private const int ROADSIDE_SQUIRE = 100011010;
+
+	[Fact]
+	public void MyPageShowsHeaderFooterNewsAndBanners()
+	{
+		ToMyPageMenu(0);
+		JsonData currency = GameServer.State["user_crystal_count"];
+		Assert.Equal(GameJson.GetInt(currency, "rupy").ToString(), Label("OriginalTopBar.labels1"));
+		Assert.Equal(Wizard.PlayerStaticData.UserCrystalCount.ToString(), Label("OriginalTopBar.labels2"));
+
+		// The footer switches my page's menus.
+		Tap("prefabFooter._underButtons" + DECK_MENU);
+		Assert.True(WaitFor(() => UIManager.GetInstance()._Footer.CurrentIndex == DECK_MENU));
+		Assert.NotNull(GameObject.Find("ButtonList4.buttons0"));
+		Tap("prefabFooter._underButtons0");
+
+		// The banners from the server, one page each.
+		MyPageBanner banner = Object.FindObjectOfType<MyPageBanner>();
+		Assert.NotNull(banner);
+		List<string> images = banner.GetComponentsInChildren<UITexture>().Select(t => t.mainTexture == null ? null : t.mainTexture.name).ToList();
+		Assert.Contains("banner_card_pack_10001", images);
+		Assert.Contains("banner_mission", images);
+
+		// The news opens the information page (in the browser).
+		int dialogs = Object.FindObjectsOfType<DialogBase>().Length;
+		Tap("InfoButton");
+		Assert.Equal(dialogs + 1, Object.FindObjectsOfType<DialogBase>().Length);
+		CloseTopDialog();
+	}
+
+	[Fact]
+	public void DeckSavedReloadsWithItsCardsAndItsCodeImports()
+	{
+		ToMyPageMenu(DECK_MENU);
+		Tap("ButtonList4.buttons0");
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.DeckList));
+
+		// A copy out of deck 1, saved, is gone from the server's deck and from the reloaded deck.
+		OpenDeck1();
+		int before = DeckCards(1).Count(id => id == ROADSIDE_SQUIRE);
+		Assert.True(before > 0);
+		Tap("Deck_" + ROADSIDE_SQUIRE);
+		Tap("SaveButton");
+		Assert.True(WaitFor(() => DeckCards(1).Count(id => id == ROADSIDE_SQUIRE) == before - 1), "the server holds the saved deck");
+		CloseTopDialog();
+		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckList);
+		OpenDeck1();
+		Assert.EndsWith("×" + (before - 1), Label("Deck_" + ROADSIDE_SQUIRE));
+
+		// Its deck code, and the deck built from the code.
+		string lastCode = Wizard.Data.GenerateDeckCode == null ? null : Wizard.Data.GenerateDeckCode.deck_code;
+		Tap("DeckCodeButton");
+		Assert.True(WaitFor(() => Wizard.Data.GenerateDeckCode != null && !string.IsNullOrEmpty(Wizard.Data.GenerateDeckCode.deck_code) && Wizard.Data.GenerateDeckCode.deck_code != lastCode));
+		string code = Wizard.Data.GenerateDeckCode.deck_code;
+		Assert.True(GameServer.State["deck_codes"].ContainsKey(code));
+		CloseTopDialog();
+
+		// The copy goes back, so the deck is whole again for the others.
+		Tap("Pool_" + ROADSIDE_SQUIRE);
+		Tap("SaveButton");
+		Assert.True(WaitFor(() => DeckCards(1).Count(id => id == ROADSIDE_SQUIRE) == before));
+		CloseTopDialog();
+
+		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckList);
+		Tap("CreateDeckButton");
+		Tap("m_btnDeckCode");
+		Assert.True(WaitFor(() => TopDialog() != null && TopDialog().InputAreaObjs != null));
+		DialogBase input = TopDialog();
+		Assert.True(UICamera.Click(input.InputAreaObjs.labels[0].gameObject));
+		Input.TypeText(code);
+		Engine.RunFrames(5);
+		Assert.Equal(code, input.InputAreaObjs.labels[0].text);
+		Assert.True(UICamera.Click(Child(input.gameObject, "button1")));
+		Assert.True(WaitFor(() => TopDialog() != null && TopDialog().GetInstanceID() > input.GetInstanceID()), "the code's deck is found");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.DeckCardEdit && GameObject.Find("Deck_" + ROADSIDE_SQUIRE) != null), "the deck of the code opens in the editor, not " + TestGame.Scene);
+		Assert.EndsWith("×" + (before - 1), Label("Deck_" + ROADSIDE_SQUIRE));
+		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
+		CloseTopDialog();
+	}
+
+	[Fact]
+	public void CardListShowsTheCardsAndTheirDetail()
+	{
+		ToMyPageMenu(DECK_MENU);
+		Tap("ButtonList4.buttons1");
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.CardAllList && GameObject.Find("Card_" + ROADSIDE_SQUIRE) != null));
+		GameObject card = GameObject.Find("Card_" + ROADSIDE_SQUIRE);
+		Assert.Equal("Roadside Squire", Label(card, "NameLabel"));
+		Assert.Equal("×" + OwnedCards(ROADSIDE_SQUIRE), Label(card, "_numLabel"));
+
+		Tap("Card_" + ROADSIDE_SQUIRE);
+		Assert.True(WaitFor(() => Label("_nameValueLabel") == "Roadside Squire"), GameStart.Show());
+		Assert.Equal("50", Label("_redEtherUseValueLabel"));
+		Tap("ReturnButton");
+	}
+
+	[Fact]
+	public void CraftAndDestructChangeRedEther()
+	{
+		ToMyPageMenu(DECK_MENU);
+		Tap("ButtonList4.buttons1");
+		Tap("BtnCardCraft");
+		Tap("Card_" + ROADSIDE_SQUIRE);
+		int owned = OwnedCards(ROADSIDE_SQUIRE);
+		int redEther = RedEther();
+		Assert.True(owned > 0);
+
+		// Destruct gives the card's red ether.
+		Tap("ButtonSell");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => OwnedCards(ROADSIDE_SQUIRE) == owned - 1), "the destructed card is gone");
+		Assert.Equal(redEther + 10, RedEther());
+		Assert.True(WaitFor(() => Label("_redEtherHaveValueLabel") == (redEther + 10).ToString()));
+
+		// Craft costs it.
+		Tap("ButtonBuy");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => OwnedCards(ROADSIDE_SQUIRE) == owned), "the crafted card is there");
+		Assert.Equal(redEther + 10 - 50, RedEther());
+		Assert.True(WaitFor(() => Label("_cardNumLabel") == owned.ToString()));
+		Tap("ReturnButton");
+	}
+
+	[Fact]
+	public void CardPacksBoughtWithRupiesTicketsAndCrystalsOpen()
+	{
+		ToMyPageMenu(SHOP_MENU);
+		Tap("ButtonList5.buttons1");
+		Tap("InfoCard.buttons0");
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.Gacha && !string.IsNullOrEmpty(Label("m_LabelPackDescription"))));
+		Assert.Equal(Wizard.Data.PackInfo.dataList[0].gacha_detail, Label("m_LabelPackDescription"));
+
+		JsonData currency = GameServer.State["user_crystal_count"];
+		int rupies = GameJson.GetInt(currency, "rupy");
+		int tickets = Tickets();
+		int crystals = Wizard.PlayerStaticData.UserCrystalCount;
+
+		BuyOnePack("m_ButtonPurchaseRupy");
+		Assert.Equal(rupies - 100, GameJson.GetInt(GameServer.State["user_crystal_count"], "rupy"));
+		Assert.Equal((rupies - 100).ToString(), Label("m_LabelHaveRupy"));
+
+		BuyOnePack("m_ButtonPurchaseTicket");
+		Assert.Equal(tickets - 1, Tickets());
+
+		BuyOnePack("m_ButtonPurchaseCrystal");
+		Assert.Equal(crystals - 100, Wizard.PlayerStaticData.UserCrystalCount);
+	}
+
+	/// <summary>Buys one pack with a purchase button and waits for the opening's result.</summary>
+	private static void BuyOnePack(string button)
+	{
+		int cards = OwnedCards();
+		Tap(button);
+		Tap("BuyOneButton");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("ResultCard_7") != null), "the opened pack's cards are shown");
+		var opened = Wizard.Data.PackOpen.data.pack_list;
+		Assert.Equal(8, opened.Count);
+		Assert.Equal(cards + 8, OwnedCards());
+		string name = Wizard.CardMaster.GetInstance().GetCardParameterFromId(opened[0].card_id).CardName;
+		Assert.Equal(name, GameObject.Find("ResultCard_0").GetComponent<UILabel>().text);
+		CloseTopDialog();
+		Engine.RunFrames(60);
+	}
+
+	/// <summary>My page with the given menu open; the first visit's guide is walked as a player does (tips, then the story card).</summary>
+	private static void ToMyPageMenu(int menu)
+	{
+		for (int i = 0; i < 5 && TopDialog() != null; i++)
+		{
+			CloseTopDialog();
+		}
+		if (TestGame.Scene == UIManager.ViewScene.None || TestGame.Scene == UIManager.ViewScene.Title)
+		{
+			TestGame.ToMyPage();
+		}
+		BackToMyPage();
+		if (!UIManager.GetInstance()._Footer._underButtons[DECK_MENU].isEnabled)
+		{
+			if (GameObject.Find("FirstTipsPrefab(Clone)") != null)
+			{
+				Tap("FirstTipsPrefab(Clone)");
+			}
+			Assert.True(WaitFor(() => TopDialog() != null), "the guide's dialog opens");
+			CloseTopDialog();
+			Tap("prefabFooter._underButtons1");
+			// The menu's cards move in first.
+			Engine.RunFrames(60);
+			Tap("ButtonList1.buttons0");
+			Assert.True(WaitFor(() => TestGame.Scene != UIManager.ViewScene.MyPage));
+			BackToMyPage();
+		}
+		if (UIManager.GetInstance()._Footer.CurrentIndex != menu)
+		{
+			Tap("prefabFooter._underButtons" + menu);
+			Assert.True(WaitFor(() => UIManager.GetInstance()._Footer.CurrentIndex == menu && !UIManager.GetInstance().IsLocked()), "my page's menu " + menu + " opens");
+			Engine.RunFrames(60);
+		}
+	}
+
+	private static void BackToMyPage()
+	{
+		if (TestGame.Scene != UIManager.ViewScene.MyPage)
+		{
+			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
+		}
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.MyPage && MyPageUINew.GetInstance() != null && !UIManager.GetInstance().IsLocked()), "the game reaches my page");
+		Engine.RunFrames(30);
+	}
+
+	private static void OpenDeck1()
+	{
+		Tap("Deck_1");
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.DeckCardEdit));
+		Engine.RunFrames(30);
+	}
+
+	/// <summary>
+	/// Runs frames (a millisecond apart, so the server's answers keep pace) until the condition
+	/// holds, for at most 20 seconds.
+	/// </summary>
+	private static bool WaitFor(System.Func<bool> condition)
+	{
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition() && watch.ElapsedMilliseconds < 20000)
+		{
+			Engine.Step();
+			System.Threading.Thread.Sleep(1);
+		}
+		return condition();
+	}
+
+	/// <summary>The example's "tap NAME", once there is such an object and the screen is not changing.</summary>
+	private static void Tap(string name)
+	{
+		Assert.True(WaitFor(() => GameObject.Find(name) != null && !UIManager.GetInstance().IsLocked()), "there is a " + name + " to tap; " + GameStart.Show());
+		TestGame.Tap(name);
+	}
+
+	private static DialogBase TopDialog()
+	{
+		// The one opened last (the newest object) lies on top.
+		return Object.FindObjectsOfType<DialogBase>().Where(d => d.gameObject.activeInHierarchy).OrderBy(d => d.GetInstanceID()).LastOrDefault();
+	}
+
+	/// <summary>Closes the dialog on top with its close button, when one is open.</summary>
+	private static void CloseTopDialog()
+	{
+		DialogBase dialog = TopDialog();
+		if (dialog != null)
+		{
+			UICamera.Click(Child(dialog.gameObject, "_closeButton"));
+			Engine.RunFrames(30);
+		}
+	}
+
+	private static GameObject Child(GameObject root, string name)
+	{
+		return root.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+	}
+
+	private static string Label(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	private static string Label(GameObject root, string name)
+	{
+		GameObject go = Child(root, name);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	private static List<int> DeckCards(int deckNo)
+	{
+		JsonData decks = GameServer.State["user_deck_list"];
+		for (int i = 0; i < decks.Count; i++)
+		{
+			if (GameJson.GetInt(decks[i], "deck_no") == deckNo)
+			{
+				JsonData cards = decks[i]["card_id_array"];
+				return Enumerable.Range(0, cards.Count).Select(j => int.Parse(cards[j].ToString())).ToList();
+			}
+		}
+		return new List<int>();
+	}
+
+	/// <summary>Copies of a card the server's user state holds (0: all cards).</summary>
+	private static int OwnedCards(int cardId = 0)
+	{
+		JsonData cards = GameServer.State["user_card_list"];
+		int sum = 0;
+		for (int i = 0; i < cards.Count; i++)
+		{
+			if (cardId == 0 || GameJson.GetInt(cards[i], "card_id") == cardId)
+			{
+				sum += GameJson.GetInt(cards[i], "number");
+			}
+		}
+		return sum;
+	}
+
+	private static int RedEther()
+	{
+		return GameJson.GetInt(GameServer.State["user_crystal_count"], "red_ether");
+	}
+
+	private static int Tickets()
+	{
+		JsonData items = GameServer.State["user_item_list"];
+		for (int i = 0; i < items.Count; i++)
+		{
+			if (GameJson.GetInt(items[i], "item_id") == 1)
+			{
+				return GameJson.GetInt(items[i], "number");
+			}
+		}
+		return 0;
+	}
+}

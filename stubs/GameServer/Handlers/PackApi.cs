@@ -31,6 +31,9 @@ namespace GameServerHandlers
 
 		private const int RC_PACK_ERROR = 1801;
 
+		/// <summary>The char_type of the class (leader) card.</summary>
+		private const int CHAR_TYPE_CLASS = 0;
+
 		private static readonly Random s_random = new Random();
 
 		[GameApi("pack/info")]
@@ -46,7 +49,6 @@ namespace GameServerHandlers
 			JsonData pack = GameJson.Object();
 			pack["parent_gacha_id"] = PACK_CARD_SET_ID;
 			pack["gacha_type"] = 1;
-			pack["gacha_title"] = "Basic Card Pack";
 			pack["gacha_detail"] = "8 cards a pack; the last is silver or better.";
 			pack["commence_date"] = "2016-01-01 00:00:00";
 			pack["complete_date"] = "2099-12-31 23:59:59";
@@ -150,7 +152,8 @@ namespace GameServerHandlers
 			List<int[]> cards = new List<int[]>();
 			foreach (Dictionary<string, string> row in CardApi.ClientCardMaster())
 			{
-				if (CardApi.ParseInt(row["card_set_id"]) == PACK_CARD_SET_ID && CardApi.ParseInt(row["is_foil"]) == 0 && CardApi.ParseInt(row["is_prize_card"]) == 0)
+				// The leader (char_type 0, the class card) is no card of a pack.
+				if (CardApi.ParseInt(row["card_set_id"]) == PACK_CARD_SET_ID && CardApi.ParseInt(row["is_foil"]) == 0 && CardApi.ParseInt(row["is_prize_card"]) == 0 && CardApi.ParseInt(row["char_type"]) != CHAR_TYPE_CLASS)
 				{
 					cards.Add(new[] { CardApi.ParseInt(row["card_id"]), CardApi.ParseInt(row["rarity"]) });
 				}

@@ -232,7 +232,7 @@ namespace Wizard.DeckCardEdit
             {
                 if (!Data.EmptyDeckInfo.CanDeckCreate)
                 {
-                    UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Card_0143"));
+                    UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Card_0155"));
                     return;
                 }
                 CurrentDeckId = Data.EmptyDeckInfo.EmptyDeckID;
@@ -252,7 +252,7 @@ namespace Wizard.DeckCardEdit
                 IsCreateAuto = false;
                 IsCreatedByBuilder = false;
                 Debug.Log("[DeckSave] deck " + CurrentDeckId + " " + CurrentDeckName + " (" + list.Count + "): " + string.Join(",", list.Select(i => i.ToString()).ToArray()));
-                UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Card_0152"));
+                UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Card_0154"));
             }));
         }
 

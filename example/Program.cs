@@ -4,9 +4,14 @@
 // the video hosting managers and the UI root; the blank scene between scenes; the title scene),
 // loads the first scene and runs frames. Lines on standard input act as the user:
 //   tap NAME   the engine's click on the first active object of that name
+//   touch NAME a touch on the board (the battle's cards and leaders): the pointer goes over the
+//              first active object of that name, presses and lets go
+//   drag NAME TARGET  presses on NAME, moves the pointer up over TARGET (an object's name, or
+//              "up" for the board above) and lets go there (a card played, an attack)
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
 //   show       print what the current screen shows (its labels' texts)
+//   type TEXT  types TEXT into the input last tapped (its UIInput, else its label)
 // Without input lines it runs until the game has settled on a screen.
 using System;
 using System.Collections.Generic;
@@ -33,6 +38,11 @@ public static class Program
 				Console.WriteLine("tap " + words[1] + (UICamera.Click(words[1]) ? string.Empty : ": nothing to tap"));
 				RunFrames(FRAMES_PER_LINE);
 				break;
+			case "touch":
+			case "drag":
+				Console.WriteLine(line.Trim() + (Gesture(words[0], words[1]) ? string.Empty : ": nothing to touch"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 				RunFrames(FRAMES_PER_LINE);
@@ -43,8 +53,63 @@ public static class Program
 			case "show":
 				Console.WriteLine(GameStart.Show());
 				break;
+			case "type":
+				Console.WriteLine("type " + words[1] + (Type(words[1]) ? string.Empty : ": no input tapped"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
 			}
 		}
+	}
+
+	/// <summary>Types the text into the input that was tapped last, or into that object's label.</summary>
+	private static bool Type(string text)
+	{
+		GameObject go = UICamera.selectedObject;
+		UIInput input = go != null ? go.GetComponentInParent<UIInput>() : null;
+		if (input != null)
+		{
+			input.value = text;
+			return true;
+		}
+		UILabel label = go != null ? go.GetComponentInChildren<UILabel>() : null;
+		if (label != null)
+		{
+			label.text = text;
+		}
+		return label != null;
+	}
+
+	/// <summary>Screen point of a press on the board, and how far up a drag moves the pointer.</summary>
+	private static readonly Vector2 PRESS_POINT = new Vector2(960f, 400f);
+	private static readonly Vector2 DRAG_MOVE = new Vector2(0f, 300f);
+
+	/// <summary>
+	/// A touch (press and let go on one object) or a drag (press on one object, move up over
+	/// another, let go), a few frames apart as a finger does it.
+	/// </summary>
+	private static bool Gesture(string kind, string args)
+	{
+		string[] names = args.Split(' ');
+		GameObject from = GameObject.Find(names[0]);
+		GameObject to = (kind == "drag" && names.Length > 1 && names[1] != "up") ? GameObject.Find(names[1]) : null;
+		if (from == null || (kind == "drag" && names.Length > 1 && names[1] != "up" && to == null))
+		{
+			return false;
+		}
+		Physics.PointerOver(from);
+		Input.SetMousePosition(PRESS_POINT);
+		Input.HoldKey(KeyCode.Mouse0, true);
+		RunFrames(5);
+		if (kind == "drag")
+		{
+			Physics.PointerOver(to);
+			Input.SetMousePosition(PRESS_POINT + DRAG_MOVE);
+			RunFrames(5);
+		}
+		Input.HoldKey(KeyCode.Mouse0, false);
+		RunFrames(2);
+		Physics.PointerOver(null);
+		return true;
 	}
 
 	private static UIManager.ViewScene s_shownScene = UIManager.ViewScene.None;
@@ -71,10 +136,11 @@ public static class GameStart
 	/// <summary>
 	/// Starts the server stand-ins (the game server on a fresh copy of its user state), points the
 	/// game's hosts at them, registers the scenes and loads the first one; frames are the caller's.
+	/// A state file given keeps the game server's user state there (a game instance of its own).
 	/// </summary>
-	public static void Boot()
+	public static void Boot(string stateFile = null)
 	{
-		string gameServer = GameServer.Start();
+		string gameServer = GameServer.Start(stateFile);
 		RealtimeServer.Start();
 		WWW.Redirects[Host(Wizard.SystemDefine._applicationServerUrl)] = gameServer;
 		WWW.Redirects[Host(Wizard.SystemDefine._deckBuilderUrl)] = gameServer;
@@ -98,11 +164,12 @@ public static class GameStart
 		gameMgr.AddComponent<TaskManager>();
 		new GameObject("VideoHostingManager").AddComponent<VideoHostingManager>().transform.parent = gameMgr.transform;
 		new GameObject("VideoHostingUtil").AddComponent<VideoHostingUtil>().transform.parent = gameMgr.transform;
+		new GameObject("VideoHostingInitializer").AddComponent<VideoHostingInitializer>().transform.parent = gameMgr.transform;
 		UnityEngine.Object.Instantiate(Resources.Load("GameMgr/UIManager"), gameMgr.transform);
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
 	}
 
-	/// <summary>The current screen's name and the texts of its shown labels.</summary>
+	/// <summary>The current screen's name and the texts of its shown labels (and those of the dialog in front).</summary>
 	public static string Show()
 	{
 		UIManager ui = UIManager.GetInstance();
@@ -125,7 +192,22 @@ public static class GameStart
 				texts.Add(label.name + ": " + label.text);
 			}
 		}
-		return "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
+		string shown = "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
+		DialogBase dialog = ui.NowOpenDialog;
+		if (dialog != null && dialog.gameObject.activeInHierarchy)
+		{
+			// A dialog in front (e.g. the settings): its labels too.
+			List<string> dialogTexts = new List<string>();
+			foreach (UILabel label in dialog.GetComponentsInChildren<UILabel>())
+			{
+				if (!string.IsNullOrEmpty(label.text))
+				{
+					dialogTexts.Add(label.name + ": " + label.text);
+				}
+			}
+			shown += " || [Dialog] " + string.Join(" | ", dialogTexts);
+		}
+		return shown;
 	}
 
 	/// <summary>The host of a server address as SystemDefine writes it ("host/path/").</summary>

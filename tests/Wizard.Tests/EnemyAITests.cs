@@ -1,6 +1,3 @@
-// The enemy AI stands on the battle core, which is held out of the client's build until the hub
-// classes it uses build (see BattleRulesTests). Remove this #if once it builds.
-#if BATTLE_RULES_TESTS
 using System.Linq;
 using UnityEngine;
 using Wizard;
@@ -20,12 +17,8 @@ namespace Wizard.Tests
 		[Fact]
 		public void TheEnemyAITakesLethalWhenItIsOnTheBoard()
 		{
-			if (GameMgr.GetIns() == null || GameMgr.GetIns().GetDataMgrIns() == null)
-			{
-				GameMgr.CreateIns();
-				GameMgr.GetIns().CreateMgrIns(new GameObject("GameMgr"));
-			}
-			BattleTestData.EnsureMaster();
+			TestGame.Boot();
+			EnsureAIMaster();
 			var mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = 31 }) { IsHeadless = true };
 			mgr.SetupBattle(new BattleSetupInfo
 			{
@@ -66,6 +59,72 @@ namespace Wizard.Tests
 			Assert.True(bait.IsOnField);
 		}
 
+		[Theory]
+		[InlineData(61, 7, 6, AI_LOGIC_LV.MIDDLE)]
+		[InlineData(50, 6, 5, AI_LOGIC_LV.WEAK)]
+		public void EveryEnemyTurnGoesThroughTheAIAndEnds(int seed, int playerClass, int enemyClass, AI_LOGIC_LV level)
+		{
+			// Its attacks made before its plays act on the live board, not on the copy it planned
+			// them on (else the turn never ends).
+			TestGame.Boot();
+			EnsureAIMaster();
+			var mgr = new SingleBattleMgr(new StandardBattleMgrContentsCreator { RandomSeed = seed }) { IsHeadless = true };
+			mgr.SetupBattle(new BattleSetupInfo
+			{
+				PlayerClassId = playerClass,
+				EnemyClassId = enemyClass,
+				PlayerDeck = BattleTestData.Deck(playerClass),
+				EnemyDeck = BattleTestData.Deck(enemyClass),
+				IsPlayerFirst = true,
+			});
+			var ai = new EnemyAI();
+			string deck = Data.Master.AIDeckFileNameList.GetFileName(enemyClass, 0);
+			Assert.True(ai.SetUpBattleState(enemyClass, level, deck, deck, string.Empty));
+			mgr._EnemyAI = ai;
+			var mulligan = new SingleMulliganMgr();
+			mgr.m_MulliganMgr = mulligan;
+			mulligan.MulliganStartDraw(true, new SkillProcessor());
+			mulligan.Submit(mgr);
+
+			var player = mgr.BattlePlayer;
+			for (int turn = 0; turn < 30 && !mgr.IsBattleEndDecided; turn++)
+			{
+				// The player plays its dearest card that wants no target and ends its turn.
+				var card = player.HandCardList.Where(c => c.Movable(true) && !OperateMgr.GetSelectTypeSkill(c, false).Any()).OrderByDescending(c => c.Cost).FirstOrDefault();
+				if (card != null)
+				{
+					mgr.OperateMgr.PlayCard(card, true, null);
+				}
+				mgr.OperateMgr.TurnEndOperation(true);
+				ai.ExecuteEnemyAI(false);
+				Assert.True(Engine.RunUntil(() => mgr.IsBattleEndDecided || player.IsSelfTurn, 3000), "the enemy's turn " + mgr.TurnCount + " ends");
+			}
+			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy plays "));
+			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy: ") && l.Contains(" attacks "));
+		}
+
+		/// <summary>
+		/// The card master (BattleTestData) and the AI master as the master loader reads them at
+		/// login (Master.Refresh): the deck file list, the AI decks, the common data and policies.
+		/// </summary>
+		private static void EnsureAIMaster()
+		{
+			BattleTestData.EnsureMaster();
+			var master = Data.Master;
+			if (master.AIDeckDic != null)
+			{
+				return;
+			}
+			var resources = Cute.Toolbox.ResourcesManager;
+			System.Func<string, string> path = name => resources.GetAssetTypePath(name, Cute.ResourcesManager.AssetLoadPathType.Master, true);
+			master.AIDeckFileNameList = new AIDeckFileNameList(Cute.Utility.ConvertCSV(resources.LoadObject(path("ai/ai_deck_filelist")).ToString()));
+			master.StartLoadAIStyleCommonParam(path("ai/ai_style_common"));
+			master.StartLoadAIExecuteLineData(path("ai/ai_execute_line"));
+			master.StartLoadAICommonData(new[] { "ai/ai_common" });
+			master.StartLoadAIAllyCommonData(new[] { "ai/ai_ally_common" });
+			master.StartLoadAIDeckData(master.AIDeckFileNameList.GetFileNameList().ToArray());
+		}
+
 		private static BattleCardBase Put(BattlePlayerBase side, int cardId)
 		{
 			var card = side.CreateNextIndexCard(cardId);
@@ -75,4 +134,3 @@ namespace Wizard.Tests
 		}
 	}
 }
-#endif

@@ -20,8 +20,7 @@ public class ScreenTests
 	public void MyPageShowsHeaderFooterNewsAndBanners()
 	{
 		ToMyPageMenu(0);
-		JsonData currency = GameServer.State["user_crystal_count"];
-		Assert.Equal(GameJson.GetInt(currency, "rupy").ToString(), Label("OriginalTopBar.labels1"));
+		Assert.Equal(Rupies().ToString(), Label("OriginalTopBar.labels1"));
 		Assert.Equal(Wizard.PlayerStaticData.UserCrystalCount.ToString(), Label("OriginalTopBar.labels2"));
 
 		// The footer switches my page's menus.
@@ -42,6 +41,7 @@ public class ScreenTests
 		Tap("InfoButton");
 		Assert.Equal(dialogs + 1, Object.FindObjectsOfType<DialogBase>().Length);
 		CloseTopDialog();
+		BackToMyPage();
 	}
 
 	[Fact]
@@ -68,7 +68,10 @@ public class ScreenTests
 		Tap("DeckCodeButton");
 		Assert.True(WaitFor(() => Wizard.Data.GenerateDeckCode != null && !string.IsNullOrEmpty(Wizard.Data.GenerateDeckCode.deck_code) && Wizard.Data.GenerateDeckCode.deck_code != lastCode));
 		string code = Wizard.Data.GenerateDeckCode.deck_code;
-		Assert.True(GameServer.State["deck_codes"].ContainsKey(code));
+		lock (GameServer.SyncRoot)
+		{
+			Assert.True(GameServer.State["deck_codes"].ContainsKey(code));
+		}
 		CloseTopDialog();
 
 		// The copy goes back, so the deck is whole again for the others.
@@ -91,8 +94,8 @@ public class ScreenTests
 		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
 		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.DeckCardEdit && GameObject.Find("Deck_" + ROADSIDE_SQUIRE) != null), "the deck of the code opens in the editor, not " + TestGame.Scene);
 		Assert.EndsWith("×" + (before - 1), Label("Deck_" + ROADSIDE_SQUIRE));
-		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
 		CloseTopDialog();
+		BackToMyPage();
 	}
 
 	[Fact]
@@ -109,6 +112,7 @@ public class ScreenTests
 		Assert.True(WaitFor(() => Label("_nameValueLabel") == "Roadside Squire"), GameStart.Show());
 		Assert.Equal("50", Label("_redEtherUseValueLabel"));
 		Tap("ReturnButton");
+		BackToMyPage();
 	}
 
 	[Fact]
@@ -136,6 +140,7 @@ public class ScreenTests
 		Assert.Equal(redEther + 10 - 50, RedEther());
 		Assert.True(WaitFor(() => Label("_cardNumLabel") == owned.ToString()));
 		Tap("ReturnButton");
+		BackToMyPage();
 	}
 
 	[Fact]
@@ -147,13 +152,12 @@ public class ScreenTests
 		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.Gacha && !string.IsNullOrEmpty(Label("m_LabelPackDescription"))));
 		Assert.Equal(Wizard.Data.PackInfo.dataList[0].gacha_detail, Label("m_LabelPackDescription"));
 
-		JsonData currency = GameServer.State["user_crystal_count"];
-		int rupies = GameJson.GetInt(currency, "rupy");
+		int rupies = Rupies();
 		int tickets = Tickets();
 		int crystals = Wizard.PlayerStaticData.UserCrystalCount;
 
 		BuyOnePack("m_ButtonPurchaseRupy");
-		Assert.Equal(rupies - 100, GameJson.GetInt(GameServer.State["user_crystal_count"], "rupy"));
+		Assert.Equal(rupies - 100, Rupies());
 		Assert.Equal((rupies - 100).ToString(), Label("m_LabelHaveRupy"));
 
 		BuyOnePack("m_ButtonPurchaseTicket");
@@ -161,6 +165,7 @@ public class ScreenTests
 
 		BuyOnePack("m_ButtonPurchaseCrystal");
 		Assert.Equal(crystals - 100, Wizard.PlayerStaticData.UserCrystalCount);
+		BackToMyPage();
 	}
 
 	/// <summary>Buys one pack with a purchase button and waits for the opening's result.</summary>
@@ -290,7 +295,14 @@ public class ScreenTests
 
 	private static List<int> DeckCards(int deckNo)
 	{
-		JsonData decks = GameServer.State["user_deck_list"];
+		lock (GameServer.SyncRoot)
+		{
+			return DeckCardsOf(GameServer.State["user_deck_list"], deckNo);
+		}
+	}
+
+	private static List<int> DeckCardsOf(JsonData decks, int deckNo)
+	{
 		for (int i = 0; i < decks.Count; i++)
 		{
 			if (GameJson.GetInt(decks[i], "deck_no") == deckNo)
@@ -305,7 +317,14 @@ public class ScreenTests
 	/// <summary>Copies of a card the server's user state holds (0: all cards).</summary>
 	private static int OwnedCards(int cardId = 0)
 	{
-		JsonData cards = GameServer.State["user_card_list"];
+		lock (GameServer.SyncRoot)
+		{
+			return CardsOf(GameServer.State["user_card_list"], cardId);
+		}
+	}
+
+	private static int CardsOf(JsonData cards, int cardId)
+	{
 		int sum = 0;
 		for (int i = 0; i < cards.Count; i++)
 		{
@@ -319,12 +338,30 @@ public class ScreenTests
 
 	private static int RedEther()
 	{
-		return GameJson.GetInt(GameServer.State["user_crystal_count"], "red_ether");
+		lock (GameServer.SyncRoot)
+		{
+			return GameJson.GetInt(GameServer.State["user_crystal_count"], "red_ether");
+		}
+	}
+
+	private static int Rupies()
+	{
+		lock (GameServer.SyncRoot)
+		{
+			return GameJson.GetInt(GameServer.State["user_crystal_count"], "rupy");
+		}
 	}
 
 	private static int Tickets()
 	{
-		JsonData items = GameServer.State["user_item_list"];
+		lock (GameServer.SyncRoot)
+		{
+			return TicketsOf(GameServer.State["user_item_list"]);
+		}
+	}
+
+	private static int TicketsOf(JsonData items)
+	{
 		for (int i = 0; i < items.Count; i++)
 		{
 			if (GameJson.GetInt(items[i], "item_id") == 1)

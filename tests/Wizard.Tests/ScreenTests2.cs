@@ -72,8 +72,9 @@ public class ScreenTests2
 		// Start: the new terms and privacy policy are shown and agreed to, then the game goes on.
 		Tap("BtnTouchStart");
 		Assert.True(Engine.RunUntil(() => Dialog() != null, 600), "the terms are shown");
+		DialogBase terms = Dialog();
 		TapInDialog("button1");
-		Assert.True(Engine.RunUntil(() => Dialog() != null, 600), "the privacy policy is shown");
+		Assert.True(Engine.RunUntil(() => Dialog() != null && Dialog() != terms, 600), "the privacy policy is shown");
 		TapInDialog("button1");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.LoginBonus || TestGame.Scene == UIManager.ViewScene.MyPage, 3000));
 		lock (GameServer.SyncRoot)
@@ -126,7 +127,23 @@ public class ScreenTests2
 		Menu(6);
 		Tap("ProfileButton");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
-		Assert.Contains("Player", GameStart.Show());
+		Assert.Contains("_label_userName: Player", GameStart.Show());
+
+		// A new emblem and title, picked in their lists.
+		Tap("_obj_emblemChangeBtn");
+		Assert.Contains("Silver Crown", GameStart.Show());
+		Assert.True(UICamera.Click(GameObject.Find("Item_100003").transform.Find("_obj_collider").gameObject));
+		TapInDialog("button1");
+		Engine.RunFrames(30);
+		Tap("_obj_degreeChangeBtn");
+		Assert.True(UICamera.Click(GameObject.Find("Item_200002").transform.Find("_obj_collider").gameObject));
+		TapInDialog("button1");
+		Engine.RunFrames(30);
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(100003, (int)GameServer.State["user_info"]["selected_emblem_id"]);
+			Assert.Equal(200002, (int)GameServer.State["user_info"]["selected_degree_id"]);
+		}
 
 		TestGame.ToMyPage();
 		Menu(6);
@@ -137,14 +154,44 @@ public class ScreenTests2
 	}
 
 	[Fact]
-	public void MissionsListTheMissionsAndAchievements()
+	public void MissionsAchievementsAndTheLoginBonus()
 	{
 		Home();
+		// Today's login bonus was given on the way in (the login bonus screen before my page).
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(System.DateTime.Now.ToString("yyyy-MM-dd"), (string)GameServer.State["login_bonus"]["last_date"]);
+		}
 		Tap("MissionButton");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Mission && !UIManager.GetInstance().IsLocked(), 1200));
 		Assert.Contains("Play 10 followers  3/10", GameStart.Show());
+		// A mission retired: another one from the pool takes its place.
+		Tap("Retire_1001");
+		TapInDialog("button1");
+		Engine.RunFrames(30);
+		lock (GameServer.SyncRoot)
+		{
+			JsonData missions = GameServer.State["user_mission_list"];
+			Assert.DoesNotContain(1001, Enumerable.Range(0, missions.Count).Select(i => (int)missions[i]["mission_id"]));
+			Assert.Equal(3, missions.Count);
+		}
+		Assert.DoesNotContain("Mission_1001", GameStart.Show());
+
+		// An achievement reached: its reward received.
 		Tap("AchievementTabButton");
 		Assert.Contains("Reach level 2 with any class", GameStart.Show());
+		int crystals;
+		lock (GameServer.SyncRoot)
+		{
+			crystals = (int)GameServer.State["user_crystal_count"]["total_crystal"];
+		}
+		Tap("Receive_1");
+		Engine.RunFrames(30);
+		lock (GameServer.SyncRoot)
+		{
+			Assert.True((bool)GameServer.State["user_achievement_list"][0]["is_received"]);
+			Assert.Equal(crystals + 50, (int)GameServer.State["user_crystal_count"]["total_crystal"]);
+		}
 		TestGame.ToMyPage();
 	}
 

@@ -118,6 +118,14 @@ public class ScreenTests2
 		// Back to my page before the chapter's battle.
 		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
 		TestGame.ToMyPage();
+
+		// The story's ending rolls its credits; skip goes back to the area select.
+		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Ending);
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Ending && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.Contains("Thank you for playing.", GameStart.Show());
+		Tap("m_BtnSkip.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && !UIManager.GetInstance().IsLocked(), 1200));
+		TestGame.ToMyPage();
 	}
 
 	[Fact]

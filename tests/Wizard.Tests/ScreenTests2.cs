@@ -15,8 +15,11 @@ public class ScreenTests2
 		TestGame.Boot();
 		if (TestGame.Scene != UIManager.ViewScene.Title)
 		{
+			// Another test went on: back to the title from my page.
+			Home();
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Title);
-			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Title && !UIManager.GetInstance().IsLocked(), 3000));
+			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Title && GameObject.Find("ButtonMenu") != null, 3000), "back to the title from " + TestGame.Scene);
+			Engine.RunFrames(60);
 		}
 		int viewerId;
 		lock (GameServer.SyncRoot)
@@ -121,8 +124,7 @@ public class ScreenTests2
 
 		// The story's ending rolls its credits; skip goes back to the area select.
 		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Ending);
-		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Ending && !UIManager.GetInstance().IsLocked(), 1200));
-		Assert.Contains("Thank you for playing.", GameStart.Show());
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Ending && GameStart.Show().Contains("Thank you for playing."), 1200), "the ending rolls: " + GameStart.Show());
 		Tap("m_BtnSkip.buttons0");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && !UIManager.GetInstance().IsLocked(), 1200));
 		TestGame.ToMyPage();

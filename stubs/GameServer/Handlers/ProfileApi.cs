@@ -17,6 +17,15 @@ namespace GameServerHandlers
 			return Select(request, "user_emblem_list", "emblem_id", "selected_emblem_id");
 		}
 
+		/// <summary>The emblems the player owns.</summary>
+		[GameApi("emblem/emblem_list")]
+		public static JsonData EmblemList(GameApiRequest request)
+		{
+			JsonData data = GameJson.Object();
+			data["user_emblem_list"] = GameJson.Copy(GameJson.List(request.State, "user_emblem_list"));
+			return data;
+		}
+
 		[GameApi("degree/degree_list")]
 		public static JsonData DegreeList(GameApiRequest request)
 		{

@@ -163,7 +163,8 @@ namespace Wizard.UI.Dialog.ImageSelection
             {
                 _loadedPages.Add(_displayPage);
                 _loadedPaths.AddRange(downloadPaths);
-                StartCoroutine(Cute.Toolbox.ResourcesManager.LoadAssetGroupAsync(downloadPaths, SetPageTextures));
+                // On the resources manager: a selection is built while hidden (inactive).
+                Cute.Toolbox.ResourcesManager.StartCoroutine(Cute.Toolbox.ResourcesManager.LoadAssetGroupAsync(downloadPaths, SetPageTextures));
             }
             else
             {

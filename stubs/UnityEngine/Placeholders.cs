@@ -38,7 +38,7 @@ namespace UnityEngine
 			public Dictionary<string, string> Clicks = new Dictionary<string, string>();
 			/// <summary>"field@Parent": the field's object sits under a child of the root named Parent.</summary>
 			public Dictionary<string, string> Parents = new Dictionary<string, string>();
-			/// <summary>"Child+Type": a child of the root of that name carries a component of that type.</summary>
+			/// <summary>"Child+Type": the object a field of that name holds (e.g. a prefab), else a child of the root of that name, carries a component of that type.</summary>
 			public List<KeyValuePair<string, string>> Children = new List<KeyValuePair<string, string>>();
 			/// <summary>For path "*": list sizes per component type, for every placeholder component of it.</summary>
 			public Dictionary<string, Dictionary<string, int>> TypeLists = new Dictionary<string, Dictionary<string, int>>();
@@ -139,6 +139,24 @@ namespace UnityEngine
 			return found;
 		}
 
+		/// <summary>The object that a field of this name of one of the components holds (a child or a prefab outside the scene).</summary>
+		static GameObject FindFieldObject(List<Component> components, string field)
+		{
+			foreach (Component c in components)
+			{
+				for (Type t = c.GetType(); t != null && t != typeof(object); t = t.BaseType)
+				{
+					FieldInfo f = t.GetField(field, InstanceFields);
+					if (f != null)
+					{
+						object value = f.GetValue(c);
+						return value is Component held ? held.gameObject : value as GameObject;
+					}
+				}
+			}
+			return null;
+		}
+
 		/// <summary>Whether the prefab list names this path.</summary>
 		public static bool IsListedPrefab(string path)
 		{
@@ -188,7 +206,8 @@ namespace UnityEngine
 						if (childType != null)
 						{
 							// Its fields count as the prefab's: listed buttons and parents are looked up there too.
-							added.Add(go.m_transform.Find(child.Key).m_go.AddComponent(childType));
+							GameObject target = FindFieldObject(added, child.Key) ?? go.m_transform.Find(child.Key).m_go;
+							added.Add(target.AddComponent(childType));
 						}
 					}
 					PlaceUnderParents(go, added, spec.Parents);

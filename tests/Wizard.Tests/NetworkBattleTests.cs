@@ -56,7 +56,7 @@ namespace Wizard.Tests
 			}
 		}
 
-		[Fact(Skip = "the room's ready exchange does not start the battle yet")]
+		[Fact(Skip = "the watcher's battle manager is not made yet")]
 		public void RoomIsCreatedEnteredPlayedAndWatched()
 		{
 			using (var owner = new Game(910000021))
@@ -67,12 +67,12 @@ namespace Wizard.Tests
 				Assert.True(Run(() => owner.Get<int>("RoomId") != 0, owner));
 				int roomId = owner.Get<int>("RoomId");
 				visitor.Do("JoinRoom", (int)RoomConnectController.eMODE.VISITOR, roomId);
-				Assert.True(Run(() => owner.Get<bool>("OpponentInRoom"), owner, visitor));
+				Assert.True(Run(() => owner.Get<bool>("OpponentInRoom") && visitor.Get<bool>("OpponentInRoom"), owner, visitor), "both are in the room: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
 				owner.Do("RoomReady");
 				visitor.Do("RoomReady");
-				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle"), owner, visitor));
+				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle"), owner, visitor), "the room's battle starts: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
 				watcher.Do("JoinRoom", (int)RoomConnectController.eMODE.WATCHER, roomId);
-				Assert.True(Run(() => watcher.Get<bool>("InBattle"), owner, visitor, watcher));
+				Assert.True(Run(() => watcher.Get<bool>("InBattle"), owner, visitor, watcher), "the watcher sees the battle: " + watcher.Get<string>("Where"));
 				PlayToResult(owner, visitor, watcher);
 			}
 		}
@@ -194,7 +194,8 @@ namespace Wizard.Tests
 				}
 				catch (TargetInvocationException e)
 				{
-					throw e.InnerException;
+					System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					throw;
 				}
 			}
 
@@ -255,6 +256,11 @@ namespace Wizard.Tests
 		{
 			Engine.Step();
 			_frames++;
+			if (Scene != _shownScene)
+			{
+				_shownScene = Scene;
+				Debug.Log("[View] " + _shownScene);
+			}
 			if (Scene == UIManager.ViewScene.Title && _frames > _nextTap && Object.FindObjectOfType<TitleUI>() != null)
 			{
 				_nextTap = _frames + 30;
@@ -274,6 +280,7 @@ namespace Wizard.Tests
 		}
 
 		private int _frames;
+		private UIManager.ViewScene _shownScene = UIManager.ViewScene.None;
 		private int _nextTap = 60;
 		private bool _linkAnswered;
 
@@ -306,11 +313,18 @@ namespace Wizard.Tests
 			dataMgr.m_BattleType = (DataMgr.BattleType)battleType;
 			if (dataMgr.m_BattleType != DataMgr.BattleType.TWO_PICK)
 			{
-				dataMgr.SetPlayerCharaIdByClassId(1);
-				dataMgr.SetSelectDeckId(1);
-				dataMgr.SetSelectDefDeck(true);
+				ChooseDeck();
 			}
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.RankMatch);
+		}
+
+		/// <summary>The first class's default deck, as the deck choice sets it.</summary>
+		private static void ChooseDeck()
+		{
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgrIns();
+			dataMgr.SetPlayerCharaIdByClassId(1);
+			dataMgr.SetSelectDeckId(1);
+			dataMgr.SetSelectDefDeck(true);
 		}
 
 		private static NetworkBattleManagerBase NetworkBattle
@@ -394,9 +408,10 @@ namespace Wizard.Tests
 			}
 		}
 
-		/// <summary>The ready button of the room.</summary>
+		/// <summary>The deck chosen, then the ready button of the room.</summary>
 		public void RoomReady()
 		{
+			ChooseDeck();
 			Tap(Object.FindObjectOfType<RoomBase>(), "OnBtnReady", (GameObject)null);
 		}
 

@@ -285,15 +285,6 @@ namespace GameServerHandlers
 			return GameJson.Copy(GameJson.List(request.State, "user_sleeve_list"));
 		}
 
-		/// <summary>The emblems the user holds (the sleeve shop reads them: emblems are sleeve product rewards).</summary>
-		[GameApi("emblem/emblem_list")]
-		public static JsonData EmblemList(GameApiRequest request)
-		{
-			JsonData data = GameJson.Object();
-			data["user_emblem_list"] = GameJson.Copy(GameJson.List(request.State, "user_emblem_list"));
-			return data;
-		}
-
 		#endregion
 
 		#region Build deck shop

@@ -8,7 +8,9 @@ namespace Wizard.UIFriend
     /// <summary>
     /// Sends a friend application to a player met in a room: asks first, sends it, and reports
     /// the outcome. Its dialogs are closed when the room closes its dialogs or starts a match.
+    /// The room holds it as a serialized field.
     /// </summary>
+    [System.Serializable]
     public class FriendTask
     {
         private const string FRIEND_DATA_DIALOG_PATH = "UI/layoutParts/FriendDataDialog";

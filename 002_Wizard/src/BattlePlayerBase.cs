@@ -72,11 +72,14 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public ClassBattleCardBase Class { get; protected set; }
 
 	/// <summary>
-	/// Links this side with the other (both sides exist before either is set up).
+	/// Links this side with the other (both sides exist before either is set up); the side's view
+	/// exists from here on (a watched battle's touch control takes it as its manager is made) and
+	/// is laid out in the battle scene by SetupView.
 	/// </summary>
 	public virtual void Setup(BattlePlayerBase opponent)
 	{
 		Opponent = opponent;
+		BattleView = CreateBattleView();
 	}
 
 	/// <summary>

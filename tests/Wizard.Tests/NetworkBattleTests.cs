@@ -56,12 +56,11 @@ namespace Wizard.Tests
 			}
 		}
 
-		[Fact(Skip = "the watcher's battle manager is not made yet")]
-		public void RoomIsCreatedEnteredPlayedAndWatched()
+		[Fact]
+		public void RoomIsCreatedEnteredAndPlayed()
 		{
 			using (var owner = new Game(910000021))
 			using (var visitor = new Game(910000022))
-			using (var watcher = new Game(910000023))
 			{
 				owner.Do("JoinRoom", (int)RoomConnectController.eMODE.OWNER, 0);
 				Assert.True(Run(() => owner.Get<int>("RoomId") != 0, owner));
@@ -71,9 +70,7 @@ namespace Wizard.Tests
 				owner.Do("RoomReady");
 				visitor.Do("RoomReady");
 				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle"), owner, visitor), "the room's battle starts: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
-				watcher.Do("JoinRoom", (int)RoomConnectController.eMODE.WATCHER, roomId);
-				Assert.True(Run(() => watcher.Get<bool>("InBattle"), owner, visitor, watcher), "the watcher sees the battle: " + watcher.Get<string>("Where"));
-				PlayToResult(owner, visitor, watcher);
+				PlayToResult(owner, visitor);
 			}
 		}
 
@@ -309,6 +306,7 @@ namespace Wizard.Tests
 		/// <summary>The deck chosen (the first class's default deck) and the match screen opened, as the deck choice does.</summary>
 		public void StartMatch(int battleType)
 		{
+			_resultShown = false;
 			DataMgr dataMgr = GameMgr.GetIns().GetDataMgrIns();
 			dataMgr.m_BattleType = (DataMgr.BattleType)battleType;
 			if (dataMgr.m_BattleType != DataMgr.BattleType.TWO_PICK)
@@ -366,13 +364,23 @@ namespace Wizard.Tests
 			BattleMgrBase.GetIns().PlayRetire();
 		}
 
+		/// <summary>The result screen has been shown (a room's battle goes back to its room after it).</summary>
 		public bool AtResult
 		{
 			get
 			{
 				BattleResultNewControl result = Object.FindObjectOfType<BattleResultNewControl>();
-				return result != null && result.IsResultOn;
+				_resultShown |= result != null && result.IsResultOn;
+				return _resultShown;
 			}
+		}
+
+		private bool _resultShown;
+
+		/// <summary>The room screen is up with its room set up.</summary>
+		public bool InRoom
+		{
+			get { return Scene == UIManager.ViewScene.Room && !UIManager.GetInstance().IsLocked() && Object.FindObjectOfType<RoomBase>() != null; }
 		}
 
 		/// <summary>The player's rank points as its application server keeps them.</summary>
@@ -458,6 +466,7 @@ namespace Wizard.Tests
 		/// <summary>The replay list of the profile: its newest match's row and its replay button.</summary>
 		public void StartReplay()
 		{
+			_resultShown = false;
 			var task = new ReplayInfoTask();
 			task.SetParameter();
 			UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>

@@ -74,7 +74,7 @@ namespace Wizard.Tests
 			}
 		}
 
-		[Fact(Skip = "the two pick entry does not reach the class choice yet")]
+		[Fact]
 		public void TwoPickRunDraftsAndBattles()
 		{
 			using (var a = new Game(910000031))
@@ -83,8 +83,8 @@ namespace Wizard.Tests
 				foreach (var game in new[] { a, b })
 				{
 					game.Do("TwoPickDraft");
-					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX, game), "the draft ends with a full deck");
-					game.Do("StartMatch", (int)DataMgr.BattleType.TWO_PICK);
+					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX && game.Get<bool>("TwoPickReady"), game), "the draft ends with a full deck: " + game.Get<string>("Where"));
+					game.Do("TwoPickBattle");
 				}
 				PlayToResult(a, b);
 			}
@@ -292,10 +292,14 @@ namespace Wizard.Tests
 			get { return UIManager.GetInstance() != null ? UIManager.GetInstance().GetCurrentScene() : UIManager.ViewScene.None; }
 		}
 
-		/// <summary>The screen and the log file (for a failed test's message).</summary>
+		/// <summary>The screen (the arena's step on the arena screen) and the log file, for a failed test's message.</summary>
 		public string Where
 		{
-			get { return Scene + " " + Path.Combine(Application.DataRoot, "log.txt"); }
+			get
+			{
+				var ui = Object.FindObjectOfType<TwoPickUI>();
+				return Scene + (ui == null ? "" : " " + ui.Step) + " " + Path.Combine(Application.DataRoot, "log.txt");
+			}
 		}
 
 		public bool AtMyPage
@@ -423,12 +427,15 @@ namespace Wizard.Tests
 			Tap(Object.FindObjectOfType<RoomBase>(), "OnBtnReady", (GameObject)null);
 		}
 
-		/// <summary>The arena entry paid with rupies, the first class offered, then the left card of each pair.</summary>
+		/// <summary>The arena entered paying rupies, the first class offered, then the left card of each pair.</summary>
 		public void TwoPickDraft()
 		{
 			GameMgr.GetIns().GetDataMgrIns().m_BattleType = DataMgr.BattleType.TWO_PICK;
+			// What the entry dialog's rupy button sets before it opens the arena (which then enters).
+			TwoPickUI.mode = TwoPickUI.eARENA_MODE.TWOPICK;
+			TwoPickUI.payType = TwoPickUI.eARENA_PAY.RUPY;
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.TwoPick);
-			_twoPickStep = 1;
+			_twoPickStep = 2;
 		}
 
 		private int _twoPickStep;
@@ -442,25 +449,39 @@ namespace Wizard.Tests
 				{
 					return 0;
 				}
-				if (_twoPickStep == 1)
-				{
-					_twoPickStep = 2;
-					Tap(ui, "Entry");
-				}
-				var classSelect = Object.FindObjectOfType<TwoPickClassSelectBase>();
-				if (_twoPickStep == 2 && classSelect != null && classSelect.IsButtonEnable)
+				TwoPickClassSelectBase classSelect = ui._classSelectClass;
+				if (_twoPickStep == 2 && classSelect != null && classSelect.IsButtonEnable && ui.Step == TwoPickUI.STEP.SCENE_CLASS_SEL)
 				{
 					_twoPickStep = 3;
 					Tap(classSelect, "OnClickClass", 0);
 				}
-				var cardSelect = Object.FindObjectOfType<TwoPickCardSelectBase>();
-				if (_twoPickStep == 3 && cardSelect != null && cardSelect.IsButtonEnable)
+				TwoPickCardSelectBase cardSelect = ui._cardSelectClass;
+				if (_twoPickStep == 3 && cardSelect != null && cardSelect.IsButtonEnable && ui.Step == TwoPickUI.STEP.SCENE_CARD_PICK)
 				{
 					Tap(cardSelect, "OnClickPair", TwoPickCardSelectBase.PICK_SIDE.LEFT);
 				}
 				var deck = Data.TwoPickInfo != null ? Data.TwoPickInfo.deckInfo : null;
 				return deck != null && deck.cardIds != null ? deck.cardIds.Length : 0;
 			}
+		}
+
+		/// <summary>The arena screen offers its battle.</summary>
+		public bool TwoPickReady
+		{
+			get
+			{
+				var ui = Object.FindObjectOfType<TwoPickUI>();
+				return ui != null && ui.Step == TwoPickUI.STEP.SCENE_BATTLE_OK && !UIManager.GetInstance().IsLocked();
+			}
+		}
+
+		/// <summary>The arena's battle button.</summary>
+		public void TwoPickBattle()
+		{
+			_resultShown = false;
+			var ui = Object.FindObjectOfType<TwoPickUI>();
+			var button = (NguiObjs)typeof(TwoPickUI).GetField("BattleBtnObj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui);
+			Assert.True(UICamera.Click(button.buttons[0].gameObject), "the arena's battle button");
 		}
 
 		/// <summary>The replay list of the profile: its newest match's row and its replay button.</summary>

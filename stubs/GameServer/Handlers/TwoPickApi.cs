@@ -120,6 +120,7 @@ namespace GameServerHandlers
 
 			JsonData data = EntryData(arena);
 			data["candidate_class_ids"] = candidates;
+			data["user_crystal_count"] = GameJson.Copy(counts);
 			return data;
 		}
 

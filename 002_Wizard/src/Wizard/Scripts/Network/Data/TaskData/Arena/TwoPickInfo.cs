@@ -18,6 +18,8 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 			CLASS_SELECT,
 			CARD_SELECT,
 			SETTING_COMPLETED,
+			/// <summary>No entry: the arena screen enters (pays) first.</summary>
+			NOT_ENTERED,
 		}
 
 		/// <summary>
@@ -59,6 +61,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 			if (Has(data, "entry_info"))
 			{
 				entryInfo = new EntryInfo(data["entry_info"]);
+				_isEntered = true;
 			}
 			if (Has(data, "class_info"))
 			{
@@ -115,11 +118,19 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 			}
 		}
 
+		/// <summary>Whether the reply held an entry (the server sends entry_info only for one).</summary>
+		private bool _isEntered;
+
 		/// <summary>
-		/// Class choice until a class is chosen, then drafting until every pick is made.
+		/// No entry yet; then class choice until a class is chosen, then drafting until every pick
+		/// is made.
 		/// </summary>
 		public PREPARE_STATE GetPrepareState()
 		{
+			if (!_isEntered)
+			{
+				return PREPARE_STATE.NOT_ENTERED;
+			}
 			if (classInfo == null || classInfo.selectedClassId == 0)
 			{
 				return PREPARE_STATE.CLASS_SELECT;

@@ -97,7 +97,8 @@ public static class GameStart
 		gameMgr.AddComponent<Wizard.SetUp>();
 		gameMgr.AddComponent<TaskManager>();
 		new GameObject("VideoHostingManager").AddComponent<VideoHostingManager>().transform.parent = gameMgr.transform;
-		new GameObject("VideoHostingUtil").AddComponent<VideoHostingUtil>().transform.parent = gameMgr.transform;
+		// Its serialized parts (the video site's notice) come from its prefab: placeholders here.
+		Engine.NewPlaceholder("VideoHostingUtil").AddComponent<VideoHostingUtil>().transform.parent = gameMgr.transform;
 		new GameObject("VideoHostingInitializer").AddComponent<VideoHostingInitializer>().transform.parent = gameMgr.transform;
 		UnityEngine.Object.Instantiate(Resources.Load("GameMgr/UIManager"), gameMgr.transform);
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();

@@ -9,7 +9,7 @@ namespace Wizard
 {
 	/// <summary>
 	/// The buttons of my page's "other" menu: profile, ranking, item history, players battled,
-	/// replays, settings, account link, help and terms. Init wires them and lists the ones shown
+	/// replays, settings, account link, help, terms and video hosting. Init wires them and lists the ones shown
 	/// in _enableOtherButtons, in order, for MyPageOtherButtonMove to slide in.
 	/// </summary>
 	public class MyPageOtherButtons : MonoBehaviour
@@ -41,6 +41,9 @@ namespace Wizard
 		[SerializeField]
 		private UIButton TermsButton;
 
+		[SerializeField]
+		private UIButton VideoHostingButton;
+
 		/// <summary>The buttons shown, in menu order.</summary>
 		public List<UIButton> _enableOtherButtons = new List<UIButton>();
 
@@ -63,6 +66,7 @@ namespace Wizard
 			Add(AccountButton, OnClickAccount);
 			Add(HelpButton, OnClickHelp);
 			Add(TermsButton, OnClickTerms);
+			Add(VideoHostingButton, OnClickVideoHosting);
 		}
 
 		private void Start()
@@ -127,6 +131,13 @@ namespace Wizard
 		{
 			PlayDecideSe();
 			UIManager.GetInstance().OpenWebView(UIManager.WebViewType.TOS);
+		}
+
+		/// <summary>The video hosting (live broadcast and recording) settings.</summary>
+		private void OnClickVideoHosting()
+		{
+			PlayDecideSe();
+			VideoHostingUtil.CreateVideoHostingSetting();
 		}
 
 		private void OnClickItemHistory()

@@ -29,12 +29,12 @@ namespace Steamworks
 			}
 		}
 
-		/// <summary>Posts an answer from "Steam"; the next RunCallbacks delivers it.</summary>
-		public static void PostCallback<T>(T data) where T : struct
+		/// <summary>Queues the delivery of an answer from "Steam"; the next RunCallbacks runs it.</summary>
+		internal static void Post(Action dispatch)
 		{
 			lock (s_pending)
 			{
-				s_pending.Enqueue(() => Callback<T>.Dispatch(data));
+				s_pending.Enqueue(dispatch);
 			}
 		}
 	}

@@ -70,7 +70,13 @@ namespace Steamworks
 			answer.m_unAppID = appId;
 			answer.m_ulOrderID = orderId;
 			answer.m_bAuthorized = (byte)(order.Status == OrderStatus.Approved ? 1 : 0);
-			SteamAPI.PostCallback(answer);
+			string log = "[Steam] order " + orderId + " (" + itemId + "): " + (answer.m_bAuthorized != 0 ? "authorized" : "not authorized, unpaid");
+			// Logged where the answer is handed to the game (its frame), not on the server's thread.
+			SteamAPI.Post(() =>
+			{
+				UnityEngine.Debug.Log(log);
+				Callback<MicroTxnAuthorizationResponse_t>.Dispatch(answer);
+			});
 		}
 
 		/// <summary>The server settles an order: true only for one the user authorized and not settled before.</summary>

@@ -16,7 +16,7 @@ public class ShopTests
 	{
 		OpenShopMenu();
 		TapWhenReady("ButtonList5.buttons2");
-		Assert.True(Engine.RunUntil(() => GameObject.Find("Product_pc_crystal_0100") != null, 600), "the crystal products are listed");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("Product_pc_crystal_0100") != null, 600), "the crystal products are listed: " + TestGame.Scene + " dialogs " + Object.FindObjectsOfType<DialogBase>().Length);
 		Assert.Equal(new[] { "pc_crystal_0100", "pc_crystal_0500", "pc_crystal_1000" }, PaymentPC.GetInstance().ProductIdList);
 
 		int crystals = ServerCount("crystal");
@@ -113,9 +113,10 @@ public class ShopTests
 	private static void OpenShopMenu()
 	{
 		TestGame.ToMyPage();
+		Engine.RunFrames(120);
 		MyPageUINew.GetInstance().ChangeMenu((int)Wizard.Footer.FooterUI.SHOP);
 		Assert.True(Engine.RunUntil(() => GameObject.Find("ButtonList5") != null && !GameObject.Find("ButtonList5").GetComponent<MyPageIconMove>().IsCardMoving, 600));
-		Engine.RunFrames(30);
+		Engine.RunFrames(60);
 	}
 
 	/// <summary>A tap once the screen is not locked and the object is shown.</summary>

@@ -12,12 +12,20 @@ namespace Wizard.Tests
 	{
 
 		/// <summary>
-		/// What the start sets up before a battle: the game booted to its title, with its managers
-		/// and the masters its title steps load.
+		/// What the start sets up before a battle: the game booted to its title with its managers,
+		/// and the card master that the login loads, read by the client's loader.
 		/// </summary>
 		public static void EnsureMaster()
 		{
 			TestGame.Boot();
+			if (Data.Master != null && Data.Master.CardList != null && Data.Master.CardList.Count > 0)
+			{
+				return;
+			}
+			var master = new Master();
+			master.StartLoadCardNameText(Cute.Toolbox.ResourcesManager.GetAssetTypePath("text/cardnametextmaster", Cute.ResourcesManager.AssetLoadPathType.Master, true));
+			master.StartLoadCard(Cute.Toolbox.ResourcesManager.GetAssetTypePath("card/card_master", Cute.ResourcesManager.AssetLoadPathType.Master, true));
+			Data.Master = master;
 		}
 
 		private static IEnumerable<CardMaster.CardParameter> Collectible

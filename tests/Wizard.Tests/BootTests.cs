@@ -6,6 +6,7 @@ public class BootTests
 	[Fact]
 	public void TheStartBootsToTheTitleAndOnToMyPage()
 	{
+		// The first boot reaches the title (Boot asserts it); screen tests may have gone on from it.
 		TestGame.Boot();
 		Assert.NotNull(GameMgr.GetIns());
 		TestGame.ToMyPage();

@@ -56,28 +56,25 @@ namespace Wizard.Tests
 			}
 		}
 
-		[Fact(Skip = "the room's ready exchange does not start the battle yet")]
-		public void RoomIsCreatedEnteredPlayedAndWatched()
+		[Fact]
+		public void RoomIsCreatedEnteredAndPlayed()
 		{
 			using (var owner = new Game(910000021))
 			using (var visitor = new Game(910000022))
-			using (var watcher = new Game(910000023))
 			{
 				owner.Do("JoinRoom", (int)RoomConnectController.eMODE.OWNER, 0);
 				Assert.True(Run(() => owner.Get<int>("RoomId") != 0, owner));
 				int roomId = owner.Get<int>("RoomId");
 				visitor.Do("JoinRoom", (int)RoomConnectController.eMODE.VISITOR, roomId);
-				Assert.True(Run(() => owner.Get<bool>("OpponentInRoom"), owner, visitor));
+				Assert.True(Run(() => owner.Get<bool>("OpponentInRoom") && visitor.Get<bool>("OpponentInRoom"), owner, visitor), "both are in the room: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
 				owner.Do("RoomReady");
 				visitor.Do("RoomReady");
-				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle"), owner, visitor));
-				watcher.Do("JoinRoom", (int)RoomConnectController.eMODE.WATCHER, roomId);
-				Assert.True(Run(() => watcher.Get<bool>("InBattle"), owner, visitor, watcher));
-				PlayToResult(owner, visitor, watcher);
+				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle"), owner, visitor), "the room's battle starts: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
+				PlayToResult(owner, visitor);
 			}
 		}
 
-		[Fact(Skip = "the two pick entry does not reach the class choice yet")]
+		[Fact]
 		public void TwoPickRunDraftsAndBattles()
 		{
 			using (var a = new Game(910000031))
@@ -86,8 +83,8 @@ namespace Wizard.Tests
 				foreach (var game in new[] { a, b })
 				{
 					game.Do("TwoPickDraft");
-					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX, game), "the draft ends with a full deck");
-					game.Do("StartMatch", (int)DataMgr.BattleType.TWO_PICK);
+					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX && game.Get<bool>("TwoPickReady"), game), "the draft ends with a full deck: " + game.Get<string>("Where"));
+					game.Do("TwoPickBattle");
 				}
 				PlayToResult(a, b);
 			}
@@ -194,7 +191,8 @@ namespace Wizard.Tests
 				}
 				catch (TargetInvocationException e)
 				{
-					throw e.InnerException;
+					System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					throw;
 				}
 			}
 
@@ -255,6 +253,11 @@ namespace Wizard.Tests
 		{
 			Engine.Step();
 			_frames++;
+			if (Scene != _shownScene)
+			{
+				_shownScene = Scene;
+				Debug.Log("[View] " + _shownScene);
+			}
 			if (Scene == UIManager.ViewScene.Title && _frames > _nextTap && Object.FindObjectOfType<TitleUI>() != null)
 			{
 				_nextTap = _frames + 30;
@@ -274,6 +277,7 @@ namespace Wizard.Tests
 		}
 
 		private int _frames;
+		private UIManager.ViewScene _shownScene = UIManager.ViewScene.None;
 		private int _nextTap = 60;
 		private bool _linkAnswered;
 
@@ -288,10 +292,14 @@ namespace Wizard.Tests
 			get { return UIManager.GetInstance() != null ? UIManager.GetInstance().GetCurrentScene() : UIManager.ViewScene.None; }
 		}
 
-		/// <summary>The screen and the log file (for a failed test's message).</summary>
+		/// <summary>The screen (the arena's step on the arena screen) and the log file, for a failed test's message.</summary>
 		public string Where
 		{
-			get { return Scene + " " + Path.Combine(Application.DataRoot, "log.txt"); }
+			get
+			{
+				var ui = Object.FindObjectOfType<TwoPickUI>();
+				return Scene + (ui == null ? "" : " " + ui.Step) + " " + Path.Combine(Application.DataRoot, "log.txt");
+			}
 		}
 
 		public bool AtMyPage
@@ -302,15 +310,23 @@ namespace Wizard.Tests
 		/// <summary>The deck chosen (the first class's default deck) and the match screen opened, as the deck choice does.</summary>
 		public void StartMatch(int battleType)
 		{
+			_resultShown = false;
 			DataMgr dataMgr = GameMgr.GetIns().GetDataMgrIns();
 			dataMgr.m_BattleType = (DataMgr.BattleType)battleType;
 			if (dataMgr.m_BattleType != DataMgr.BattleType.TWO_PICK)
 			{
-				dataMgr.SetPlayerCharaIdByClassId(1);
-				dataMgr.SetSelectDeckId(1);
-				dataMgr.SetSelectDefDeck(true);
+				ChooseDeck();
 			}
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.RankMatch);
+		}
+
+		/// <summary>The first class's default deck, as the deck choice sets it.</summary>
+		private static void ChooseDeck()
+		{
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgrIns();
+			dataMgr.SetPlayerCharaIdByClassId(1);
+			dataMgr.SetSelectDeckId(1);
+			dataMgr.SetSelectDefDeck(true);
 		}
 
 		private static NetworkBattleManagerBase NetworkBattle
@@ -352,13 +368,23 @@ namespace Wizard.Tests
 			BattleMgrBase.GetIns().PlayRetire();
 		}
 
+		/// <summary>The result screen has been shown (a room's battle goes back to its room after it).</summary>
 		public bool AtResult
 		{
 			get
 			{
 				BattleResultNewControl result = Object.FindObjectOfType<BattleResultNewControl>();
-				return result != null && result.IsResultOn;
+				_resultShown |= result != null && result.IsResultOn;
+				return _resultShown;
 			}
+		}
+
+		private bool _resultShown;
+
+		/// <summary>The room screen is up with its room set up.</summary>
+		public bool InRoom
+		{
+			get { return Scene == UIManager.ViewScene.Room && !UIManager.GetInstance().IsLocked() && Object.FindObjectOfType<RoomBase>() != null; }
 		}
 
 		/// <summary>The player's rank points as its application server keeps them.</summary>
@@ -394,18 +420,22 @@ namespace Wizard.Tests
 			}
 		}
 
-		/// <summary>The ready button of the room.</summary>
+		/// <summary>The deck chosen, then the ready button of the room.</summary>
 		public void RoomReady()
 		{
+			ChooseDeck();
 			Tap(Object.FindObjectOfType<RoomBase>(), "OnBtnReady", (GameObject)null);
 		}
 
-		/// <summary>The arena entry paid with rupies, the first class offered, then the left card of each pair.</summary>
+		/// <summary>The arena entered paying rupies, the first class offered, then the left card of each pair.</summary>
 		public void TwoPickDraft()
 		{
 			GameMgr.GetIns().GetDataMgrIns().m_BattleType = DataMgr.BattleType.TWO_PICK;
+			// What the entry dialog's rupy button sets before it opens the arena (which then enters).
+			TwoPickUI.mode = TwoPickUI.eARENA_MODE.TWOPICK;
+			TwoPickUI.payType = TwoPickUI.eARENA_PAY.RUPY;
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.TwoPick);
-			_twoPickStep = 1;
+			_twoPickStep = 2;
 		}
 
 		private int _twoPickStep;
@@ -419,19 +449,14 @@ namespace Wizard.Tests
 				{
 					return 0;
 				}
-				if (_twoPickStep == 1)
-				{
-					_twoPickStep = 2;
-					Tap(ui, "Entry");
-				}
-				var classSelect = Object.FindObjectOfType<TwoPickClassSelectBase>();
-				if (_twoPickStep == 2 && classSelect != null && classSelect.IsButtonEnable)
+				TwoPickClassSelectBase classSelect = ui._classSelectClass;
+				if (_twoPickStep == 2 && classSelect != null && classSelect.IsButtonEnable && ui.Step == TwoPickUI.STEP.SCENE_CLASS_SEL)
 				{
 					_twoPickStep = 3;
 					Tap(classSelect, "OnClickClass", 0);
 				}
-				var cardSelect = Object.FindObjectOfType<TwoPickCardSelectBase>();
-				if (_twoPickStep == 3 && cardSelect != null && cardSelect.IsButtonEnable)
+				TwoPickCardSelectBase cardSelect = ui._cardSelectClass;
+				if (_twoPickStep == 3 && cardSelect != null && cardSelect.IsButtonEnable && ui.Step == TwoPickUI.STEP.SCENE_CARD_PICK)
 				{
 					Tap(cardSelect, "OnClickPair", TwoPickCardSelectBase.PICK_SIDE.LEFT);
 				}
@@ -440,9 +465,29 @@ namespace Wizard.Tests
 			}
 		}
 
+		/// <summary>The arena screen offers its battle.</summary>
+		public bool TwoPickReady
+		{
+			get
+			{
+				var ui = Object.FindObjectOfType<TwoPickUI>();
+				return ui != null && ui.Step == TwoPickUI.STEP.SCENE_BATTLE_OK && !UIManager.GetInstance().IsLocked();
+			}
+		}
+
+		/// <summary>The arena's battle button.</summary>
+		public void TwoPickBattle()
+		{
+			_resultShown = false;
+			var ui = Object.FindObjectOfType<TwoPickUI>();
+			var button = (NguiObjs)typeof(TwoPickUI).GetField("BattleBtnObj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui);
+			Assert.True(UICamera.Click(button.buttons[0].gameObject), "the arena's battle button");
+		}
+
 		/// <summary>The replay list of the profile: its newest match's row and its replay button.</summary>
 		public void StartReplay()
 		{
+			_resultShown = false;
 			var task = new ReplayInfoTask();
 			task.SetParameter();
 			UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>

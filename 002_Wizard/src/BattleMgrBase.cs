@@ -489,6 +489,12 @@ public abstract class BattleMgrBase
 	public virtual void SetupBattle(BattleSetupInfo info)
 	{
 		Wizard.Battle.UI.BattleLogUtility.SetupStatic();
+		if (IsHeadless)
+		{
+			// A battle without its scene keeps no battle log window (one left by a battle shown
+			// before closes).
+			Wizard.Battle.UI.BattleLogManager.GetInstance().Clear();
+		}
 		m_FirstFlg = !info.IsPlayerFirst;
 		TurnCount = 0;
 		IsBattleEnd = false;

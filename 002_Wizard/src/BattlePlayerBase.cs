@@ -1184,6 +1184,12 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		vfx.Register(processor.Process());
 		vfx.Register(_battleMgr.CheckBoard(processor));
 		UpdateHandCardsPlayability(false);
+		var playerView = IsNullView ? null : BattleView as Wizard.Battle.View.BattlePlayerView;
+		if (playerView != null)
+		{
+			// The turn end button shows once the turn's start has played.
+			vfx.Register(InstantVfx.Create(playerView.ShowTurnEndButton));
+		}
 		return vfx;
 	}
 

@@ -103,6 +103,11 @@ public class ClassSelectionPage : UIBase
 		dataMgrIns.SetCurrentEnemyDeckDataFromAIDeck(classId, level, level, 0);
 		dataMgrIns.SetEnemySleeveId(3000011);
 		dataMgrIns.LoadEnemyClassData();
+		// A battle on this device, whose manager the battle scene makes anew.
+		GameMgr.GetIns().IsNetworkBattle = false;
+		GameMgr.GetIns().IsWatchBattle = false;
+		GameMgr.GetIns().IsReplayBattle = false;
+		GameMgr.GetIns().DestroyBattleManagements();
 		UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
 		changeViewSceneParam.IsShow_CardIntroduction = true;
 		UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, changeViewSceneParam);

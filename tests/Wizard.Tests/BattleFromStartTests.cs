@@ -41,8 +41,7 @@ public class BattleFromStartTests
 		// the hand onto the field.
 		for (int i = 0; i < 5 && PlayableFollower(battle) == null; i++)
 		{
-			TestGame.Tap("TurnEndBtn");
-			WaitForPlayerTurn(battle);
+			EndTurn(battle);
 		}
 		handBefore = battle.BattlePlayer.HandCardList.Count;
 		BattleCardBase card = PlayableFollower(battle);
@@ -55,8 +54,7 @@ public class BattleFromStartTests
 
 		// The turn ends; the enemy AI plays its own turn and hands it back.
 		int turn = battle.TurnCount;
-		TestGame.Tap("TurnEndBtn");
-		WaitForPlayerTurn(battle);
+		EndTurn(battle);
 		Assert.True(battle.TurnCount >= turn + 2);
 		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy ends turn"));
 
@@ -76,7 +74,7 @@ public class BattleFromStartTests
 		TestGame.Tap("button1");
 		Assert.True(Engine.RunUntil(() => GameObject.Find("HomeBtnObj.buttons0") != null, 1200), "the result screen offers the way home");
 		Assert.Contains("Result: lose", battle.LogLines);
-		Assert.Equal(expBefore + 50, ClassExperience(1));
+		Assert.True(Engine.RunUntil(() => ClassExperience(1) == expBefore + 50, 600), "the result reported: the class's experience for a loss");
 		TestGame.Tap("HomeBtnObj.buttons0");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.MyPage, 1200), "back to my page");
 	}
@@ -130,8 +128,7 @@ public class BattleFromStartTests
 		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
 		Assert.Contains(battle.LogLines, l => l.StartsWith("Player: " + follower) && l.Contains(" attacks " + enemyFollower));
 		Assert.Equal(TutorialAction.ActionType.PLAY, battle.CurrentAction.actionType);
-		TestGame.Tap("TurnEndBtn");
-		WaitForPlayerTurn(battle);
+		EndTurn(battle);
 		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy plays ") && l.Contains("Pike Sergeant"));
 	}
 
@@ -177,6 +174,21 @@ public class BattleFromStartTests
 			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.MyPage && !UIManager.GetInstance().IsLocked(), 600));
 			Engine.RunFrames(100);
 		}
+	}
+
+	/// <summary>The turn end button (confirming when the game asks), then the enemy's turn, back to the player's.</summary>
+	private static void EndTurn(BattleMgrBase battle)
+	{
+		int turn = battle.TurnCount;
+		// The button waits while a touch is still being handled.
+		Engine.RunUntil(() => !battle.TouchControl.IsPerformingAction(), 300);
+		TestGame.Tap("TurnEndBtn");
+		if (UIManager.GetInstance().NowOpenDialog != null)
+		{
+			TestGame.Tap("button1");
+		}
+		Assert.True(Engine.RunUntil(() => battle.TurnCount > turn, 600), "the turn ends");
+		WaitForPlayerTurn(battle);
 	}
 
 	private static void WaitForPlayerTurn(BattleMgrBase battle)

@@ -15,6 +15,8 @@
 // Without input lines it runs until the game has settled on a screen.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -25,7 +27,10 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
-		GameStart.Boot();
+		// A player name (dotnet run --project example -- NAME) gives the game a player of its own
+		// (its data folder and game server user), so that two programs on one machine can meet in a
+		// network battle through one realtime server (WIZARD_REALTIME_SERVER_PORT set alike).
+		GameStart.Boot(args.Length > 0 ? GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-player-" + args[0]), GameStart.ViewerIdOf(args[0])) : null);
 		RunFrames(600);
 
 		string line;
@@ -154,6 +159,37 @@ public static class GameStart
 		SceneManager.RegisterScene("_Blank", () => SceneManager.LoadScene(Cute.Toolbox.SceneManager.ActiveSceneType.ToString()));
 		SceneManager.RegisterScene("Title", () => new GameObject("TitleController").AddComponent<TitleController>());
 		SceneManager.LoadScene("Main");
+	}
+
+	/// <summary>
+	/// A new player in a fresh folder: the engine's data (prefs) is kept there, and a copy of the
+	/// game server's initial user state that signs up with the given viewer id; returns that
+	/// state file for <see cref="Boot"/>.
+	/// </summary>
+	public static string NewPlayer(string folder, int viewerId)
+	{
+		if (Directory.Exists(folder))
+		{
+			Directory.Delete(folder, true);
+		}
+		Directory.CreateDirectory(folder);
+		Application.DataRoot = folder;
+		JsonData state = JsonMapper.ToObject(File.ReadAllText(GameServer.InitialStatePath));
+		state["signup_viewer_id"] = viewerId;
+		string stateFile = Path.Combine(folder, "user.json");
+		File.WriteAllText(stateFile, state.ToJson());
+		return stateFile;
+	}
+
+	/// <summary>A viewer id of its own for a player name.</summary>
+	public static int ViewerIdOf(string name)
+	{
+		int hash = 17;
+		foreach (char c in name)
+		{
+			hash = unchecked(hash * 31 + c);
+		}
+		return 900000000 + (hash & 0x7fffffff) % 9999999;
 	}
 
 	/// <summary>The GameMgr scene: the game's managers under one object that survives scene changes, and the UI root.</summary>

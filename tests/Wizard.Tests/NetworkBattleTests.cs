@@ -235,13 +235,8 @@ namespace Wizard.Tests
 		/// <summary>Its own user (a viewer id of its own) and data folder; then the game started as the program starts it.</summary>
 		public void Boot()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + _viewerId + "-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Application.DataRoot = dir;
-			JsonData state = JsonMapper.ToObject(File.ReadAllText(GameServer.InitialStatePath));
-			state["signup_viewer_id"] = _viewerId;
-			string stateFile = Path.Combine(dir, "user.json");
-			File.WriteAllText(stateFile, state.ToJson());
+			string stateFile = GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + _viewerId + "-" + Guid.NewGuid().ToString("N")), _viewerId);
+			string dir = Path.GetDirectoryName(stateFile);
 			string log = Path.Combine(dir, "log.txt");
 			Application.logMessageReceived += (message, stackTrace, type) => File.AppendAllText(log, "[" + Scene + "] " + type + ": " + message + "\n" + (type == LogType.Exception ? stackTrace + "\n" : ""));
 			Debug.Echo = false;

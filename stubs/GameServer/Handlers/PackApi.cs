@@ -17,10 +17,10 @@ namespace GameServerHandlers
 		/// <summary>The item (ticket) id of a pack ticket.</summary>
 		private const int ITEM_PACK_TICKET = 1;
 
-		// The client's CardPackType numbers.
-		private const int TYPE_CRYSTAL = 1;
-		private const int TYPE_TICKET = 4;
-		private const int TYPE_RUPY = 6;
+		// The client's CardPackType numbers of the buttons the pack screen has (several packs at once).
+		private const int TYPE_CRYSTAL = 2;
+		private const int TYPE_TICKET = 5;
+		private const int TYPE_RUPY = 7;
 
 		private const int GACHA_ID_CRYSTAL = 1;
 		private const int GACHA_ID_TICKET = 2;
@@ -30,6 +30,9 @@ namespace GameServerHandlers
 		private static readonly int[] RarityWeights = { 0, 675, 250, 60, 15 };
 
 		private const int RC_PACK_ERROR = 1801;
+
+		/// <summary>The char_type of the class (leader) card.</summary>
+		private const int CHAR_TYPE_CLASS = 0;
 
 		private static readonly Random s_random = new Random();
 
@@ -149,7 +152,8 @@ namespace GameServerHandlers
 			List<int[]> cards = new List<int[]>();
 			foreach (Dictionary<string, string> row in CardApi.ClientCardMaster())
 			{
-				if (CardApi.ParseInt(row["card_set_id"]) == PACK_CARD_SET_ID && CardApi.ParseInt(row["is_foil"]) == 0 && CardApi.ParseInt(row["is_prize_card"]) == 0)
+				// The leader (char_type 0, the class card) is no card of a pack.
+				if (CardApi.ParseInt(row["card_set_id"]) == PACK_CARD_SET_ID && CardApi.ParseInt(row["is_foil"]) == 0 && CardApi.ParseInt(row["is_prize_card"]) == 0 && CardApi.ParseInt(row["char_type"]) != CHAR_TYPE_CLASS)
 				{
 					cards.Add(new[] { CardApi.ParseInt(row["card_id"]), CardApi.ParseInt(row["rarity"]) });
 				}

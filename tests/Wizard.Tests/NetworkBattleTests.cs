@@ -16,7 +16,7 @@ namespace Wizard.Tests
 	/// <summary>
 	/// Network battles between two game instances in one process, each booted from the start
 	/// against its own application server (its own user) and both against one realtime server:
-	/// rank and free matches, a room with a watcher, a two pick run, a replay, and a battle
+	/// rank and free matches, a room match, a two pick run, a replay, and a battle
 	/// resumed after its connection dropped. Each battle is ended by a retire at the first turn,
 	/// and both sides must reach their result screen.
 	/// </summary>
@@ -375,12 +375,6 @@ namespace Wizard.Tests
 		}
 
 		private bool _resultShown;
-
-		/// <summary>The room screen is up with its room set up.</summary>
-		public bool InRoom
-		{
-			get { return Scene == UIManager.ViewScene.Room && !UIManager.GetInstance().IsLocked() && Object.FindObjectOfType<RoomBase>() != null; }
-		}
 
 		/// <summary>The player's rank points as its application server keeps them.</summary>
 		public int RankPoint

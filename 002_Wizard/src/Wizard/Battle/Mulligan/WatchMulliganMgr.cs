@@ -31,6 +31,7 @@ namespace Wizard.Battle.Mulligan
 		{
 			// Both controllers are rebuilt on every call, and only the enemy side gets the
 			// exchange mark. NullVfx is returned, so initialization itself plays nothing.
+			base.InitMulligan(mulliganInfo, view);
 			PlayerMlgCtrl = new WatchPlayerMulliganCtrl(BattleMgrBase.GetIns().BattlePlayer, mulliganInfo, view);
 			m_OpponentMlgCtrl = new WatchOpponentMulliganCtrl(BattleMgrBase.GetIns().BattleEnemy, mulliganInfo, true);
 			return NullVfx.GetInstance();

@@ -56,7 +56,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ABroadcastStartsAndStopsThroughTheHud()
+	public void ABroadcastStartsAndStopsAndARecordingUploadsThroughTheHud()
 	{
 		TestGame.ToMyPage();
 		// What the publish mode switch of the video hosting settings does.
@@ -71,7 +71,20 @@ public class ShopTests
 		TestGame.Tap("_buttonPlay");
 		Assert.False(NicoNico.SharedInstance.Publisher.IsPublishing);
 		CloseDialogs();
-		VideoHostingUtil.SetPublishModeEnable(false);
+
+		// The recording mode switch, a recording through the HUD, and its upload.
+		VideoHostingUtil.SetRecordModeEnable(true);
+		VideoHostingUtil.CheckAndCreateHUD(VideoHostingUtil.HUDScene.Home);
+		Engine.RunFrames(30);
+		int uploads = NicoNico.SharedInstance.Uploads.Count;
+		TestGame.Tap("_buttonPlay");
+		Assert.True(NicoNico.SharedInstance.IsRecording);
+		TestGame.Tap("_buttonPlay");
+		Assert.False(NicoNico.SharedInstance.IsRecording);
+		TestGame.Tap("button2");
+		Assert.True(Engine.RunUntil(() => NicoNico.SharedInstance.Uploads.Count == uploads + 1, 600), "the recording is uploaded");
+		CloseDialogs();
+		VideoHostingUtil.SetRecordModeEnable(false);
 		VideoHostingUtil.CheckAndCreateHUD(VideoHostingUtil.HUDScene.Home);
 		Engine.RunFrames(10);
 	}

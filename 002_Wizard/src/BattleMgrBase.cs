@@ -500,11 +500,14 @@ public abstract class BattleMgrBase
 			side.CreateClass(isPlayer ? info.PlayerClassId : info.EnemyClassId, isPlayer ? info.PlayerCharaId : info.EnemyCharaId,
 				isPlayer ? info.PlayerMaxLife : info.EnemyMaxLife);
 			side.SetupView(isPlayer ? info.PlayerStatusPanel : info.EnemyStatusPanel, m_BtlUIContainer, m_BtlContainer, m_Battle3DContainer);
-			// The leader's emotes, with the lines of the leader's emotion master.
-			var dataMgr = GameMgr.GetIns().GetDataMgrIns();
-			side.Emotion = isPlayer
-				? (Wizard.Battle.Player.Emotion.IEmotion)new Wizard.Battle.Player.Emotion.PlayerEmotion(side.Class.ClassBattleCardView, dataMgr.GetPlayerEmotionData)
-				: new Wizard.Battle.Player.Emotion.EnemyEmotion(side.Class.ClassBattleCardView, dataMgr.GetEnemyEmotionData);
+			if (!side.IsNullView)
+			{
+				// The leader's emotes, with the lines of the leader's emotion master.
+				var dataMgr = GameMgr.GetIns().GetDataMgrIns();
+				side.Emotion = isPlayer
+					? (Wizard.Battle.Player.Emotion.IEmotion)new Wizard.Battle.Player.Emotion.PlayerEmotion(side.Class.ClassBattleCardView, dataMgr.GetPlayerEmotionData)
+					: new Wizard.Battle.Player.Emotion.EnemyEmotion(side.Class.ClassBattleCardView, dataMgr.GetEnemyEmotionData);
+			}
 			RegisterCardObject(side.Class);
 			side.InitDeck(isPlayer ? info.PlayerDeck : info.EnemyDeck);
 			foreach (var card in side.DeckCardList)

@@ -37,10 +37,11 @@ public class ScreenTests
 		Assert.Contains("banner_mission", images);
 
 		// The news opens the information page (in the browser).
-		int dialogs = Object.FindObjectsOfType<DialogBase>().Length;
 		Tap("InfoButton");
-		Assert.Equal(dialogs + 1, Object.FindObjectsOfType<DialogBase>().Length);
-		CloseTopDialog();
+		Assert.Equal(Wizard.Data.SystemText.Get("Common_0036"), TopDialog().GetTitleText());
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Engine.RunFrames(30);
+		Assert.Equal(Wizard.Data.SystemText.Get("URL_0004_steam"), Application.OpenedUrls.Last());
 		BackToMyPage();
 	}
 

@@ -39,7 +39,7 @@ namespace UnityEngine
 			public Dictionary<string, string> Clicks = new Dictionary<string, string>();
 			/// <summary>"field@Parent": the field's object sits under a child of the root named Parent.</summary>
 			public Dictionary<string, string> Parents = new Dictionary<string, string>();
-			/// <summary>"Child+Type": a child of the root of that name carries a component of that type.</summary>
+			/// <summary>"Child+Type": the object a field of that name holds (e.g. a prefab), else a child of the root of that name, carries a component of that type.</summary>
 			public List<KeyValuePair<string, string>> Children = new List<KeyValuePair<string, string>>();
 			/// <summary>For path "*": list sizes per component type, for every placeholder component of it.</summary>
 			public Dictionary<string, Dictionary<string, int>> TypeLists = new Dictionary<string, Dictionary<string, int>>();

@@ -519,9 +519,31 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		bool isWin = IsWinCode(JudgeResultReceiveCode);
 		if (isDecidedByCode && !IsBattleEndDecided)
 		{
-			DecideEnd(isWin ? BATTLE_RESULT_TYPE.WIN : BATTLE_RESULT_TYPE.LOSE, FINISH_TYPE.DISCONNECT);
+			DecideEnd(isWin ? BATTLE_RESULT_TYPE.WIN : BATTLE_RESULT_TYPE.LOSE, GetFinishTypeByCode(JudgeResultReceiveCode));
 		}
 		VfxMgr.RegisterSequentialVfx(InstantVfx.Create(() => base.InitiateGameEndSequence(isWin)));
+	}
+
+	/// <summary>How a leader fell as an ending code tells it (a code of no known kind: a disconnection).</summary>
+	public static FINISH_TYPE GetFinishTypeByCode(NetworkBattleReceiver.RESULT_CODE code)
+	{
+		switch (code)
+		{
+			case NetworkBattleReceiver.RESULT_CODE.LifeWin:
+			case NetworkBattleReceiver.RESULT_CODE.LifeLose:
+				return FINISH_TYPE.NORMAL;
+			case NetworkBattleReceiver.RESULT_CODE.DeckoutWin:
+			case NetworkBattleReceiver.RESULT_CODE.DeckoutLose:
+				return FINISH_TYPE.DECK_OUT;
+			case NetworkBattleReceiver.RESULT_CODE.SpecialWin:
+			case NetworkBattleReceiver.RESULT_CODE.SpecialLose:
+				return FINISH_TYPE.SPECIAL_WIN;
+			case NetworkBattleReceiver.RESULT_CODE.RetireWin:
+			case NetworkBattleReceiver.RESULT_CODE.RetireLose:
+				return FINISH_TYPE.RETIRE;
+			default:
+				return FINISH_TYPE.DISCONNECT;
+		}
 	}
 
 	/// <summary>

@@ -165,7 +165,6 @@ internal sealed partial class BattleHub
 			case "InitBattle":
 			case "InitRoomBattle":
 				// A new battle starts the player's numbering of battle messages again.
-				battle.Joined.Add(member.ViewerId);
 				member.Sent.Clear();
 				return;
 			case "Matched":
@@ -279,7 +278,7 @@ internal sealed partial class BattleHub
 					SendRaw(member, reply);
 					return;
 				}
-				AddRoomStateForWatch(channel, reply, Json.GetInt(message, "pRSeq", -1));
+				AddRoomStateForWatch(channel, member, reply, Json.GetInt(message, "pRSeq", -1));
 				SendRaw(member, reply);
 				return;
 			}

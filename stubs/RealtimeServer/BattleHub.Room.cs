@@ -276,7 +276,7 @@ internal sealed partial class BattleHub
 		{
 			return -1;
 		}
-		if (battle != null && !battle.IsFinished && battle.Joined.Contains(player.ViewerId))
+		if (battle != null && !battle.IsFinished && battle.Get(player.ViewerId) != null)
 		{
 			if (battle.Loaded.Count >= 2)
 			{
@@ -287,7 +287,11 @@ internal sealed partial class BattleHub
 		return room.Ready.Contains(player.ViewerId) ? 1 : 0;
 	}
 
-	private void AddRoomStateForWatch(Channel channel, Dictionary<string, object> reply, int fromSeq)
+	/// <summary>
+	/// The room's state for a watcher's poll; the guest's profile ("userInfo") only when that
+	/// guest is new to the watcher (the watcher shows a guest's entry once).
+	/// </summary>
+	private void AddRoomStateForWatch(Channel channel, Member watcher, Dictionary<string, object> reply, int fromSeq)
 	{
 		Room room = channel.Room;
 		if (room == null)
@@ -304,7 +308,15 @@ internal sealed partial class BattleHub
 		if (room.Guest != null)
 		{
 			roomInfo[room.Guest.ViewerId.ToString()] = WatchState(room, battle, room.Guest);
-			reply["userInfo"] = room.Guest.Data.Where(p => p.Key != "deck").ToDictionary(p => p.Key, p => p.Value);
+			if (watcher.ToldGuestId != room.Guest.ViewerId)
+			{
+				watcher.ToldGuestId = room.Guest.ViewerId;
+				reply["userInfo"] = room.Guest.Data.Where(p => p.Key != "deck").ToDictionary(p => p.Key, p => p.Value);
+			}
+		}
+		else
+		{
+			watcher.ToldGuestId = 0;
 		}
 		reply["roomInfo"] = roomInfo;
 		reply["battleNum"] = room.BattleNum;

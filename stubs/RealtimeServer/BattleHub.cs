@@ -60,6 +60,8 @@ internal sealed partial class BattleHub
 		/// <summary>Messages waiting for the member to connect.</summary>
 		public List<Dictionary<string, object>> Waiting = new List<Dictionary<string, object>>();
 		public bool IsWatcher;
+		/// <summary>A watcher: the room guest whose profile it was sent last (0: none).</summary>
+		public int ToldGuestId;
 	}
 
 	/// <summary>Everyone connected with one BattleId.</summary>
@@ -89,7 +91,6 @@ internal sealed partial class BattleHub
 		/// <summary>Every battle message of both players, numbered by "seq", with the sender as "vid".</summary>
 		public List<Dictionary<string, object>> Log = new List<Dictionary<string, object>>();
 		public HashSet<int> Loaded = new HashSet<int>();
-		public HashSet<int> Joined = new HashSet<int>();
 		public Dictionary<int, int> Results = new Dictionary<int, int>();
 		public bool IsFinished;
 		public DateTime StartTime = DateTime.UtcNow;

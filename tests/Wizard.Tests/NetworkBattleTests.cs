@@ -16,9 +16,9 @@ namespace Wizard.Tests
 	/// <summary>
 	/// Network battles between two game instances in one process, each booted from the start
 	/// against its own application server (its own user) and both against one realtime server:
-	/// rank and free matches, a room match, a two pick run, a replay, and a battle
-	/// resumed after its connection dropped. Each battle is ended by a retire at the first turn,
-	/// and both sides must reach their result screen.
+	/// rank and free matches, a room match (with a third instance watching it), a two pick run, a
+	/// replay, and a battle resumed after its connection dropped. Each battle is ended by a retire
+	/// at the first turn, and every side must reach its result screen.
 	/// </summary>
 	[Collection("NetworkBattle")]
 	public class NetworkBattleTests
@@ -57,20 +57,24 @@ namespace Wizard.Tests
 		}
 
 		[Fact]
-		public void RoomIsCreatedEnteredAndPlayed()
+		public void RoomIsCreatedEnteredPlayedAndWatched()
 		{
 			using (var owner = new Game(910000021))
 			using (var visitor = new Game(910000022))
+			using (var watcher = new Game(910000023))
 			{
 				owner.Do("JoinRoom", (int)RoomConnectController.eMODE.OWNER, 0);
 				Assert.True(Run(() => owner.Get<int>("RoomId") != 0, owner));
 				int roomId = owner.Get<int>("RoomId");
 				visitor.Do("JoinRoom", (int)RoomConnectController.eMODE.VISITOR, roomId);
 				Assert.True(Run(() => owner.Get<bool>("OpponentInRoom") && visitor.Get<bool>("OpponentInRoom"), owner, visitor), "both are in the room: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
+				watcher.Do("JoinRoom", (int)RoomConnectController.eMODE.WATCHER, roomId);
+				Assert.True(Run(() => watcher.Get<int>("RoomId") == roomId, owner, visitor, watcher), "the watcher is in the room: " + watcher.Get<string>("Where"));
 				owner.Do("RoomReady");
 				visitor.Do("RoomReady");
-				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle"), owner, visitor), "the room's battle starts: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
-				PlayToResult(owner, visitor);
+				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle") && watcher.Get<bool>("InBattle"), owner, visitor, watcher), "the room's battle starts and is watched: " + string.Join(" / ", new[] { owner, visitor, watcher }.Select(g => g.Get<string>("Where"))));
+				Game retiring = PlayToResult(owner, visitor, watcher);
+				Assert.Equal(retiring == owner ? "RetireLose" : "RetireWin", watcher.Get<string>("Ending"));
 			}
 		}
 
@@ -370,11 +374,23 @@ namespace Wizard.Tests
 			{
 				BattleResultNewControl result = Object.FindObjectOfType<BattleResultNewControl>();
 				_resultShown |= result != null && result.IsResultOn;
+				if (NetworkBattle != null)
+				{
+					_ending = NetworkBattle.JudgeResultReceiveCode.ToString();
+				}
 				return _resultShown;
 			}
 		}
 
 		private bool _resultShown;
+
+		/// <summary>How the battle ended as its manager judged it (a watcher watches from the room owner's side).</summary>
+		public string Ending
+		{
+			get { return _ending; }
+		}
+
+		private string _ending;
 
 		/// <summary>The player's rank points as its application server keeps them.</summary>
 		public int RankPoint

@@ -67,6 +67,25 @@ public class BattleFromStartTests
 			Assert.Contains(battle.LogLines, l => l.StartsWith("Player: " + card) && l.Contains(" attacks " + target));
 		}
 
+		// Once the evolution points allow it (turns end, a follower played in each), a follower in
+		// play evolves: a touch opens its detail, whose evolve button evolves it.
+		BattleCardBase evolving = null;
+		for (int i = 0; i < 8 && evolving == null; i++)
+		{
+			EndTurn(battle);
+			if (PlayableFollower(battle) != null)
+			{
+				Drag(PlayableFollower(battle).GameObject, null);
+				Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
+			}
+			evolving = battle.BattlePlayer.InPlayCards.FirstOrDefault(c => battle.BattlePlayer.CanEvolution(c, false));
+		}
+		Assert.NotNull(evolving);
+		Touch(evolving.GameObject);
+		TestGame.Tap("EvolutionButton");
+		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && evolving.IsEvolution, 600), "the follower evolves");
+		Assert.Contains(battle.LogLines, l => l.StartsWith("Player evolves " + evolving));
+
 		// Retiring from the battle menu ends it; the result reports it and goes home.
 		int expBefore = ClassExperience(1);
 		TestGame.Tap("BattleMenuBtn");

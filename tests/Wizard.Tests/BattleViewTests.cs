@@ -82,4 +82,27 @@ public class BattleViewTests
 		Assert.True(after);
 		Assert.True(vfxMgr.IsEnd);
 	}
+
+	[Fact]
+	public void FlatHandSpreadsItsCardsEvenlyAndCapsItsWidth()
+	{
+		var hand = new HandTRSCalculatorPlayerFlat(UnityEngine.Vector3.zero);
+		UnityEngine.Vector3 pos = default, rot = default, scale = default;
+		var xs = new List<float>();
+		for (int i = 0; i < 3; i++)
+		{
+			hand.CalcTRS(HandControl.HandState.Hide, 3, i, ref pos, ref rot, ref scale);
+			xs.Add(pos.x);
+			Assert.Equal(-i, pos.z);
+		}
+		Assert.Equal(new[] { -200f, 0f, 200f }, xs);
+
+		// Six cards would need 1000 units: the row keeps to 700, evenly spaced.
+		hand.CalcTRS(HandControl.HandState.Hide, 6, 0, ref pos, ref rot, ref scale);
+		Assert.Equal(-350f, pos.x);
+		hand.CalcTRS(HandControl.HandState.Hide, 6, 5, ref pos, ref rot, ref scale);
+		Assert.Equal(350f, pos.x);
+		hand.CalcTRS(HandControl.HandState.Zoom, 6, 5, ref pos, ref rot, ref scale);
+		Assert.True(scale.x > 1f);
+	}
 }

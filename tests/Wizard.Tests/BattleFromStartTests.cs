@@ -5,13 +5,14 @@ using Xunit;
 
 /// <summary>
 /// Battles reached from the start the way the game's buttons reach them, played with the user's
-/// touches: a practice battle against the enemy AI from my page to its result and back, and the
-/// story's first battle, its class's tutorial battle.
+/// touches: a practice battle against the enemy AI from my page to its result and back, the
+/// story's first battle, its class's tutorial battle, and a new user's first tutorial battle (a
+/// game instance of its own, as the network battle tests boot them).
 /// </summary>
 [Collection("The started game's battles")]
 public class BattleFromStartTests
 {
-	private const string MOUSE_CONTROL_TOGGLE = "GameMgr/UIManager(Clone)/frontLayer/dialogOriginalClose(Clone)/InsideObject/settingBaseOriginal(Clone)/m_scrollView/MOUSE_CONTROL/_toggle";
+	internal const string MOUSE_CONTROL_TOGGLE = "GameMgr/UIManager(Clone)/frontLayer/dialogOriginalClose(Clone)/InsideObject/settingBaseOriginal(Clone)/m_scrollView/MOUSE_CONTROL/_toggle";
 
 	[Fact]
 	public void PracticeBattleFromMyPageToItsResult()
@@ -151,6 +152,34 @@ public class BattleFromStartTests
 		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy plays ") && l.Contains("Pike Sergeant"));
 	}
 
+	[Fact]
+	public void FirstTutorialBattleFromANewUsersStart()
+	{
+		using (var game = new Wizard.Tests.NetworkBattleTests.Game(GameStart.ViewerIdOf("new tutorial player"), typeof(NewPlayerClient)))
+		{
+			Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<string>("Battle") == "Tutorial1BattleMgr", game), "the first tutorial battle: " + game.Get<string>("Where"));
+
+			// Its steps as the script leads them, then free play until it ends.
+			var steps = new System.Collections.Generic.List<string>();
+			for (int i = 0; i < 60 && !game.Get<bool>("AtResult"); i++)
+			{
+				Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<bool>("Ready") || game.Get<bool>("AtResult"), game), "the player's turn: " + game.Get<string>("Where"));
+				if (game.Get<bool>("Ready"))
+				{
+					steps.Add(game.Get<string>("Action"));
+					game.Do("Act");
+				}
+			}
+			string[] log = game.Get<string[]>("Log");
+			Assert.True(game.Get<bool>("AtResult"), "the result: " + string.Join(",", steps) + "\n" + string.Join("\n", log) + "\n" + game.Get<string>("Where"));
+			Assert.Equal(new[] { "PLAY", "ATTACK", "PLAY", "ATTACK" }, steps.Where(s => s != "").Take(4));
+			Assert.Contains(log, l => l.StartsWith("Player plays Gate Recruit"));
+			Assert.Contains(log, l => l.StartsWith("Player: Gate Recruit") && l.Contains(" attacks Moss Fawn"));
+			Assert.Contains("Result: win", log);
+			Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<int>("TutorialStep") == 11, game), "the result moves the user's tutorial on to its second battle: " + game.Get<int>("TutorialStep"));
+		}
+	}
+
 	private static BattleCardBase PlayableFollower(BattleMgrBase battle)
 	{
 		return battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp).OrderBy(c => c.Cost).FirstOrDefault();
@@ -257,5 +286,206 @@ public class BattleFromStartTests
 			}
 		}
 		return 0;
+	}
+}
+
+/// <summary>
+/// A new player's game instance (runs inside its own load context): from the title the game
+/// takes the user through the prologue and the tutorial's chapter into the first tutorial
+/// battle, with the user's taps on the way; what the test reads back.
+/// </summary>
+public sealed class NewPlayerClient
+{
+	private readonly Wizard.Tests.GameClient _client;
+	private int _frames;
+	private int _nextTap;
+
+	public NewPlayerClient(int viewerId)
+	{
+		_client = new Wizard.Tests.GameClient(viewerId, 1);
+	}
+
+	public void Boot()
+	{
+		_client.Boot();
+	}
+
+	/// <summary>One frame; the prologue and the scenario's pages tapped on, the tutorial's chapter chosen.</summary>
+	public void Step()
+	{
+		_client.Step();
+		_frames++;
+		if (_frames < _nextTap || UIManager.GetInstance() == null || UIManager.GetInstance().IsLocked())
+		{
+			return;
+		}
+		_nextTap = _frames + 30;
+		switch (UIManager.GetInstance().GetCurrentScene())
+		{
+		case UIManager.ViewScene.Prologue:
+			UICamera.Click("BgArea");
+			break;
+		case UIManager.ViewScene.AreaSelect:
+			// The tutorial's first chapter, then its summary's start button.
+			if (!UICamera.Click("button1"))
+			{
+				UICamera.Click("ChapterListObj.buttons0");
+			}
+			break;
+		case UIManager.ViewScene.Scenario:
+			// Its pages; at its end the first battle's settings, confirmed.
+			if (UIManager.GetInstance().NowOpenDialog != null)
+			{
+				UICamera.Click("button1");
+			}
+			else
+			{
+				UICamera.Click("m_objColliderBg");
+			}
+			break;
+		}
+	}
+
+	public void Quit()
+	{
+		_client.Quit();
+	}
+
+	private static Wizard.Battle.Tutorial.TutorialBattleMgrBase Tutorial
+	{
+		get { return BattleMgrBase.GetIns() as Wizard.Battle.Tutorial.TutorialBattleMgrBase; }
+	}
+
+	/// <summary>The player's turn waits for a touch.</summary>
+	public bool Ready
+	{
+		get
+		{
+			var battle = Tutorial;
+			return battle != null && battle.m_SBattleLoad != null && battle.m_SBattleLoad.isLoadEnd && !battle.IsBattleEndDecided
+				&& battle.BattlePlayer.IsSelfTurn && battle.VfxMgr.IsEnd && battle.TouchControl.GetState() == OldTouchControl.STATE.WAIT;
+		}
+	}
+
+	/// <summary>The script's step now ("" once the steps are done).</summary>
+	public string Action
+	{
+		get { return Tutorial == null || Tutorial.CurrentAction == null ? "" : Tutorial.CurrentAction.actionType.ToString(); }
+	}
+
+	/// <summary>
+	/// One touch of the player: the script's step (play, attack, evolve) on the cards it names;
+	/// once the turn's steps are done a follower the play points pay for, an attack on the
+	/// enemy's leader, else the turn's end.
+	/// </summary>
+	public void Act()
+	{
+		var battle = Tutorial;
+		TutorialAction action = battle.CurrentAction;
+		BattlePlayerBase player = battle.BattlePlayer;
+		BattleCardBase card;
+		if (BattleMgrBase.UseMouseControl)
+		{
+			// The touch controls, as the battle menu's settings set them.
+			foreach (string name in new[] { "BattleMenuBtn", "button1", BattleFromStartTests.MOUSE_CONTROL_TOGGLE, "_closeButton", "_closeButton" })
+			{
+				UICamera.Click(name);
+				Engine.RunFrames(30);
+			}
+		}
+		if (action != null && action.actionType == TutorialAction.ActionType.PLAY)
+		{
+			Drag(player.HandCardList.First(c => c.BaseParameter.BaseCardId == action.targetCardID1).GameObject, null);
+		}
+		else if (action != null && action.actionType == TutorialAction.ActionType.ATTACK)
+		{
+			BattleCardBase target = action.targetCardID2 == 0 ? battle.BattleEnemy.Class : battle.BattleEnemy.InPlayCards.First(c => c.BaseParameter.BaseCardId == action.targetCardID2);
+			Drag(player.InPlayCards.First(c => c.BaseParameter.BaseCardId == action.targetCardID1).GameObject, target.GameObject);
+		}
+		else if (action != null && action.actionType == TutorialAction.ActionType.EVOLVE)
+		{
+			Touch(player.InPlayCards.First(c => c.BaseParameter.BaseCardId == action.targetCardID1).GameObject);
+			UICamera.Click("EvolutionButton");
+		}
+		else if ((card = player.HandCardList.FirstOrDefault(c => c.IsUnit && c.Cost <= player.Pp)) != null)
+		{
+			Drag(card.GameObject, null);
+		}
+		else if ((card = player.InPlayCards.FirstOrDefault(c => c.Attackable && (!c.IsCantAttackClass || battle.BattleEnemy.InPlayCards.Count > 0))) != null)
+		{
+			// A ward first, else the leader (a follower that may not reach it attacks a follower).
+			BattleCardBase target = battle.BattleEnemy.InPlayCards.FirstOrDefault(c => c.IsGuard)
+				?? (card.IsCantAttackClass ? battle.BattleEnemy.InPlayCards.First() : battle.BattleEnemy.Class);
+			Drag(card.GameObject, target.GameObject);
+		}
+		else
+		{
+			UICamera.Click("TurnEndBtn");
+			Engine.RunFrames(30);
+			if (UIManager.GetInstance().NowOpenDialog != null)
+			{
+				UICamera.Click("button1");
+			}
+		}
+		Engine.RunFrames(30);
+	}
+
+	/// <summary>The battle's log lines.</summary>
+	public string[] Log
+	{
+		get { return BattleMgrBase.GetIns() == null ? new string[0] : BattleMgrBase.GetIns().LogLines.ToArray(); }
+	}
+
+	/// <summary>The result screen has been shown.</summary>
+	public bool AtResult
+	{
+		get { return _client.AtResult; }
+	}
+
+	/// <summary>The user's tutorial step as the application server keeps it.</summary>
+	public int TutorialStep
+	{
+		get
+		{
+			lock (GameServer.SyncRoot)
+			{
+				return GameJson.GetInt(GameJson.Child(GameServer.State, "user_tutorial"), "tutorial_step");
+			}
+		}
+	}
+
+	/// <summary>The start's "touch": press on an object and let go.</summary>
+	private static void Touch(GameObject target)
+	{
+		Drag(target, target, false);
+	}
+
+	/// <summary>The start's "drag": press on an object, move up over another (or none), let go.</summary>
+	private static void Drag(GameObject from, GameObject to, bool move = true)
+	{
+		Physics.PointerOver(from);
+		Input.SetMousePosition(new Vector2(960f, 400f));
+		Input.HoldKey(KeyCode.Mouse0, true);
+		Engine.RunFrames(5);
+		if (move)
+		{
+			Physics.PointerOver(to);
+			Input.SetMousePosition(new Vector2(960f, 700f));
+			Engine.RunFrames(5);
+		}
+		Input.HoldKey(KeyCode.Mouse0, false);
+		Engine.RunFrames(2);
+		Physics.PointerOver(null);
+		Engine.RunFrames(30);
+	}
+
+	public string Where
+	{
+		get { return _client.Where; }
+	}
+
+	public string Battle
+	{
+		get { return BattleMgrBase.GetIns() == null ? "" : BattleMgrBase.GetIns().GetType().Name; }
 	}
 }

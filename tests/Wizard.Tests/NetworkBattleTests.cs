@@ -140,7 +140,7 @@ namespace Wizard.Tests
 		}
 
 		/// <summary>Runs the games' frames in turn until the condition holds.</summary>
-		private static bool Run(Func<bool> condition, params Game[] games)
+		internal static bool Run(Func<bool> condition, params Game[] games)
 		{
 			for (int i = 0; i < FRAMES; i++)
 			{
@@ -161,18 +161,23 @@ namespace Wizard.Tests
 		/// loaded again into a load context of their own (their statics are the instance's), while
 		/// the realtime server is shared.
 		/// </summary>
-		private sealed class Game : IDisposable
+		internal sealed class Game : IDisposable
 		{
 			private readonly object _client;
 
-			public Game(int viewerId)
+			public Game(int viewerId) : this(viewerId, typeof(GameClient))
+			{
+				Assert.True(Run(() => Get<bool>("AtMyPage"), this), "the game reaches its home screen: " + Get<string>("Where"));
+			}
+
+			/// <summary>A booted instance whose player is the given client class (built with the viewer id).</summary>
+			public Game(int viewerId, Type client)
 			{
 				ViewerId = viewerId;
 				var context = new InstanceContext();
 				Assembly tests = context.LoadFromAssemblyPath(typeof(NetworkBattleTests).Assembly.Location);
-				_client = Activator.CreateInstance(tests.GetType(typeof(GameClient).FullName), viewerId);
+				_client = Activator.CreateInstance(tests.GetType(client.FullName), viewerId);
 				Do("Boot");
-				Assert.True(Run(() => Get<bool>("AtMyPage"), this), "the game reaches its home screen: " + Get<string>("Where"));
 			}
 
 			public int ViewerId { get; private set; }
@@ -230,10 +235,18 @@ namespace Wizard.Tests
 	public sealed class GameClient
 	{
 		private readonly int _viewerId;
+		private readonly int _tutorialStep = 100;
 
 		public GameClient(int viewerId)
 		{
 			_viewerId = viewerId;
+		}
+
+		/// <summary>A user at the given tutorial step (1: a new player).</summary>
+		public GameClient(int viewerId, int tutorialStep)
+		{
+			_viewerId = viewerId;
+			_tutorialStep = tutorialStep;
 		}
 
 		/// <summary>Its own user (a viewer id of its own) and data folder; then the game started as the program starts it.</summary>
@@ -241,6 +254,12 @@ namespace Wizard.Tests
 		{
 			string stateFile = GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + _viewerId + "-" + Guid.NewGuid().ToString("N")), _viewerId);
 			string dir = Path.GetDirectoryName(stateFile);
+			if (_tutorialStep != 100)
+			{
+				JsonData state = JsonMapper.ToObject(File.ReadAllText(stateFile));
+				state["user_tutorial"]["tutorial_step"] = _tutorialStep;
+				File.WriteAllText(stateFile, state.ToJson());
+			}
 			string log = Path.Combine(dir, "log.txt");
 			Application.logMessageReceived += (message, stackTrace, type) => File.AppendAllText(log, "[" + Scene + "] " + type + ": " + message + "\n" + (type == LogType.Exception ? stackTrace + "\n" : ""));
 			Debug.Echo = false;

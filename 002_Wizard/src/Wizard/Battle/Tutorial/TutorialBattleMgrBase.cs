@@ -115,6 +115,19 @@ namespace Wizard.Battle.Tutorial
 				int classId = leader == null ? 1 : Column(leader, 4, 1);
 				int life = leader == null ? ClassBattleCardBase.DEFAULT_MAX_LIFE : Column(leader, 5, ClassBattleCardBase.DEFAULT_MAX_LIFE);
 				var deck = ScriptRows("deck", isPlayer).SelectMany(row => Enumerable.Repeat(Column(row, 4, 0), Column(row, 6, 1))).ToList();
+				if (leader != null)
+				{
+					// The leaders the battle shows (and whose voices it plays) are the script's.
+					var dataMgr = GameMgr.GetIns().GetDataMgrIns();
+					if (isPlayer)
+					{
+						dataMgr.SetPlayerCharaId(classId);
+					}
+					else
+					{
+						dataMgr.SetEnemyCharaId(classId);
+					}
+				}
 				if (isPlayer)
 				{
 					info.PlayerClassId = classId;

@@ -1,35 +1,14 @@
 namespace Wizard.Battle.View.Vfx
 {
 	/// <summary>
-	/// The played amulet changes from its hand face to its look on the field: the card face goes
-	/// away and the field mesh takes its place. Ends at once.
+	/// The played amulet changes from its hand face to its look on the field, as a follower's does:
+	/// the card face goes away and the field mesh takes its place. Ends at once.
 	/// </summary>
-	public class FieldMaskCardInPlayVfx : VfxBase
+	public class FieldMaskCardInPlayVfx : NormalUnitMaskCardInPlayVfx
 	{
-		private readonly IBattleCardView _cardView;
-
 		public FieldMaskCardInPlayVfx(IBattleCardView cardView)
+			: base(cardView)
 		{
-			_cardView = cardView;
-		}
-
-		public override void Play()
-		{
-			base.Play();
-			var template = _cardView.CardTemplate;
-			if (template != null && !_cardView.IsNullView)
-			{
-				_cardView.HideHandCardInfo();
-				if (template.CardNormalTemp != null)
-				{
-					template.CardNormalTemp.gameObject.SetActive(false);
-				}
-				if (template.FieldNormalMeshTemp != null)
-				{
-					template.FieldNormalMeshTemp.gameObject.SetActive(true);
-				}
-			}
-			IsEnd = true;
 		}
 	}
 }

@@ -58,6 +58,11 @@ namespace Cute
 			_signature = signature;
 		}
 
+		public static string GetSignature()
+		{
+			return _signature;
+		}
+
 		public static void SetVersionFolderName(string name)
 		{
 			_versionFolderName = name;
@@ -132,14 +137,29 @@ namespace Cute
 			_soundFolderName = name;
 		}
 
+		public static string GetSoundFolderName()
+		{
+			return _soundFolderName;
+		}
+
 		public static void SetMovieFolderName(string name)
 		{
 			_movieFolderName = name;
 		}
 
+		public static string GetMovieFolderName()
+		{
+			return _movieFolderName;
+		}
+
 		public static void SetLocale(string locale)
 		{
 			_locale = locale;
+		}
+
+		public static string GetLocale()
+		{
+			return _locale;
 		}
 
 		/// <summary>

@@ -165,10 +165,11 @@ namespace Wizard.Dialog.Setting
             }
         }
 
-        /// <summary>Whether the item's button works; the toggle itself stays (SetToggleEnable switches it).</summary>
+        /// <summary>Whether the player can flip the toggle.</summary>
         public void SetButtonEnable(bool isEnable)
         {
             _button.isEnabled = isEnable;
+            _toggle.enabled = isEnable;
         }
 
         public void SetToggleEnable(bool isEnable)

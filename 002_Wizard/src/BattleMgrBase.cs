@@ -317,6 +317,9 @@ public abstract class BattleMgrBase
 	public bool IsStopOperate { get; set; }
 	public bool IsBattleEnd { get; protected set; }
 
+	/// <summary>The enemy's hand is kept from the log (an opponent's hand on another client).</summary>
+	public virtual bool IsEnemyHandHidden { get { return false; } }
+
 	/// <summary>
 	/// A winner is known; what is still running only shows it.
 	/// </summary>
@@ -526,6 +529,7 @@ public abstract class BattleMgrBase
 		WriteLog(string.Format("Battle set up: player class {0} ({1} cards) against enemy class {2} ({3} cards); {4} goes first",
 			info.PlayerClassId, info.PlayerDeck.Count, info.EnemyClassId, info.EnemyDeck.Count, info.IsPlayerFirst ? "player" : "enemy"));
 		SetupBattlePlayersEvent();
+		SetupEvent();
 		if (!IsHeadless)
 		{
 			TouchControl = CreateTouchControl();

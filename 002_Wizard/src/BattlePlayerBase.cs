@@ -487,7 +487,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		}
 		if (drawn.Count > 0)
 		{
-			LogBattle(" draws " + string.Join(", ", drawn.Select(c => c.ToString()).ToArray()));
+			LogBattle(" draws " + (!IsPlayer && _battleMgr.IsEnemyHandHidden ? drawn.Count + " card(s)" : string.Join(", ", drawn.Select(c => c.ToString()).ToArray())));
 		}
 		var vfx = SequentialVfxPlayer.Create();
 		foreach (var card in burned)

@@ -81,6 +81,11 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		get { return (IsReceivingOperation && _isReceivingPlayerOperation) || IsRecovery; }
 	}
 
+	public override bool IsEnemyHandHidden
+	{
+		get { return IsLiveBattle; }
+	}
+
 	public NetworkBattleReceiver GetNetworkBattleReceiver()
 	{
 		return networkReceiver;
@@ -749,9 +754,15 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		get { return isNetworkOepn(); }
 	}
 
+	/// <summary>The battle's objects go; a matched battle's connection goes with it (the next matching makes its own; a room keeps its own).</summary>
 	public override void DisposeBattleGameObj()
 	{
 		base.DisposeBattleGameObj();
 		BattleFinishToStopIntervalChecker();
+		DataMgr.BattleType type = GameMgr.GetIns().GetDataMgrIns().m_BattleType;
+		if (IsLiveBattle && (type == DataMgr.BattleType.FREEBATTLE || type == DataMgr.BattleType.RANKBATTLE || type == DataMgr.BattleType.TWO_PICK))
+		{
+			ToolboxGame.DestroyNetworkAgent();
+		}
 	}
 }

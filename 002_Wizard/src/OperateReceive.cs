@@ -82,10 +82,20 @@ public class OperateReceive
 		return seq;
 	}
 
-	/// <summary>A side's turn began: its copy's hand and deck follow the sender's after its draw.</summary>
+	/// <summary>
+	/// A side's turn began: its copy's hand and deck follow the sender's after its draw. The
+	/// battle's first turn starts with it where no mulligan started it (watching, replays).
+	/// </summary>
 	public VfxBase ReceiveTurnStart(NetworkBattleReceiver.ReceiveData receiveData)
 	{
-		return _networkBattleData.SyncZones(_networkBattleData.GetActor(receiveData), receiveData.handList, receiveData.deckList);
+		BattlePlayerBase actor = _networkBattleData.GetActor(receiveData);
+		var seq = SequentialVfxPlayer.Create();
+		if (_networkBattleMgr.TurnCount == 0)
+		{
+			seq.Register(_networkBattleMgr.StartTurn(actor, new SkillProcessor()));
+		}
+		seq.Register(_networkBattleData.SyncZones(actor, receiveData.handList, receiveData.deckList));
+		return seq;
 	}
 
 	/// <summary>A side played a hand card with the cards its skills picked.</summary>
@@ -135,14 +145,14 @@ public class OperateReceive
 		return seq;
 	}
 
-	/// <summary>A side ended its turn; the other side's turn starts.</summary>
+	/// <summary>A side ended its turn (its zones as they are after its turn-end effects); the other side's turn starts.</summary>
 	public VfxBase ReceiveTurnEnd(NetworkBattleReceiver.ReceiveData receiveData)
 	{
 		BattlePlayerBase actor = _networkBattleData.GetActor(receiveData);
 		var seq = SequentialVfxPlayer.Create();
-		seq.Register(_networkBattleData.SyncZones(actor, receiveData.handList, receiveData.deckList));
 		_networkBattleData.isReceiveTurnEndAction = true;
 		seq.Register(_operateMgr.TurnEndOperation(receiveData.isPlayer));
+		seq.Register(_networkBattleData.SyncZones(actor, receiveData.handList, receiveData.deckList));
 		return seq;
 	}
 }

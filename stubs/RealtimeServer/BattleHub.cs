@@ -16,7 +16,8 @@ internal sealed partial class BattleHub
 	private readonly object _lock = new object();
 	private readonly Dictionary<string, Channel> _channels = new Dictionary<string, Channel>();
 	private readonly Dictionary<long, Battle> _battles = new Dictionary<long, Battle>();
-	private readonly Random _random = new Random();
+	/// <summary>Seeds, stages and who goes first; a WIZARD_REALTIME_SEED number deals them alike each run (for walks).</summary>
+	private readonly Random _random = int.TryParse(Environment.GetEnvironmentVariable("WIZARD_REALTIME_SEED"), out int seed) ? new Random(seed) : new Random();
 	private long _nextBattleId = 100000001;
 
 	/// <summary>A player's profile as the application server hands it over (viewerId, userName, deck ...).</summary>

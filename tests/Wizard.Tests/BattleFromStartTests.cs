@@ -180,13 +180,13 @@ public class BattleFromStartTests
 		}
 	}
 
-	private static BattleCardBase PlayableFollower(BattleMgrBase battle)
+	internal static BattleCardBase PlayableFollower(BattleMgrBase battle)
 	{
 		return battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp).OrderBy(c => c.Cost).FirstOrDefault();
 	}
 
 	/// <summary>The touch controls, as the battle menu's settings set them.</summary>
-	private static void UseTouchControls()
+	internal static void UseTouchControls()
 	{
 		if (!BattleMgrBase.UseMouseControl)
 		{
@@ -259,7 +259,7 @@ public class BattleFromStartTests
 	}
 
 	/// <summary>The start's "drag": press on an object, move up over another (or none), let go.</summary>
-	private static void Drag(GameObject from, GameObject to)
+	internal static void Drag(GameObject from, GameObject to)
 	{
 		Physics.PointerOver(from);
 		Input.SetMousePosition(new Vector2(960f, 400f));

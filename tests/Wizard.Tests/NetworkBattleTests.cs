@@ -18,7 +18,7 @@ namespace Wizard.Tests
 	/// against its own application server (its own user) and both against one realtime server:
 	/// rank and free matches, a room match (with a third instance watching it), a two pick run, a
 	/// replay, and a battle resumed after its connection dropped. Each battle is ended by a retire
-	/// at the first turn, and every side must reach its result screen.
+	/// (the free match's once a follower has been played), and every side must reach its result screen.
 	/// </summary>
 	[Collection("NetworkBattle")]
 	public class NetworkBattleTests
@@ -41,18 +41,48 @@ namespace Wizard.Tests
 				Game loser = PlayToResult(a, b);
 				Game winner = loser == a ? b : a;
 				Assert.True(loser.Get<int>("RankPoint") < winner.Get<int>("RankPoint"), "the winner gains more rank points");
+				// The result screen counts in the points the finish answer gave (both players start at 0).
+				Assert.True(Run(() => winner.Get<int[]>("ResultPoints")[0] == winner.Get<int>("RankPoint") && winner.Get<int[]>("ResultPoints")[1] > 0, a, b),
+					"the result screen shows the rank points and class experience gained: " + string.Join(", ", winner.Get<int[]>("ResultPoints")));
 			}
 		}
 
+		/// <summary>
+		/// A follower played on one side shows on the other side's board as the enemy's play; the
+		/// other side's turn starts only when the turn end arrives.
+		/// </summary>
 		[Fact]
-		public void FreeMatchReachesTheResultOfBoth()
+		public void FreeMatchPlaysEachSideOnTheOtherBoard()
 		{
 			using (var a = new Game(910000011))
 			using (var b = new Game(910000012))
 			{
 				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
 				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the first turn starts");
+				string played = null;
+				for (int turn = 0; turn < 8 && played == null; turn++)
+				{
+					Game side = a.Get<bool>("InTurn") ? a : b;
+					Game other = side == a ? b : a;
+					side.Do("PlayFollower");
+					played = side.Get<string>("Played");
+					if (played != null)
+					{
+						string enemyPlay = "Enemy plays " + played.Replace("(P", "(E");
+						Assert.True(Run(() => other.Get<string[]>("BattleLog").Any(l => l.StartsWith(enemyPlay)), a, b), "the other board shows: " + enemyPlay);
+					}
+					Assert.False(Run(600, () => other.Get<bool>("InTurn"), a, b), "the other side waits for the turn end");
+					side.Do("EndTurn");
+					Assert.True(Run(() => other.Get<bool>("InTurn"), a, b), "the turn end passes the turn");
+				}
+				Assert.NotNull(played);
 				PlayToResult(a, b);
+				// Home from the result screens: the next match connects anew.
+				Assert.True(Run(() => a.Get<bool>("HomeFromResult") & b.Get<bool>("HomeFromResult"), a, b), "home: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
+				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+				Assert.True(Run(() => a.Get<bool>("InBattle") && b.Get<bool>("InBattle"), a, b), "a second match starts: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
 			}
 		}
 
@@ -75,6 +105,8 @@ namespace Wizard.Tests
 				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle") && watcher.Get<bool>("InBattle"), owner, visitor, watcher), "the room's battle starts and is watched: " + string.Join(" / ", new[] { owner, visitor, watcher }.Select(g => g.Get<string>("Where"))));
 				Game retiring = PlayToResult(owner, visitor, watcher);
 				Assert.Equal(retiring == owner ? "RetireLose" : "RetireWin", watcher.Get<string>("Ending"));
+				// The watcher sees the first turn begin as the owner did.
+				Assert.Contains(owner.Get<string[]>("BattleLog").First(l => l.Contains(" starts turn 1 ")), watcher.Get<string[]>("BattleLog"));
 			}
 		}
 
@@ -142,7 +174,12 @@ namespace Wizard.Tests
 		/// <summary>Runs the games' frames in turn until the condition holds.</summary>
 		internal static bool Run(Func<bool> condition, params Game[] games)
 		{
-			for (int i = 0; i < FRAMES; i++)
+			return Run(FRAMES, condition, games);
+		}
+
+		private static bool Run(int frames, Func<bool> condition, params Game[] games)
+		{
+			for (int i = 0; i < frames; i++)
 			{
 				if (condition())
 				{
@@ -381,6 +418,25 @@ namespace Wizard.Tests
 			BattleMgrBase.GetIns().OperateMgr.TurnEndOperation(true);
 		}
 
+		/// <summary>A follower the play points pay for, dragged up from the hand with the touch controls; Played names it (null: none).</summary>
+		public void PlayFollower()
+		{
+			BattleFromStartTests.UseTouchControls();
+			BattleCardBase card = BattleFromStartTests.PlayableFollower(BattleMgrBase.GetIns());
+			Played = card == null ? null : card.ToString();
+			if (card != null)
+			{
+				BattleFromStartTests.Drag(card.GameObject, null);
+			}
+		}
+
+		public string Played { get; private set; }
+
+		public string[] BattleLog
+		{
+			get { return BattleMgrBase.GetIns().LogLines.ToArray(); }
+		}
+
 		public void Retire()
 		{
 			BattleMgrBase.GetIns().PlayRetire();
@@ -402,6 +458,32 @@ namespace Wizard.Tests
 		}
 
 		private bool _resultShown;
+
+		/// <summary>The result screen's home button is tapped once the result has set it; true at my page.</summary>
+		public bool HomeFromResult
+		{
+			get
+			{
+				BattleResultNewControl result = Object.FindObjectOfType<BattleResultNewControl>();
+				if (!_homeTapped && result != null && result.HomeBtnObj.buttons[0].onClick.Count > 0)
+				{
+					_homeTapped = UICamera.Click(result.HomeBtnObj.buttons[0].gameObject);
+				}
+				return AtMyPage;
+			}
+		}
+
+		private bool _homeTapped;
+
+		/// <summary>What the result screen counts in: the rank points and the class experience gained.</summary>
+		public int[] ResultPoints
+		{
+			get
+			{
+				BattleResultNewControl result = Object.FindObjectOfType<BattleResultNewControl>();
+				return result == null ? new int[2] : new[] { result.RankExpAdd, result.ClassExpAdd };
+			}
+		}
 
 		/// <summary>How the battle ended as its manager judged it (a watcher watches from the room owner's side).</summary>
 		public string Ending

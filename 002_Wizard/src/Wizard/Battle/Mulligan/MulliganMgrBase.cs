@@ -58,7 +58,7 @@ namespace Wizard.Battle.Mulligan
 			PlayerFirstDrawCards = battleMgr.BattlePlayer.DrawFirstHand();
 			OpponentFirstDrawCards = battleMgr.BattleEnemy.DrawFirstHand();
 			battleMgr.WriteLog("Opening hands: player " + string.Join(", ", PlayerFirstDrawCards.Select(c => c.ToString()).ToArray())
-				+ "; enemy " + string.Join(", ", OpponentFirstDrawCards.Select(c => c.ToString()).ToArray()));
+				+ "; enemy " + (battleMgr.IsEnemyHandHidden ? OpponentFirstDrawCards.Count + " cards" : string.Join(", ", OpponentFirstDrawCards.Select(c => c.ToString()).ToArray())));
 			return NullVfx.GetInstance();
 		}
 

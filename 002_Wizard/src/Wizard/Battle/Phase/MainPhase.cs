@@ -5,7 +5,8 @@ namespace Wizard.Battle.Phase
 {
 	/// <summary>
 	/// The turns: the user acts in the player's turns through the touch control; in the enemy's
-	/// turns this phase starts the enemy AI (an enemy without AI ends its turn).
+	/// turns this phase starts the enemy AI (a network battle's opponent plays on its own client;
+	/// another enemy without AI ends its turn).
 	/// </summary>
 	public class MainPhase : IPhase
 	{
@@ -45,7 +46,8 @@ namespace Wizard.Battle.Phase
 		}
 
 		/// <summary>
-		/// The enemy's turn: the AI plays it, or, without one, the turn just ends.
+		/// The enemy's turn: the AI plays it; a network battle's opponent plays it on its own
+		/// client (its moves and turn end arrive as messages); else the turn just ends.
 		/// </summary>
 		protected virtual VfxBase StartEnemyTurn()
 		{
@@ -54,6 +56,10 @@ namespace Wizard.Battle.Phase
 			{
 				_battleMgr._EnemyAI.ExecuteEnemyAI(!_battleMgr.IsHeadless);
 				return enemy.CreateThinkingVfx(_battleMgr);
+			}
+			if (_battleMgr is NetworkBattleManagerBase)
+			{
+				return NullVfx.GetInstance();
 			}
 			return _battleMgr.OperateMgr.TurnEndOperation(false);
 		}

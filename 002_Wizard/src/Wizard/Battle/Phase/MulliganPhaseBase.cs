@@ -1,3 +1,4 @@
+using UnityEngine;
 using Wizard.Battle.Mulligan;
 using Wizard.Battle.View.Vfx;
 
@@ -48,6 +49,16 @@ namespace Wizard.Battle.Phase
 
 		public virtual VfxWith<IPhase> Update(float dt)
 		{
+			if (_mulliganOperateControl != null && _battleMgr.TouchControl != null && _battleMgr.Camera != null)
+			{
+				// A press picks up the opening card under the pointer; the control moves it and puts it down.
+				if (GameMgr.GetIns().GetInputMgrIns().IsDown())
+				{
+					Ray ray = _battleMgr.Camera.m_Camera.ScreenPointToRay(Input.mousePosition);
+					_mulliganOperateControl.PickUpCard(_battleMgr.TouchControl.TouchCard(Physics.RaycastAll(ray.origin, ray.direction, Mathf.Infinity)));
+				}
+				_battleMgr.VfxMgr.RegisterImmediateVfx(_mulliganOperateControl.Update(dt));
+			}
 			if (IsMulliganCompleted() && _battleMgr.VfxMgr.IsEnd)
 			{
 				return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateMainPhase());

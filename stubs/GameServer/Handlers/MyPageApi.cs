@@ -43,7 +43,7 @@ namespace GameServerHandlers
 			data["last_announce_id"] = 0;
 			data["last_announce_update_time"] = string.Empty;
 			data["feature_maintenance_list"] = GameJson.Array();
-			data["arena_info"] = GameJson.Array();
+			data["arena_info"] = TwoPickApi.ArenaInfo(state);
 			data["user_offline_event"] = GameJson.Object();
 			data["unfinished_battle_exists"] = GameJson.GetInt(state, "battle_recovery_status") != 0;
 			data["battle_finish_wait_time"] = 0;

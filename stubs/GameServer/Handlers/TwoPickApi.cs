@@ -70,6 +70,20 @@ namespace GameServerHandlers
 			return result;
 		}
 
+		/// <summary>The arenas my page lists: the two pick, whether an entry runs and its prices (no ticket entry here).</summary>
+		internal static JsonData ArenaInfo(JsonData state)
+		{
+			JsonData twoPick = GameJson.Object();
+			twoPick["is_join"] = HasEntry(Arena(state));
+			twoPick["cost"] = ENTRY_CRYSTAL;
+			twoPick["rupy_cost"] = ENTRY_RUPY;
+			twoPick["ticket_cost"] = 1;
+			twoPick["ticket_number"] = 0;
+			JsonData list = GameJson.Array();
+			list.Add(twoPick);
+			return list;
+		}
+
 		[GameApi("arena_two_pick/top")]
 		public static JsonData Top(GameApiRequest request)
 		{

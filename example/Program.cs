@@ -3,15 +3,18 @@
 // the framework's boot and GameManagerSeed; the GameMgr scene with Wizard.SetUp, the task manager,
 // the video hosting managers and the UI root; the blank scene between scenes; the title scene),
 // loads the first scene and runs frames. Lines on standard input act as the user:
-//   tap NAME   the engine's click on the first active object of that name
+//   tap NAME   the engine's click on the active object of that name in front (the dialog in front)
+//   tap NAME #N  the same on the N-th active object of that name (from 1, in the scene tree's
+//              order: the items of a list)
 //   touch NAME a touch on the board (the battle's cards and leaders): the pointer goes over the
 //              first active object of that name, presses and lets go
 //   drag NAME TARGET  presses on NAME, moves the pointer up over TARGET (an object's name, or
 //              "up" for the board above) and lets go there (a card played, an attack)
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
-//   show       print what the current screen shows (its labels' texts)
-//   type TEXT  types TEXT into the input last tapped (its UIInput, else its label)
+//   show       print what the current screen shows (its labels' texts, images and switches)
+//   type TEXT  types TEXT into the input last tapped (its UIInput, else its label) and submits it
+//              with Enter; TEXT may be empty
 // Without input lines it runs until the game has settled on a screen.
 using System;
 using System.Collections.Generic;
@@ -37,40 +40,47 @@ public static class Program
 		while ((line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 2);
+			string rest = words.Length > 1 ? words[1] : string.Empty;
 			switch (words[0])
 			{
 			case "tap":
-				Console.WriteLine("tap " + words[1] + (UICamera.Click(words[1]) ? string.Empty : ": nothing to tap"));
+				int hash = rest.LastIndexOf(" #", StringComparison.Ordinal);
+				int nth = 0;
+				bool tapped = hash > 0 && int.TryParse(rest.Substring(hash + 2), out nth) ? UICamera.Click(rest.Substring(0, hash), nth) : UICamera.Click(rest);
+				Console.WriteLine("tap " + rest + (tapped ? string.Empty : ": nothing to tap"));
 				RunFrames(FRAMES_PER_LINE);
 				break;
 			case "touch":
 			case "drag":
 				Console.WriteLine(line.Trim());
-				if (!Gesture(words[0], words[1]))
+				if (!Gesture(words[0], rest))
 				{
 					Console.WriteLine("  nothing to touch");
 				}
 				RunFrames(FRAMES_PER_LINE);
 				break;
 			case "key":
-				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
 				RunFrames(FRAMES_PER_LINE);
 				break;
 			case "wait":
-				RunFrames(int.Parse(words[1]));
+				RunFrames(int.Parse(rest));
 				break;
 			case "show":
 				Console.WriteLine(GameStart.Show());
 				break;
 			case "type":
-				Console.WriteLine("type " + words[1] + (Type(words[1]) ? string.Empty : ": no input tapped"));
+				Console.WriteLine("type " + rest + (Type(rest) ? string.Empty : ": no input tapped"));
 				RunFrames(FRAMES_PER_LINE);
 				break;
 			}
 		}
 	}
 
-	/// <summary>Types the text into the input that was tapped last, or into that object's label.</summary>
+	/// <summary>
+	/// Types the text into the input that was tapped last and presses Enter, which submits it as a
+	/// user's would; or sets the text of that object's label.
+	/// </summary>
 	private static bool Type(string text)
 	{
 		GameObject go = UICamera.selectedObject;
@@ -78,6 +88,8 @@ public static class Program
 		if (input != null)
 		{
 			input.value = text;
+			UICamera.selectedObject = input.gameObject;
+			Input.PressKey(KeyCode.Return);
 			return true;
 		}
 		UILabel label = go != null ? go.GetComponentInChildren<UILabel>() : null;
@@ -210,7 +222,7 @@ public static class GameStart
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
 	}
 
-	/// <summary>The current screen's name and the texts of its shown labels (and those of the dialog in front).</summary>
+	/// <summary>The current screen's name and what it shows (and what the dialog in front shows).</summary>
 	public static string Show()
 	{
 		UIManager ui = UIManager.GetInstance();
@@ -219,36 +231,42 @@ public static class GameStart
 		{
 			return "(no screen)";
 		}
-		List<string> texts = new List<string>();
-		List<UILabel> labels = new List<UILabel>(view.GetComponentsInChildren<UILabel>());
+		List<string> texts = Shown(view);
 		if (ui.IsCurrentScene(UIManager.ViewScene.MyPage) && MyPageUINew.GetInstance() != null)
 		{
 			// My page's menus are its sub view.
-			labels.AddRange(MyPageUINew.GetInstance().GetComponentsInChildren<UILabel>());
-		}
-		foreach (UILabel label in labels)
-		{
-			if (!string.IsNullOrEmpty(label.text))
-			{
-				texts.Add(label.name + ": " + label.text);
-			}
+			texts.AddRange(Shown(MyPageUINew.GetInstance()));
 		}
 		string shown = "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);
 		DialogBase dialog = ui.NowOpenDialog;
 		if (dialog != null && dialog.gameObject.activeInHierarchy)
 		{
-			// A dialog in front (e.g. the settings): its labels too.
-			List<string> dialogTexts = new List<string>();
-			foreach (UILabel label in dialog.GetComponentsInChildren<UILabel>())
-			{
-				if (!string.IsNullOrEmpty(label.text))
-				{
-					dialogTexts.Add(label.name + ": " + label.text);
-				}
-			}
-			shown += " || [Dialog] " + string.Join(" | ", dialogTexts);
+			// A dialog in front (e.g. the settings): what it shows too.
+			shown += " || [Dialog] " + string.Join(" | ", Shown(dialog));
 		}
 		return shown;
+	}
+
+	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]) and the switches' states.</summary>
+	private static List<string> Shown(Component root)
+	{
+		List<string> texts = new List<string>();
+		foreach (Component c in root.GetComponentsInChildren<Component>())
+		{
+			if (c is UILabel label && !string.IsNullOrEmpty(label.text))
+			{
+				texts.Add(label.name + ": " + label.text);
+			}
+			else if (c is UITexture texture && texture.mainTexture != null)
+			{
+				texts.Add(texture.name + ": [" + texture.mainTexture.name + "]");
+			}
+			else if (c is UIToggle toggle)
+			{
+				texts.Add(toggle.name + ": " + (toggle.value ? "on" : "off"));
+			}
+		}
+		return texts;
 	}
 
 	/// <summary>The host of a server address as SystemDefine writes it ("host/path/").</summary>

@@ -1,7 +1,9 @@
 // Stand-in for NGUI's UICamera and UIEventListener. NGUI's camera script turns touches into
 // messages (OnPress, OnClick, OnSelect ...) sent to the object under the touch. Nothing is
-// rendered here, so there is no ray: Click(name) touches the first active object of that name, as
-// a tap on it would, and UIEventListener hands those messages to delegates.
+// rendered here, so there is no ray: Click(name) touches the active object of that name that is in
+// front, as a tap on it would, and UIEventListener hands those messages to delegates.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -41,13 +43,62 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Taps the first active object named <paramref name="name"/>. False when there is none, or
-	/// when its collider is disabled (NGUI's ray would not hit it).
+	/// Taps the active object named <paramref name="name"/> that is in front, as a finger would
+	/// (the one under the panel drawn last: highest sorting order, then depth; of equal panels, or
+	/// of none, the newer; of one panel the first), or with <paramref name="nth"/> from 1 on the n-th of that name in the scene tree's
+	/// order (the items of a list). A name with '/' is a path. False when there is none, or when
+	/// its collider is disabled (NGUI's ray would not hit it).
 	/// </summary>
-	public static bool Click(string name)
+	public static bool Click(string name, int nth = 0)
 	{
-		GameObject go = GameObject.Find(name);
+		GameObject go = name.Contains("/") ? GameObject.Find(name) : Pick(name, nth);
 		return go != null && Click(go);
+	}
+
+	static GameObject Pick(string name, int nth)
+	{
+		List<Transform> found = new List<Transform>();
+		foreach (Transform t in Object.FindObjectsOfType<Transform>())
+		{
+			if (t.name == name)
+			{
+				found.Add(t);
+			}
+		}
+		if (nth > 0)
+		{
+			// Stable: objects at the same place (roots) keep the order they were made in.
+			found = found.OrderBy(TreeKey, System.StringComparer.Ordinal).ToList();
+			return nth <= found.Count ? found[nth - 1].gameObject : null;
+		}
+		Transform front = null;
+		UIPanel frontPanel = null;
+		long frontOrder = long.MinValue;
+		foreach (Transform t in found)
+		{
+			// Of one panel (a list's items) the first; of equal panels, or of none, the newer one
+			// (a dialog opened later).
+			UIPanel panel = t.GetComponentInParent<UIPanel>();
+			long order = panel == null ? 0 : ((long)panel.sortingOrder << 32) + panel.depth;
+			if (order > frontOrder || (order == frontOrder && (panel == null || panel != frontPanel)))
+			{
+				front = t;
+				frontPanel = panel;
+				frontOrder = order;
+			}
+		}
+		return front != null ? front.gameObject : null;
+	}
+
+	/// <summary>Sorts objects in the scene tree's order: the sibling indexes from the root down.</summary>
+	static string TreeKey(Transform t)
+	{
+		string key = string.Empty;
+		for (; t != null; t = t.parent)
+		{
+			key = t.GetSiblingIndex().ToString("D6") + "/" + key;
+		}
+		return key;
 	}
 
 	/// <summary>

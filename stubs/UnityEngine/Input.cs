@@ -23,9 +23,16 @@ namespace UnityEngine
 		public static Vector2 mouseScrollDelta { get; private set; }
 		public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
 
-		/// <summary>Presses a key for the next frame: GetKeyDown and GetKey that frame, GetKeyUp the one after.</summary>
+		/// <summary>
+		/// Presses a key for the next frame: GetKeyDown and GetKey that frame, GetKeyUp the one after.
+		/// Backspace and Return also type their characters ('\b', '\n'), as the engine's inputString has them.
+		/// </summary>
 		public static void PressKey(KeyCode key)
 		{
+			if (key == KeyCode.Backspace || key == KeyCode.Return || key == KeyCode.KeypadEnter)
+			{
+				TypeText(key == KeyCode.Backspace ? "\b" : "\n");
+			}
 			s_queued.Add(new KeyValuePair<KeyCode, bool>(key, true));
 			s_queued.Add(new KeyValuePair<KeyCode, bool>(key, false));
 		}

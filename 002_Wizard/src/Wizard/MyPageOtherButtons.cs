@@ -112,7 +112,10 @@ namespace Wizard
 		private void OnClickReplay()
 		{
 			PlayDecideSe();
-			UIManager.GetInstance().CreateReplayDialog();
+			// The replay list comes from the server before its dialog opens.
+			ReplayInfoTask task = new ReplayInfoTask();
+			task.SetParameter();
+			UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task, code => UIManager.GetInstance().CreateReplayDialog()));
 		}
 
 		private void OnClickAccount()

@@ -37,7 +37,8 @@ public class ReplayDialogContent : MonoBehaviour
         var task = new ReplayDetailTask();
         task.SetParameter(PlayerStaticData.UserViewerID, _battle_id);
 
-        StartCoroutine(Toolbox.NetworkManager.Connect( task,
+        // The dialog (and this row) closes at once, so the request runs on UIManager.
+        UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect( task,
             delegate(NetworkTask.ResultCode r) {
             // Copied from the fields Setup stored, so they describe the row that was set up last.
             Data.ReplayBattleInfo.is_win = _is_win;

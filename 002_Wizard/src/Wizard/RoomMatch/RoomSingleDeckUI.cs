@@ -1603,6 +1603,11 @@ namespace Wizard.RoomMatch
 				{
 					deck = GameMgr.GetIns().GetDataMgrIns().GetCustomDeck_UsingDeckId(deckID, RoomBase.ConnectController.IsOfflineTournament);
 				}
+				// 前回使用デッキが無ければ(観戦しかしていない時など)デフォルトデッキ.
+				if( deck == null )
+				{
+					deck = new List<DeckData>(GameMgr.GetIns().GetDataMgrIns().m_DefaultDeckDataDict.Values)[0];
+				}
 			}
 			else
 			{

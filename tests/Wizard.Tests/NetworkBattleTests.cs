@@ -63,12 +63,13 @@ namespace Wizard.Tests
 			using (var visitor = new Game(910000022))
 			using (var watcher = new Game(910000023))
 			{
-				owner.Do("JoinRoom", (int)RoomConnectController.eMODE.OWNER, 0);
-				Assert.True(Run(() => owner.Get<int>("RoomId") != 0, owner));
+				owner.Do("TapInTurn", (object)new[] { "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons0", "RoomCreateButtonBase.buttons0", "button1" });
+				Assert.True(Run(() => owner.Get<int>("RoomId") != 0, owner), "the room is created: " + owner.Get<string>("Where"));
 				int roomId = owner.Get<int>("RoomId");
-				visitor.Do("JoinRoom", (int)RoomConnectController.eMODE.VISITOR, roomId);
+				// The room menu's enter and watch buttons: the room id typed into their dialog.
+				visitor.Do("TapInTurn", (object)new[] { "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons1", "_input", "type " + roomId, "button1" });
 				Assert.True(Run(() => owner.Get<bool>("OpponentInRoom") && visitor.Get<bool>("OpponentInRoom"), owner, visitor), "both are in the room: " + owner.Get<string>("Where") + " / " + visitor.Get<string>("Where"));
-				watcher.Do("JoinRoom", (int)RoomConnectController.eMODE.WATCHER, roomId);
+				watcher.Do("TapInTurn", (object)new[] { "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons2", "_input", "type " + roomId, "button1" });
 				Assert.True(Run(() => watcher.Get<int>("RoomId") == roomId, owner, visitor, watcher), "the watcher is in the room: " + watcher.Get<string>("Where"));
 				owner.Do("RoomReady");
 				visitor.Do("RoomReady");
@@ -103,8 +104,10 @@ namespace Wizard.Tests
 				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
 				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
 				PlayToResult(a, b);
-				a.Do("StartReplay");
-				Assert.True(Run(() => a.Get<bool>("InBattle"), a));
+				// Home from the result, the other menu's replay list and its newest row.
+				a.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 6", "ReplayButton", "_replayDialogContent" });
+				Assert.True(Run(() => a.Get<bool>("AtMyPage"), a), "home from the result: " + a.Get<string>("Where"));
+				Assert.True(Run(() => a.Get<bool>("InBattle") && a.Get<bool>("IsReplay"), a), "the replay starts: " + a.Get<string>("Where"));
 				Assert.True(Run(() => a.Get<bool>("AtResult"), a), "the replay reaches its result");
 			}
 		}
@@ -292,6 +295,51 @@ namespace Wizard.Tests
 			{
 				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
 			}
+			NextTap();
+		}
+
+		private string[] _taps = new string[0];
+		private int _tapIndex;
+		private int _nextTurnTap;
+
+		/// <summary>
+		/// Taps these in turn, ten seconds on and then a second apart, each once it is there: "menu N" is my page's footer
+		/// menu N (what its button calls), "type TEXT" types into the input tapped last.
+		/// </summary>
+		public void TapInTurn(string[] names)
+		{
+			_taps = names;
+			_tapIndex = 0;
+			_resultShown = false;
+			// The screen in front finishes its entrance first (a result's buttons come last).
+			_nextTurnTap = _frames + 600;
+		}
+
+		private void NextTap()
+		{
+			if (_tapIndex >= _taps.Length || _frames < _nextTurnTap)
+			{
+				return;
+			}
+			_nextTurnTap = _frames + 60;
+			string name = _taps[_tapIndex];
+			if (name.StartsWith("menu ", StringComparison.Ordinal))
+			{
+				if (AtMyPage && MyPageUINew.GetInstance() != null)
+				{
+					MyPageUINew.GetInstance().ChangeMenu(int.Parse(name.Substring(5)));
+					_tapIndex++;
+				}
+			}
+			else if (name.StartsWith("type ", StringComparison.Ordinal))
+			{
+				UICamera.selectedObject.GetComponentInParent<UIInput>().value = name.Substring(5);
+				_tapIndex++;
+			}
+			else if (UICamera.Click(name))
+			{
+				_tapIndex++;
+			}
 		}
 
 		private int _frames;
@@ -350,6 +398,11 @@ namespace Wizard.Tests
 		private static NetworkBattleManagerBase NetworkBattle
 		{
 			get { return BattleMgrBase.GetIns() as NetworkBattleManagerBase; }
+		}
+
+		public bool IsReplay
+		{
+			get { return GameMgr.GetIns().IsReplayBattle; }
 		}
 
 		public bool InBattle
@@ -423,13 +476,6 @@ namespace Wizard.Tests
 			}
 		}
 
-		/// <summary>Creates, enters or watches a room from the home screen.</summary>
-		public void JoinRoom(int mode, int roomId)
-		{
-			MyPageUINew myPage = MyPageUINew.GetInstance();
-			myPage.StartCoroutine(myPage.JoinRoom((RoomConnectController.eMODE)mode, RoomConnectController.eRule.Normal, roomId, true, false));
-		}
-
 		public int RoomId
 		{
 			get { return RoomBase.ConnectController != null && Scene == UIManager.ViewScene.Room ? RoomBase.ConnectController.RoomID : 0; }
@@ -451,14 +497,10 @@ namespace Wizard.Tests
 			Tap(Object.FindObjectOfType<RoomBase>(), "OnBtnReady", (GameObject)null);
 		}
 
-		/// <summary>The arena entered paying rupies, the first class offered, then the left card of each pair.</summary>
+		/// <summary>The arena from my page's footer menu, entered paying rupies; the first class offered, then the left card of each pair.</summary>
 		public void TwoPickDraft()
 		{
-			GameMgr.GetIns().GetDataMgrIns().m_BattleType = DataMgr.BattleType.TWO_PICK;
-			// What the entry dialog's rupy button sets before it opens the arena (which then enters).
-			TwoPickUI.mode = TwoPickUI.eARENA_MODE.TWOPICK;
-			TwoPickUI.payType = TwoPickUI.eARENA_PAY.RUPY;
-			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.TwoPick);
+			TapInTurn(new[] { "menu 3", "ButtonList3.buttons0", "ButtonIn", "RupyButton", "button1" });
 			_twoPickStep = 2;
 		}
 
@@ -506,20 +548,6 @@ namespace Wizard.Tests
 			var ui = Object.FindObjectOfType<TwoPickUI>();
 			var button = (NguiObjs)typeof(TwoPickUI).GetField("BattleBtnObj", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui);
 			Assert.True(UICamera.Click(button.buttons[0].gameObject), "the arena's battle button");
-		}
-
-		/// <summary>The replay list of the profile: its newest match's row and its replay button.</summary>
-		public void StartReplay()
-		{
-			_resultShown = false;
-			var task = new ReplayInfoTask();
-			task.SetParameter();
-			UIManager.GetInstance().StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, code =>
-			{
-				var row = Engine.NewPlaceholder("ReplayDialogContent").AddComponent<ReplayDialogContent>();
-				row.StartCoroutine(row.Setup(Data.ReplayInfo.Items.First(), new System.Collections.Generic.List<string>()));
-				row.ReplayButtonClicked();
-			}));
 		}
 
 		/// <summary>What a tap on the object's button calls.</summary>

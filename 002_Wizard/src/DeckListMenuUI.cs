@@ -64,7 +64,7 @@ public class DeckListMenuUI : UIBase
 			IsActiveIncompleteDeck = true;
 			UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
 			changeViewSceneParam.MyPageMenuIndex = 4;
-			UIManager.GetInstance().CreateTopBar(base.gameObject, Wizard.Data.SystemText.Get("Card_0002"), UIManager.ViewScene.MyPage, true, changeViewSceneParam);
+			UIManager.GetInstance().CreateTopBar(base.gameObject, Wizard.Data.SystemText.Get("Card_0001"), UIManager.ViewScene.MyPage, true, changeViewSceneParam);
 		}
 		base.onFirstStart();
 	}

@@ -78,6 +78,9 @@ public class DialogBase : MonoBehaviour
 
 	private const int BUTTON_NUM = 3;
 
+	/// <summary>Buttons whose text SetButtonText set; SetButtonLayout keeps their texts.</summary>
+	private bool[] _buttonTextSet = new bool[BUTTON_NUM];
+
 	[SerializeField]
 	private UIPanel _panel;
 
@@ -419,8 +422,8 @@ public class DialogBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the buttons of the layout with their default texts; SetButtonText changes the texts
-	/// afterwards. The close button stays as CloseOnOff left it.
+	/// Shows the buttons of the layout with their default texts, except the texts SetButtonText
+	/// has set (before or after). The close button stays as CloseOnOff left it.
 	/// </summary>
 	public void SetButtonLayout(ButtonLayout layout)
 	{
@@ -466,7 +469,7 @@ public class DialogBase : MonoBehaviour
 				continue;
 			}
 			buttons[i].gameObject.SetActive(texts[i] != null);
-			if (texts[i] != null && labels[i] != null)
+			if (texts[i] != null && labels[i] != null && !_buttonTextSet[i])
 			{
 				labels[i].text = texts[i];
 			}
@@ -487,6 +490,7 @@ public class DialogBase : MonoBehaviour
 		{
 			if (array[i] != null && labels[i] != null)
 			{
+				_buttonTextSet[i] = true;
 				labels[i].text = array[i];
 			}
 		}

@@ -126,7 +126,7 @@ public class Mission : UIBase
 			}
 			Debug.Log(string.Format("[Achievement] {0} {1}/{2}{3}", achievement.achieved_message, achievement.progress, achievement.goal, achievement.is_received ? " received" : (achievement.is_achieved ? " achieved" : string.Empty)));
 		}
-		_receiveSettingLabel.text = Wizard.Data.SystemText.Get((data.mission_receive_type == MissionInfoDetail.eMissionReceiveType.PresentBox) ? "Mission_0040" : "Mission_0043");
+		_receiveSettingLabel.text = Wizard.Data.SystemText.Get((data.mission_receive_type == MissionInfoDetail.eMissionReceiveType.PresentBox) ? "Mission_0040" : "Mission_0041");
 	}
 
 	private GameObject AddRow(GameObject parent, string name, string text)
@@ -155,7 +155,7 @@ public class Mission : UIBase
 		DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose();
 		dialogBase.SetSize(DialogBase.Size.S);
 		dialogBase.SetTitleLabel(Wizard.Data.SystemText.Get("Common_0021"));
-		dialogBase.SetText(Wizard.Data.SystemText.Get("Mission_0003"));
+		dialogBase.SetText(Wizard.Data.SystemText.Get("Mission_0004"));
 		dialogBase.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
 		dialogBase.onPushButton1 = delegate
 		{

@@ -73,7 +73,7 @@ namespace Wizard.DeckCardEdit
             IsShowFooterMenu = false;
             UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
             changeViewSceneParam.MyPageMenuIndex = 4;
-            UIManager.GetInstance().CreateTopBar(base.gameObject, Data.SystemText.Get("Card_0002"), UIManager.ViewScene.DeckList, false, changeViewSceneParam);
+            UIManager.GetInstance().CreateTopBar(base.gameObject, Data.SystemText.Get("Card_0001"), UIManager.ViewScene.DeckList, false, changeViewSceneParam);
             EventDelegate.Set(SaveButton.onClick, OnClickSave);
             EventDelegate.Set(DeckCodeButton.onClick, OnClickDeckCode);
             base.onFirstStart();

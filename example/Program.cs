@@ -210,7 +210,7 @@ public static class GameStart
 		new GameObject("GameTitleController").AddComponent<Cute.GameTitleController>();
 	}
 
-	/// <summary>The current screen's name and the texts of its shown labels (and those of the dialog in front).</summary>
+	/// <summary>The current screen's name and the texts of its shown labels, a battle's evolution point icons (and the labels of the dialog in front).</summary>
 	public static string Show()
 	{
 		UIManager ui = UIManager.GetInstance();
@@ -231,6 +231,14 @@ public static class GameStart
 			if (!string.IsNullOrEmpty(label.text))
 			{
 				texts.Add(label.name + ": " + label.text);
+			}
+		}
+		foreach (UISprite sprite in view.GetComponentsInChildren<UISprite>())
+		{
+			if (sprite.name.StartsWith("EpList", StringComparison.Ordinal) && !string.IsNullOrEmpty(sprite.spriteName))
+			{
+				// A battle's evolution points show as icons, lit (evo_on) or not.
+				texts.Add(sprite.name + ": " + sprite.spriteName);
 			}
 		}
 		string shown = "[" + ui.GetCurrentScene() + "] " + string.Join(" | ", texts);

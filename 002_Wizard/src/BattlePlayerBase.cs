@@ -287,14 +287,20 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		}
 	}
 
+	/// <summary>
+	/// Shows the play points on the side's status panel.
+	/// </summary>
 	protected virtual VfxBase CreatePpChangeVfx()
 	{
-		return NullVfx.GetInstance();
+		return IsNullView ? NullVfx.GetInstance() : new PpChangeVfx(this);
 	}
 
+	/// <summary>
+	/// Shows the evolution points and the turns left before evolving on the side's status panel.
+	/// </summary>
 	protected virtual VfxBase CreateEpChangeVfx()
 	{
-		return NullVfx.GetInstance();
+		return IsNullView ? NullVfx.GetInstance() : new BattlePlayerVfxCreatorBase(BattleView).CreateUpdateEp(EvolCount, EvolveWaitTurnCount);
 	}
 	#endregion
 
@@ -1141,6 +1147,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 			EvolveWaitTurnCount--;
 		}
 		NowTurnEvol = true;
+		vfx.Register(CreateEpChangeVfx());
 		LogBattle(" starts turn " + TurnCount + " (PP " + Pp + "/" + PpTotal + ", EP " + EvolCount + ")");
 		foreach (var card in ClassAndInPlayCardList)
 		{

@@ -206,11 +206,17 @@ public class OperateMgr
 			_battleMgr.RecoveryRecordSkillTarget(selectedCards);
 		}
 		vfx.Register(CreatePlayPresentation(card));
+		var battleLog = _battleMgr.IsVirtualBattle || side.IsNullView ? null : Wizard.Battle.UI.BattleLogManager.GetInstance();
+		if (battleLog != null)
+		{
+			battleLog.BeginLogBlockPlay(card);
+		}
 		var playVfx = side.PlayCard(card, selectedCards, processor);
 		vfx.Register(CreateSummonPresentation(card));
 		vfx.Register(playVfx);
-		if (!_battleMgr.IsVirtualBattle && !side.IsNullView)
+		if (battleLog != null)
 		{
+			vfx.Register(battleLog.EndLogBlockPlay());
 			vfx.Register(InstantVfx.Create(() => side.UpdateHandCardsPlayability(false)));
 		}
 		if (OnSetCardExecuted != null)
@@ -310,9 +316,12 @@ public class OperateMgr
 		{
 			vfx.Register(attacker.SkillApplyInformation.FourceDepriveSneak());
 		}
-		if (!self.IsNullView && !_battleMgr.IsVirtualBattle)
+		var battleLog = self.IsNullView || _battleMgr.IsVirtualBattle ? null : Wizard.Battle.UI.BattleLogManager.GetInstance();
+		if (battleLog != null)
 		{
 			vfx.Register(attacker.CardVfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
+			vfx.Register(battleLog.SetupWarActionLog());
+			vfx.Register(battleLog.BeginLogBlockWar(attacker, target));
 		}
 
 		var option = new SkillConditionCheckerOption { AttackerCard = attacker, AttackTargetCard = target };
@@ -349,14 +358,19 @@ public class OperateMgr
 			{
 				vfx.Register(self.HealCard(self.Class, dealtToTarget));
 			}
+			if (battleLog != null)
+			{
+				vfx.Register(battleLog.AddLogWar(attacker, target));
+			}
 			vfx.Register(DestroyByKiller(attacker, target, processor));
 			var afterOption = new SkillConditionCheckerOption { AttackerCard = attacker, AttackTargetCard = target, DamageCards = damageCards };
 			processor.Register(attacker.Skills.CreateInfo(s => s.OnAfterAttackStart, afterOption), false);
 		}
 		vfx.Register(processor.Process());
 		vfx.Register(_battleMgr.CheckBoard(processor));
-		if (!_battleMgr.IsVirtualBattle && !self.IsNullView)
+		if (battleLog != null)
 		{
+			vfx.Register(battleLog.EndLogBlockWar(attacker, target, true));
 			vfx.Register(attacker.CardVfxCreator.CreateAttackFloatDown(true, attacker.IsDead, attacker.AttackableCount));
 		}
 		if (OnAttackExecuted != null)
@@ -404,10 +418,15 @@ public class OperateMgr
 		{
 			_battleMgr.RecoveryRecordSkillTarget(selectedCards);
 		}
-		vfx.Register(side.Evolve(card, selectedCards, processor, false));
-		if (!_battleMgr.IsVirtualBattle && !side.IsNullView)
+		var battleLog = _battleMgr.IsVirtualBattle || side.IsNullView ? null : Wizard.Battle.UI.BattleLogManager.GetInstance();
+		if (battleLog != null)
 		{
-			Wizard.Battle.UI.BattleLogManager.GetInstance().AddLogEvolution(card);
+			battleLog.BeginLogBlockEvolution(card);
+		}
+		vfx.Register(side.Evolve(card, selectedCards, processor, false));
+		if (battleLog != null)
+		{
+			vfx.Register(battleLog.EndLogBlockEvolution());
 		}
 		if (OnEvolve != null)
 		{

@@ -180,6 +180,119 @@ public class BattleFromStartTests
 		}
 	}
 
+	[Fact]
+	public void PlayAndEvolutionPointsOnTheBattleScreen()
+	{
+		BattleMgrBase battle = StartPracticeBattle();
+		BattlePlayer player = battle.BattlePlayer;
+		GameObject panel = player.BattleView.StatusParentPanel;
+
+		// The turn's play points on both sides' panels, and the turns left before evolving.
+		Assert.Equal(player.PpTotal + "/" + player.PpTotal, Points(panel));
+		Assert.Equal(battle.BattleEnemy.Pp + "/" + battle.BattleEnemy.PpTotal, Points(battle.BattleEnemy.BattleView.StatusParentPanel));
+		Assert.Equal(player.EvolveWaitTurnCount.ToString(), panel.GetComponentsInChildren<UILabel>().Single(l => l.name == "EpLabel").text);
+
+		// A follower played spends its cost; the next turn fills the points again; until one may evolve.
+		BattleCardBase evolving = null;
+		for (int i = 0; i < 8 && evolving == null; i++)
+		{
+			BattleCardBase card = PlayableFollower(battle);
+			if (card != null)
+			{
+				int left = player.Pp - card.Cost;
+				Drag(card.GameObject, null);
+				Assert.True(Engine.RunUntil(() => Points(panel) == left + "/" + player.PpTotal, 600), "the cost spent: " + Points(panel));
+			}
+			evolving = player.InPlayCards.FirstOrDefault(c => player.CanEvolution(c, false));
+			if (evolving == null)
+			{
+				EndTurn(battle);
+				Assert.Equal(player.PpTotal + "/" + player.PpTotal, Points(panel));
+			}
+		}
+
+		// Evolving spends an evolution point: one icon fewer lit.
+		int points = player.EvolCount;
+		Assert.Equal(points, LitEvolutionPoints(panel));
+		Touch(evolving.GameObject);
+		TestGame.Tap("EvolutionButton");
+		Assert.True(Engine.RunUntil(() => evolving.IsEvolution && LitEvolutionPoints(panel) == points - 1, 600), "a point spent: " + LitEvolutionPoints(panel));
+		RetireToMyPage();
+	}
+
+	[Fact]
+	public void BattleLogWindowFromTheBattlesButton()
+	{
+		BattleMgrBase battle = StartPracticeBattle();
+		for (int i = 0; i < 5 && PlayableFollower(battle) == null; i++)
+		{
+			EndTurn(battle);
+		}
+		BattleCardBase card = PlayableFollower(battle);
+		Drag(card.GameObject, null);
+		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
+
+		// The battle's log button opens the window over the board: the turns and the card played.
+		TestGame.Tap("BattleLogBtn(Clone)");
+		Assert.True(Wizard.Battle.UI.BattleLogManager.GetInstance().IsOpen);
+		Assert.False(battle.BattlePlayer.PlayerBattleView.IsTouchable());
+		var entries = Object.FindObjectOfType<Wizard.Battle.UI.BattleLogWindow>()._logGrid.GetComponentsInChildren<UILabel>().Select(l => l.text).ToList();
+		Assert.Contains(Wizard.Battle.UI.BattleLogUtility.BuildTextTurn(true), entries);
+		Assert.Contains(Wizard.Battle.UI.BattleLogUtility.BuildTextPlay(card), entries);
+
+		// Its close button goes back to the board, the log button with it.
+		TestGame.Tap("_closeButton");
+		Assert.False(Wizard.Battle.UI.BattleLogManager.GetInstance().IsOpen);
+		Assert.True(battle.BattlePlayer.PlayerBattleView.IsTouchable());
+		Assert.NotNull(GameObject.Find("BattleLogBtn(Clone)"));
+		RetireToMyPage();
+	}
+
+	/// <summary>A practice battle from my page (the first deck against the second class) at the player's first turn, with touch controls.</summary>
+	private static BattleMgrBase StartPracticeBattle()
+	{
+		TestGame.ToMyPage();
+		OpenQuestMenu();
+		TestGame.Tap("ButtonList1.buttons1");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("Deck_1") != null, 600), "the deck list opens");
+		TestGame.Tap("Deck_1");
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_2") != null, 600));
+		TestGame.Tap("Class_2");
+		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().BattlePlayer.HandCardList.Count == 3
+			&& BattleMgrBase.GetIns().VfxMgr.IsEnd && GameObject.Find("DecideButton") != null, 1200), "the battle opens on the mulligan");
+		BattleMgrBase battle = BattleMgrBase.GetIns();
+		TestGame.Tap("DecideButton");
+		WaitForPlayerTurn(battle);
+		UseTouchControls();
+		return battle;
+	}
+
+	/// <summary>Retires from the battle menu; the result goes home.</summary>
+	private static void RetireToMyPage()
+	{
+		TestGame.Tap("BattleMenuBtn");
+		TestGame.Tap("button2");
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("HomeBtnObj.buttons0") != null, 1200), "the result screen");
+		Engine.RunFrames(600);
+		TestGame.Tap("HomeBtnObj.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.MyPage, 1200), "back to my page");
+	}
+
+	/// <summary>A status panel's play points as shown: "left/max".</summary>
+	private static string Points(GameObject panel)
+	{
+		UILabel[] labels = panel.GetComponentsInChildren<UILabel>();
+		return labels.Single(l => l.name == "PPLabel").text + "/" + labels.Single(l => l.name == "PPMaxLabel").text;
+	}
+
+	/// <summary>A status panel's lit evolution point icons.</summary>
+	private static int LitEvolutionPoints(GameObject panel)
+	{
+		return panel.GetComponentsInChildren<UISprite>().Count(s => s.name.StartsWith("EpList") && s.spriteName == "battle_icon_evo_on_mini");
+	}
+
 	private static BattleCardBase PlayableFollower(BattleMgrBase battle)
 	{
 		return battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp).OrderBy(c => c.Cost).FirstOrDefault();

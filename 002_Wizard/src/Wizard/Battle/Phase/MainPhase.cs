@@ -22,6 +22,11 @@ namespace Wizard.Battle.Phase
 		public virtual VfxBase Setup()
 		{
 			_battleMgr.BattlePlayer.UpdateHandCardsPlayability(true);
+			if (!_battleMgr.IsHeadless && _battleMgr.m_BtlUIContainer != null)
+			{
+				// The battle log's button shows once the turns begin.
+				_battleLogManager.SetActiveShowButton(true);
+			}
 			return NullVfx.GetInstance();
 		}
 

@@ -247,7 +247,7 @@ public static class GameStart
 		return shown;
 	}
 
-	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]) and the switches' states.</summary>
+	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states and a battle's evolution point icons.</summary>
 	private static List<string> Shown(Component root)
 	{
 		List<string> texts = new List<string>();
@@ -264,6 +264,11 @@ public static class GameStart
 			else if (c is UIToggle toggle)
 			{
 				texts.Add(toggle.name + ": " + (toggle.value ? "on" : "off"));
+			}
+			else if (c is UISprite sprite && sprite.name.StartsWith("EpList", StringComparison.Ordinal) && !string.IsNullOrEmpty(sprite.spriteName))
+			{
+				// A battle's evolution points show as icons, lit (evo_on) or not.
+				texts.Add(sprite.name + ": " + sprite.spriteName);
 			}
 		}
 		return texts;

@@ -435,12 +435,16 @@ public static class GameJson
 		{
 			return null;
 		}
+		// Written afresh: ToJson() keeps the text of its first call, which misses later changes
+		// to the nodes under it.
+		StringBuilder text = new StringBuilder();
+		json.ToJson(new JsonWriter(text));
 		if (json.IsObject || json.IsArray)
 		{
-			return JsonMapper.ToObject(json.ToJson());
+			return JsonMapper.ToObject(text.ToString());
 		}
 		// A lone value is copied through a list, since the reader takes only objects and lists.
-		return JsonMapper.ToObject("[" + json.ToJson() + "]")[0];
+		return JsonMapper.ToObject("[" + text + "]")[0];
 	}
 
 	public static int GetInt(JsonData json, string key, int fallback = 0)

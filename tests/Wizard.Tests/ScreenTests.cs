@@ -16,6 +16,9 @@ public class ScreenTests
 	/// <summary>A card of the shipped master that the user state holds from the start.</summary>
 	private const int ROADSIDE_SQUIRE = 100011010;
 
+	/// <summary>A silver (rarity 2) card the user state holds from the start, on a later page of the card list.</summary>
+	private const int WYRM_ALTAR = 100422080;
+
 	[Fact]
 	public void MyPageShowsHeaderFooterNewsAndBanners()
 	{
@@ -122,24 +125,41 @@ public class ScreenTests
 		ToMyPageMenu(DECK_MENU);
 		Tap("ButtonList4.buttons1");
 		Tap("BtnCardCraft");
-		Tap("Card_" + ROADSIDE_SQUIRE);
-		int owned = OwnedCards(ROADSIDE_SQUIRE);
+		for (int i = 0; i < 9 && GameObject.Find("Card_" + WYRM_ALTAR) == null; i++)
+		{
+			Tap("BtnNextPage");
+		}
+		Tap("Card_" + WYRM_ALTAR);
+		int owned = OwnedCards(WYRM_ALTAR);
 		int redEther = RedEther();
 		Assert.True(owned > 0);
+		// The effects (one red ether trail per rarity level) run without a fault.
+		List<string> faults = new List<string>();
+		Application.LogCallback onLog = (message, stackTrace, type) =>
+		{
+			if (type == LogType.Exception)
+			{
+				faults.Add(message + stackTrace);
+			}
+		};
+		Application.logMessageReceived += onLog;
 
 		// Destruct gives the card's red ether.
 		Tap("ButtonSell");
 		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
-		Assert.True(WaitFor(() => OwnedCards(ROADSIDE_SQUIRE) == owned - 1), "the destructed card is gone");
-		Assert.Equal(redEther + 10, RedEther());
-		Assert.True(WaitFor(() => Label("_redEtherHaveValueLabel") == (redEther + 10).ToString()));
+		Assert.True(WaitFor(() => OwnedCards(WYRM_ALTAR) == owned - 1), "the destructed card is gone");
+		Assert.Equal(redEther + 50, RedEther());
+		Assert.True(WaitFor(() => Label("_redEtherHaveValueLabel") == (redEther + 50).ToString()));
 
 		// Craft costs it.
 		Tap("ButtonBuy");
 		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
-		Assert.True(WaitFor(() => OwnedCards(ROADSIDE_SQUIRE) == owned), "the crafted card is there");
-		Assert.Equal(redEther + 10 - 50, RedEther());
+		Assert.True(WaitFor(() => OwnedCards(WYRM_ALTAR) == owned), "the crafted card is there");
+		Assert.Equal(redEther + 50 - 200, RedEther());
 		Assert.True(WaitFor(() => Label("_cardNumLabel") == owned.ToString()));
+		Engine.RunFrames(60);
+		Application.logMessageReceived -= onLog;
+		Assert.Empty(faults);
 		Tap("ReturnButton");
 		BackToMyPage();
 	}
@@ -166,6 +186,18 @@ public class ScreenTests
 
 		BuyOnePack("m_ButtonPurchaseCrystal");
 		Assert.Equal(crystals - 100, Wizard.PlayerStaticData.UserCrystalCount);
+
+		// Three packs opened: the mission that asks for it is achieved, its reward sent to the present box.
+		BackToMyPage();
+		ToMyPageMenu(0);
+		Tap("MissionButton");
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.Mission && !UIManager.GetInstance().IsLocked()));
+		Assert.Contains("Open 3 card packs  3/3", GameStart.Show());
+		lock (GameServer.SyncRoot)
+		{
+			JsonData presents = GameServer.State["user_present_list"];
+			Assert.Contains(Enumerable.Range(0, presents.Count), i => (string)presents[i]["message"] == "Open 3 card packs");
+		}
 		BackToMyPage();
 	}
 

@@ -174,7 +174,7 @@ public class ScreenTests2
 		}
 		Tap("MissionButton");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Mission && !UIManager.GetInstance().IsLocked(), 1200));
-		Assert.Contains("Play 10 followers  3/10", GameStart.Show());
+		Assert.Contains("Open 3 card packs  ", GameStart.Show());
 		// A mission retired: another one from the pool takes its place.
 		Tap("Retire_1001");
 		TapInDialog("button1");
@@ -202,6 +202,8 @@ public class ScreenTests2
 			Assert.True((bool)GameServer.State["user_achievement_list"][0]["is_received"]);
 			Assert.Equal(crystals + 50, (int)GameServer.State["user_crystal_count"]["total_crystal"]);
 		}
+		// The row shows it received: no button to receive it again.
+		Assert.Null(GameObject.Find("Receive_1"));
 		TestGame.ToMyPage();
 	}
 
@@ -235,6 +237,9 @@ public class ScreenTests2
 		Menu(6);
 		Tap("ItemHistoryButton");
 		Assert.Contains("500 Rupies", Dialog().GetText());
+		// Received just now, shown in the device's time.
+		System.DateTime now = System.DateTime.Now;
+		Assert.True(Dialog().GetText().Contains(now.ToString("yyyy/MM/dd HH:mm")) || Dialog().GetText().Contains(now.AddMinutes(-1).ToString("yyyy/MM/dd HH:mm")), Dialog().GetText());
 		TapInDialog("_closeButton");
 	}
 

@@ -34,7 +34,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void SleevesBoughtWithCrystalsOrRupiesLandInTheUsersStateAndClassSkinsList()
+	public void SleevesAndClassSkinsBoughtWithCrystalsOrRupiesLandInTheUsersState()
 	{
 		OpenSleeveShop();
 		int crystals = ServerCount("free_crystal") + ServerCount("crystal");
@@ -53,16 +53,28 @@ public class ShopTests
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSkinPurchasePage && !UIManager.GetInstance().IsLocked(), 3000), "the class skin shop opens");
 		Assert.True(Engine.RunUntil(() => GameObject.Find("SkinPlate_201") != null, 600), "the class skins are listed");
 		Assert.Equal(new[] { 101, 201 }, Object.FindObjectOfType<ClassSkinPurchasePage>().ProductList.Select(p => p.leader_skin_id));
+
+		// A skin's plate, how to pay, the confirmation: the skin is the player's.
+		rupies = ServerCount("rupy");
+		TestGame.Tap("SkinPlate_101");
+		TestGame.Tap("m_buttonRupy");
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => GameMgr.GetIns().GetDataMgrIns().GetCharaPrmBySkinId(101).IsAcquired, 600), "the bought skin is owned");
+		Assert.Equal(rupies - 800, ServerCount("rupy"));
+		CloseDialogs();
+		// Crystals short of its price: the shortage popup, nothing bought.
+		TestGame.Tap("SkinPlate_201");
+		TestGame.Tap("m_buttonCrystal");
+		Assert.Equal(Wizard.Data.SystemText.Get("Shop_0026"), UIManager.GetInstance().NowOpenDialog.GetTitleText());
+		CloseDialogs();
+		Assert.False(GameMgr.GetIns().GetDataMgrIns().GetCharaPrmBySkinId(201).IsAcquired);
 	}
 
 	[Fact]
 	public void ABroadcastStartsAndStopsAndARecordingUploadsThroughTheHud()
 	{
 		TestGame.ToMyPage();
-		// What the publish mode switch of the video hosting settings does.
-		VideoHostingUtil.SetPublishModeEnable(true);
-		VideoHostingUtil.CheckAndCreateHUD(VideoHostingUtil.HUDScene.Home);
-		Engine.RunFrames(30);
+		SwitchVideoMode("_buttonPublish", Wizard.Dialog.Setting.SettingBase.ID.PUBLISH_MODE);
 
 		TestGame.Tap("_buttonPlay");
 		Assert.True(NicoNico.SharedInstance.Publisher.IsPublishing);
@@ -73,9 +85,7 @@ public class ShopTests
 		CloseDialogs();
 
 		// The recording mode switch, a recording through the HUD, and its upload.
-		VideoHostingUtil.SetRecordModeEnable(true);
-		VideoHostingUtil.CheckAndCreateHUD(VideoHostingUtil.HUDScene.Home);
-		Engine.RunFrames(30);
+		SwitchVideoMode("_buttonRecord", Wizard.Dialog.Setting.SettingBase.ID.RECORD_MODE);
 		int uploads = NicoNico.SharedInstance.Uploads.Count;
 		TestGame.Tap("_buttonPlay");
 		Assert.True(NicoNico.SharedInstance.IsRecording);
@@ -120,6 +130,24 @@ public class ShopTests
 		AchievementManager.ReleaseAchievement("first_purchase");
 		Assert.Contains(new System.Collections.Generic.KeyValuePair<string, double>("first_purchase", 100.0), Social.Reports);
 		CloseDialogs();
+	}
+
+	/// <summary>The other menu's video settings (agreed to first if asked), a mode's settings, its switch flipped, OK.</summary>
+	private static void SwitchVideoMode(string settingsButton, Wizard.Dialog.Setting.SettingBase.ID mode)
+	{
+		MyPageUINew.GetInstance().ChangeMenu((int)Wizard.Footer.FooterUI.OTHER);
+		Engine.RunFrames(30);
+		TestGame.Tap("VideoHostingButton");
+		if (GameObject.Find("_toggleAgree") != null)
+		{
+			TestGame.Tap("_toggleAgree");
+			TestGame.Tap("button1");
+		}
+		TestGame.Tap(settingsButton);
+		Wizard.Dialog.Setting.SettingBase setting = UIManager.GetInstance().NowOpenDialog.GetComponentInChildren<Wizard.Dialog.Setting.SettingBase>();
+		Assert.True(UICamera.Click(setting.FindItem(mode).GetComponentsInChildren<UIToggle>(true).First().gameObject));
+		Engine.RunFrames(10);
+		TestGame.Tap("button1");
 	}
 
 	/// <summary>My page's shop menu (the footer's shop button), once its cards have stopped moving.</summary>

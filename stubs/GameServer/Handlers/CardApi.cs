@@ -50,6 +50,7 @@ namespace GameServerHandlers
 			foreach (KeyValuePair<int, int> card in cards)
 			{
 				UserRewards.AddCard(state, card.Key, card.Value);
+				MissionApi.Count(state, MissionApi.CARD_CRAFT, card.Value);
 			}
 			request.Save();
 			return RedEther(state);

@@ -29,6 +29,25 @@ namespace GameServerHandlers
 			return GameJson.List(state, PRESENT_KEY).Count;
 		}
 
+		/// <summary>Puts a reward (reward_type, reward_detail_id, reward_count, item_type) into the present box with message.</summary>
+		public static void Add(JsonData state, JsonData reward, string message)
+		{
+			int id = 0;
+			foreach (string key in new[] { PRESENT_KEY, HISTORY_KEY })
+			{
+				JsonData list = GameJson.List(state, key);
+				for (int i = 0; i < list.Count; i++)
+				{
+					id = System.Math.Max(id, GameJson.GetInt(list[i], "present_id"));
+				}
+			}
+			JsonData present = GameJson.Copy(reward);
+			present["present_id"] = id + 1;
+			present["message"] = message;
+			present["create_time"] = UserRewards.Now();
+			GameJson.List(state, PRESENT_KEY).Add(present);
+		}
+
 		/// <summary>A page of unreceived presents (page from 1) and the received ones.</summary>
 		[GameApi("gift/top")]
 		public static JsonData Top(GameApiRequest request)

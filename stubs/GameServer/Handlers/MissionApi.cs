@@ -1,6 +1,8 @@
 // Stands in for the game server's missions and achievements: the lists with their progress,
-// swapping a mission for another once a day, where mission rewards go (present box or straight
-// to the player), and receiving an achieved achievement's reward.
+// counting what the player does towards the missions of that type (battles won, card packs
+// opened, cards crafted) and giving an achieved mission's reward, swapping a mission for another
+// once a day, where mission rewards go (present box or straight to the player), and receiving an
+// achieved achievement's reward.
 using LitJson;
 
 namespace GameServerHandlers
@@ -14,6 +16,58 @@ namespace GameServerHandlers
 
 		/// <summary>The result code of a mission or achievement that can't do what was asked.</summary>
 		private const int RC_MISSION_ERROR = 2301;
+
+		// What a mission asks (its mission_type).
+		public const string BATTLE_WIN = "battle_win";
+		public const string PACK_OPEN = "pack_open";
+		public const string CARD_CRAFT = "card_craft";
+
+		/// <summary>mission_receive_type: achieved missions' rewards go straight to the player.</summary>
+		private const int RECEIVE_DIRECT = 1;
+
+		/// <summary>
+		/// Counts number towards the player's missions of that type (one with a class_id only for
+		/// that class); one that reaches its goal is achieved and its reward goes to the present box
+		/// or straight to the player, as mission_receive_type says. Returns the reply's achieved_info.
+		/// </summary>
+		public static JsonData Count(JsonData state, string type, int number, int classId = 0)
+		{
+			JsonData achieved = GameJson.Object();
+			JsonData achievedMissions = GameJson.List(achieved, "mission_list");
+			JsonData rewards = GameJson.List(achieved, "reward_list");
+			GameJson.List(achieved, "achievement_list");
+			JsonData missions = GameJson.List(state, MISSION_KEY);
+			for (int i = 0; i < missions.Count; i++)
+			{
+				JsonData mission = missions[i];
+				int missionClass = GameJson.GetInt(mission, "class_id");
+				if (GameJson.GetString(mission, "mission_type") != type || GameJson.GetInt(mission, "is_achieved") != 0 || (missionClass != 0 && missionClass != classId))
+				{
+					continue;
+				}
+				int goal = GameJson.GetInt(mission, "goal");
+				mission["progress"] = System.Math.Min(goal, GameJson.GetInt(mission, "progress") + number);
+				if (GameJson.GetInt(mission, "progress") < goal)
+				{
+					continue;
+				}
+				mission["is_achieved"] = true;
+				mission["is_received"] = true;
+				JsonData reward = GameJson.Child(mission, "reward");
+				string message = GameJson.GetString(mission, "achieved_message");
+				if (GameJson.GetInt(state, "mission_receive_type") == RECEIVE_DIRECT)
+				{
+					UserRewards.Give(state, GameJson.GetInt(reward, "reward_type"), GameJson.GetInt(reward, "reward_detail_id"), GameJson.GetInt(reward, "reward_count"), message);
+					rewards.Add(GameJson.Copy(reward));
+				}
+				else
+				{
+					GiftApi.Add(state, reward, message);
+				}
+				achievedMissions.Add(GameJson.Copy(mission));
+			}
+			return achieved;
+		}
 
 		/// <summary>Achieved missions and achievements whose reward was not received yet.</summary>
 		public static int CountUnreceived(JsonData state)

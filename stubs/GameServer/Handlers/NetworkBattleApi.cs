@@ -306,6 +306,7 @@ namespace GameServerHandlers
 			JsonData data = GameJson.Object();
 			data["battle_result"] = result;
 			AddClassExperience(state, classId, isWin ? WIN_CLASS_EXPERIENCE : LOSE_CLASS_EXPERIENCE, data);
+			data["achieved_info"] = MissionApi.Count(state, MissionApi.BATTLE_WIN, isWin ? 1 : 0, classId);
 			if (isRank)
 			{
 				AddRankResult(state, classId, isWin, data);
@@ -569,7 +570,7 @@ namespace GameServerHandlers
 			replay["battle_id"] = log["battle_id"];
 			int battleType;
 			replay["battle_type"] = BattleTypes.TryGetValue(kind, out battleType) ? battleType : 0;
-			replay["battle_start_time"] = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+			replay["battle_start_time"] = UserRewards.ServerTime.ToString("yyyy/MM/dd HH:mm:ss");
 			replay["is_win"] = isWin ? 1 : 0;
 			replay["is_two_pick"] = kind.Contains("two_pick") ? 1 : 0;
 			replay["field_id"] = log["field_id"];

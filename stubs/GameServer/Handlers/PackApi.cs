@@ -99,8 +99,10 @@ namespace GameServerHandlers
 					packList.Add(entry);
 				}
 			}
+			JsonData achieved = MissionApi.Count(state, MissionApi.PACK_OPEN, packNumber);
 			request.Save();
 			JsonData data = GameJson.Object();
+			data["achieved_info"] = achieved;
 			data["user_crystal_count"] = GameJson.Copy(currency);
 			data["pack_list"] = packList;
 			data["rewards"] = GameJson.Array();

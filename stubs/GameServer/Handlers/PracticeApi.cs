@@ -23,6 +23,7 @@ namespace GameServerHandlers
 			data["battle_result"] = isWin ? BATTLE_RESULT_WIN : BATTLE_RESULT_LOSE;
 			NetworkBattleApi.AddClassExperience(state, classId,
 				isWin ? NetworkBattleApi.WIN_CLASS_EXPERIENCE : NetworkBattleApi.LOSE_CLASS_EXPERIENCE, data);
+			data["achieved_info"] = MissionApi.Count(state, MissionApi.BATTLE_WIN, isWin ? 1 : 0, classId);
 			request.Save();
 			return data;
 		}

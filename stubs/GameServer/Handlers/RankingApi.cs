@@ -77,7 +77,7 @@ namespace GameServerHandlers
 		/// <summary>The current month.</summary>
 		private static JsonData Period(int id)
 		{
-			DateTime now = DateTime.Now;
+			DateTime now = UserRewards.ServerTime;
 			DateTime begin = new DateTime(now.Year, now.Month, 1);
 			JsonData period = GameJson.Object();
 			period["id"] = id;

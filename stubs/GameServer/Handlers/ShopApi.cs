@@ -1,5 +1,5 @@
 // Stands in for the game server's shop APIs: the PC crystal shop (its product list and the Steam
-// micro-transaction steps), the sleeve shop, the build deck shop and the class skin listing. The
+// micro-transaction steps), the sleeve shop, the build deck shop and the class skin shop. The
 // products are the catalogue Data/shop.json; purchases are kept in the user state under "shop".
 // Buying with crystals or rupies the user holds takes them from the state and gives the product.
 // A crystal purchase with money opens a Steam order (Steamworks.SteamMicroTxn) and is credited only when
@@ -434,6 +434,43 @@ namespace GameServerHandlers
 			}
 			JsonData data = GameJson.Object();
 			data["series_list"] = list;
+			return data;
+		}
+
+		/// <summary>Buys one class skin (product_id is its leader_skin_id); it is sold once.</summary>
+		[GameApi("leader_skin/buy")]
+		public static JsonData LeaderSkinBuy(GameApiRequest request)
+		{
+			int skinId = request.GetInt("product_id");
+			JsonData product = null;
+			JsonData seriesList = Catalogue["leader_skin_series"];
+			for (int i = 0; i < seriesList.Count; i++)
+			{
+				JsonData products = seriesList[i]["products"];
+				for (int j = 0; j < products.Count; j++)
+				{
+					if (GameJson.GetInt(products[j], "leader_skin_id") == skinId)
+					{
+						product = products[j];
+					}
+				}
+			}
+			if (product == null)
+			{
+				throw new GameApiException(RC_PRODUCT_NOT_FOUND);
+			}
+			JsonData owned = UserRewards.Find(GameJson.List(request.State, "user_leader_skin_list"), "leader_skin_id", skinId);
+			if (owned != null && GameJson.GetInt(owned, "is_owned") != 0)
+			{
+				throw new GameApiException(RC_PURCHASE_LIMIT);
+			}
+			Pay(request.State, product, request.GetInt("sales_type", -1));
+			UserRewards.Give(request.State, UserRewards.SKIN, skinId, 1, GameJson.GetString(product, "name"));
+			GiveRewards(request.State, product["rewards"]);
+			request.Save();
+
+			JsonData data = GameJson.Object();
+			data["user_crystal_count"] = GameJson.Copy(UserCrystalCount(request.State));
 			return data;
 		}
 

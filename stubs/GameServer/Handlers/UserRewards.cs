@@ -136,10 +136,16 @@ namespace GameServerHandlers
 			return entry;
 		}
 
+		/// <summary>The server's clock: Japan time (UTC+9), as the client reads server times.</summary>
+		public static DateTime ServerTime
+		{
+			get { return DateTime.UtcNow.AddHours(9); }
+		}
+
 		/// <summary>The server's time as the client reads dates.</summary>
 		public static string Now()
 		{
-			return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			return ServerTime.ToString("yyyy-MM-dd HH:mm:ss");
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stands in for the live broadcast and recording SDK of the video site (NicoNico, its publisher
-// and its face camera). No video site is reached: the stand-in accepts every request, records it
-// (recordings, uploads, broadcasts) and answers with the SDK's events at once, so the game's HUD
+// and its face camera). No video site is reached: the stand-in accepts every request, records and
+// logs it (recordings, uploads, broadcasts) and answers with the SDK's events at once, so the game's HUD
 // follows the states. The publish and upload views of the SDK are not shown; opening one counts as
 // the user's confirming it.
 using System;
@@ -124,6 +124,7 @@ public class NicoNico
 		IsRecording = true;
 		IsRecordingPaused = false;
 		HasRecordedMovie = false;
+		UnityEngine.Debug.Log("[NicoNico] recording started");
 		StartedRecording?.Invoke();
 	}
 
@@ -136,6 +137,7 @@ public class NicoNico
 		IsRecording = false;
 		IsRecordingPaused = false;
 		HasRecordedMovie = true;
+		UnityEngine.Debug.Log("[NicoNico] recording stopped");
 		StoppedRecording?.Invoke();
 	}
 
@@ -183,6 +185,7 @@ public class NicoNico
 		StartedUploading?.Invoke();
 		upload.VideoId = "sm" + (++_uploadCount);
 		Uploads.Add(upload);
+		UnityEngine.Debug.Log("[NicoNico] uploaded " + upload.VideoId + ": " + title);
 		IsUploading = false;
 		HasRecordedMovie = false;
 		FinishedUploading?.Invoke(upload.VideoId, string.Empty);

@@ -53,6 +53,7 @@ public class NicoNicoPublisher
 		}
 		IsPublishing = true;
 		IsPaused = false;
+		UnityEngine.Debug.Log("[NicoNico] broadcast started");
 		_owner.RaiseStartedPublishing();
 		return true;
 	}
@@ -76,6 +77,7 @@ public class NicoNicoPublisher
 		}
 		IsPublishing = false;
 		IsPaused = false;
+		UnityEngine.Debug.Log("[NicoNico] broadcast stopped");
 		_owner.RaiseStoppedPublishing();
 		return true;
 	}

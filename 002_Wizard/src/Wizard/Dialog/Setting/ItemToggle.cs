@@ -165,11 +165,10 @@ namespace Wizard.Dialog.Setting
             }
         }
 
-        /// <summary>Whether the player can flip the toggle.</summary>
+        /// <summary>Whether the item's button works; the toggle itself stays (SetToggleEnable switches it).</summary>
         public void SetButtonEnable(bool isEnable)
         {
             _button.isEnabled = isEnable;
-            _toggle.enabled = isEnable;
         }
 
         public void SetToggleEnable(bool isEnable)

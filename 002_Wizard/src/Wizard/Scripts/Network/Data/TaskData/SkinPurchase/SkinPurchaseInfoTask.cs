@@ -46,6 +46,8 @@ namespace Wizard.Scripts.Network.Data.TaskData.SkinPurchase
 					product.description = products[j]["description"].ToString();
 					product.is_purchased = (bool)products[j]["is_purchased"];
 					product.saleInfo = ReadSaleInfo(products[j]);
+					// The skin's pictures are named after it.
+					product.saleInfo.path = product.leader_skin_id.ToString();
 					JsonData rewards = products[j]["rewards"];
 					for (int k = 0; k < rewards.Count; k++)
 					{

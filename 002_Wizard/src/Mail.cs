@@ -117,7 +117,7 @@ public class Mail : UIBase
 			AddRow(_historyRoot, "History_" + item.mail_id, item);
 		}
 		ReceiveAllButton.isEnabled = data.mail_data_list.Count > 0;
-		_emptyLabel.text = Wizard.Data.SystemText.Get("Mail_0030");
+		_emptyLabel.text = Wizard.Data.SystemText.Get("Mail_0031");
 		_emptyLabel.gameObject.SetActive(data.mail_data_list.Count == 0);
 	}
 

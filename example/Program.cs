@@ -33,6 +33,12 @@ public static class Program
 		// A player name (dotnet run --project example -- NAME) gives the game a player of its own
 		// (its data folder and game server user), so that two programs on one machine can meet in a
 		// network battle through one realtime server (WIZARD_REALTIME_SERVER_PORT set alike).
+		// Without one the game server starts from its initial state each time, and so does the
+		// engine's data (prefs), as on a fresh device.
+		if (args.Length == 0 && Directory.Exists(Application.DataRoot))
+		{
+			Directory.Delete(Application.DataRoot, true);
+		}
 		GameStart.Boot(args.Length > 0 ? GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-player-" + args[0]), GameStart.ViewerIdOf(args[0])) : null);
 		RunFrames(600);
 

@@ -33,6 +33,12 @@ public static class Program
 		// A player name (dotnet run --project example -- NAME) gives the game a player of its own
 		// (its data folder and game server user), so that two programs on one machine can meet in a
 		// network battle through one realtime server (WIZARD_REALTIME_SERVER_PORT set alike).
+		// Without one the game server starts from its initial state each time, and so does the
+		// engine's data (prefs), as on a fresh device.
+		if (args.Length == 0 && Directory.Exists(Application.DataRoot))
+		{
+			Directory.Delete(Application.DataRoot, true);
+		}
 		GameStart.Boot(args.Length > 0 ? GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-player-" + args[0]), GameStart.ViewerIdOf(args[0])) : null);
 		RunFrames(600);
 
@@ -247,7 +253,7 @@ public static class GameStart
 		return shown;
 	}
 
-	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]) and the switches' states.</summary>
+	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states and a battle's evolution point icons.</summary>
 	private static List<string> Shown(Component root)
 	{
 		List<string> texts = new List<string>();
@@ -264,6 +270,11 @@ public static class GameStart
 			else if (c is UIToggle toggle)
 			{
 				texts.Add(toggle.name + ": " + (toggle.value ? "on" : "off"));
+			}
+			else if (c is UISprite sprite && sprite.name.StartsWith("EpList", StringComparison.Ordinal) && !string.IsNullOrEmpty(sprite.spriteName))
+			{
+				// A battle's evolution points show as icons, lit (evo_on) or not.
+				texts.Add(sprite.name + ": " + sprite.spriteName);
 			}
 		}
 		return texts;

@@ -72,16 +72,17 @@ public class OperateMgr
 
 	#region Play
 	/// <summary>
-	/// A hand card is taken to be played; with target skills, the side's view starts the target
-	/// choice (the enemy's view hands it to the AI).
+	/// A hand card is taken to be played: it goes to its side's play queue view; with target
+	/// skills, the side's view starts the target choice (the enemy's view hands it to the AI).
 	/// </summary>
 	public VfxBase InitSetCard(BattleCardBase card, bool isPlayer, bool isTargetSelect)
 	{
 		var side = card.SelfBattlePlayer;
 		ClearPending();
+		var setVfx = CreateSetPresentation(card);
 		if (!isTargetSelect)
 		{
-			return NullVfx.GetInstance();
+			return setVfx;
 		}
 		_pendingCard = card;
 		_pendingIsEvolve = false;
@@ -89,7 +90,20 @@ public class OperateMgr
 		var pair = new BattlePlayerReadOnlyInfoPair(side, side.Opponent);
 		var option = new SkillConditionCheckerOption { PlayedCard = card };
 		_pendingSelectSkills.AddRange(GetSelectTypeSkill(card, false).Where(s => s.CheckCondition(pair, null, option, true)));
-		return StartNextSelect(false);
+		return SequentialVfxPlayer.Create(setVfx, StartNextSelect(false));
+	}
+
+	/// <summary>
+	/// The side's play queue view shows the card focused, or lines it up while other vfx still run.
+	/// </summary>
+	private VfxBase CreateSetPresentation(BattleCardBase card)
+	{
+		var side = card.SelfBattlePlayer;
+		if (_battleMgr.IsVirtualBattle || side.IsNullView || side.BattleView == null)
+		{
+			return NullVfx.GetInstance();
+		}
+		return side.BattleView.PlayQueueView.AddCardToViewVfx(card.BattleCardView, !_battleMgr.VfxMgr.IsEnd);
 	}
 
 	/// <summary>
@@ -205,14 +219,13 @@ public class OperateMgr
 		{
 			_battleMgr.RecoveryRecordSkillTarget(selectedCards);
 		}
-		vfx.Register(CreatePlayPresentation(card));
 		var battleLog = _battleMgr.IsVirtualBattle || side.IsNullView ? null : Wizard.Battle.UI.BattleLogManager.GetInstance();
 		if (battleLog != null)
 		{
 			battleLog.BeginLogBlockPlay(card);
 		}
 		var playVfx = side.PlayCard(card, selectedCards, processor);
-		vfx.Register(CreateSummonPresentation(card));
+		vfx.Register(CreatePlayPresentation(card));
 		vfx.Register(playVfx);
 		if (battleLog != null)
 		{
@@ -231,8 +244,8 @@ public class OperateMgr
 	}
 
 	/// <summary>
-	/// How a played card leaves the hand: it goes out of the hand view and disappears into play
-	/// (a follower or amulet then lands by the summon presentation) or is cast.
+	/// How a played card leaves the hand: it goes out of the hand view, and once it is in the
+	/// play queue its pick vfx makes it disappear and lands a follower or amulet in play.
 	/// </summary>
 	private VfxBase CreatePlayPresentation(BattleCardBase card)
 	{
@@ -245,22 +258,7 @@ public class OperateMgr
 		var view = side.BattleView;
 		return SequentialVfxPlayer.Create(
 			InstantVfx.Create(() => view.HandView.RemoveCardFromView(cardView, HandViewBase.REARRANGE_TIME)),
-			new PlayCardDisappearVfx(cardView));
-	}
-
-	/// <summary>
-	/// A played follower or amulet lands in play.
-	/// </summary>
-	private VfxBase CreateSummonPresentation(BattleCardBase card)
-	{
-		var side = card.SelfBattlePlayer;
-		if (_battleMgr.IsVirtualBattle || side.IsNullView || !card.IsOnField)
-		{
-			return NullVfx.GetInstance();
-		}
-		return SequentialVfxPlayer.Create(
-			new SummonCardPreperationVfx(card),
-			new SummonUnitVfx(card, false, true, _battleMgr.BattleResourceMgr));
+			card.CardVfxCreator.CreatePick());
 	}
 	#endregion
 

@@ -110,6 +110,7 @@ public class OperateReceive
 			return seq;
 		}
 		List<BattleCardBase> targets = _networkBattleMgr.networkBattleSetupCardEvent.ApproveTargets(card, NetworkBattleData.FindTargets(actor, receiveData.targetList), false);
+		seq.Register(_operateMgr.InitSetCard(card, receiveData.isPlayer, false));
 		seq.Register(_operateMgr.PlayCard(card, receiveData.isPlayer, targets));
 		seq.Register(_networkBattleData.SyncZones(actor, receiveData.handList, receiveData.deckList));
 		return seq;

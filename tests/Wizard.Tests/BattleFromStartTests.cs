@@ -47,7 +47,9 @@ public class BattleFromStartTests
 		handBefore = battle.BattlePlayer.HandCardList.Count;
 		BattleCardBase card = PlayableFollower(battle);
 		Drag(card.GameObject, null);
-		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
+		// Its view lands in play through the play queue, which is empty again.
+		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && Landed(card), 600), "the card lands in play");
+		Assert.Empty(battle.BattlePlayer.BattleView.PlayQueueView.QueuedCardViewList);
 		Assert.Contains(card, battle.BattlePlayer.InPlayCards);
 		Assert.DoesNotContain(card, battle.BattlePlayer.HandCardList);
 		Assert.Equal(handBefore - 1, battle.BattlePlayer.HandCardList.Count);
@@ -74,10 +76,11 @@ public class BattleFromStartTests
 		for (int i = 0; i < 8 && evolving == null; i++)
 		{
 			EndTurn(battle);
-			if (PlayableFollower(battle) != null)
+			BattleCardBase next = PlayableFollower(battle);
+			if (next != null)
 			{
-				Drag(PlayableFollower(battle).GameObject, null);
-				Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
+				Drag(next.GameObject, null);
+				Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && Landed(next), 600));
 			}
 			evolving = battle.BattlePlayer.InPlayCards.FirstOrDefault(c => battle.BattlePlayer.CanEvolution(c, false));
 		}
@@ -291,6 +294,13 @@ public class BattleFromStartTests
 	private static int LitEvolutionPoints(GameObject panel)
 	{
 		return panel.GetComponentsInChildren<UISprite>().Count(s => s.name.StartsWith("EpList") && s.spriteName == "battle_icon_evo_on_mini");
+	}
+
+	/// <summary>A played card's view is shown in play and no longer waits in the play queue.</summary>
+	private static bool Landed(BattleCardBase card)
+	{
+		var view = card.BattleCardView;
+		return view.GameObject.activeSelf && !view.isCardQueuedToBePlayed && card.SelfBattlePlayer.BattleView.InPlayView.CardViewList.Contains(view);
 	}
 
 	internal static BattleCardBase PlayableFollower(BattleMgrBase battle)

@@ -53,7 +53,7 @@ namespace Wizard
 				StartViewlessSelect(card, false);
 				return vfx;
 			}
-			return _operateMgr.PlayCard(card, IsPlayer, null);
+			return SequentialVfxPlayer.Create(_operateMgr.InitSetCard(card, IsPlayer, false), _operateMgr.PlayCard(card, IsPlayer, null));
 		}
 
 		public VfxBase AIEvolutionCard(BattleCardBase card)

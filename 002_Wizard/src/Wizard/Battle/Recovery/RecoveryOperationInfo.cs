@@ -102,6 +102,7 @@ namespace Wizard.Battle.Recovery
 						BattleCardBase card = FindCard(mgr, index);
 						if (card != null)
 						{
+							mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.InitSetCard(card, card.IsPlayer, false));
 							mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.PlayCard(card, card.IsPlayer, FindCards(mgr, skillTargets)));
 						}
 					});

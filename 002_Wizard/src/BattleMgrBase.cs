@@ -824,6 +824,7 @@ public abstract class BattleMgrBase
 		BattleResult = result;
 		FinishType = finishType;
 		IsPlayerWin = result == BATTLE_RESULT_TYPE.WIN;
+		isQuestSuccessful = IsPlayerWin ? 1 : 0;
 		WriteLog(string.Format("Battle over after {0} turns: {1} ({2}); player life {3}, enemy life {4}", TurnCount,
 			result == BATTLE_RESULT_TYPE.WIN ? "the player wins" : result == BATTLE_RESULT_TYPE.LOSE ? "the enemy wins" : "draw",
 			finishType, BattlePlayer.Class.Life, BattleEnemy.Class.Life));

@@ -105,35 +105,10 @@ public class BattleFromStartTests
 	[Fact]
 	public void StoryTutorialBattleFromTheQuestStart()
 	{
-		TestGame.ToMyPage();
-		OpenQuestMenu();
-
-		// The story: the class, its first chapter, the prologue and the scenario before the battle.
-		TestGame.Tap("ButtonList1.buttons0");
-		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_1") != null, 600));
-		TestGame.Tap("Class_1");
-		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && GameObject.Find("ChapterListObj.buttons0") != null && !UIManager.GetInstance().IsLocked(), 1200), "the class's chapters");
-		Engine.RunFrames(300);
-		TestGame.Tap("ChapterListObj.buttons0");
-		Assert.True(Engine.RunUntil(() => GameObject.Find("button1") != null, 600), "the chapter's start dialog");
-		TestGame.Tap("button1");
-		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Prologue && !UIManager.GetInstance().IsLocked(), 1200), "the prologue");
-		Engine.RunFrames(300);
-		TestGame.Tap("BgArea");
-		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Scenario, 1200), "the scenario");
-		for (int i = 0; i < 30 && TestGame.Scene == UIManager.ViewScene.Scenario; i++)
-		{
-			if (GameObject.Find("m_objColliderBg") != null)
-			{
-				TestGame.Tap("m_objColliderBg");
-			}
-			Engine.RunFrames(30);
-		}
+		var battle = StartFirstChapterBattle("Class_1");
 
 		// The first chapter's battle is the class's story tutorial, set up by its script.
-		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() is Wizard.Battle.Tutorial.StoryTutorialElfBattleMgr, 1200), "the story tutorial battle");
-		var battle = (Wizard.Battle.Tutorial.TutorialBattleMgrBase)BattleMgrBase.GetIns();
-		WaitForPlayerTurn(battle);
+		Assert.IsType<Wizard.Battle.Tutorial.StoryTutorialElfBattleMgr>(battle);
 		Assert.Equal(6, battle.BattleEnemy.Class.Life);
 		BattleCardBase follower = battle.BattlePlayer.InPlayCards.Single(c => c.BaseParameter.BaseCardId == 100111010);
 		BattleCardBase enemyFollower = battle.BattleEnemy.InPlayCards.Single(c => c.BaseParameter.BaseCardId == 100211010);
@@ -153,6 +128,98 @@ public class BattleFromStartTests
 		Assert.Equal(TutorialAction.ActionType.PLAY, battle.CurrentAction.actionType);
 		EndTurn(battle);
 		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy plays ") && l.Contains("Pike Sergeant"));
+
+		// A retire goes back to the story's chapters (past the loss's hint), the chapter not cleared.
+		TestGame.Tap("BattleMenuBtn");
+		TestGame.Tap("button2");
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("HomeBtnObj.buttons0") != null && UIManager.GetInstance().NowOpenDialog != null, 1200), "the result's hint");
+		TestGame.Tap("button1");
+		TestGame.Tap("HomeBtnObj.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && !UIManager.GetInstance().IsLocked(), 1200), "back to the chapters");
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(0, StoryChapter(1, 1)["is_finish"].ToInt());
+			Assert.Equal(100, GameServer.State["user_tutorial"]["tutorial_step"].ToInt());
+		}
+	}
+
+	[Fact]
+	public void StoryChapterWonOpensTheNextChapter()
+	{
+		// Another leader's first chapter: its battle is that class's story tutorial.
+		var battle = StartFirstChapterBattle("Class_3");
+		Assert.IsType<Wizard.Battle.Tutorial.StoryTutorialWitchBattleMgr>(battle);
+		UseTouchControls();
+		BattleCardBase follower = battle.BattlePlayer.InPlayCards.Single(c => c.IsUnit);
+		Touch(follower.GameObject);
+		TestGame.Tap("EvolutionButton");
+		Drag(follower.GameObject, battle.BattleEnemy.InPlayCards.Single(c => c.IsUnit).GameObject);
+		Drag(battle.BattlePlayer.HandCardList.First(c => c.Cost <= battle.BattlePlayer.Pp).GameObject, null);
+		EndTurn(battle);
+
+		// The followers attack the enemy's leader until it falls; the result gives the chapter's reward.
+		foreach (BattleCardBase attacker in battle.BattlePlayer.InPlayCards.Where(c => c.IsUnit).ToList())
+		{
+			Drag(attacker.GameObject, battle.BattleEnemy.Class.GameObject);
+		}
+		Assert.True(Engine.RunUntil(() => battle.LogLines.Contains("Result: win") && UIManager.GetInstance().NowOpenDialog != null, 1200), "the result's reward");
+		TestGame.Tap("button1");
+
+		// Its next button: the scenario after the battle, then the class's chapters with the next one open.
+		TestGame.Tap("RetryBtnObj.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Scenario, 1200), "the scenario after the battle");
+		for (int i = 0; i < 10 && TestGame.Scene == UIManager.ViewScene.Scenario; i++)
+		{
+			UICamera.Click("m_objColliderBg");
+			Engine.RunFrames(60);
+		}
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && GameStart.Show().Contains("The Sealed Library"), 1200), "the next chapter: " + GameStart.Show());
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(1, StoryChapter(3, 1)["is_finish"].ToInt());
+			Assert.Equal(0, StoryChapter(3, 2)["is_finish"].ToInt());
+			Assert.Equal(100, GameServer.State["user_tutorial"]["tutorial_step"].ToInt());
+		}
+		TestGame.ToMyPage();
+	}
+
+	/// <summary>From my page, a class's first chapter through its prologue and scenario to its battle, at the player's turn.</summary>
+	private static Wizard.Battle.Tutorial.TutorialBattleMgrBase StartFirstChapterBattle(string className)
+	{
+		TestGame.ToMyPage();
+		OpenQuestMenu();
+		TestGame.Tap("ButtonList1.buttons0");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find(className) != null, 600));
+		TestGame.Tap(className);
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.AreaSelect && GameObject.Find("ChapterListObj.buttons0") != null && !UIManager.GetInstance().IsLocked(), 1200), "the class's chapters");
+		Engine.RunFrames(300);
+		TestGame.Tap("ChapterListObj.buttons0");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("button1") != null, 600), "the chapter's start dialog");
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Prologue && !UIManager.GetInstance().IsLocked(), 1200), "the prologue");
+		Engine.RunFrames(300);
+		TestGame.Tap("BgArea");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Scenario, 1200), "the scenario");
+		for (int i = 0; i < 30 && TestGame.Scene == UIManager.ViewScene.Scenario; i++)
+		{
+			if (GameObject.Find("m_objColliderBg") != null)
+			{
+				TestGame.Tap("m_objColliderBg");
+			}
+			Engine.RunFrames(30);
+		}
+		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() is Wizard.Battle.Tutorial.TutorialBattleMgrBase, 1200), "the story tutorial battle");
+		var battle = (Wizard.Battle.Tutorial.TutorialBattleMgrBase)BattleMgrBase.GetIns();
+		WaitForPlayerTurn(battle);
+		return battle;
+	}
+
+	/// <summary>A story's chapter in the game server stand-in's user state.</summary>
+	private static JsonData StoryChapter(int storyId, int chapterId)
+	{
+		JsonData chapters = GameServer.State["user_story_list"];
+		return Enumerable.Range(0, chapters.Count).Select(i => chapters[i]).Single(c => (int)c["story_id"] == storyId && (int)c["chapter_id"] == chapterId);
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 // Stands in for the game server's story info: the chapters of the story (story_master_list) and
 // how far the player got in each (user_story_list), as the area select screen shows them. The
 // first chapter of each story is open from the start: the server records it the first time the
-// player asks for the story info.
+// player asks for the story info. A chapter finished opens the next one.
 using System.Collections.Generic;
 using LitJson;
 
@@ -55,6 +55,70 @@ namespace GameServerHandlers
 			}
 			// A chapter the player has not opened.
 			throw new GameApiException(RC_CHAPTER_NOT_OPEN);
+		}
+
+		/// <summary>
+		/// A chapter played to its end: finished (is_finish 1, its battle won) it is cleared, its
+		/// first clear gives its reward and the next chapter opens; a battle lost or retired
+		/// (is_finish 0) clears nothing. The story's class gets its experience either way, and a win
+		/// counts towards the missions of battles won.
+		/// </summary>
+		[GameApi("story/finish")]
+		public static JsonData Finish(GameApiRequest request)
+		{
+			JsonData state = request.State;
+			int storyId = request.GetInt("story_id");
+			int chapterId = request.GetInt("chapter_id");
+			bool isFinish = request.GetInt("is_finish") == 1;
+			JsonData users = GameJson.List(state, "user_story_list");
+			JsonData user = Find(users, storyId, chapterId);
+			if (user == null)
+			{
+				throw new GameApiException(RC_CHAPTER_NOT_OPEN);
+			}
+			if (isFinish)
+			{
+				JsonData master = Find(GameJson.List(state, "story_master_list"), storyId, chapterId);
+				if (GameJson.GetInt(user, "is_finish") == 0 && master != null)
+				{
+					foreach (JsonData reward in GameJson.List(master, "story_reward"))
+					{
+						UserRewards.Give(state, GameJson.GetInt(reward, "reward_type"), GameJson.GetInt(reward, "reward_detail_id"),
+							GameJson.GetInt(reward, "reward_number"), "Story reward");
+					}
+				}
+				user["is_finish"] = 1;
+				user["win"] = GameJson.GetInt(user, "win") + 1;
+				int next = GameJson.GetInt(master, "next_chapter_id");
+				if (next != 0 && Find(users, storyId, next) == null)
+				{
+					users.Add(NewUserStory(storyId, next));
+				}
+			}
+			else
+			{
+				user["lose"] = GameJson.GetInt(user, "lose") + 1;
+			}
+			JsonData data = GameJson.Object();
+			NetworkBattleApi.AddClassExperience(state, storyId,
+				isFinish ? NetworkBattleApi.WIN_CLASS_EXPERIENCE : NetworkBattleApi.LOSE_CLASS_EXPERIENCE, data);
+			data["user_story_list"] = GameJson.Copy(users);
+			data["achieved_info"] = MissionApi.Count(state, MissionApi.BATTLE_WIN, isFinish ? 1 : 0, storyId);
+			request.Save();
+			return data;
+		}
+
+		/// <summary>The entry of a story's chapter in a list, or null.</summary>
+		private static JsonData Find(JsonData list, int storyId, int chapterId)
+		{
+			foreach (JsonData entry in list)
+			{
+				if (GameJson.GetInt(entry, "story_id") == storyId && GameJson.GetInt(entry, "chapter_id") == chapterId)
+				{
+					return entry;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>A chapter the player may play and has not finished yet.</summary>

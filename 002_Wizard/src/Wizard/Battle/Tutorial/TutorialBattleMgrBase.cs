@@ -31,7 +31,8 @@ namespace Wizard.Battle.Tutorial
 		protected TutorialBattleMgrBase(IBattleMgrContentsCreator contentsCreator)
 			: base(contentsCreator)
 		{
-			isTutorial = true;
+			// A story chapter's tutorial battle (the tutorial finished) reports as a story battle.
+			isTutorial = Data.Load.data.user_tutorial.tutorial_step != UserTutorial.TUTORIAL_END;
 			foreach (var turn in CreatePlayerTurnActions())
 			{
 				_playerTurns.Enqueue(turn);

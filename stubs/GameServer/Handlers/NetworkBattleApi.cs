@@ -379,9 +379,11 @@ namespace GameServerHandlers
 				int level = GameJson.GetInt(entry, "level", 1);
 				for (int j = 0; j < levels.Count; j++)
 				{
-					if (exp >= GameJson.GetInt(levels[j], "accumulate_exp"))
+					// A level's accumulate_exp is the experience that reaches the next level (the last one's
+					// necessary_exp, -1, has none).
+					if (GameJson.GetInt(levels[j], "necessary_exp") >= 0 && exp >= GameJson.GetInt(levels[j], "accumulate_exp"))
 					{
-						level = Math.Max(level, GameJson.GetInt(levels[j], "level"));
+						level = Math.Max(level, GameJson.GetInt(levels[j], "level") + 1);
 					}
 				}
 				entry["exp"] = exp;

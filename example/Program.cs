@@ -34,12 +34,13 @@ public static class Program
 		// (its data folder and game server user), so that two programs on one machine can meet in a
 		// network battle through one realtime server (WIZARD_REALTIME_SERVER_PORT set alike).
 		// Without one the game server starts from its initial state each time, and so does the
-		// engine's data (prefs), as on a fresh device.
+		// engine's data (prefs), as on a fresh device. "new" after the name (-- NAME new) begins
+		// as a brand-new account: no name, no agreement, the tutorial's first step.
 		if (args.Length == 0 && Directory.Exists(Application.DataRoot))
 		{
 			Directory.Delete(Application.DataRoot, true);
 		}
-		GameStart.Boot(args.Length > 0 ? GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-player-" + args[0]), GameStart.ViewerIdOf(args[0])) : null);
+		GameStart.Boot(args.Length > 0 ? GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-player-" + args[0]), GameStart.ViewerIdOf(args[0]), args.Length > 1 && args[1] == "new") : null);
 		RunFrames(600);
 
 		string line;
@@ -186,9 +187,10 @@ public static class GameStart
 	/// <summary>
 	/// A new player in a fresh folder: the engine's data (prefs) is kept there, and a copy of the
 	/// game server's initial user state that signs up with the given viewer id; returns that
-	/// state file for <see cref="Boot"/>.
+	/// state file for <see cref="Boot"/>. A new account is as the server's sign-up makes one: no
+	/// name, no agreement to the terms or the privacy policy, the tutorial's first step.
 	/// </summary>
-	public static string NewPlayer(string folder, int viewerId)
+	public static string NewPlayer(string folder, int viewerId, bool newAccount = false)
 	{
 		if (Directory.Exists(folder))
 		{
@@ -198,6 +200,13 @@ public static class GameStart
 		Application.DataRoot = folder;
 		JsonData state = JsonMapper.ToObject(File.ReadAllText(GameServer.InitialStatePath));
 		state["signup_viewer_id"] = viewerId;
+		if (newAccount)
+		{
+			state["user_info"]["name"] = string.Empty;
+			state["agreement"]["tos_agreed_id"] = 0;
+			state["agreement"]["policy_agreed_id"] = 0;
+			state["user_tutorial"]["tutorial_step"] = 1;
+		}
 		string stateFile = Path.Combine(folder, "user.json");
 		File.WriteAllText(stateFile, state.ToJson());
 		return stateFile;

@@ -290,11 +290,11 @@ public abstract class BattleMgrBase
 	}
 
 	/// <summary>
-	/// Removes the battle's scene objects.
+	/// Removes the battle's scene objects and its cards' objects (those still in the deck too).
 	/// </summary>
 	public virtual void DisposeBattleGameObj()
 	{
-		foreach (var obj in new[] { m_BtlContainer, m_BtlUIContainer, m_Battle3DContainer })
+		foreach (var obj in new[] { m_BtlContainer, m_BtlUIContainer, m_Battle3DContainer }.Concat(_cardByObject.Keys))
 		{
 			if (obj != null)
 			{

@@ -39,6 +39,7 @@ namespace Wizard
 			// is stored, not the one that was sent.
 			Data.UserTutorial = new UserTutorial();
 			Data.Load.data.user_tutorial.tutorial_step = ResponseData["data"]["tutorial_step"].ToInt();
+			UnityEngine.Debug.Log("[Tutorial] step " + Data.Load.data.user_tutorial.tutorial_step);
 
 			return result;
 		}

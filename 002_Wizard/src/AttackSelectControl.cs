@@ -37,12 +37,6 @@ public class AttackSelectControl
 	private BattleCardView _attackInitiator;
 	private BattleCardView _attackTarget;
 
-	/// <summary>Decided attacks whose sequence has not yet run.</summary>
-	public IList<AttackPair> AttackPairList { get { return _attackPairList.AsReadOnly(); } }
-
-	public BattleCardView AttackInitiator { get { return _attackInitiator; } }
-	public BattleCardView AttackTarget { get { return _attackTarget; } }
-
 	/// <summary>
 	/// Whether the attacker may attack the target under the rules of the board: the target can be
 	/// attacked, a guard in the way must be attacked first, and the leader only by a card that may

@@ -352,7 +352,6 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	public int MaxAtk { get { return Math.Max(BaseAtk, Atk); } }
 	public virtual int MaxLife { get { return Math.Max(0, BaseMaxLife + _lifeBuff); } }
 	public virtual int Life { get { return MaxLife - _damage; } }
-	public int Damage { get { return _damage; } }
 
 	/// <summary>
 	/// The printed cost.
@@ -416,17 +415,6 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 			return CardVfxCreator.CreateDebuffStart(after);
 		}
 		return IsInHand ? CardVfxCreator.CreateBuffStartInHand(after) : CardVfxCreator.CreateBuffStart(after);
-	}
-
-	/// <summary>
-	/// Sets attack and life to fixed values (metamorphose-like changes).
-	/// </summary>
-	public VfxBase SetParameter(int atk, int life)
-	{
-		_atkBuff = atk - BaseAtk;
-		_lifeBuff = life - BaseMaxLife;
-		_damage = 0;
-		return CardVfxCreator.CreateParameterChange(new ParameterChangeInfo(this));
 	}
 
 	/// <summary>

@@ -43,8 +43,6 @@ public abstract class BattleMgrBase
 		CONSISTENCY = 4,
 	}
 
-	public const float FRAME_TIME = 1f / 30f;
-
 	private static BattleMgrBase _instance;
 
 	/// <summary>

@@ -258,20 +258,6 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		return CreatePpChangeVfx();
 	}
 
-	/// <summary>
-	/// Adds to the maximum play points (and, when recover is set, to those left).
-	/// </summary>
-	public VfxBase AddPpTotal(int add, bool recover)
-	{
-		PpTotal = Math.Min(PP_MAX, Math.Max(0, PpTotal + add));
-		if (recover)
-		{
-			Pp = Math.Min(PpTotal, Math.Max(0, Pp + add));
-		}
-		RaiseChangePP();
-		return CreatePpChangeVfx();
-	}
-
 	public VfxBase RecoverPp(int add)
 	{
 		Pp = Math.Min(PpTotal, Pp + add);
@@ -413,11 +399,6 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		}
 		return ClassAndInPlayCardList.Concat(HandCardList).FirstOrDefault(c =>
 			c.GameObject == gameObject || (c.BattleCardView != null && c.BattleCardView.CardWrapObject == gameObject));
-	}
-
-	public int GetHandIndex(BattleCardBase card)
-	{
-		return HandCardList.IndexOf(card);
 	}
 	#endregion
 

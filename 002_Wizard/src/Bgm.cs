@@ -77,11 +77,6 @@ public class Bgm
 		m_source.Stop();
 	}
 
-	public bool IsPlaying()
-	{
-		return m_source.status == CriAtomSource.Status.Playing;
-	}
-
 	//! 音量設定 ※0.0f～1.0f.
 	public void SetVolume(float volume)
 	{
@@ -98,10 +93,5 @@ public class Bgm
 	{
 		CriAtomExCategory.Mute(CATEGORY_NAME, isMute);
 		m_isMuted = isMute;
-	}
-
-	public bool IsMuted()
-	{
-		return m_isMuted;
 	}
 }

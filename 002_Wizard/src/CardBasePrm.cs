@@ -76,24 +76,9 @@ public class CardBasePrm
 		m_Clan = clan;
 	}
 
-	public int GetCardId()
-	{
-		return m_CardId;
-	}
-
-	public ClanType GetClan()
-	{
-		return m_Clan;
-	}
-
 	public void SetIsNew(bool isNew)
 	{
 		m_IsNew = isNew;
-	}
-
-	public bool GetIsNew()
-	{
-		return m_IsNew;
 	}
 
 	/// <summary>Followers, in hand or evolved.</summary>

@@ -29,10 +29,6 @@ public class CardListTemplate : MonoBehaviour
 
 	private bool _isGray;
 
-	public int CardId => _cardId;
-
-	public bool IsGray => _isGray;
-
 	/// <summary>Makes the tile's parts when the card is built in code.</summary>
 	public void Setup(int cardId, int layer)
 	{

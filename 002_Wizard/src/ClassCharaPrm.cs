@@ -58,11 +58,6 @@ public class ClassCharaPrm
 		_classId = classId;
 	}
 
-	public int GetClassId()
-	{
-		return _classId;
-	}
-
 	public int GetClassCharaLv()
 	{
 		return _level;
@@ -98,11 +93,6 @@ public class ClassCharaPrm
 	public void AddClassCharaWin()
 	{
 		_win++;
-	}
-
-	public int GetClassCharaBattleCount()
-	{
-		return _battleCount;
 	}
 
 	public void SetClassCharaBattleCount(int count)

@@ -27,8 +27,6 @@ public class DataMgr : DataMgrBase
 
 	/// <summary>Sleeve used when a deck names none or one the master doesn't hold.</summary>
 	public const int DEFAULT_SLEEVE_ID = DeckData.DEFAULT_SLEEVE_ID;
-	/// <summary>Most copies of one card a deck may hold.</summary>
-	public const int SAME_CARD_MAX = 3;
 
 	public BattleType m_BattleType = BattleType.NONE;
 
@@ -266,13 +264,6 @@ public class DataMgr : DataMgrBase
 			}
 			list.Add(cardId);
 		}
-	}
-
-	/// <summary>Owned card ids of one clan.</summary>
-	public List<int> GetUserClanCardList(CardBasePrm.ClanType clan)
-	{
-		List<int> list;
-		return _userClanCardDict.TryGetValue(clan, out list) ? list : new List<int>();
 	}
 
 	/// <summary>
@@ -695,29 +686,14 @@ public class DataMgr : DataMgrBase
 		_enemyClassData = GetEnemyCharaData();
 	}
 
-	public ClassCharacterMasterData GetEnemyClassData()
-	{
-		return _enemyClassData;
-	}
-
 	public void SetPlayerSleeveId(int sleeveId)
 	{
 		_playerSleeveId = GetAbleSleeveId(sleeveId);
 	}
 
-	public int GetPlayerSleeveId()
-	{
-		return _playerSleeveId;
-	}
-
 	public void SetEnemySleeveId(int sleeveId)
 	{
 		_enemySleeveId = GetAbleSleeveId(sleeveId);
-	}
-
-	public int GetEnemySleeveId()
-	{
-		return _enemySleeveId;
 	}
 
 	/// <summary>
@@ -757,11 +733,6 @@ public class DataMgr : DataMgrBase
 	public void SetQuest3DFieldID(int fieldId)
 	{
 		_quest3DFieldId = fieldId;
-	}
-
-	public int GetQuest3DFieldID()
-	{
-		return _quest3DFieldId;
 	}
 
 	/// <summary>The card ids of the player's deck for the battle.</summary>
@@ -810,16 +781,6 @@ public class DataMgr : DataMgrBase
 		CardMaster master = CardMaster.GetInstance();
 		_playerDeckParameters = _currentDeckData.Select(id => master.GetCardParameterFromId(id)).Where(p => p != null).ToList();
 		_enemyDeckParameters = _currentEnemyDeckData.Select(id => master.GetCardParameterFromId(id)).Where(p => p != null).ToList();
-	}
-
-	public List<CardMaster.CardParameter> GetPlayerDeckParameters()
-	{
-		return _playerDeckParameters;
-	}
-
-	public List<CardMaster.CardParameter> GetEnemyDeckParameters()
-	{
-		return _enemyDeckParameters;
 	}
 
 	#endregion

@@ -387,11 +387,6 @@ public class DialogBase : MonoBehaviour
 		}
 	}
 
-	public Size GetSize()
-	{
-		return _size;
-	}
-
 	public void SetWindowSprite(string atlasName, string spriteName)
 	{
 		if (WindowSprite != null)
@@ -474,11 +469,6 @@ public class DialogBase : MonoBehaviour
 				labels[i].text = texts[i];
 			}
 		}
-	}
-
-	public ButtonLayout GetButtonLayout()
-	{
-		return _layout;
 	}
 
 	/// <summary>A null text leaves that button's text as it is.</summary>

@@ -29,8 +29,6 @@ public class DrumrollScrollManager : MonoBehaviour
 
 	private int _currentIndex;
 
-	public int CurrentIndex => _currentIndex;
-
 	/// <summary>
 	/// Builds one item per texture (isNewFlags marks the new ones), chooses defaultIndex and runs
 	/// onCreated once every item exists.

@@ -50,8 +50,6 @@ public abstract class HandControl
 
 	public Transform Transform { get { return _gameObject == null ? null : _gameObject.transform; } }
 
-	public ArrangeType CurrentArrangeType { get { return _arrangeType; } }
-
 	protected abstract HandTRSCalculatorBase CreateHandCardTRSCalculator(ArrangeType type);
 
 	/// <summary>Moves the visible cards of the list to their slots over time seconds.</summary>
@@ -134,11 +132,5 @@ public abstract class HandControl
 	public Vector3 GetHandCardRot(int index)
 	{
 		return index >= 0 && index < _cardRot.Count ? _cardRot[index] : Vector3.zero;
-	}
-
-	/// <summary>Local scale of slot index of the last layout.</summary>
-	public Vector3 GetHandCardScale(int index)
-	{
-		return index >= 0 && index < _cardScale.Count ? _cardScale[index] : Vector3.one;
 	}
 }

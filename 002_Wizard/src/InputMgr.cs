@@ -93,15 +93,6 @@ public class InputMgr
 		_state = State.None;
 	}
 
-	/// <summary>Forgets the current press, as if the button had been let go without a click.</summary>
-	public void Exit()
-	{
-		_state = State.None;
-		_isMoved = false;
-		_isClick = false;
-		_isDoubleClick = false;
-	}
-
 	public bool IsNone() { return _state == State.None; }
 	/// <summary>The button went down this frame.</summary>
 	public bool IsDown() { return _state == State.Down; }

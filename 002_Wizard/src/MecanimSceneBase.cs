@@ -7,8 +7,6 @@ public class MecanimSceneBase : MonoBehaviour
 {
 	private MecanimStateBase _currentState;
 
-	public MecanimStateBase CurrentState => _currentState;
-
 	/// <summary>
 	/// Makes state the current one. isForce re-enters a state that is already current; isKeepOld
 	/// leaves the old state shown.

@@ -117,19 +117,9 @@ public class NetworkBattleSender
 		Emit(RealTimeNetworkBattleAgent.NetworkDataURI.TurnEnd, ZoneInfo());
 	}
 
-	public void SendChatStamp(int stamp)
-	{
-		Emit(RealTimeNetworkBattleAgent.NetworkDataURI.ChatStamp, new Dictionary<string, object> { { NetworkBattleReceiver.KEY_STAMP, stamp } });
-	}
-
 	public void SendRetire()
 	{
 		Emit(RealTimeNetworkBattleAgent.NetworkDataURI.Retire, null);
-	}
-
-	public void SendSpecialWin()
-	{
-		Emit(RealTimeNetworkBattleAgent.NetworkDataURI.SpecialWin, null);
 	}
 
 	/// <summary>The battle ended for the player with this result (BattleMgrBase.BATTLE_RESULT_TYPE).</summary>

@@ -9,10 +9,4 @@ public class NetworkStandardBattleMgr : NetworkBattleManagerBase
 	public NetworkStandardBattleMgr(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
 	{
 	}
-
-	/// <summary>A battle made to be resumed is a recovery from its start.</summary>
-	protected override void FirstRecoverySetting()
-	{
-		IsRecovery = RecoveryManager != null;
-	}
 }

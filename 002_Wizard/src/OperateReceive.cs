@@ -35,16 +35,6 @@ public class OperateReceive
 	/// <summary>The registrations of the actions this side sends.</summary>
 	public RegisterActionManager RegisterActionManager { get; private set; }
 
-	public OperateMgr OperateMgr
-	{
-		get { return _operateMgr; }
-	}
-
-	public NetworkBattleData NetworkBattleData
-	{
-		get { return _networkBattleData; }
-	}
-
 	/// <summary>A side's opening hand as it drew it.</summary>
 	public VfxBase ReceiveFirstCard(NetworkBattleReceiver.ReceiveData receiveData)
 	{

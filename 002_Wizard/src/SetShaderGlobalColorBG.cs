@@ -13,9 +13,6 @@ public class SetShaderGlobalColorBG : MonoBehaviour
 
 	private bool _isDark;
 
-	/// <summary>The background colour now in force.</summary>
-	public Color CurrentColor { get { return _isDark ? _darkColor : _normalColor; } }
-
 	/// <summary>Dims the background.</summary>
 	public void ChangeGlobalShaderColorFadeIn()
 	{

@@ -78,11 +78,6 @@ public class SkillApplyInformation
 		return _cantActivateFanfareList.Contains(type) || _cantActivateFanfareList.Contains("all");
 	}
 
-	public bool HasReflection(string type)
-	{
-		return _reflectionList.Contains(type) || _reflectionList.Contains("all");
-	}
-
 	public bool HasAffiliationChange { get { return _affiliationList.Count > 0; } }
 	public CardBasePrm.ClanType ChangedClan { get { return _affiliationList.Last().Key; } }
 	public CardBasePrm.TribeType ChangedTribe { get { return _affiliationList.Last().Value; } }
@@ -263,21 +258,6 @@ public class SkillApplyInformation
 			return true;
 		}
 		return isSkillDamage && _shieldList.Contains("skill");
-	}
-
-	public VfxBase GiveIgnoreGuard()
-	{
-		_ignoreGuardCount++;
-		return NullVfx.GetInstance();
-	}
-
-	public VfxBase DepriveIgnoreGuard()
-	{
-		if (_ignoreGuardCount > 0)
-		{
-			_ignoreGuardCount--;
-		}
-		return NullVfx.GetInstance();
 	}
 	#endregion
 

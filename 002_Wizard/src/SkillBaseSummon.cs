@@ -62,8 +62,6 @@ public abstract class SkillBaseSummon : SkillBase
 	{
 	}
 
-	public override bool IsTargetIndicate { get { return false; } }
-
 	/// <summary>
 	/// Puts the cards into play for the side, in order, and shows it.
 	/// </summary>

@@ -24,10 +24,6 @@ public class SkillCollectionBase : IEnumerable<SkillBase>
 		_skills.AddRange(skills);
 	}
 
-	public int Count { get { return _skills.Count; } }
-
-	public SkillBase this[int index] { get { return _skills[index]; } }
-
 	public void Add(SkillBase skill)
 	{
 		_skills.Add(skill);
@@ -38,11 +34,6 @@ public class SkillCollectionBase : IEnumerable<SkillBase>
 		_skills.Remove(skill);
 	}
 
-	public void Clear()
-	{
-		_skills.Clear();
-	}
-
 	public IEnumerator<SkillBase> GetEnumerator()
 	{
 		return _skills.GetEnumerator();
@@ -51,11 +42,6 @@ public class SkillCollectionBase : IEnumerable<SkillBase>
 	IEnumerator IEnumerable.GetEnumerator()
 	{
 		return _skills.GetEnumerator();
-	}
-
-	public SkillTimingInfo TimingInfo
-	{
-		get { return new SkillTimingInfo(_skills); }
 	}
 
 	/// <summary>

@@ -48,11 +48,6 @@ public class SkillOptionValue
 	/// </summary>
 	public string Text { get; private set; }
 
-	public bool Has(SkillFilterCreator.ContentKeyword key)
-	{
-		return _options.ContainsKey(key.ToString());
-	}
-
 	/// <summary>
 	/// The raw value of a key, or the default when absent.
 	/// </summary>

@@ -15,8 +15,6 @@ public class Skill_cost_change : SkillBase
 	{
 	}
 
-	public override bool IsTargetIndicate { get { return false; } }
-
 	public bool IsHalfCostSkill()
 	{
 		return OptionValue.GetString(SkillFilterCreator.ContentKeyword.type, string.Empty) == "half";

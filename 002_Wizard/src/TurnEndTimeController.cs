@@ -19,11 +19,6 @@ public class TurnEndTimeController
 	/// <summary>The time is counting down.</summary>
 	public bool IsRunning { get; set; }
 
-	public float Remaining
-	{
-		get { return _remaining; }
-	}
-
 	/// <summary>The player's turn began: a full turn's time.</summary>
 	public void StartTurn()
 	{

@@ -23,7 +23,6 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
 	private static readonly string[] PAIR_OBJECT_NAMES = { "CardPairLeft", "CardPairRight" };
 	private const string TITLE_OBJECT_NAME = "TitleObj";
-	private const string CONNECT_END_MESSAGE = "returnPost";
 
 	private GameObject[] _pairObjects;
 	private UILabel[] _pairLabels;

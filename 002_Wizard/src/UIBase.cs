@@ -31,12 +31,6 @@ public class UIBase : MonoBehaviour
 		get { return Cute.Toolbox.SceneManager; }
 	}
 
-	/// <summary>The parameters of the next scene change (whether loaded assets are kept).</summary>
-	protected Cute.SceneChangeParameter SceneChangeParameter
-	{
-		get { return Cute.Toolbox.SceneManager.SceneChangeParameter; }
-	}
-
 	protected virtual void Start()
 	{
 		if (_isStarted)

@@ -157,11 +157,6 @@ public class UICardList : MonoBehaviour
 		return _cardIdList.Count;
 	}
 
-	public List<int> GetCardIdList()
-	{
-		return new List<int>(_cardIdList);
-	}
-
 	public void RemoveData()
 	{
 		foreach (GameObject value in _rows.Values)

@@ -58,11 +58,6 @@ namespace Cute
 			_signature = signature;
 		}
 
-		public static string GetSignature()
-		{
-			return _signature;
-		}
-
 		public static void SetVersionFolderName(string name)
 		{
 			_versionFolderName = name;
@@ -137,29 +132,14 @@ namespace Cute
 			_soundFolderName = name;
 		}
 
-		public static string GetSoundFolderName()
-		{
-			return _soundFolderName;
-		}
-
 		public static void SetMovieFolderName(string name)
 		{
 			_movieFolderName = name;
 		}
 
-		public static string GetMovieFolderName()
-		{
-			return _movieFolderName;
-		}
-
 		public static void SetLocale(string locale)
 		{
 			_locale = locale;
-		}
-
-		public static string GetLocale()
-		{
-			return _locale;
 		}
 
 		/// <summary>
@@ -201,15 +181,6 @@ namespace Cute
 		public static void createResourcePath()
 		{
 			_resourcePath = string.Format("{0}{1}/{2}{3}/", GetResourceServerURL(), _versionFolderName, _assetBundleFolderName, _language);
-		}
-
-		public static string GetResourcePath()
-		{
-			if (string.IsNullOrEmpty(_resourcePath))
-			{
-				createResourcePath();
-			}
-			return _resourcePath;
 		}
 
 		private static string SchemePrefix(eSchemeType scheme)

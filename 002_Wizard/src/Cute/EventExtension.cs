@@ -14,16 +14,6 @@ namespace Cute
 			action.Call();
 		}
 
-		public static void Call<T>(Action<T> action, T arg)
-		{
-			action.Call(arg);
-		}
-
-		public static void Call<T1, T2>(Action<T1, T2> action, T1 arg1, T2 arg2)
-		{
-			action.Call(arg1, arg2);
-		}
-
 		public static void Call<T1, T2, T3>(Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
 		{
 			action.Call(arg1, arg2, arg3);
@@ -67,10 +57,5 @@ public static class EventCallExtension
 		{
 			action(arg1, arg2, arg3);
 		}
-	}
-
-	public static TResult Call<T, TResult>(this Func<T, TResult> func, T arg)
-	{
-		return (func != null) ? func(arg) : default(TResult);
 	}
 }

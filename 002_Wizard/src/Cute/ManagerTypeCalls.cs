@@ -80,14 +80,6 @@ public static class ManagerTypeCalls
 		}
 	}
 
-	extension(Cute.SceneManager)
-	{
-		public static void ChangeScene(SceneType type, string active_state = "")
-		{
-			Toolbox.SceneManager.ChangeScene(type, active_state);
-		}
-	}
-
 	extension(AssetManager)
 	{
 		public static void AddUnloadAssetGroupName(string groupName)

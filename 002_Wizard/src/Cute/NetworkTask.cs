@@ -118,14 +118,6 @@ namespace Cute
 		}
 
 		/// <summary>
-		/// The given result code goes to the error-code callback without the framework's dialog.
-		/// </summary>
-		public void SkipCuteResultCodeCheckErrorPopup(int code)
-		{
-			_skipResultCodes.Add(code);
-		}
-
-		/// <summary>
 		/// Skips every dialog of the framework: time-out, HTTP error and result code.
 		/// </summary>
 		public void SkipAllNetworkChecks()

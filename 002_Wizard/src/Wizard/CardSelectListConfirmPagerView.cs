@@ -39,11 +39,6 @@ namespace Wizard
 
 		private int _page;
 
-		public int CurrentPage
-		{
-			get { return _page; }
-		}
-
 		public int MaxPage
 		{
 			get { return Mathf.Max(1, (_cards.Count + PAGE_CARD_NUM - 1) / PAGE_CARD_NUM); }

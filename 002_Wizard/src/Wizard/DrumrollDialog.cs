@@ -24,8 +24,6 @@ namespace Wizard
 
 		private int _selectIndex;
 
-		public int SelectIndex => _selectIndex;
-
 		/// <summary>
 		/// Builds a row per text with defaultIndex chosen. selectCallback runs with each new choice;
 		/// createCallback once the rows exist.

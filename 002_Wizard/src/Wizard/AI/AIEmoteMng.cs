@@ -50,10 +50,5 @@ namespace Wizard
 		{
 			OpponentTurnEmoteCount++;
 		}
-
-		public void OnTurnStart()
-		{
-			OperationCount = 0;
-		}
 	}
 }

@@ -222,7 +222,6 @@ namespace Wizard
 		public bool IsKiller { get { return isKiller; } }
 		public bool IsDestroyWhenAttack { get { return isDestroyWhenAttack; } }
 		public bool IsGuard { get { return isGuard && !IsDead; } }
-		public bool IsDrain { get { return _isDrain; } }
 		public bool IsCantAttackClass { get { return isCantAttackClass; } }
 		public bool IsToEvolving { get { return isUseEvo && !originCard.IsEvolution; } }
 		public bool IsEvolution { get { return isUseEvo || originCard.IsEvolution; } }

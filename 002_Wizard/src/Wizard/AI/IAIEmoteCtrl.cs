@@ -7,12 +7,5 @@ namespace Wizard
 	/// </summary>
 	public interface IAIEmoteCtrl
 	{
-		AIEmoteCmd OnThinking();
-
-		AIEmoteCmd OnIterationStart();
-
-		AIEmoteCmd OnAllyAttack(BattleCardBase attacker, BattleCardBase target);
-
-		AIEmoteCmd OnAllyTurnEnd();
 	}
 }

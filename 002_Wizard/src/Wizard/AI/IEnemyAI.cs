@@ -9,12 +9,6 @@ namespace Wizard
 	/// </summary>
 	public interface IEnemyAI
 	{
-		bool SetUpBattleState(int classID, AI_LOGIC_LV logicLv, string deckName, string styleName, string emoteName);
-
-		IAIEmoteCtrl EmoteCtrl();
-
-		void InitOnGame(BattlePlayerBase selfBattlePlayer, BattlePlayerBase opponentBattlePlayer);
-
 		void Mulligan(IList<BattleCardBase> dstList, BattlePlayerBase selfBattlePlayer, BattlePlayerBase opponentBattlePlayer);
 
 		/// <summary>
@@ -25,11 +19,5 @@ namespace Wizard
 		void StopEnemyAI();
 
 		void SelectSkillTarget(BattleCardBase actCard, SkillBase skill, IEnumerable<BattleCardBase> selectableCards, bool isEvol);
-
-		float Atk_EvaluateBattleCard(BattleCardBase card, IList<int> playPtn, bool useStyle);
-
-		float Atk_EvaluateBattleCardOnErase(BattleCardBase card, IList<int> playPtn);
-
-		float Atk_EvaluateBattleCardOnReturn(BattleCardBase card, IList<int> playPtn, int restPp);
 	}
 }

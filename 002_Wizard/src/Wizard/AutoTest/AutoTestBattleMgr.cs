@@ -42,18 +42,6 @@ namespace Wizard.AutoTest
 			public int Cost { get; private set; }
 			public int Atk { get; private set; }
 			public int Life { get; private set; }
-
-			/// <summary>
-			/// The name as a card id, when it is one.
-			/// </summary>
-			public int CardId
-			{
-				get
-				{
-					int id;
-					return int.TryParse(Name, out id) ? id : 0;
-				}
-			}
 		}
 
 		private readonly Queue<IOperationCommand> _commands = new Queue<IOperationCommand>();
@@ -63,13 +51,6 @@ namespace Wizard.AutoTest
 			: base(contentsCreator)
 		{
 		}
-
-		public void AddCommand(IOperationCommand command)
-		{
-			_commands.Enqueue(command);
-		}
-
-		public bool IsCommandEnd { get { return _current == null && _commands.Count == 0; } }
 
 		public override void Update(float dt)
 		{

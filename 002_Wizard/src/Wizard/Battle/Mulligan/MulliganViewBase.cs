@@ -28,8 +28,6 @@ namespace Wizard.Battle.Mulligan
 		/// <summary>Raised when a dragged card lands in a zone.</summary>
 		public event Action OnMulliganDragSuccess;
 
-		public MulliganInfoControl MulliganInfo { get { return _mulliganInfo; } }
-
 		/// <summary>Local position of place index in a zone of three.</summary>
 		public static Vector3 GetZonePosition(int index)
 		{

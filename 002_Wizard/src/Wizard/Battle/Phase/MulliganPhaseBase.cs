@@ -14,11 +14,6 @@ namespace Wizard.Battle.Phase
 		protected IMulliganMgr _mulliganMgr;
 		protected MulliganOperateControl _mulliganOperateControl;
 
-		/// <summary>
-		/// The user's dragging of the opening cards.
-		/// </summary>
-		public MulliganOperateControl MulliganOperateControl { get { return _mulliganOperateControl; } }
-
 		protected MulliganPhaseBase(BattleMgrBase battleMgr)
 		{
 			_battleMgr = battleMgr;

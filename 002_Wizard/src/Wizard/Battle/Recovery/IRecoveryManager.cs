@@ -12,15 +12,7 @@ namespace Wizard.Battle.Recovery
 	/// </summary>
 	public interface IRecoveryManager
 	{
-		event Action OnStartRecovery;
-		event Action OnEndDataRecovery;
 		event Action OnEndRecovery;
-
-		bool? DidPlayerGoFirst { get; }
-		int RandomSeed { get; }
-		bool HasMulliganInfo { get; }
-		int BackGroundId { get; }
-		long RecordTime { get; }
 
 		void Setup();
 
@@ -31,7 +23,5 @@ namespace Wizard.Battle.Recovery
 		void RecoveryBeforeMulligan();
 
 		VfxBase RecoveryMulligan(BattlePlayer battlePlayer, BattleEnemy battleEnemy);
-
-		string RecoveryPopSkillTargetCardName();
 	}
 }

@@ -20,18 +20,6 @@ namespace Wizard.Battle.Recovery
 		protected Action EndDataRecoveryEvent;
 		protected Action EndRecoveryEvent;
 
-		public event Action OnStartRecovery
-		{
-			add { StartRecoveryEvent += value; }
-			remove { StartRecoveryEvent -= value; }
-		}
-
-		public event Action OnEndDataRecovery
-		{
-			add { EndDataRecoveryEvent += value; }
-			remove { EndDataRecoveryEvent -= value; }
-		}
-
 		public event Action OnEndRecovery
 		{
 			add { EndRecoveryEvent += value; }
@@ -57,11 +45,6 @@ namespace Wizard.Battle.Recovery
 
 		private DateTime FileTime { get; set; }
 
-		public bool? DidPlayerGoFirst
-		{
-			get { return _operationInfo.SetupInfo.DidPlayerGoFirst; }
-		}
-
 		public int RandomSeed
 		{
 			get { return _operationInfo.SetupInfo.RandomSeed; }
@@ -70,17 +53,6 @@ namespace Wizard.Battle.Recovery
 		public bool HasMulliganInfo
 		{
 			get { return _operationInfo.SetupInfo.HasMulligan; }
-		}
-
-		public int BackGroundId
-		{
-			get { return _operationInfo.SetupInfo.BackGroundId; }
-		}
-
-		/// <summary>When the record was last written (ticks).</summary>
-		public long RecordTime
-		{
-			get { return FileTime.Ticks; }
 		}
 
 		public void Setup()
@@ -98,11 +70,6 @@ namespace Wizard.Battle.Recovery
 		public virtual VfxBase RecoveryMulligan(BattlePlayer battlePlayer, BattleEnemy battleEnemy)
 		{
 			return NullVfx.GetInstance();
-		}
-
-		public virtual string RecoveryPopSkillTargetCardName()
-		{
-			return string.Empty;
 		}
 
 		/// <summary>The enemy deck the resumed battle is built with.</summary>

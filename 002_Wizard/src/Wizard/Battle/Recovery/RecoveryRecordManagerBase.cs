@@ -65,23 +65,6 @@ namespace Wizard.Battle.Recovery
 			}
 		}
 
-		/// <summary>A side's mulligan: the cards it gave back and the indexes of its hand after.</summary>
-		public void RecordMulligan(bool isPlayer, IEnumerable<BattleCardBase> replaceCards, IEnumerable<int> completeCards)
-		{
-			if (_recorder == null)
-			{
-				return;
-			}
-			if (isPlayer)
-			{
-				_recorder.RecordPlayerMulliganReplaceCards(replaceCards, completeCards);
-			}
-			else
-			{
-				_recorder.RecordEnemyMulliganReplaceCards(replaceCards, completeCards);
-			}
-		}
-
 		/// <summary>Removes every battle record (nothing is left to resume).</summary>
 		public static void DeleteRecoveryFile()
 		{

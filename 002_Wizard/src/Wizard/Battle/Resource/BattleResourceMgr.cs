@@ -25,13 +25,6 @@ namespace Wizard.Battle.Resource
 		private readonly Dictionary<string, string> _effectAssetPath = new Dictionary<string, string>();
 		private readonly Dictionary<string, GameObject> _sharedObjects = new Dictionary<string, GameObject>();
 
-		/// <summary>How many users a battle effect has now; 0 when none.</summary>
-		public int GetEffectBattleRefCount(string effectPath)
-		{
-			int count;
-			return _effectRefCount.TryGetValue(effectPath ?? string.Empty, out count) ? count : 0;
-		}
-
 		public VfxBase LoadEffectBattle(string assetBundlePath, string effectPath, string sePath)
 		{
 			if (string.IsNullOrEmpty(effectPath))

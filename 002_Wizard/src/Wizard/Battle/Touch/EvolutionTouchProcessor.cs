@@ -41,9 +41,6 @@ namespace Wizard.Battle.Touch
 			_getSkillTargetSelectTouchProcessorFunc = getSkillTargetSelectTouchProcessorFunc;
 		}
 
-		/// <summary>The player's card under the pointer, if any.</summary>
-		public BattleCardBase FocusedCard { get { return _focusedCard; } }
-
 		/// <summary>The drag no longer picks a card (the turn has moved on).</summary>
 		public void SetStopSelectFlag()
 		{

@@ -21,8 +21,6 @@ namespace Wizard.Battle.View
 		private BattleCardBase _card;
 
 		public BattleCardBase Card { get { return _card; } }
-		/// <summary>Skill icon file by icon kind.</summary>
-		public IDictionary<string, string> SkillIcons { get { return _skillIcons; } }
 		public bool IsIconShown { get; private set; }
 		public AttackEffectState AttackEffect { get; private set; }
 		public bool IsAttackSelectionShown { get; private set; }

@@ -25,9 +25,5 @@ namespace Wizard.Battle.Player.ClassCharacter
 		VfxBase ShowVoiceMessage(string text);
 
 		VfxBase HideVoiceMessage();
-
-		VfxBase ShowEnviromentMessage(string text);
-
-		VfxBase HideEnviromentMessage();
 	}
 }

@@ -107,10 +107,6 @@ namespace Wizard.Battle.Player.Emotion
 			_isShowButtons = false;
 		}
 
-		public bool IsShowButtons { get { return _isShowButtons; } }
-
-		public GameObject FocusedIcon { get { return _focusedIcon; } }
-
 		public void FocusIcon(GameObject iconObject)
 		{
 			_focusedIcon = iconObject != null && _icons.ContainsKey(iconObject) ? iconObject : null;

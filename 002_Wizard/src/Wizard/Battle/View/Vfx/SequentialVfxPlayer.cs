@@ -34,8 +34,6 @@ namespace Wizard.Battle.View.Vfx
 			protected set { _isForcedEnd = value; }
 		}
 
-		public int Count { get { return _vfxList.Count; } }
-
 		public override void Play()
 		{
 			base.Play();

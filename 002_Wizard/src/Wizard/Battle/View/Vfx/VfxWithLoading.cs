@@ -25,8 +25,6 @@ namespace Wizard.Battle.View.Vfx
 			protected set { }
 		}
 
-		public VfxBase LoadingVfx { get { return _loadingVfx; } }
-
 		public override void Play()
 		{
 			base.Play();

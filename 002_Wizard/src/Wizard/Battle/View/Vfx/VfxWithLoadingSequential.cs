@@ -19,11 +19,6 @@ namespace Wizard.Battle.View.Vfx
 			_mainSequence = mainSequence;
 		}
 
-		protected void RegisterToLoadingVfx(VfxBase vfx)
-		{
-			_loadingSequence.Register(vfx);
-		}
-
 		protected void RegisterToMainVfx(VfxBase vfx)
 		{
 			_mainSequence.Register(vfx);

@@ -18,11 +18,6 @@ public class EventDelegate
 
 		public Parameter() { }
 
-		public Parameter(object value)
-		{
-			mValue = value;
-		}
-
 		public object value
 		{
 			get { return mValue; }
@@ -183,16 +178,6 @@ public class EventDelegate
 		return del;
 	}
 
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null)
-		{
-			return;
-		}
-		list.Clear();
-		list.Add(del);
-	}
-
 	/// <summary>Adds the callback unless the list already holds it.</summary>
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
@@ -210,21 +195,5 @@ public class EventDelegate
 		EventDelegate del = new EventDelegate(callback);
 		list.Add(del);
 		return del;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null || ev == null)
-		{
-			return;
-		}
-		foreach (EventDelegate existing in list)
-		{
-			if (existing != null && existing.Equals(ev))
-			{
-				return;
-			}
-		}
-		list.Add(ev);
 	}
 }

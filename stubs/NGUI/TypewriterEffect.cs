@@ -20,11 +20,6 @@ public class TypewriterEffect : MonoBehaviour
 	bool mReset = true;
 	bool mActive;
 
-	public bool isActive
-	{
-		get { return mActive; }
-	}
-
 	protected virtual void OnEnable()
 	{
 		mReset = true;

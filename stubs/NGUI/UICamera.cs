@@ -166,26 +166,6 @@ public class UIEventListener : MonoBehaviour
 		onPress?.Invoke(gameObject, isPressed);
 	}
 
-	void OnDragStart()
-	{
-		onDragStart?.Invoke(gameObject);
-	}
-
-	void OnDrag(Vector2 delta)
-	{
-		onDrag?.Invoke(gameObject, delta);
-	}
-
-	void OnDragEnd()
-	{
-		onDragEnd?.Invoke(gameObject);
-	}
-
-	void OnScroll(float delta)
-	{
-		onScroll?.Invoke(gameObject, delta);
-	}
-
 	/// <summary>The listener on the object, added if missing.</summary>
 	public static UIEventListener Get(GameObject go)
 	{

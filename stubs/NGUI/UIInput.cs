@@ -182,13 +182,4 @@ public class UISlider : UIProgressBar
 
 public class UIScrollBar : UIProgressBar
 {
-	[SerializeField]
-	float mSize = 1f;
-
-	/// <summary>The thumb's share of the bar, from 0 to 1.</summary>
-	public float barSize
-	{
-		get { return mSize; }
-		set { mSize = Mathf.Clamp01(value); }
-	}
 }

@@ -94,7 +94,6 @@ internal sealed partial class BattleHub
 		public HashSet<int> Loaded = new HashSet<int>();
 		public Dictionary<int, int> Results = new Dictionary<int, int>();
 		public bool IsFinished;
-		public DateTime StartTime = DateTime.UtcNow;
 
 		public Profile Get(int viewerId)
 		{
@@ -104,19 +103,6 @@ internal sealed partial class BattleHub
 		public Profile Opponent(int viewerId)
 		{
 			return Players.FirstOrDefault(p => p.ViewerId != viewerId);
-		}
-	}
-
-	public void CloseAll()
-	{
-		List<SocketIoConnection> all;
-		lock (_lock)
-		{
-			all = _channels.Values.SelectMany(c => c.Members.Values).Select(m => m.Connection).Where(c => c != null).ToList();
-		}
-		foreach (SocketIoConnection connection in all)
-		{
-			connection.Close(true);
 		}
 	}
 

@@ -75,23 +75,6 @@ public static class RealtimeServer
 		}
 	}
 
-	/// <summary>Stops the server and closes every connection.</summary>
-	public static void Stop()
-	{
-		lock (s_lock)
-		{
-			if (s_listener == null)
-			{
-				return;
-			}
-			s_cancel.Cancel();
-			s_listener.Stop();
-			s_listener = null;
-			Hub.CloseAll();
-			BaseUrl = null;
-		}
-	}
-
 	/// <summary>
 	/// Drops the connections of a viewer without a goodbye, as a lost network would; the client
 	/// connects again by itself.

@@ -22,14 +22,6 @@ namespace UnityEngine
 		public float inTangent;
 		public float outTangent;
 
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-			inTangent = 0f;
-			outTangent = 0f;
-		}
-
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time;
@@ -153,11 +145,10 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_name = m_state };
 	}
 
-	/// <summary>A particle system that draws nothing: Play, Stop, Emit and Clear keep its state.</summary>
+	/// <summary>A particle system that draws nothing: Emit and Clear keep its particles; Play and Stop have nothing to run.</summary>
 	public class ParticleSystem : Component
 	{
 		readonly List<Particle> m_particles = new List<Particle>();
-		bool? m_playing;
 
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
@@ -174,25 +165,16 @@ namespace UnityEngine
 		/// <summary>The playback position in seconds (kept as state).</summary>
 		public float time { get; set; }
 
-		/// <summary>Playing after Play, stopped after Stop; before either, as playOnAwake says.</summary>
-		public bool isPlaying => m_playing ?? playOnAwake;
-
 		public void Play()
 		{
-			m_playing = true;
 		}
 
 		public void Play(bool withChildren)
 		{
-			foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
-			{
-				ps.m_playing = true;
-			}
 		}
 
 		public void Stop()
 		{
-			m_playing = false;
 		}
 
 		public void Clear()

@@ -3,9 +3,7 @@
 // OnApplicationQuit and, unless a receiver calls CancelQuit, sets HasQuit for the start.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -41,7 +39,6 @@ namespace UnityEngine
 		/// <summary>Set when Application.Quit went through (no receiver cancelled it).</summary>
 		public static bool HasQuit { get; private set; }
 
-		public static bool isPlaying => true;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static int targetFrameRate { get; set; } = -1;
 
@@ -114,36 +111,10 @@ namespace UnityEngine
 		public static string graphicsDeviceName => "Null Device";
 	}
 
-	/// <summary>An in-memory preference store; Save writes it to <see cref="SavePath"/> when one is set.</summary>
+	/// <summary>An in-memory preference store.</summary>
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
-		static string s_path;
-
-		/// <summary>A file that Save writes and that is read when set; null keeps the prefs in memory only.</summary>
-		public static string SavePath
-		{
-			get { return s_path; }
-			set
-			{
-				s_path = value;
-				s_values.Clear();
-				if (s_path != null && File.Exists(s_path))
-				{
-					foreach (string line in File.ReadAllLines(s_path))
-					{
-						string[] parts = line.Split('\t');
-						if (parts.Length == 3)
-						{
-							string v = Encoding.UTF8.GetString(Convert.FromBase64String(parts[2]));
-							s_values[Encoding.UTF8.GetString(Convert.FromBase64String(parts[0]))] =
-								parts[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) :
-								parts[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
-						}
-					}
-				}
-			}
-		}
 
 		public static void SetInt(string key, int value) => s_values[key] = value;
 		public static void SetFloat(string key, float value) => s_values[key] = value;
@@ -157,32 +128,15 @@ namespace UnityEngine
 		public static void DeleteKey(string key) => s_values.Remove(key);
 		public static void DeleteAll() => s_values.Clear();
 
+		/// <summary>The prefs stay in memory: nothing to write.</summary>
 		public static void Save()
 		{
-			if (s_path == null)
-			{
-				return;
-			}
-			StringBuilder sb = new StringBuilder();
-			foreach (var kv in s_values)
-			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
-				sb.Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(kv.Key))).Append('\t').Append(type).Append('\t')
-					.Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(v))).Append('\n');
-			}
-			File.WriteAllText(s_path, sb.ToString());
 		}
 	}
 
 	public static class Random
 	{
 		static System.Random s_rng = new System.Random(0);
-
-		public static void InitState(int seed)
-		{
-			s_rng = new System.Random(seed);
-		}
 
 		/// <summary>A float in [0, 1] (both ends included).</summary>
 		public static float value => (float)(s_rng.Next(0, 16777217) / 16777216.0);

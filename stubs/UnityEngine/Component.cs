@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine's Component and Behaviour: the link to the owning GameObject
 // and the lookups that forward to it.
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -35,12 +33,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return m_go.tag; }
-			set { m_go.tag = value; }
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return m_go.CompareTag(tag);
@@ -51,29 +43,9 @@ namespace UnityEngine
 			return m_go.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_go.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			return m_go.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_go.GetComponents<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_go.GetComponents(type);
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			m_go.GetComponents(results);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -86,11 +58,6 @@ namespace UnityEngine
 			return m_go.GetComponentInChildren<T>(includeInactive);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return m_go.GetComponentInChildren(type);
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return m_go.GetComponentsInChildren<T>();
@@ -101,64 +68,14 @@ namespace UnityEngine
 			return m_go.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			m_go.GetComponentsInChildren(includeInactive, results);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return m_go.GetComponentsInChildren(type, includeInactive);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return m_go.GetComponentInParent<T>();
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			return m_go.GetComponentsInParent<T>(includeInactive);
-		}
-
 		public void SendMessage(string methodName)
 		{
 			m_go.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			m_go.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_go.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			m_go.SendMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			m_go.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_go.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			m_go.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			m_go.BroadcastMessage(methodName, options);
 		}
 	}
 

@@ -29,14 +29,6 @@ namespace UnityEngine
 		{
 		}
 
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -168,32 +160,9 @@ namespace UnityEngine
 			return FindComponent(type) ?? FindOrAddOnPlaceholder(type);
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-			{
-				if (c.GetType().Name == type && !c.m_destroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_components.Where(c => c is T && !c.m_destroyed).Cast<T>().ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_components.Where(c => type.IsInstanceOfType(c) && !c.m_destroyed).ToArray();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponents<T>());
 		}
 
 		/// <summary>
@@ -237,11 +206,6 @@ namespace UnityEngine
 			return c is null ? default(T) : (T)(object)c;
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
-		}
-
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			List<Component> found = new List<Component>();
@@ -261,19 +225,6 @@ namespace UnityEngine
 			return found.Cast<T>().ToArray();
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponentsInChildren<T>(includeInactive));
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			CollectInChildren(type, includeInactive, found, false);
-			return found.ToArray();
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = m_transform; !(t is null); t = t.m_parent)
@@ -288,19 +239,6 @@ namespace UnityEngine
 				}
 			}
 			return default(T);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = m_transform; !(t is null); t = t.m_parent)
-			{
-				if (includeInactive || t.m_go.activeInHierarchy)
-				{
-					found.AddRange(t.m_go.GetComponents<T>());
-				}
-			}
-			return found.ToArray();
 		}
 
 		public void SendMessage(string methodName)
@@ -327,37 +265,6 @@ namespace UnityEngine
 			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (Transform t in m_transform.SelfAndDescendants())
-			{
-				if (t.m_go.activeInHierarchy)
-				{
-					any |= Messages.Send(t.m_go, methodName, parameter);
-				}
-			}
-			if (!any && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 			}
 		}
 
@@ -390,21 +297,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return Engine.LiveObjects().FirstOrDefault(go => go.m_tag == tag && go.activeInHierarchy);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.LiveObjects().Where(go => go.m_tag == tag && go.activeInHierarchy).ToArray();
 		}
 	}
 

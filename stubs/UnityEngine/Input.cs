@@ -43,27 +43,9 @@ namespace UnityEngine
 			s_queued.Add(new KeyValuePair<KeyCode, bool>(key, held));
 		}
 
-		/// <summary>Presses mouse button 0, 1 or 2 at a screen position for the next frame.</summary>
-		public static void PressMouseButton(int button, Vector2 screenPosition)
-		{
-			mousePosition = screenPosition;
-			PressKey(KeyCode.Mouse0 + button);
-		}
-
 		public static void SetMousePosition(Vector2 screenPosition)
 		{
 			mousePosition = screenPosition;
-		}
-
-		public static void SetScroll(Vector2 delta)
-		{
-			mouseScrollDelta = delta;
-		}
-
-		public static void SetTouches(params Touch[] touches)
-		{
-			s_touches.Clear();
-			s_touches.AddRange(touches);
 		}
 
 		internal static void BeginFrame()
@@ -111,8 +93,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-		public static bool anyKey => s_held.Count > 0;
-		public static bool anyKeyDown => s_down.Count > 0;
 		public static int touchCount => s_touches.Count;
 		public static Touch GetTouch(int index) => s_touches[index];
 

@@ -78,17 +78,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in m_coroutines.ToArray())
-			{
-				if (co.m_methodName == methodName)
-				{
-					co.Stop();
-				}
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in m_coroutines.ToArray())
@@ -103,29 +92,9 @@ namespace UnityEngine
 			m_invokes.Add(new InvokeTimer(methodName, Time.time + time, -1f));
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			m_invokes.Add(new InvokeTimer(methodName, Time.time + time, repeatRate));
-		}
-
 		public void CancelInvoke()
 		{
 			m_invokes.Clear();
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			m_invokes.RemoveAll(i => i.m_method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return m_invokes.Count > 0;
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return m_invokes.Exists(i => i.m_method == methodName);
 		}
 	}
 

@@ -27,8 +27,6 @@ namespace UnityEngine
 			m_bytes = bytes;
 		}
 
-		public byte[] bytes => m_bytes;
-
 		public string text
 		{
 			get
@@ -152,34 +150,10 @@ namespace UnityEngine
 			return asset;
 		}
 
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
-		/// <summary>The data files in a folder, as TextAssets (placeholders are not listed).</summary>
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			string dir = Path.Combine(DataRoot, path.TrimStart('/'));
-			if (!typeof(TextAsset).IsAssignableFrom(systemTypeInstance) && systemTypeInstance != typeof(Object) || !Directory.Exists(dir))
-			{
-				return (Object[])Array.CreateInstance(systemTypeInstance, 0);
-			}
-			string[] files = Directory.GetFiles(dir).Where(f => s_textExtensions.Contains(Path.GetExtension(f))).OrderBy(f => f, StringComparer.Ordinal).ToArray();
-			Object[] result = (Object[])Array.CreateInstance(systemTypeInstance, files.Length);
-			for (int i = 0; i < files.Length; i++)
-			{
-				string rel = Path.Combine(path, Path.GetFileNameWithoutExtension(files[i]));
-				result[i] = Load(rel, typeof(TextAsset));
-			}
-			return result;
-		}
-
 		internal static void ClearCache()
 		{
 			s_cache.Clear();
 		}
-
-		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
 
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 
@@ -188,14 +162,6 @@ namespace UnityEngine
 			ResourceRequest req = new ResourceRequest { asset = Load(path, type) };
 			req.Complete();
 			return req;
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-			foreach (var kv in s_cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).ToArray())
-			{
-				s_cache.Remove(kv.Key);
-			}
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()

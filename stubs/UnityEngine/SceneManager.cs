@@ -67,8 +67,6 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-
 		/// <summary>Queues a load; the scene is built at the start of the next frame, and then the operation is done.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{

@@ -8,15 +8,10 @@ namespace UnityEngine.SocialPlatforms
 {
 	public interface IAchievement
 	{
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
 	}
 
 	public interface IAchievementDescription
 	{
-		string id { get; set; }
-		string title { get; }
 	}
 }
 
@@ -28,7 +23,6 @@ namespace UnityEngine
 		{
 			public string id { get; set; }
 			public double percentCompleted { get; set; }
-			public bool completed => percentCompleted >= 100.0;
 		}
 
 		static readonly Dictionary<string, Achievement> s_progress = new Dictionary<string, Achievement>();

@@ -67,7 +67,6 @@ namespace UnityEngine
 		public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null", "");
 		public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null", "");
 		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", "");
-		public static void LogError(object message, Object context) => LogError(message);
 
 		public static void LogException(Exception exception)
 		{
@@ -75,22 +74,6 @@ namespace UnityEngine
 			if (Echo)
 			{
 				Console.Out.WriteLine(exception.StackTrace);
-			}
-		}
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-			{
-				Write(LogType.Assert, "Assertion failed", "");
-			}
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-			{
-				Write(LogType.Assert, message?.ToString() ?? "Assertion failed", "");
 			}
 		}
 	}

@@ -21,7 +21,6 @@ namespace GameServerHandlers
 		private const int HISTORY_NUM = 50;
 
 		private const int STATE_RECEIVE = 1;
-		private const int STATE_DELETE = 3;
 
 		/// <summary>Unreceived presents.</summary>
 		public static int CountUnreceived(JsonData state)

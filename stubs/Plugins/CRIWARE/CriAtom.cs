@@ -44,12 +44,6 @@ public static class CriAtomExCategory
 		s_volumes[name] = volume;
 	}
 
-	public static float GetVolume(string name)
-	{
-		float volume;
-		return s_volumes.TryGetValue(name, out volume) ? volume : 1f;
-	}
-
 	public static void Mute(string name, bool mute)
 	{
 		if (mute)
@@ -60,11 +54,6 @@ public static class CriAtomExCategory
 		{
 			s_muted.Remove(name);
 		}
-	}
-
-	public static bool IsMuted(string name)
-	{
-		return s_muted.Contains(name);
 	}
 }
 

@@ -31,8 +31,6 @@ public class CriAtomExPlayer
 
 	public string CueName { get; internal set; }
 
-	public float Volume { get; private set; } = 1f;
-
 	public void AttachFader()
 	{
 		_hasFader = true;
@@ -42,11 +40,6 @@ public class CriAtomExPlayer
 	public void SetFadeOutTime(int ms)
 	{
 		_fadeOutSeconds = Mathf.Max(0, ms) / 1000f;
-	}
-
-	public void SetVolume(float volume)
-	{
-		Volume = volume;
 	}
 
 	public void Start()

@@ -41,11 +41,6 @@ public class CriManaMovieController : MonoBehaviour
 		player.Start();
 	}
 
-	public void Stop()
-	{
-		player.Stop();
-	}
-
 	private void Update()
 	{
 		if (_player != null && _player.status == CriMana.Player.Status.Playing)

@@ -7,11 +7,6 @@ public class OmotePlugin : MonoBehaviour
 {
 	public class PushNotificationEventArgs : EventArgs
 	{
-		public PushNotificationEventArgs(string message)
-		{
-			Message = message;
-		}
-
 		public string Message { get; private set; }
 	}
 

@@ -51,12 +51,6 @@ public class NicoNico
 		}
 	}
 
-	/// <summary>Forgets every state and record (a fresh SDK).</summary>
-	public static void Reset()
-	{
-		s_sharedInstance = null;
-	}
-
 #pragma warning disable CS0067
 	/// <summary>An error of the service; nothing fails here, so it is never raised.</summary>
 	public event Action<Error> FailedError;

@@ -80,16 +80,6 @@ namespace BestHTTP.SocketIO
 			return this;
 		}
 
-		/// <summary>Answers an event that the server sent with an ack id.</summary>
-		public Socket EmitAck(Packet originalPacket, params object[] args)
-		{
-			if (originalPacket != null && originalPacket.Id >= 0)
-			{
-				Send(SocketIOEventTypes.Ack, originalPacket.Id, new List<object>(args ?? new object[0]));
-			}
-			return this;
-		}
-
 		private void Send(SocketIOEventTypes type, int id, List<object> payload)
 		{
 			var attachments = new List<byte[]>();

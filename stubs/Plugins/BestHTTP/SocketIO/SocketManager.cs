@@ -39,10 +39,6 @@ namespace BestHTTP.SocketIO
 		private CancellationTokenSource _runCancel;
 		private int _epoch;
 
-		public SocketManager(Uri uri) : this(uri, new SocketOptions())
-		{
-		}
-
 		public SocketManager(Uri uri, SocketOptions options)
 		{
 			Uri = uri;
@@ -69,8 +65,6 @@ namespace BestHTTP.SocketIO
 
 		/// <summary>The socket of the main namespace "/".</summary>
 		public Socket Socket { get { return GetSocket("/"); } }
-
-		public Socket this[string nsp] { get { return GetSocket(nsp); } }
 
 		/// <summary>The socket of a namespace, made on first use (and connected once the manager is open).</summary>
 		public Socket GetSocket(string nsp = "/")

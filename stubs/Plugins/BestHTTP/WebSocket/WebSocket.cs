@@ -42,8 +42,6 @@ namespace BestHTTP.WebSocket
 			ReceiveTimeout = Timeout.InfiniteTimeSpan;
 		}
 
-		public Uri Uri { get { return _uri; } }
-
 		public TimeSpan ConnectTimeout { get; set; }
 
 		/// <summary>The connection counts as lost when nothing arrives for this long (reset by every message).</summary>
@@ -51,14 +49,6 @@ namespace BestHTTP.WebSocket
 		{
 			get { return new TimeSpan(Interlocked.Read(ref _receiveTimeoutTicks)); }
 			set { Interlocked.Exchange(ref _receiveTimeoutTicks, value.Ticks); }
-		}
-
-		public bool IsOpen
-		{
-			get
-			{
-				return _client.State == WebSocketState.Open && _finished == 0;
-			}
 		}
 
 		public void Open()

@@ -72,7 +72,6 @@ public abstract class BattleMgrBase
 
 	protected readonly IBattleMgrContentsCreator _contentsCreator;
 	private System.Random _random;
-	private readonly List<string> _logLines = new List<string>();
 	private readonly Dictionary<GameObject, BattleCardBase> _cardByObject = new Dictionary<GameObject, BattleCardBase>();
 	private IPhase _currentPhase;
 	private bool _isPaused;
@@ -339,18 +338,12 @@ public abstract class BattleMgrBase
 		return max <= 0 ? 0 : _random.Next(max);
 	}
 
-	/// <summary>
-	/// The battle's progress lines, as written.
-	/// </summary>
-	public IList<string> LogLines { get { return _logLines; } }
-
 	public void WriteLog(string text)
 	{
 		if (IsVirtualBattle)
 		{
 			return;
 		}
-		_logLines.Add(text);
 		Debug.Log("[Battle] " + text);
 	}
 	#endregion

@@ -258,13 +258,6 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		return CreatePpChangeVfx();
 	}
 
-	public VfxBase RecoverPp(int add)
-	{
-		Pp = Math.Min(PpTotal, Pp + add);
-		RaiseChangePP();
-		return CreatePpChangeVfx();
-	}
-
 	protected void RaiseChangePP()
 	{
 		if (OnChangePP != null)

@@ -280,11 +280,6 @@ public class DialogBase : MonoBehaviour
 		return (_titleLabel != null) ? _titleLabel.text : string.Empty;
 	}
 
-	public string GetText()
-	{
-		return (_textLabel != null) ? _textLabel.text : string.Empty;
-	}
-
 	private UIButton[] GetButtons()
 	{
 		return new UIButton[BUTTON_NUM] { button1, button2, button3 };

@@ -45,9 +45,6 @@ public abstract class PlayQueueViewBase
 	/// <summary>Puts a just played card on its way to the board or into the line.</summary>
 	public abstract VfxBase AddCardToViewVfx(BattleCardView playedCardView, bool forceCardIntoPlayQueue);
 
-	/// <summary>The card views in the line, first played first.</summary>
-	public IList<BattleCardView> QueuedCardViewList { get { return _queuedCardViewList.AsReadOnly(); } }
-
 	/// <summary>
 	/// A card goes straight to the board only when it is not forced into the line and nothing
 	/// waits before it.

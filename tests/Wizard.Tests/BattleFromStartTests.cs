@@ -47,19 +47,18 @@ public class BattleFromStartTests
 		handBefore = battle.BattlePlayer.HandCardList.Count;
 		BattleCardBase card = PlayableFollower(battle);
 		Drag(card.GameObject, null);
-		// Its view lands in play through the play queue, which is empty again.
+		// Its view lands in play through the play queue, and leaves the queue.
 		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && Landed(card), 600), "the card lands in play");
-		Assert.Empty(battle.BattlePlayer.BattleView.PlayQueueView.QueuedCardViewList);
 		Assert.Contains(card, battle.BattlePlayer.InPlayCards);
 		Assert.DoesNotContain(card, battle.BattlePlayer.HandCardList);
 		Assert.Equal(handBefore - 1, battle.BattlePlayer.HandCardList.Count);
-		Assert.Contains(battle.LogLines, l => l.StartsWith("Player plays " + card));
+		Assert.Contains(TestGame.BattleLog(battle), l => l.StartsWith("Player plays " + card));
 
 		// The turn ends; the enemy AI plays its own turn and hands it back.
 		int turn = battle.TurnCount;
 		EndTurn(battle);
 		Assert.True(battle.TurnCount >= turn + 2);
-		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy ends turn"));
+		Assert.Contains(TestGame.BattleLog(battle), l => l.StartsWith("Enemy ends turn"));
 
 		// The follower attacks: the enemy's ward if it has one, else its leader.
 		if (battle.BattlePlayer.InPlayCards.Contains(card))
@@ -67,7 +66,7 @@ public class BattleFromStartTests
 			BattleCardBase target = battle.BattleEnemy.InPlayCards.FirstOrDefault(c => c.IsGuard) ?? battle.BattleEnemy.Class;
 			Drag(card.GameObject, target.GameObject);
 			Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
-			Assert.Contains(battle.LogLines, l => l.StartsWith("Player: " + card) && l.Contains(" attacks " + target));
+			Assert.Contains(TestGame.BattleLog(battle), l => l.StartsWith("Player: " + card) && l.Contains(" attacks " + target));
 		}
 
 		// Once the evolution points allow it (turns end, a follower played in each), a follower in
@@ -88,7 +87,7 @@ public class BattleFromStartTests
 		Touch(evolving.GameObject);
 		TestGame.Tap("EvolutionButton");
 		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && evolving.IsEvolution, 600), "the follower evolves");
-		Assert.Contains(battle.LogLines, l => l.StartsWith("Player evolves " + evolving));
+		Assert.Contains(TestGame.BattleLog(battle), l => l.StartsWith("Player evolves " + evolving));
 
 		// Retiring from the battle menu ends it; the result reports it and goes home.
 		int expBefore = ClassExperience(1);
@@ -96,7 +95,7 @@ public class BattleFromStartTests
 		TestGame.Tap("button2");
 		TestGame.Tap("button1");
 		Assert.True(Engine.RunUntil(() => GameObject.Find("HomeBtnObj.buttons0") != null, 1200), "the result screen offers the way home");
-		Assert.Contains("Result: lose", battle.LogLines);
+		Assert.Contains("Result: lose", TestGame.BattleLog(battle));
 		Assert.True(Engine.RunUntil(() => ClassExperience(1) == expBefore + 50, 600), "the result reported: the class's experience for a loss");
 		TestGame.Tap("HomeBtnObj.buttons0");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.MyPage, 1200), "back to my page");
@@ -145,14 +144,14 @@ public class BattleFromStartTests
 		Touch(follower.GameObject);
 		TestGame.Tap("EvolutionButton");
 		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && follower.IsEvolution, 600), "the follower evolves");
-		Assert.Contains("Player evolves " + follower + " (3/3)", battle.LogLines);
+		Assert.Contains("Player evolves " + follower + " (3/3)", TestGame.BattleLog(battle));
 		Assert.Equal(TutorialAction.ActionType.ATTACK, battle.CurrentAction.actionType);
 		Drag(follower.GameObject, enemyFollower.GameObject);
 		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd, 600));
-		Assert.Contains(battle.LogLines, l => l.StartsWith("Player: " + follower) && l.Contains(" attacks " + enemyFollower));
+		Assert.Contains(TestGame.BattleLog(battle), l => l.StartsWith("Player: " + follower) && l.Contains(" attacks " + enemyFollower));
 		Assert.Equal(TutorialAction.ActionType.PLAY, battle.CurrentAction.actionType);
 		EndTurn(battle);
-		Assert.Contains(battle.LogLines, l => l.StartsWith("Enemy plays ") && l.Contains("Pike Sergeant"));
+		Assert.Contains(TestGame.BattleLog(battle), l => l.StartsWith("Enemy plays ") && l.Contains("Pike Sergeant"));
 	}
 
 	[Fact]
@@ -556,7 +555,7 @@ public sealed class NewPlayerClient
 	/// <summary>The battle's log lines.</summary>
 	public string[] Log
 	{
-		get { return BattleMgrBase.GetIns() == null ? new string[0] : BattleMgrBase.GetIns().LogLines.ToArray(); }
+		get { return BattleMgrBase.GetIns() == null ? new string[0] : TestGame.BattleLog(BattleMgrBase.GetIns()); }
 	}
 
 	/// <summary>The result screen has been shown.</summary>

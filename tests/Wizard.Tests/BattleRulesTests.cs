@@ -62,12 +62,6 @@ namespace Wizard.Tests
 				return card;
 			}
 
-			public void GivePp(BattlePlayerBase side, int pp)
-			{
-				side.SetPpTotal(pp);
-				side.RecoverPp(pp);
-			}
-
 			public BattlePlayerBase Current { get { return P.IsSelfTurn ? (BattlePlayerBase)P : E; } }
 
 			/// <summary>
@@ -132,7 +126,7 @@ namespace Wizard.Tests
 
 			public bool LogHas(string text)
 			{
-				return Mgr.LogLines.Any(l => l.Contains(text));
+				return TestGame.BattleLog(Mgr).Any(l => l.Contains(text));
 			}
 		}
 		#endregion
@@ -175,13 +169,12 @@ namespace Wizard.Tests
 			battle.P.SetPpTotal(12);
 			Assert.Equal(10, battle.P.PpTotal);
 			var card = battle.ToHand(battle.P, BattleTestData.Follower(c => c.Cost == 2 && string.IsNullOrEmpty(c.Skill)));
-			battle.GivePp(battle.P, 1);
-			battle.Op.PlayCard(card, true, null);
-			Assert.True(card.IsInHand);
-			battle.GivePp(battle.P, 3);
 			battle.Op.PlayCard(card, true, null);
 			Assert.True(card.IsOnField);
-			Assert.Equal(1, battle.P.Pp);
+			Assert.Equal(0, battle.P.Pp);
+			var unpaid = battle.ToHand(battle.P, BattleTestData.Follower(c => c.Cost == 2 && string.IsNullOrEmpty(c.Skill)));
+			battle.Op.PlayCard(unpaid, true, null);
+			Assert.True(unpaid.IsInHand);
 
 			// Followers trade blows; the leader takes the attack.
 			var a = battle.ToField(battle.P, BattleTestData.Follower(c => c.Atk == 2 && c.Life == 2 && string.IsNullOrEmpty(c.Skill)));
@@ -297,9 +290,12 @@ namespace Wizard.Tests
 		{
 			// Fanfare: a spell played with its target.
 			var battle = new Battle(13, 4, 5);
+			// Ten play points: the turn that comes round fills a total of nine and one more.
+			battle.P.SetPpTotal(9);
+			battle.Op.TurnEndOperation(true);
+			battle.Op.TurnEndOperation(false);
 			var spell = battle.ToHand(battle.P, BattleTestData.Card(c => c.Skill == "damage" && c.SkillTarget.Contains("select=user") && c.CharType == CardBasePrm.CharaType.SPELL));
 			var target = battle.ToField(battle.E, BattleTestData.Follower(c => c.Life <= 2 && string.IsNullOrEmpty(c.Skill)));
-			battle.GivePp(battle.P, 10);
 			battle.Op.PlayCard(spell, true, new List<BattleCardBase> { target });
 			Assert.True(target.IsDead);
 			Assert.Contains(spell, battle.P.CemeteryList);

@@ -99,8 +99,8 @@ namespace Wizard.Tests
 				ai.ExecuteEnemyAI(false);
 				Assert.True(Engine.RunUntil(() => mgr.IsBattleEndDecided || player.IsSelfTurn, 3000), "the enemy's turn " + mgr.TurnCount + " ends");
 			}
-			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy plays "));
-			Assert.Contains(mgr.LogLines, l => l.StartsWith("Enemy: ") && l.Contains(" attacks "));
+			Assert.Contains(TestGame.BattleLog(mgr), l => l.StartsWith("Enemy plays "));
+			Assert.Contains(TestGame.BattleLog(mgr), l => l.StartsWith("Enemy: ") && l.Contains(" attacks "));
 		}
 
 		/// <summary>

@@ -487,7 +487,7 @@ namespace Wizard.Tests
 
 		public string[] BattleLog
 		{
-			get { return BattleMgrBase.GetIns().LogLines.ToArray(); }
+			get { return TestGame.BattleLog(BattleMgrBase.GetIns()); }
 		}
 
 		public void Retire()

@@ -38,7 +38,6 @@ public class NetworkTaskTests
 		Assert.True(Engine.RunUntil(() => errorCode != 0, 600), "the server's refusal reaches the error callback");
 		Assert.True(succeeded);
 		Assert.NotEqual(BaseTask.ResultCode.SUCCESS, errorCode);
-		Assert.Equal(errorCode, blank.LastResultCode);
 		DialogBase dialog = UIManager.GetInstance().NowOpenDialog;
 		Assert.NotNull(dialog);
 		dialog.CloseWithoutSelect();

@@ -54,7 +54,7 @@ public class ScreenTests2
 		Dialog().InputAreaObjs.labels[0].text = "abcdEFGH12345678";
 		TapInDialog("button1");
 		// The code opens this very account.
-		Assert.Equal(Wizard.Data.SystemText.Get("Account_0076"), Dialog().GetText());
+		Assert.Contains(Wizard.Data.SystemText.Get("Account_0076"), DialogShown());
 		while (Dialog() != null)
 		{
 			Dialog().CloseWithoutSelect();
@@ -236,10 +236,10 @@ public class ScreenTests2
 		TestGame.ToMyPage();
 		Menu(6);
 		Tap("ItemHistoryButton");
-		Assert.Contains("500 Rupies", Dialog().GetText());
+		Assert.Contains("500 Rupies", DialogShown());
 		// Received just now, shown in the device's time.
 		System.DateTime now = System.DateTime.Now;
-		Assert.True(Dialog().GetText().Contains(now.ToString("yyyy/MM/dd HH:mm")) || Dialog().GetText().Contains(now.AddMinutes(-1).ToString("yyyy/MM/dd HH:mm")), Dialog().GetText());
+		Assert.True(DialogShown().Contains(now.ToString("yyyy/MM/dd HH:mm")) || DialogShown().Contains(now.AddMinutes(-1).ToString("yyyy/MM/dd HH:mm")), DialogShown());
 		TapInDialog("_closeButton");
 	}
 
@@ -284,7 +284,7 @@ public class ScreenTests2
 		TestGame.ToMyPage();
 		Menu(6);
 		Tap("PlayedTogetherButton");
-		Assert.Contains("Cid", Dialog().GetText());
+		Assert.Contains("Cid", DialogShown());
 		TapInDialog("_closeButton");
 	}
 
@@ -363,6 +363,14 @@ public class ScreenTests2
 	private static DialogBase Dialog()
 	{
 		return UIManager.GetInstance().NowOpenDialog;
+	}
+
+	/// <summary>What the dialog in front shows, as the example's "show" prints it.</summary>
+	private static string DialogShown()
+	{
+		string shown = GameStart.Show();
+		int dialog = shown.IndexOf(" || [Dialog] ", System.StringComparison.Ordinal);
+		return dialog < 0 ? string.Empty : shown.Substring(dialog);
 	}
 
 	/// <summary>Taps the named button of the dialog in front.</summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,5 +54,31 @@ public static class TestGame
 	{
 		Assert.True(UICamera.Click(name), "there is a " + name + " to tap");
 		Engine.RunFrames(30);
+	}
+
+	private static readonly List<KeyValuePair<BattleMgrBase, string>> s_battleLog = new List<KeyValuePair<BattleMgrBase, string>>();
+
+	/// <summary>The lines a battle printed to the log ("[Battle] ..."), as the program shows them.</summary>
+	public static string[] BattleLog(BattleMgrBase battle)
+	{
+		lock (s_battleLog)
+		{
+			return s_battleLog.Where(l => l.Key == battle).Select(l => l.Value).ToArray();
+		}
+	}
+
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void ListenToTheBattleLog()
+	{
+		Application.logMessageReceived += (text, stackTrace, type) =>
+		{
+			if (text.StartsWith("[Battle] "))
+			{
+				lock (s_battleLog)
+				{
+					s_battleLog.Add(new KeyValuePair<BattleMgrBase, string>(BattleMgrBase.GetIns(), text.Substring("[Battle] ".Length)));
+				}
+			}
+		};
 	}
 }

@@ -55,14 +55,6 @@ namespace Cute
 		}
 
 		/// <summary>
-		/// The result code of the last parsed reply.
-		/// </summary>
-		public int LastResultCode
-		{
-			get { return resultCode; }
-		}
-
-		/// <summary>
 		/// Whether the last parsed reply carried the success result code.
 		/// </summary>
 		public bool isServerResultCodeOK()

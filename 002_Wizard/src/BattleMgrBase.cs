@@ -43,8 +43,6 @@ public abstract class BattleMgrBase
 		CONSISTENCY = 4,
 	}
 
-	public const float FRAME_TIME = 1f / 30f;
-
 	private static BattleMgrBase _instance;
 
 	/// <summary>
@@ -74,7 +72,6 @@ public abstract class BattleMgrBase
 
 	protected readonly IBattleMgrContentsCreator _contentsCreator;
 	private System.Random _random;
-	private readonly List<string> _logLines = new List<string>();
 	private readonly Dictionary<GameObject, BattleCardBase> _cardByObject = new Dictionary<GameObject, BattleCardBase>();
 	private IPhase _currentPhase;
 	private bool _isPaused;
@@ -341,18 +338,12 @@ public abstract class BattleMgrBase
 		return max <= 0 ? 0 : _random.Next(max);
 	}
 
-	/// <summary>
-	/// The battle's progress lines, as written.
-	/// </summary>
-	public IList<string> LogLines { get { return _logLines; } }
-
 	public void WriteLog(string text)
 	{
 		if (IsVirtualBattle)
 		{
 			return;
 		}
-		_logLines.Add(text);
 		Debug.Log("[Battle] " + text);
 	}
 	#endregion

@@ -280,11 +280,6 @@ public class DialogBase : MonoBehaviour
 		return (_titleLabel != null) ? _titleLabel.text : string.Empty;
 	}
 
-	public string GetText()
-	{
-		return (_textLabel != null) ? _textLabel.text : string.Empty;
-	}
-
 	private UIButton[] GetButtons()
 	{
 		return new UIButton[BUTTON_NUM] { button1, button2, button3 };
@@ -387,11 +382,6 @@ public class DialogBase : MonoBehaviour
 		}
 	}
 
-	public Size GetSize()
-	{
-		return _size;
-	}
-
 	public void SetWindowSprite(string atlasName, string spriteName)
 	{
 		if (WindowSprite != null)
@@ -474,11 +464,6 @@ public class DialogBase : MonoBehaviour
 				labels[i].text = texts[i];
 			}
 		}
-	}
-
-	public ButtonLayout GetButtonLayout()
-	{
-		return _layout;
 	}
 
 	/// <summary>A null text leaves that button's text as it is.</summary>

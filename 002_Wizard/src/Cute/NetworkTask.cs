@@ -55,14 +55,6 @@ namespace Cute
 		}
 
 		/// <summary>
-		/// The result code of the last parsed reply.
-		/// </summary>
-		public int LastResultCode
-		{
-			get { return resultCode; }
-		}
-
-		/// <summary>
 		/// Whether the last parsed reply carried the success result code.
 		/// </summary>
 		public bool isServerResultCodeOK()
@@ -115,14 +107,6 @@ namespace Cute
 		public void SkipAllCuteResultCodeCheckErrorPopup()
 		{
 			_skipResultCodes.setSkipAll(true);
-		}
-
-		/// <summary>
-		/// The given result code goes to the error-code callback without the framework's dialog.
-		/// </summary>
-		public void SkipCuteResultCodeCheckErrorPopup(int code)
-		{
-			_skipResultCodes.Add(code);
 		}
 
 		/// <summary>

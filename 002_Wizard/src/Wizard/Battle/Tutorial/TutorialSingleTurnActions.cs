@@ -14,8 +14,6 @@ namespace Wizard.Battle.Tutorial
 			_actions = new Queue<TutorialAction>(actions);
 		}
 
-		public int Count { get { return _actions.Count; } }
-
 		/// <summary>
 		/// The next step, or null when the turn has none left.
 		/// </summary>

@@ -138,6 +138,9 @@ namespace UnityEngine
 	{
 		static System.Random s_rng = new System.Random(0);
 
+		/// <summary>Starts the random numbers again from the given seed.</summary>
+		public static void InitState(int seed) => s_rng = new System.Random(seed);
+
 		/// <summary>A float in [0, 1] (both ends included).</summary>
 		public static float value => (float)(s_rng.Next(0, 16777217) / 16777216.0);
 

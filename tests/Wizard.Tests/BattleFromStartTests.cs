@@ -26,6 +26,8 @@ public class BattleFromStartTests
 		TestGame.Tap("Deck_1");
 		TestGame.Tap("button1");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_2") != null, 600), "the opponent's class is chosen next");
+		// The battle's deal comes from the engine's random numbers: the same deal each run.
+		UnityEngine.Random.InitState(0);
 		TestGame.Tap("Class_2");
 		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().BattlePlayer.HandCardList.Count == 3
 			&& BattleMgrBase.GetIns().VfxMgr.IsEnd && GameObject.Find("DecideButton") != null, 1200), "the battle opens on the mulligan");
@@ -327,6 +329,8 @@ public class BattleFromStartTests
 		TestGame.Tap("Deck_1");
 		TestGame.Tap("button1");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_2") != null, 600));
+		// The battle's deal comes from the engine's random numbers: the same deal each run.
+		UnityEngine.Random.InitState(0);
 		TestGame.Tap("Class_2");
 		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().BattlePlayer.HandCardList.Count == 3
 			&& BattleMgrBase.GetIns().VfxMgr.IsEnd && GameObject.Find("DecideButton") != null, 1200), "the battle opens on the mulligan");

@@ -17,28 +17,8 @@ public class BattleFromStartTests
 	[Fact]
 	public void PracticeBattleFromMyPageToItsResult()
 	{
-		TestGame.ToMyPage();
-		OpenQuestMenu();
-
-		// The quest menu's practice card: the deck, then the opponent's class.
-		TestGame.Tap("ButtonList1.buttons1");
-		Assert.True(Engine.RunUntil(() => GameObject.Find("Deck_1") != null, 600), "the deck list opens");
-		TestGame.Tap("Deck_1");
-		TestGame.Tap("button1");
-		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_2") != null, 600), "the opponent's class is chosen next");
-		// The battle's deal comes from the engine's random numbers: the same deal each run.
-		UnityEngine.Random.InitState(0);
-		TestGame.Tap("Class_2");
-		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().BattlePlayer.HandCardList.Count == 3
-			&& BattleMgrBase.GetIns().VfxMgr.IsEnd && GameObject.Find("DecideButton") != null, 1200), "the battle opens on the mulligan");
-		BattleMgrBase battle = BattleMgrBase.GetIns();
-		Assert.Equal(3, battle.BattlePlayer.HandCardList.Count);
-
-		TestGame.Tap("DecideButton");
-		WaitForPlayerTurn(battle);
-		int handBefore = battle.BattlePlayer.HandCardList.Count;
-
-		UseTouchControls();
+		// The quest menu's practice card: the deck, then the opponent's class, to the first turn.
+		BattleMgrBase battle = StartPracticeBattle();
 
 		// A follower the play points pay for (the turns end until there is one), dragged up from
 		// the hand onto the field.
@@ -46,7 +26,7 @@ public class BattleFromStartTests
 		{
 			EndTurn(battle);
 		}
-		handBefore = battle.BattlePlayer.HandCardList.Count;
+		int handBefore = battle.BattlePlayer.HandCardList.Count;
 		BattleCardBase card = PlayableFollower(battle);
 		Drag(card.GameObject, null);
 		// Its view lands in play through the play queue, and leaves the queue.

@@ -129,7 +129,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 			_pairObjects[i].SetActive(pair != null);
 			if (pair != null)
 			{
-				_pairLabels[i].text = pair.cardId1 + " / " + pair.cardId2;
+				_pairLabels[i].text = CardMaster.GetInstance().GetCardParameterFromId(pair.cardId1).CardName + " / " + CardMaster.GetInstance().GetCardParameterFromId(pair.cardId2).CardName;
 			}
 		}
 		if (candidates.Count > 0)

@@ -7,8 +7,8 @@ using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 
 /// <summary>
 /// The class choice of a two pick draft: three candidate classes are shown (ClassObj0..2 under
-/// this object, each a button); the chosen one is sent (ConnectTask), the others fade, and
-/// DecideAction gets the class id.
+/// this object, each a button named by its class); the chosen one is sent (ConnectTask), the
+/// others fade, and DecideAction gets the class id.
 /// </summary>
 public abstract class TwoPickClassSelectBase : MonoBehaviour
 {
@@ -107,6 +107,8 @@ public abstract class TwoPickClassSelectBase : MonoBehaviour
 			{
 				continue;
 			}
+			UILabel label = _viewData.ClassObjs[i].GetComponent<UILabel>() ?? _viewData.ClassObjs[i].AddComponent<UILabel>();
+			label.text = GameMgr.GetIns().GetDataMgrIns().GetClanNameByKey(classIds[i]);
 			ClassCharacterMasterData chara = GetCharacterParameter(classIds[i]);
 			if (chara != null)
 			{

@@ -119,10 +119,12 @@ namespace Wizard.Tests
 			{
 				foreach (var game in new[] { a, b })
 				{
-					game.Do("TwoPickDraft");
+					game.Do("TwoPickDraft", game == a ? "CrystalButton" : "RupyButton");
 					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX && game.Get<bool>("TwoPickReady"), game), "the draft ends with a full deck: " + game.Get<string>("Where"));
 					game.Do("TwoPickBattle");
 				}
+				// The crystal entry took 150 of the 500 crystals held.
+				Assert.Equal("350", a.Get<string>("Crystals"));
 				PlayToResult(a, b);
 			}
 		}
@@ -579,10 +581,10 @@ namespace Wizard.Tests
 			Tap(Object.FindObjectOfType<RoomBase>(), "OnBtnReady", (GameObject)null);
 		}
 
-		/// <summary>The arena from my page's footer menu, entered paying rupies; the first class offered, then the left card of each pair.</summary>
-		public void TwoPickDraft()
+		/// <summary>The arena from my page's footer menu, entered through the entry dialog's pay button; the first class offered, then the left card of each pair.</summary>
+		public void TwoPickDraft(string payButton)
 		{
-			TapInTurn(new[] { "menu 3", "ButtonList3.buttons0", "ButtonIn", "RupyButton", "button1" });
+			TapInTurn(new[] { "menu 3", "ButtonList3.buttons0", "ButtonIn", payButton, "button1" });
 			_twoPickStep = 2;
 		}
 
@@ -611,6 +613,12 @@ namespace Wizard.Tests
 				var deck = Data.TwoPickInfo != null ? Data.TwoPickInfo.deckInfo : null;
 				return deck != null && deck.cardIds != null ? deck.cardIds.Length : 0;
 			}
+		}
+
+		/// <summary>The crystals the top bar shows.</summary>
+		public string Crystals
+		{
+			get { return GameObject.Find("OriginalTopBar.labels2").GetComponent<UILabel>().text; }
 		}
 
 		/// <summary>The arena screen offers its battle.</summary>

@@ -8,8 +8,9 @@ namespace GameServerHandlers
 {
 	public static class TwoPickApi
 	{
-		private const int CONSUME_RUPY = 1;
-		private const int CONSUME_CRYSTAL = 2;
+		/// <summary>The client's pay types (TwoPickUI.eARENA_PAY).</summary>
+		private const int CONSUME_CRYSTAL = 1;
+		private const int CONSUME_RUPY = 4;
 		private const int ENTRY_RUPY = 150;
 		private const int ENTRY_CRYSTAL = 150;
 		private const int MAX_BATTLE_COUNT = 5;
@@ -96,7 +97,7 @@ namespace GameServerHandlers
 		{
 			JsonData counts = GameJson.Child(request.State, "user_crystal_count");
 			int consume = request.GetInt("consume_item_type", CONSUME_RUPY);
-			string key = consume == CONSUME_CRYSTAL ? "free_crystal" : "rupy";
+			string key = consume == CONSUME_CRYSTAL ? "total_crystal" : "rupy";
 			int price = consume == CONSUME_CRYSTAL ? ENTRY_CRYSTAL : ENTRY_RUPY;
 			if (GameJson.GetInt(counts, key) < price)
 			{
@@ -105,7 +106,10 @@ namespace GameServerHandlers
 			counts[key] = GameJson.GetInt(counts, key) - price;
 			if (consume == CONSUME_CRYSTAL)
 			{
-				counts["total_crystal"] = GameJson.GetInt(counts, "total_crystal") - price;
+				// Free crystals first, then bought ones.
+				int fromFree = Math.Min(GameJson.GetInt(counts, "free_crystal"), price);
+				counts["free_crystal"] = GameJson.GetInt(counts, "free_crystal") - fromFree;
+				counts["crystal"] = GameJson.GetInt(counts, "crystal") - (price - fromFree);
 			}
 
 			JsonData arena = GameJson.Object();

@@ -70,19 +70,16 @@ namespace Wizard.Dialog.Setting
         }
 
         /// <summary>
-        /// Sets the values; converter turns each into its shown text (null keeps it). needSort
-        /// orders the shown texts.
+        /// Sets the values; converter turns each into its shown text (null keeps it). The callers
+        /// read a value's position as the setting, so even with needSort the given order is kept.
+        /// A shown value still in the list stays shown (a rebuilt list keeps its setting).
         /// </summary>
         public void SetPossibleValues(List<string> values, bool needSort, Func<string, string> converter)
         {
             IEnumerable<string> texts = values.Select(v => (converter != null) ? converter(v) : v);
             PossibleValues = texts.ToList();
-            if (needSort)
-            {
-                PossibleValues.Sort(StringComparer.Ordinal);
-            }
-            _index = 0;
-            _valueLabel.text = (PossibleValues.Count > 0) ? PossibleValues[0] : string.Empty;
+            _index = Math.Max(PossibleValues.IndexOf(_valueLabel.text), 0);
+            _valueLabel.text = (PossibleValues.Count > 0) ? PossibleValues[_index] : string.Empty;
         }
 
         /// <summary>Values given as system text ids.</summary>

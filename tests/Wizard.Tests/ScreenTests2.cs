@@ -236,7 +236,7 @@ public class ScreenTests2
 		TestGame.ToMyPage();
 		Menu(6);
 		Tap("ItemHistoryButton");
-		Assert.Contains("500 Rupies", DialogShown());
+		Assert.Contains("  500 Rupies  Rupies for your first packs", DialogShown());
 		// Received just now, shown in the device's time.
 		System.DateTime now = System.DateTime.Now;
 		Assert.True(DialogShown().Contains(now.ToString("yyyy/MM/dd HH:mm")) || DialogShown().Contains(now.AddMinutes(-1).ToString("yyyy/MM/dd HH:mm")), DialogShown());

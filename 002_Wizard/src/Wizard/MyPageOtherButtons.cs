@@ -153,7 +153,7 @@ namespace Wizard
 				StringBuilder stringBuilder = new StringBuilder();
 				foreach (ItemAcquireHistory history in Data.ItemAcquireHistoryInfo.Histories)
 				{
-					stringBuilder.AppendLine(string.Format("{0}  {1} ×{2}  {3}", ConvertTime.ToLocal(history.acquireTime, ConvertTime.FORMAT.TIME_DATE_LONG), ReceiveReward.getTitle((Item.Id)history.rewardType, history.rewardDetailId, history.count, 0), history.count, history.message));
+					stringBuilder.AppendLine(string.Format("{0}  {1}  {2}", ConvertTime.ToLocal(history.acquireTime, ConvertTime.FORMAT.TIME_DATE_LONG), ReceiveReward.getTitle((Item.Id)history.rewardType, history.rewardDetailId, history.count, history.itemType), history.message));
 				}
 				ShowListDialog("OtherTop_0031", stringBuilder.ToString());
 			}));

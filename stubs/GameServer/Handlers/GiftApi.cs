@@ -95,7 +95,7 @@ namespace GameServerHandlers
 				int type = GameJson.GetInt(present, "reward_type");
 				int detailId = GameJson.GetInt(present, "reward_detail_id");
 				int count = GameJson.GetInt(present, "reward_count");
-				UserRewards.Give(state, type, detailId, count, GameJson.GetString(present, "message"));
+				UserRewards.Give(state, type, detailId, count, GameJson.GetInt(present, "item_type"), GameJson.GetString(present, "message"));
 				received.Add(present);
 				string key = type + ":" + detailId;
 				JsonData sum;

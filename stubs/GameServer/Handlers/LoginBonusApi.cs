@@ -41,7 +41,7 @@ namespace GameServerHandlers
 			bonus["count"] = count;
 			bonus["last_date"] = today;
 			int[] reward = Rewards[count - 1];
-			UserRewards.Give(state, reward[0], reward[1], reward[2], CAMPAIGN_NAME);
+			UserRewards.Give(state, reward[0], reward[1], reward[2], reward[0] == UserRewards.TICKET ? 2 : 0, CAMPAIGN_NAME);
 
 			JsonData rewards = GameJson.Array();
 			foreach (int[] day in Rewards)

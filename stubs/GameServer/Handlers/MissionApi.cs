@@ -57,7 +57,7 @@ namespace GameServerHandlers
 				string message = GameJson.GetString(mission, "achieved_message");
 				if (GameJson.GetInt(state, "mission_receive_type") == RECEIVE_DIRECT)
 				{
-					UserRewards.Give(state, GameJson.GetInt(reward, "reward_type"), GameJson.GetInt(reward, "reward_detail_id"), GameJson.GetInt(reward, "reward_count"), message);
+					UserRewards.Give(state, GameJson.GetInt(reward, "reward_type"), GameJson.GetInt(reward, "reward_detail_id"), GameJson.GetInt(reward, "reward_count"), GameJson.GetInt(reward, "item_type"), message);
 					rewards.Add(GameJson.Copy(reward));
 				}
 				else
@@ -144,7 +144,7 @@ namespace GameServerHandlers
 				throw new GameApiException(RC_MISSION_ERROR);
 			}
 			JsonData reward = GameJson.Child(achievement, "reward");
-			UserRewards.Give(state, GameJson.GetInt(reward, "reward_type"), GameJson.GetInt(reward, "reward_detail_id"), GameJson.GetInt(reward, "reward_count"), GameJson.GetString(achievement, "achieved_message"));
+			UserRewards.Give(state, GameJson.GetInt(reward, "reward_type"), GameJson.GetInt(reward, "reward_detail_id"), GameJson.GetInt(reward, "reward_count"), GameJson.GetInt(reward, "item_type"), GameJson.GetString(achievement, "achieved_message"));
 			achievement["is_received"] = true;
 			request.Save();
 			JsonData data = MissionInfo(state);

@@ -465,7 +465,7 @@ namespace GameServerHandlers
 				throw new GameApiException(RC_PURCHASE_LIMIT);
 			}
 			Pay(request.State, product, request.GetInt("sales_type", -1));
-			UserRewards.Give(request.State, UserRewards.SKIN, skinId, 1, GameJson.GetString(product, "name"));
+			UserRewards.Give(request.State, UserRewards.SKIN, skinId, 1, 0, GameJson.GetString(product, "name"));
 			GiveRewards(request.State, product["rewards"]);
 			request.Save();
 

@@ -84,7 +84,7 @@ namespace GameServerHandlers
 					foreach (JsonData reward in GameJson.List(master, "story_reward"))
 					{
 						UserRewards.Give(state, GameJson.GetInt(reward, "reward_type"), GameJson.GetInt(reward, "reward_detail_id"),
-							GameJson.GetInt(reward, "reward_number"), "Story reward");
+							GameJson.GetInt(reward, "reward_number"), GameJson.GetInt(reward, "item_type"), "Story reward");
 					}
 				}
 				user["is_finish"] = 1;

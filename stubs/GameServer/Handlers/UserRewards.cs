@@ -22,8 +22,8 @@ namespace GameServerHandlers
 		/// <summary>The state key of the item acquire history, newest first.</summary>
 		public const string HISTORY_KEY = "item_acquire_history";
 
-		/// <summary>Gives count of a reward and records it in the item acquire history with message (unknown types give nothing).</summary>
-		public static void Give(JsonData state, int type, int id, int count, string message)
+		/// <summary>Gives count of a reward and records it in the item acquire history with its item type (a ticket's kind) and message (unknown types give nothing).</summary>
+		public static void Give(JsonData state, int type, int id, int count, int itemType, string message)
 		{
 			JsonData currency = GameJson.Child(state, "user_crystal_count");
 			switch (type)
@@ -64,6 +64,7 @@ namespace GameServerHandlers
 			entry["reward_type"] = type;
 			entry["reward_detail_id"] = id;
 			entry["count"] = count;
+			entry["item_type"] = itemType;
 			entry["acquire_time"] = Now();
 			entry["message"] = message ?? string.Empty;
 			JsonData history = GameJson.List(state, HISTORY_KEY);

@@ -14,6 +14,8 @@ namespace Wizard.Scripts.Network.Data.TableData
 
         public int count;
 
+        public int itemType;
+
         public string acquireTime = string.Empty;
 
         public string message = string.Empty;
@@ -23,6 +25,7 @@ namespace Wizard.Scripts.Network.Data.TableData
             rewardType = data["reward_type"].ToInt();
             rewardDetailId = data["reward_detail_id"].ToInt();
             count = data["count"].ToInt();
+            itemType = data["item_type"].ToInt();
             acquireTime = data["acquire_time"].ToString();
             message = (data.Keys.Contains("message") && data["message"] != null) ? data["message"].ToString() : string.Empty;
         }

@@ -1,7 +1,7 @@
-// The daily login bonus of the game server stand-in: on the first load of a day the player gets
-// the next day's reward of a seven-day campaign (into the user state), and that load's answer
-// carries the campaign (daily_login_bonus) for the login bonus screen; later loads that day carry
-// none.
+// The daily login bonus of the game server stand-in: on the first load of a day past the
+// tutorial the player gets the next day's reward of a seven-day campaign (into the user state),
+// and that load's answer carries the campaign (daily_login_bonus) for the login bonus screen;
+// later loads that day carry none.
 using System;
 using LitJson;
 
@@ -25,14 +25,15 @@ namespace GameServerHandlers
 		};
 
 		/// <summary>
-		/// Gives today's reward once a day and puts the campaign into state["daily_login_bonus"]
-		/// for load/index to hand on (null once it was given today).
+		/// Gives today's reward once a day, from the first load after the tutorial (step 100), and
+		/// puts the campaign into state["daily_login_bonus"] for load/index to hand on (null before
+		/// that and once it was given today).
 		/// </summary>
 		public static void Update(JsonData state)
 		{
 			JsonData bonus = GameJson.Child(state, "login_bonus");
 			string today = DateTime.Now.ToString("yyyy-MM-dd");
-			if (GameJson.GetString(bonus, "last_date") == today)
+			if (GameJson.GetString(bonus, "last_date") == today || GameJson.GetInt(GameJson.Child(state, "user_tutorial"), "tutorial_step") != 100)
 			{
 				state["daily_login_bonus"] = null;
 				return;

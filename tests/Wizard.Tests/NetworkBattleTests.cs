@@ -136,9 +136,11 @@ namespace Wizard.Tests
 				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
 				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
 				PlayToResult(a, b);
-				// Home from the result, the other menu's replay list and its newest row.
-				a.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 6", "ReplayButton", "_replayDialogContent" });
+				// Home from the result, the other menu's replay list naming the battle, and its newest row.
+				a.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 6", "ReplayButton" });
 				Assert.True(Run(() => a.Get<bool>("AtMyPage"), a), "home from the result: " + a.Get<string>("Where"));
+				Assert.True(Run(() => a.Get<string>("Shown").Contains("_descriptionLabel: Free Match / "), a), "the replay list names the battle: " + a.Get<string>("Shown"));
+				a.Do("TapInTurn", (object)new[] { "_replayDialogContent" });
 				Assert.True(Run(() => a.Get<bool>("InBattle") && a.Get<bool>("IsReplay"), a), "the replay starts: " + a.Get<string>("Where"));
 				Assert.True(Run(() => a.Get<bool>("AtResult"), a), "the replay reaches its result");
 			}
@@ -435,6 +437,12 @@ namespace Wizard.Tests
 		private static NetworkBattleManagerBase NetworkBattle
 		{
 			get { return BattleMgrBase.GetIns() as NetworkBattleManagerBase; }
+		}
+
+		/// <summary>What "show" prints of the screen and the dialog in front.</summary>
+		public string Shown
+		{
+			get { return GameStart.Show(); }
 		}
 
 		public bool IsReplay

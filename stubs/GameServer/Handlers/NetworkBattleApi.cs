@@ -42,10 +42,10 @@ namespace GameServerHandlers
 
 		private static readonly HttpClient s_http = new HttpClient();
 
-		/// <summary>The battle types the replay list names (DataMgr.BattleType).</summary>
-		private static readonly Dictionary<string, int> BattleTypes = new Dictionary<string, int>
+		/// <summary>The match types the replay list names (the client's "BattleName_" texts, Matching's two pick types).</summary>
+		private static readonly Dictionary<string, int> MatchTypes = new Dictionary<string, int>
 		{
-			{ "rank", 2 }, { "free", 3 }, { "two_pick", 4 }, { "room", 5 }, { "room_two_pick", 6 },
+			{ "rank", 1 }, { "free", 2 }, { "two_pick", 11 }, { "room", 10 }, { "room_two_pick", 13 },
 		};
 
 		#region realtime server
@@ -571,7 +571,7 @@ namespace GameServerHandlers
 			JsonData replay = GameJson.Object();
 			replay["battle_id"] = log["battle_id"];
 			int battleType;
-			replay["battle_type"] = BattleTypes.TryGetValue(kind, out battleType) ? battleType : 0;
+			replay["battle_type"] = MatchTypes.TryGetValue(kind, out battleType) ? battleType : 0;
 			replay["battle_start_time"] = UserRewards.ServerTime.ToString("yyyy/MM/dd HH:mm:ss");
 			replay["is_win"] = isWin ? 1 : 0;
 			replay["is_two_pick"] = kind.Contains("two_pick") ? 1 : 0;

@@ -299,8 +299,25 @@ public class BattleFromStartTests
 		RetireToMyPage();
 	}
 
-	/// <summary>A practice battle from my page (the first deck against the second class) at the player's first turn, with touch controls.</summary>
-	private static BattleMgrBase StartPracticeBattle()
+	[Fact]
+	public void CardExchangedInTheMulliganIsPlayed()
+	{
+		// The first opening card goes back in the mulligan; the card drawn in its place is played
+		// once the play points pay for it.
+		BattleMgrBase battle = StartPracticeBattle(true);
+		BattleCardBase card = battle.BattlePlayer.HandCardList[0];
+		for (int i = 0; i < 8 && card.Cost > battle.BattlePlayer.Pp; i++)
+		{
+			EndTurn(battle);
+		}
+		Drag(card.GameObject, null);
+		Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && Landed(card), 600), "the card lands in play");
+		Assert.Contains(TestGame.BattleLog(battle), l => l.StartsWith("Player plays " + card));
+		RetireToMyPage();
+	}
+
+	/// <summary>A practice battle from my page (the first deck against the second class) at the player's first turn, with touch controls; the first opening card given back in the mulligan if asked.</summary>
+	private static BattleMgrBase StartPracticeBattle(bool returnFirst = false)
 	{
 		TestGame.ToMyPage();
 		OpenQuestMenu();
@@ -315,6 +332,10 @@ public class BattleFromStartTests
 		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().BattlePlayer.HandCardList.Count == 3
 			&& BattleMgrBase.GetIns().VfxMgr.IsEnd && GameObject.Find("DecideButton") != null, 1200), "the battle opens on the mulligan");
 		BattleMgrBase battle = BattleMgrBase.GetIns();
+		if (returnFirst)
+		{
+			Drag(battle.BattlePlayer.HandCardList[0].GameObject, null);
+		}
 		TestGame.Tap("DecideButton");
 		WaitForPlayerTurn(battle);
 		UseTouchControls();

@@ -9,13 +9,13 @@
 // its serialized lists hold, and which of its buttons call which methods when clicked (the
 // prefab's wired click events): "path<TAB>Component,Component<TAB>field=count ...<TAB>field:Method
 // ..." ('#' starts a comment; '-' for an empty column). "field.inner=count" sizes the lists of
-// what a field holds, "field.N.inner=count" those of its item N only; the path "*" sizes the
-// lists of every placeholder component of the type named; "field:Type.Method" calls the Type
-// component found on the button or its parents when clicked; "field@Parent" puts the field's
-// object under a child of the root named Parent ("field@" takes it out of the tree: a prefab of
-// its own that the field refers to); "Child+Type" gives the root a child of that name with a
-// component of that type (a first path part naming a field of the root's components is the
-// object that field holds: "field/child+Type").
+// what a field holds, "field.N.inner=count" those of its item N only ("field=N" sets an enum
+// field to value N); the path "*" sizes the lists of every placeholder component of the type
+// named; "field:Type.Method" calls the Type component found on the button or its parents when
+// clicked; "field@Parent" puts the field's object under a child of the root named Parent
+// ("field@" takes it out of the tree: a prefab of its own that the field refers to); "Child+Type"
+// gives the root a child of that name with a component of that type (in both, a first path part
+// naming a field of the root's components is the object that field holds: "field/child+Type").
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -212,8 +212,10 @@ namespace UnityEngine
 						Type childType = FindType(child.Value);
 						if (childType != null)
 						{
-							// Its fields count as the prefab's: listed buttons and parents are looked up there too.
-							added.Add(ChildOf(go, added, child.Key).AddComponent(childType));
+							// Its fields count as the prefab's: listed buttons, parents and lists are looked up there too.
+							Component c = ChildOf(go, added, child.Key).AddComponent(childType);
+							FillLists(c, spec.Lists);
+							added.Add(c);
 						}
 					}
 					PlaceUnderParents(go, added, spec.Parents);
@@ -301,6 +303,11 @@ namespace UnityEngine
 						}
 						f.SetValue(target, items);
 					}
+					else if (f.FieldType.IsEnum && lists.TryGetValue(f.Name, out int stored))
+					{
+						// An enum field gets the value the prefab file stores for it.
+						f.SetValue(target, Enum.ToObject(f.FieldType, stored));
+					}
 					string prefix = f.Name + ".";
 					Dictionary<string, int> inner = lists.Where(kv => kv.Key.StartsWith(prefix, StringComparison.Ordinal))
 						.ToDictionary(kv => kv.Key.Substring(prefix.Length), kv => kv.Value);
@@ -333,7 +340,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Puts the objects of the listed fields under children of the root of the given names (made if missing), or out of the tree.</summary>
+		/// <summary>Puts the objects of the listed fields under children of the root of the given names (made if missing; a first part may name a field), or out of the tree.</summary>
 		static void PlaceUnderParents(GameObject go, List<Component> components, Dictionary<string, string> parents)
 		{
 			foreach (KeyValuePair<string, string> entry in parents)
@@ -359,7 +366,7 @@ namespace UnityEngine
 					held.m_transform.m_parent = null;
 					continue;
 				}
-				Transform parent = go.m_transform.Find(entry.Value);
+				Transform parent = ChildOf(go, components, entry.Value).m_transform;
 				held.m_transform.m_parent = parent;
 				parent.m_children.Add(held.m_transform);
 			}

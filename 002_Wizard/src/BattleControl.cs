@@ -18,7 +18,7 @@ public class BattleControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes the battle (its AI, objects and manager), then calls back.
+	/// Closes the battle (its AI, objects and manager; a watched battle's flag too), then calls back.
 	/// </summary>
 	public IEnumerator BattleEnd(Action callback)
 	{
@@ -33,6 +33,7 @@ public class BattleControl : MonoBehaviour
 		}
 		yield return null;
 		GameMgr.GetIns().DestroyBattleManagements();
+		GameMgr.GetIns().IsWatchBattle = false;
 		if (callback != null)
 		{
 			callback();

@@ -161,6 +161,7 @@ internal sealed partial class BattleHub
 		{
 			battle = NewBattle(room.Rule == 1 || room.Rule >= 4 ? "room" : "room_two_pick", room.Key, new[] { room.Entries[room.Owner.ViewerId], room.Entries[room.Guest.ViewerId] });
 			room.Entries.Clear();
+			room.Ready.Clear();
 			room.BattleNum++;
 		}
 		var reply = Result(0);
@@ -224,7 +225,6 @@ internal sealed partial class BattleHub
 				others.ForEach(o => SendRaw(o, forward));
 				if (room.Guest != null && room.Ready.Contains(room.Owner.ViewerId) && room.Ready.Contains(room.Guest.ViewerId))
 				{
-					room.Ready.Clear();
 					foreach (Member player in channel.Members.Values.Where(m => !m.IsWatcher))
 					{
 						SendRaw(player, Message("RoomReady"));

@@ -182,8 +182,9 @@ internal sealed partial class BattleHub
 			{
 				connection.Ack(ackId, pubSeq);
 				// The client resends the one message that waits for its ack after a lost
-				// connection; it is handled once.
-				if (pubSeq == member.LastPubSeq && uri == member.LastPubUri)
+				// connection ("try" above 1); it is handled once. A new connection's numbers
+				// start again from 1.
+				if (pubSeq == member.LastPubSeq && uri == member.LastPubUri && Json.GetInt(message, "try") > 1)
 				{
 					return;
 				}

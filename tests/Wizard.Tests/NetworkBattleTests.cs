@@ -102,7 +102,10 @@ namespace Wizard.Tests
 				watcher.Do("TapInTurn", (object)new[] { "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons2", "_input", "type " + roomId, "button1" });
 				Assert.True(Run(() => watcher.Get<int>("RoomId") == roomId, owner, visitor, watcher), "the watcher is in the room: " + watcher.Get<string>("Where"));
 				owner.Do("RoomReady");
+				Assert.True(Run(() => watcher.Get<int>("RoomSeatsReady") == 1, owner, visitor, watcher), "the watcher sees the owner ready");
+				// The owner not run meanwhile (no battle is made yet): the watcher sees both ready.
 				visitor.Do("RoomReady");
+				Assert.True(Run(() => watcher.Get<int>("RoomSeatsReady") == 2, visitor, watcher), "the watcher sees both ready");
 				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle") && watcher.Get<bool>("InBattle"), owner, visitor, watcher), "the room's battle starts and is watched: " + string.Join(" / ", new[] { owner, visitor, watcher }.Select(g => g.Get<string>("Where"))));
 				Game retiring = PlayToResult(owner, visitor, watcher);
 				Assert.Equal(retiring == owner ? "RetireLose" : "RetireWin", watcher.Get<string>("Ending"));
@@ -570,6 +573,12 @@ namespace Wizard.Tests
 				RoomBase room = Object.FindObjectOfType<RoomBase>();
 				return room != null && room.IsExistOppo;
 			}
+		}
+
+		/// <summary>The room screen's seats that show ready.</summary>
+		public int RoomSeatsReady
+		{
+			get { return Object.FindObjectsOfType<UILabel>().Count(l => l.name == "m_ready" && l.text == Wizard.Data.SystemText.Get("RoomBattle_0022")); }
 		}
 
 		/// <summary>The deck chosen, then the ready button of the room.</summary>

@@ -32,8 +32,9 @@ public static class Program
 	{
 		// A player name (dotnet run --project example -- NAME) gives the game a player of its own
 		// (its data folder and game server user), so that two programs on one machine can meet in a
-		// network battle through one realtime server (WIZARD_REALTIME_SERVER_PORT set alike).
-		// Without one the game server starts from its initial state each time, and so does the
+		// network battle through one realtime server (WIZARD_REALTIME_SERVER_PORT set alike); the
+		// name started again comes back as it left (its prefs and game server state). Without a
+		// name the game server starts from its initial state each time, and so does the
 		// engine's data (prefs), as on a fresh device. "new" after the name (-- NAME new) begins
 		// as a brand-new account: no name, no agreement, the tutorial's first step.
 		if (args.Length == 0 && Directory.Exists(Application.DataRoot))
@@ -188,10 +189,17 @@ public static class GameStart
 	/// A new player in a fresh folder: the engine's data (prefs) is kept there, and a copy of the
 	/// game server's initial user state that signs up with the given viewer id; returns that
 	/// state file for <see cref="Boot"/>. A new account is as the server's sign-up makes one: no
-	/// name, no agreement to the terms or the privacy policy, the tutorial's first step.
+	/// name, no agreement to the terms or the privacy policy, the tutorial's first step. A folder
+	/// that holds a player already is kept as it is (the player comes back), unless a new account.
 	/// </summary>
 	public static string NewPlayer(string folder, int viewerId, bool newAccount = false)
 	{
+		string stateFile = Path.Combine(folder, "user.json");
+		if (!newAccount && File.Exists(stateFile))
+		{
+			Application.DataRoot = folder;
+			return stateFile;
+		}
 		if (Directory.Exists(folder))
 		{
 			Directory.Delete(folder, true);
@@ -207,7 +215,6 @@ public static class GameStart
 			state["agreement"]["policy_agreed_id"] = 0;
 			state["user_tutorial"]["tutorial_step"] = 1;
 		}
-		string stateFile = Path.Combine(folder, "user.json");
 		File.WriteAllText(stateFile, state.ToJson());
 		return stateFile;
 	}

@@ -4,7 +4,8 @@
 # its program (which runs those lines and then waits for more), then turn 2 of every file, and so
 # on. Every output line is printed with its player's name in front. In a line, {LABEL} stands for
 # the text that label showed last in any program's output (a "show" line prints them), e.g.
-# "type {m_labelRoomID}" types the room id that the owner's room screen showed.
+# "type {m_labelRoomID}" types the room id that the owner's room screen showed. Each name starts
+# as a fresh player (a folder left by an earlier run goes first).
 #   example/walks/pair.sh alice=example/walks/room-owner.txt bob=example/walks/room-guest.txt
 set -e
 cd "$(dirname "$0")/../.."
@@ -15,6 +16,7 @@ names=() pids=() fds=() files=()
 for arg in "$@"; do
 	name=${arg%%=*}
 	mkfifo "$dir/$name"
+	rm -rf "${TMPDIR:-/tmp}/wizard-player-$name"
 	dotnet example/bin/Debug/net10.0/example.dll "$name" < "$dir/$name" > >(sed -u "s/^/$name: /" | tee -a "$dir/out") 2>&1 &
 	pids+=($!)
 	exec {fd}> "$dir/$name"

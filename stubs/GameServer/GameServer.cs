@@ -45,8 +45,11 @@ public static class GameServer
 	/// <summary>The state file in use.</summary>
 	public static string StateFilePath { get; private set; }
 
-	/// <summary>The user state. Lock on <see cref="SyncRoot"/> to read it while the server runs.</summary>
-	public static JsonData State { get; private set; }
+	/// <summary>
+	/// The user state. Lock on <see cref="SyncRoot"/> to read it while the server runs. An account
+	/// moved to this device replaces it (kept in this server's state file from then on).
+	/// </summary>
+	public static JsonData State { get; internal set; }
 
 	public static object SyncRoot
 	{

@@ -3,7 +3,9 @@
 // OnApplicationQuit and, unless a receiver calls CancelQuit, sets HasQuit for the start.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -42,7 +44,7 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static int targetFrameRate { get; set; } = -1;
 
-		/// <summary>The folder that holds the persistent data folder (default: a temp folder).</summary>
+		/// <summary>The folder that holds the persistent data folder and the saved prefs (default: a temp folder); setting it reads the prefs saved there.</summary>
 		public static string DataRoot
 		{
 			get
@@ -53,7 +55,11 @@ namespace UnityEngine
 				}
 				return s_root;
 			}
-			set { s_root = value; }
+			set
+			{
+				s_root = value;
+				PlayerPrefs.Read();
+			}
 		}
 
 		static string Dir(string name)
@@ -111,10 +117,12 @@ namespace UnityEngine
 		public static string graphicsDeviceName => "Null Device";
 	}
 
-	/// <summary>An in-memory preference store.</summary>
+	/// <summary>A preference store in memory; Save writes it into the data folder, as the engine writes a device's.</summary>
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
+
+		static string FilePath => Path.Combine(Application.DataRoot, "prefs.txt");
 
 		public static void SetInt(string key, int value) => s_values[key] = value;
 		public static void SetFloat(string key, float value) => s_values[key] = value;
@@ -128,9 +136,23 @@ namespace UnityEngine
 		public static void DeleteKey(string key) => s_values.Remove(key);
 		public static void DeleteAll() => s_values.Clear();
 
-		/// <summary>The prefs stay in memory: nothing to write.</summary>
+		/// <summary>Writes the prefs into the data folder, one line a pref: its type (i, f or s), key and value.</summary>
 		public static void Save()
 		{
+			Directory.CreateDirectory(Application.DataRoot);
+			File.WriteAllLines(FilePath, s_values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t"
+				+ Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
+		}
+
+		/// <summary>The prefs saved in the data folder, or none.</summary>
+		internal static void Read()
+		{
+			s_values.Clear();
+			foreach (string[] pref in File.Exists(FilePath) ? File.ReadAllLines(FilePath).Select(line => line.Split('\t')) : Enumerable.Empty<string[]>())
+			{
+				string v = Uri.UnescapeDataString(pref[2]);
+				s_values[Uri.UnescapeDataString(pref[1])] = pref[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : pref[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+			}
 		}
 	}
 

@@ -486,7 +486,7 @@ namespace UnityEngine
 			s_pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
 		}
 
-		static void RunDestroys()
+		internal static void RunDestroys()
 		{
 			foreach (var kv in s_pendingDestroy.ToArray())
 			{

@@ -100,6 +100,8 @@ namespace UnityEngine.SceneManagement
 				s_pending.RemoveAt(0);
 				if (p.mode == LoadSceneMode.Single)
 				{
+					// What a tap between frames destroyed went at the end of its frame, before this load.
+					Engine.RunDestroys();
 					foreach (Scene old in s_loaded.ToArray())
 					{
 						Unload(old);

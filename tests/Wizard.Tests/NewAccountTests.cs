@@ -30,17 +30,15 @@ public class NewAccountTests
 /// The program's start (Program.Main) as a brand-new account, fed its input lines, in a game
 /// instance of its own; what it printed, and the account as the game server keeps it.
 /// </summary>
-public sealed class NewAccountProgram
+public sealed class NewAccountProgram : ProgramStart
 {
 	private const string LINES = "tap BtnTouchStart\nwait 60\ntap button1\nwait 60\ntap button1\nwait 300\n"
 		+ "tap dialogInputOriginalClose.labels0\ntype\ntap button1\ntap button1\n"
 		+ "tap dialogInputOriginalClose.labels0\ntype Newcomer\ntap button1\ntap button1\nwait 300\n";
 
-	public NewAccountProgram(int viewerId)
+	public NewAccountProgram(int viewerId) : base(LINES, "newcomer", "new")
 	{
 	}
-
-	public string Printed { get; private set; }
 
 	/// <summary>The name, the agreed terms and privacy policy versions and the tutorial step.</summary>
 	public string Account
@@ -55,17 +53,35 @@ public sealed class NewAccountProgram
 			}
 		}
 	}
+}
+
+/// <summary>
+/// The program's start (Program.Main) with its arguments, fed its input lines, in a game instance
+/// of its own; what it printed.
+/// </summary>
+public class ProgramStart
+{
+	private readonly string _lines;
+	private readonly string[] _args;
+
+	protected ProgramStart(string lines, params string[] args)
+	{
+		_lines = lines;
+		_args = args;
+	}
+
+	public string Printed { get; private set; }
 
 	public void Boot()
 	{
 		TextReader input = Console.In;
 		TextWriter output = Console.Out;
 		var printed = new StringWriter();
-		Console.SetIn(new StringReader(LINES));
+		Console.SetIn(new StringReader(_lines));
 		Console.SetOut(printed);
 		try
 		{
-			Program.Main(new[] { "newcomer", "new" });
+			Program.Main(_args);
 		}
 		finally
 		{

@@ -70,10 +70,10 @@ namespace Wizard
 			_dialog.SetObj(gameObject);
 			_dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 
-			// A code is set for the account in use, so only the settings' menu offers it; the
-			// social link menu offers only the links.
+			// A code is set for the account in use, so only the Other menu's transfer menu offers it,
+			// and only the title's takes another account over; the social link menu offers the links.
 			_publishCodeButton.gameObject.SetActive(type == DisplayType.TITLE && from == TransitionOriginalScreen.OTHER);
-			_inputCodeButton.gameObject.SetActive(type == DisplayType.TITLE);
+			_inputCodeButton.gameObject.SetActive(type == DisplayType.TITLE && from == TransitionOriginalScreen.TITLE);
 			_publishCodeLabel.text = text.Get("Account_0002");
 			_inputCodeLabel.text = text.Get("Account_0003");
 			_socialAccountLabel.text = text.Get("Account_0004");

@@ -121,7 +121,7 @@ namespace Wizard
 		private void OnClickAccount()
 		{
 			PlayDecideSe();
-			UIManager.GetInstance().createAccount(AccountBase.DisplayType.ACCOUNT_LINK, AccountBase.TransitionOriginalScreen.OTHER);
+			UIManager.GetInstance().createAccount(AccountBase.DisplayType.TITLE, AccountBase.TransitionOriginalScreen.OTHER);
 		}
 
 		private void OnClickHelp()

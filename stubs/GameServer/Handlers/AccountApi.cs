@@ -1,6 +1,10 @@
 // Stands in for the game server's account transfer APIs: the transition code (a password the
 // player sets to move the account to another device), links to social service accounts and the
-// birth date.
+// birth date. The accounts of the other players on this machine are their state files in the
+// folders beside this one's (each player's own folder); an account moved here by its transition
+// code becomes this server's state.
+using System.IO;
+using System.Linq;
 using LitJson;
 
 namespace GameServerHandlers
@@ -31,8 +35,7 @@ namespace GameServerHandlers
 		[GameApi("account/get_game_data_by_transition_code")]
 		public static JsonData GetGameDataByTransitionCode(GameApiRequest request)
 		{
-			CheckTransitionCode(request);
-			JsonData data = AccountSummary(request.State);
+			JsonData data = AccountSummary(TransitionCodeAccount(request), request.State);
 			data["password"] = request.GetString("password");
 			return data;
 		}
@@ -41,12 +44,13 @@ namespace GameServerHandlers
 		[GameApi("account/migrate_by_transition_code")]
 		public static JsonData MigrateByTransitionCode(GameApiRequest request)
 		{
-			CheckTransitionCode(request);
-			request.State["udid"] = request.Udid;
-			request.State["transition_code_password"] = string.Empty;
+			JsonData account = TransitionCodeAccount(request);
+			account["udid"] = request.Udid;
+			account["transition_code_password"] = string.Empty;
+			GameServer.State = account;
 			request.Save();
 			JsonData data = GameJson.Object();
-			data["chained_viewer_id"] = GameJson.GetInt(request.State, "viewer_id");
+			data["chained_viewer_id"] = GameJson.GetInt(account, "viewer_id");
 			return data;
 		}
 
@@ -113,7 +117,7 @@ namespace GameServerHandlers
 			{
 				if (GameJson.GetInt(links[i], "social_account_type") == accountType && GameJson.GetString(links[i], "social_account_id") == accountId)
 				{
-					return AccountSummary(request.State);
+					return AccountSummary(request.State, request.State);
 				}
 			}
 			return GameJson.Object();
@@ -127,24 +131,36 @@ namespace GameServerHandlers
 			return GameJson.Object();
 		}
 
-		private static void CheckTransitionCode(GameApiRequest request)
+		/// <summary>The account (this one or another player's) whose viewer id and password the request gives.</summary>
+		private static JsonData TransitionCodeAccount(GameApiRequest request)
 		{
-			string password = GameJson.GetString(request.State, "transition_code_password");
-			if (password.Length == 0 || request.GetString("input_viewer_id") != GameJson.GetInt(request.State, "viewer_id").ToString() || request.GetString("password") != password)
+			string viewerId = request.GetString("input_viewer_id");
+			JsonData account = request.State;
+			if (viewerId != GameJson.GetInt(account, "viewer_id").ToString())
+			{
+				string name = Path.GetFileName(GameServer.StateFilePath);
+				account = Directory.GetDirectories(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetFullPath(GameServer.StateFilePath))))
+					.Where(folder => File.Exists(Path.Combine(folder, name)))
+					.Select(folder => JsonMapper.ToObject(File.ReadAllText(Path.Combine(folder, name))))
+					.FirstOrDefault(state => GameJson.GetInt(state, "viewer_id").ToString() == viewerId);
+			}
+			string password = account == null ? string.Empty : GameJson.GetString(account, "transition_code_password");
+			if (password.Length == 0 || request.GetString("password") != password)
 			{
 				throw new GameApiException(RC_TRANSITION_CODE_NODATA_ERROR);
 			}
+			return account;
 		}
 
 		/// <summary>The account's id, name and rank, and the name and rank of the one on this device.</summary>
-		private static JsonData AccountSummary(JsonData state)
+		private static JsonData AccountSummary(JsonData state, JsonData device)
 		{
 			JsonData data = GameJson.Object();
 			data["chained_viewer_id"] = GameJson.GetInt(state, "viewer_id").ToString();
 			data["name"] = GameJson.GetString(state["user_info"], "name");
 			data["rank"] = GameJson.GetString(state["user_rank"], "rank_name");
-			data["now_name"] = data["name"];
-			data["now_rank"] = data["rank"];
+			data["now_name"] = GameJson.GetString(device["user_info"], "name");
+			data["now_rank"] = GameJson.GetString(device["user_rank"], "rank_name");
 			return data;
 		}
 

@@ -395,6 +395,7 @@ public abstract class BattleMgrBase
 		m_AlertDialogue.gameObject.SetActive(false);
 		_attackArrowHead = InstantiatePrefab(ARROW_HEAD, m_BtlContainer.transform);
 		m_MulliganInfo = InstantiatePrefab(MULLIGAN_INFO, m_BtlUIContainer.transform).GetComponent<MulliganInfoControl>();
+		m_MulliganInfo.Hide();
 		m_BattleStartControl = InstantiatePrefab(BATTLE_START, m_BtlUIContainer.transform).GetComponent<BattleStartControl>();
 		m_PSideLogControl = InstantiatePrefab(SIDE_LOG_PLAYER, m_BtlUIContainer.transform).GetComponent<SideLogControl>();
 		m_ESideLogControl = InstantiatePrefab(SIDE_LOG_ENEMY, m_BtlUIContainer.transform).GetComponent<SideLogControl>();

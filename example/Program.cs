@@ -7,9 +7,10 @@
 //   tap NAME #N  the same on the N-th active object of that name (from 1, in the scene tree's
 //              order: the items of a list)
 //   touch NAME a touch on the board (the battle's cards and leaders): the pointer goes over the
-//              first active object of that name, presses and lets go
-//   drag NAME TARGET  presses on NAME, moves the pointer up over TARGET (an object's name, or
-//              "up" for the board above) and lets go there (a card played, an attack)
+//              first active object of that name, rests there, presses and lets go
+//   drag NAME TARGET  presses on NAME (the pointer rested there first), moves the pointer a little
+//              and then up over TARGET (an object's name, or "up" for the board above) and lets
+//              go there (a card played, an attack)
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
 //   show       print what the current screen shows (its labels' texts, images and switches)
@@ -113,7 +114,9 @@ public static class Program
 
 	/// <summary>
 	/// A touch (press and let go on one object) or a drag (press on one object, move up over
-	/// another, let go), a few frames apart as a finger does it.
+	/// another, let go), a few frames apart as a finger or a mouse does it: the pointer rests on
+	/// the object before the press (a mouse's hover zooms the hand), and a drag leaves it by a
+	/// short move first, as a pointer passes on its way.
 	/// </summary>
 	private static bool Gesture(string kind, string args)
 	{
@@ -126,10 +129,13 @@ public static class Program
 		}
 		Physics.PointerOver(from);
 		Input.SetMousePosition(PRESS_POINT);
+		RunFrames(30);
 		Input.HoldKey(KeyCode.Mouse0, true);
 		RunFrames(5);
 		if (kind == "drag")
 		{
+			Input.SetMousePosition(PRESS_POINT + DRAG_MOVE * 0.1f);
+			RunFrames(2);
 			Physics.PointerOver(to);
 			Input.SetMousePosition(PRESS_POINT + DRAG_MOVE);
 			RunFrames(5);

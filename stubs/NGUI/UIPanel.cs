@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIPanel, UIRoot, UIDrawCall and UIAnchor: the containers that NGUI draws
 // and clips widgets with. Nothing is drawn; alpha, depth, sorting order and the clip region are
-// kept, and moving the clip region tells the scroll views and wrap contents that follow it.
+// kept, and moving the clip region tells the scroll views and wrap contents that follow it. The
+// root scales its tree to the screen as NGUI's does.
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -111,6 +112,12 @@ public class UIPanel : UIRect
 
 public class UIRoot : MonoBehaviour
 {
+	/// <summary>As NGUI's: scales its tree so that the screen's height spans 2 world units (a UI pixel is a unit below it).</summary>
+	void Start()
+	{
+		float size = 2f / Screen.height;
+		transform.localScale = new Vector3(size, size, size);
+	}
 }
 
 public class UIDrawCall : MonoBehaviour

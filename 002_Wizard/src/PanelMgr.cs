@@ -64,10 +64,14 @@ public class PanelMgr : MonoBehaviour
 
 	/// <summary>
 	/// Shows the alert at localPosition; isPortrait picks the tall layout, isClass whether it is
-	/// about a leader. Without text, the kind's system text is used.
+	/// about a leader. Without text, the kind's system text is used. None shows nothing.
 	/// </summary>
 	public void InfoAlertDialogueAction(BattleAlertType alertType, int localPosition, bool isPortrait, bool isClass, string text = null)
 	{
+		if (alertType == BattleAlertType.None)
+		{
+			return;
+		}
 		CurrentAlertType = alertType;
 		CurrentText = text ?? Data.SystemText.Get(ALERT_TEXT_KEY_PREFIX + alertType);
 		Debug.Log("[Battle] alert " + alertType + ": " + CurrentText);

@@ -505,19 +505,12 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	public bool CantBeFocusedSkill { get { return IsSneak; } }
 
 	/// <summary>
-	/// The attacker may not pick this card: an ambusher, or a non-guard while a guard stands.
+	/// The attacker may not pick this card: an ambusher or a card that can't be attacked (a guard
+	/// in the way is the attack's own rule).
 	/// </summary>
 	public bool CantBeFocusedAttack(BattleCardBase attackCard)
 	{
-		if (!AreCanBeAttackedConditionsFulfilled)
-		{
-			return true;
-		}
-		if (attackCard.IsIgnoreGuard || IsGuard)
-		{
-			return false;
-		}
-		return SelfBattlePlayer.InPlayCards.Any(c => c.IsGuard && !c.IsSneak);
+		return !AreCanBeAttackedConditionsFulfilled;
 	}
 
 	public void AddAttackableCount(int add)

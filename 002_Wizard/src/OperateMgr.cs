@@ -285,7 +285,11 @@ public class OperateMgr
 		{
 			return false;
 		}
-		return !target.CantBeFocusedAttack(attacker);
+		if (target.CantBeFocusedAttack(attacker))
+		{
+			return false;
+		}
+		return attacker.IsIgnoreGuard || target.IsGuard || !target.SelfBattlePlayer.InPlayCards.Any(c => c.IsGuard && !c.CantBeFocusedAttack(attacker));
 	}
 
 	/// <summary>

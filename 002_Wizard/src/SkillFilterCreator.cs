@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 /// (op is one of = != &lt;= &gt;= &lt; &gt;).
 /// <list type="bullet">
 /// <item>character=me|op|both: whose cards (me by default)</item>
-/// <item>target=self|inplay|hand|hand_other_self|deck|played_card|summoned_card|destroyed_card|
+/// <item>target=self|inplay|inplay_other_self|hand|hand_other_self|deck|played_card|summoned_card|destroyed_card|
 /// attacker|be_attacked|fight_target|damaged|not_damaged|received_damage|healing|evolution_card|
 /// discard|in_hand_card|last_target|necromance|return_card|skill_destroyed|skill_drew|
 /// skill_summoned|destroyed_list|unique_base_card_id (self by default)</item>
@@ -123,6 +123,7 @@ public static class SkillFilterCreator
 		{
 			case "self": return new SkillTargetSelfFilter(owner);
 			case "inplay": return new SkillTargetInPlayFilter();
+			case "inplay_other_self": return new SkillTargetInPlayFilter(owner);
 			case "hand": return new SkillTargetHandFilter();
 			case "hand_other_self": return new SkillTargetHandOtherSelfFilter(owner);
 			case "deck": return new SkillTargetDeckFilter();

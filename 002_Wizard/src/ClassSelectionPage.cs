@@ -35,7 +35,7 @@ public class ClassSelectionPage : UIBase
 		IsShowFooterMenu = true;
 		UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam();
 		changeViewSceneParam.MyPageMenuIndex = ((Mode == eMode.DeckEdit) ? 4 : 1);
-		UIManager.GetInstance().CreateTopBar(base.gameObject, Wizard.Data.SystemText.Get((Mode == eMode.DeckEdit) ? "Card_0108" : "Story_0002"), (Mode == eMode.DeckEdit) ? UIManager.ViewScene.DeckList : UIManager.ViewScene.MyPage, false, changeViewSceneParam);
+		UIManager.GetInstance().CreateTopBar(base.gameObject, Wizard.Data.SystemText.Get((Mode == eMode.DeckEdit) ? "Card_0108" : ((Mode == eMode.PracticeSelect) ? "Story_0017" : "Story_0002")), (Mode == eMode.DeckEdit) ? UIManager.ViewScene.DeckList : UIManager.ViewScene.MyPage, false, changeViewSceneParam);
 		DataMgr dataMgrIns = GameMgr.GetIns().GetDataMgrIns();
 		for (int i = 1; i <= CLASS_NUM; i++)
 		{

@@ -329,5 +329,29 @@ namespace Wizard.Tests
 			var second = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
 			Assert.False(battle.P.CanEvolution(second, false));
 		}
+
+		[Fact]
+		public void WardRuleAndOtherAlliedFollowers()
+		{
+			// Past a ward the leader and the other followers can still be picked: the ward rule
+			// refuses them (the touch's ward alert), not "can't be attacked".
+			var battle = new Battle(20, 1, 2);
+			var enemy = battle.ToField(battle.E, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			battle.ToField(battle.E, BattleTestData.Follower(c => c.Skill == "guard"));
+			var ally = battle.ToField(battle.P, BattleTestData.Follower(c => string.IsNullOrEmpty(c.Skill)));
+			Assert.False(enemy.CantBeFocusedAttack(ally));
+			Assert.False(battle.E.Class.CantBeFocusedAttack(ally));
+			Assert.False(OperateMgr.CanAttack(ally, enemy));
+
+			// "All other allied followers": the entrance leaves its own card as printed.
+			battle.P.SetPpTotal(9);
+			battle.Op.TurnEndOperation(true);
+			battle.Op.TurnEndOperation(false);
+			var monarch = battle.ToHand(battle.P, BattleTestData.Follower(c => c.Skill == "powerup" && c.SkillTiming == "when_play"));
+			battle.Op.PlayCard(monarch, true, null);
+			Assert.True(monarch.IsOnField);
+			Assert.Equal(monarch.BaseParameter.Atk, monarch.Atk);
+			Assert.Equal(ally.BaseParameter.Atk + 1, ally.Atk);
+		}
 	}
 }

@@ -61,6 +61,7 @@ public static class Program
 				break;
 			case "touch":
 			case "drag":
+			case "rclick":
 				Console.WriteLine(line.Trim());
 				if (!Gesture(words[0], rest))
 				{
@@ -114,10 +115,10 @@ public static class Program
 	private static readonly Vector2 DRAG_MOVE = new Vector2(0f, 300f);
 
 	/// <summary>
-	/// A touch (press and let go on one object) or a drag (press on one object, move up over
-	/// another, let go), a few frames apart as a finger or a mouse does it: the pointer rests on
-	/// the object before the press (a mouse's hover zooms the hand), and a drag leaves it by a
-	/// short move first, as a pointer passes on its way.
+	/// A touch (press and let go on one object; an rclick with the right button) or a drag (press
+	/// on one object, move up over another, let go), a few frames apart as a finger or a mouse does
+	/// it: the pointer rests on the object before the press (a mouse's hover zooms the hand), and a
+	/// drag leaves it by a short move first, as a pointer passes on its way.
 	/// </summary>
 	private static bool Gesture(string kind, string args)
 	{
@@ -128,10 +129,11 @@ public static class Program
 		{
 			return false;
 		}
+		KeyCode button = kind == "rclick" ? KeyCode.Mouse1 : KeyCode.Mouse0;
 		Physics.PointerOver(from);
 		Input.SetMousePosition(PRESS_POINT);
 		RunFrames(30);
-		Input.HoldKey(KeyCode.Mouse0, true);
+		Input.HoldKey(button, true);
 		RunFrames(5);
 		if (kind == "drag")
 		{
@@ -141,7 +143,7 @@ public static class Program
 			Input.SetMousePosition(PRESS_POINT + DRAG_MOVE);
 			RunFrames(5);
 		}
-		Input.HoldKey(KeyCode.Mouse0, false);
+		Input.HoldKey(button, false);
 		RunFrames(2);
 		Physics.PointerOver(null);
 		return true;

@@ -6,8 +6,9 @@ using Xunit;
 /// <summary>
 /// Battles reached from the start the way the game's buttons reach them, played with the user's
 /// touches: a practice battle against the enemy AI from my page to its result and back, the
-/// story's first battle, its class's tutorial battle, and a new user's first tutorial battle (a
-/// game instance of its own, as the network battle tests boot them).
+/// story's first battle, its class's tutorial battle, and a new user's first two tutorial battles
+/// with the mouse control a new user has (a game instance of its own, as the network battle tests
+/// boot them).
 /// </summary>
 [Collection("The started game's battles")]
 public class BattleFromStartTests
@@ -228,6 +229,21 @@ public class BattleFromStartTests
 			Assert.Contains(log, l => l.StartsWith("Player: Gate Recruit") && l.Contains(" attacks Moss Fawn"));
 			Assert.Contains("Result: win", log);
 			Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<int>("TutorialStep") == 11, game), "the result moves the user's tutorial on to its second battle: " + game.Get<int>("TutorialStep"));
+
+			// The second, which opens mid-battle with its board set: its steps and free play until it is won.
+			Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<string>("Battle") == "Tutorial2BattleMgr", game), "the second tutorial battle: " + game.Get<string>("Where"));
+			for (int i = 0; i < 40 && game.Get<int>("TutorialStep") == 11; i++)
+			{
+				Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<bool>("Ready") || game.Get<int>("TutorialStep") != 11, game), "the player's turn: " + game.Get<string>("Where"));
+				if (game.Get<bool>("Ready"))
+				{
+					game.Do("Act");
+				}
+			}
+			log = game.Get<string[]>("Log");
+			Assert.Contains(log, l => l.StartsWith("Player evolves "));
+			Assert.Contains(log, l => l.StartsWith("Player plays "));
+			Assert.Equal(21, game.Get<int>("TutorialStep"));
 		}
 	}
 
@@ -485,8 +501,8 @@ public class BattleFromStartTests
 
 /// <summary>
 /// A new player's game instance (runs inside its own load context): from the title the game
-/// takes the user through the prologue and the tutorial's chapter into the first tutorial
-/// battle, with the user's taps on the way; what the test reads back.
+/// takes the user through the prologue and the tutorial's chapters into its battles, with the
+/// user's taps on the way; what the test reads back.
 /// </summary>
 public sealed class NewPlayerClient
 {
@@ -520,10 +536,10 @@ public sealed class NewPlayerClient
 			UICamera.Click("BgArea");
 			break;
 		case UIManager.ViewScene.AreaSelect:
-			// The tutorial's first chapter, then its summary's start button.
+			// The tutorial's chapter (the second after the first battle), then its summary's start button.
 			if (!UICamera.Click("button1"))
 			{
-				UICamera.Click("ChapterListObj.buttons0");
+				UICamera.Click("ChapterListObj.buttons0", TutorialStep == 11 ? 2 : 0);
 			}
 			break;
 		case UIManager.ViewScene.Scenario:
@@ -569,8 +585,8 @@ public sealed class NewPlayerClient
 
 	/// <summary>
 	/// One touch of the player: the script's step (play, attack, evolve) on the cards it names;
-	/// once the turn's steps are done a follower the play points pay for, an attack on the
-	/// enemy's leader, else the turn's end.
+	/// once the turn's steps are done a follower the play points pay for (the field not full), an
+	/// attack on the enemy's leader, else the turn's end.
 	/// </summary>
 	public void Act()
 	{
@@ -578,15 +594,6 @@ public sealed class NewPlayerClient
 		TutorialAction action = battle.CurrentAction;
 		BattlePlayerBase player = battle.BattlePlayer;
 		BattleCardBase card;
-		if (BattleMgrBase.UseMouseControl)
-		{
-			// The touch controls, as the battle menu's settings set them.
-			foreach (string name in new[] { "BattleMenuBtn", "button1", BattleFromStartTests.MOUSE_CONTROL_TOGGLE, "_closeButton", "_closeButton" })
-			{
-				UICamera.Click(name);
-				Engine.RunFrames(30);
-			}
-		}
 		if (action != null && action.actionType == TutorialAction.ActionType.PLAY)
 		{
 			Drag(player.HandCardList.First(c => c.BaseParameter.BaseCardId == action.targetCardID1).GameObject, null);
@@ -598,10 +605,11 @@ public sealed class NewPlayerClient
 		}
 		else if (action != null && action.actionType == TutorialAction.ActionType.EVOLVE)
 		{
-			Touch(player.InPlayCards.First(c => c.BaseParameter.BaseCardId == action.targetCardID1).GameObject);
+			// A right click opens its details (the settings' Card Details button at first), whose button evolves it.
+			Drag(player.InPlayCards.First(c => c.BaseParameter.BaseCardId == action.targetCardID1).GameObject, null, false, KeyCode.Mouse1);
 			UICamera.Click("EvolutionButton");
 		}
-		else if ((card = player.HandCardList.FirstOrDefault(c => c.IsUnit && c.Cost <= player.Pp)) != null)
+		else if (player.InPlayCards.Count < 5 && (card = player.HandCardList.FirstOrDefault(c => c.IsUnit && c.Cost <= player.Pp)) != null)
 		{
 			Drag(card.GameObject, null);
 		}
@@ -648,26 +656,23 @@ public sealed class NewPlayerClient
 		}
 	}
 
-	/// <summary>The start's "touch": press on an object and let go.</summary>
-	private static void Touch(GameObject target)
-	{
-		Drag(target, target, false);
-	}
-
-	/// <summary>The start's "drag": press on an object, move up over another (or none), let go.</summary>
-	private static void Drag(GameObject from, GameObject to, bool move = true)
+	/// <summary>The start's "drag" (or without the move its "touch", "rclick"): rest on an object, press, move up over another (or none), let go.</summary>
+	private static void Drag(GameObject from, GameObject to, bool move = true, KeyCode button = KeyCode.Mouse0)
 	{
 		Physics.PointerOver(from);
 		Input.SetMousePosition(new Vector2(960f, 400f));
-		Input.HoldKey(KeyCode.Mouse0, true);
+		Engine.RunFrames(30);
+		Input.HoldKey(button, true);
 		Engine.RunFrames(5);
 		if (move)
 		{
+			Input.SetMousePosition(new Vector2(960f, 430f));
+			Engine.RunFrames(2);
 			Physics.PointerOver(to);
 			Input.SetMousePosition(new Vector2(960f, 700f));
 			Engine.RunFrames(5);
 		}
-		Input.HoldKey(KeyCode.Mouse0, false);
+		Input.HoldKey(button, false);
 		Engine.RunFrames(2);
 		Physics.PointerOver(null);
 		Engine.RunFrames(30);

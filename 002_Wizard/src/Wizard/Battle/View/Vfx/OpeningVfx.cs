@@ -922,6 +922,15 @@ namespace Wizard.Battle.View.Vfx
                         )
                     )
                 );
+            this.Register(
+                //手札配置
+                InstantVfx.Create(
+                    () =>
+                    {
+                        playerClass.SelfBattlePlayer.HandControl.SetHandPosition();
+                        enemyClass.SelfBattlePlayer.HandControl.SetHandPosition();
+                    })
+                );
         }
     }
 

@@ -232,7 +232,16 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		{
 			return NullVfx.GetInstance();
 		}
-		return BattleCardView.RecoveryInPlay();
+		if (!IsClass)
+		{
+			var inPlayView = SelfBattlePlayer.BattleView.InPlayView;
+			return SequentialVfxPlayer.Create(InstantVfx.Create(() =>
+			{
+				inPlayView.AttachCardView(BattleCardView);
+				inPlayView.AddCardToView(BattleCardView, 0f);
+			}), new SummonCardInPlayVfx(this, false, null));
+		}
+		return SequentialVfxPlayer.Create(BattleCardView.RecoveryInPlay(), InstantVfx.Create(() => BattleCardView.UpdateLife(Life)));
 	}
 
 	public VfxBase CreateSkillEffectVfx(SkillBase skill, List<BattleCardBase> targets)

@@ -570,9 +570,10 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	/// </summary>
 	public virtual void CallRecordingMulligan(IList<BattleCardBase> changeCards, IList<int> afterIndexes)
 	{
-		if (_battleMgr.RecoveryRecordManager != null && changeCards != null)
+		var recordManager = _battleMgr.RecoveryRecordManager as Wizard.Battle.Recovery.RecoveryRecordManagerBase;
+		if (recordManager != null && changeCards != null)
 		{
-			LogBattle(" records a mulligan of " + changeCards.Count + " card(s)");
+			recordManager.RecordMulligan(IsPlayer, changeCards, afterIndexes);
 		}
 	}
 

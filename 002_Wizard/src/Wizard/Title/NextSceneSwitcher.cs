@@ -93,6 +93,7 @@ namespace Wizard.Title
                 else
                 {
                     var contentsCreator = new RecoverySingleBattleMgrContentsCreator();
+                    contentsCreator.RecoveryManager.Setup();
                     GameMgr.GetIns().SetBattleMgr(new SingleBattleMgr(contentsCreator));
                     // Single-battle recovery targets Battle. The tutorial branch below still
                     // overrides it when tutorial_step is not 100.

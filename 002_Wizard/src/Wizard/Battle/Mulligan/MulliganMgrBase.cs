@@ -80,6 +80,7 @@ namespace Wizard.Battle.Mulligan
 		public virtual VfxBase PlayerChangeCardVfx(BattleMgrBase battleMgr)
 		{
 			var changeCards = GetPlayerAbandonCards(battleMgr);
+			battleMgr.BattlePlayer.CallRecordingMulligan(changeCards, new int[0]);
 			var newCards = battleMgr.BattlePlayer.Mulligan(changeCards);
 			if (changeCards.Count > 0 && !battleMgr.BattlePlayer.IsNullView)
 			{

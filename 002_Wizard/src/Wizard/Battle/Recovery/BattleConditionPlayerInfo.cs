@@ -27,6 +27,7 @@ namespace Wizard.Battle.Recovery
 			{
 				return;
 			}
+			CharaId = jsonData.Keys.Contains("chara") ? (int)jsonData["chara"] : 0;
 			var deck = jsonData["deck"];
 			for (int i = 0; i < deck.Count; i++)
 			{
@@ -38,5 +39,8 @@ namespace Wizard.Battle.Recovery
 		public bool UseDefaultInPlayCardValue { get; private set; }
 
 		public List<CardInfo> DeckCardInfos { get; private set; }
+
+		/// <summary>The side's leader character.</summary>
+		public int CharaId { get; private set; }
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
 
@@ -32,6 +33,15 @@ namespace Wizard.Battle.Recovery
 		protected RecoveryManagerBase(string filePath)
 		{
 			failedRecoveryFlag = false;
+			StartRecoveryEvent += () =>
+			{
+				BattleMgrBase.GetIns().IsRecovery = true;
+				var recoveryVfxMgr = BattleMgrBase.GetIns().VfxMgr as RecoveryVfxMgr;
+				if (recoveryVfxMgr != null)
+				{
+					recoveryVfxMgr.StartDataRecovery();
+				}
+			};
 			if (File.Exists(filePath))
 			{
 				_operationInfo = new RecoveryOperationInfo(RecoveryOperationInfo.ReadRecoveryFile(filePath));
@@ -55,8 +65,21 @@ namespace Wizard.Battle.Recovery
 			get { return _operationInfo.SetupInfo.HasMulligan; }
 		}
 
+		/// <summary>The data manager gets the recorded sides and enemy AI levels back, as the battle's selection set them.</summary>
 		public void Setup()
 		{
+			RecoveryOperationInfo.RecoverySetupInfo setup = _operationInfo.SetupInfo;
+			if (setup.Condition == null)
+			{
+				return;
+			}
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgrIns();
+			dataMgr.SetPlayerCharaId(setup.Condition.PlayerInfo.CharaId);
+			dataMgr.SetCurrentDeckData(setup.Condition.PlayerInfo.DeckCardInfos.Select(i => i.CardId.Value).ToList());
+			dataMgr.SetEnemyCharaId(setup.Condition.EnemyInfo.CharaId);
+			dataMgr.SetCurrentEnemyDeckDataFromAIDeck(dataMgr.GetEnemyClassId(), setup.EnemyAIDeckLevel, setup.EnemyAILevel, setup.EnemyAIMaxLife);
+			dataMgr.SetCurrentEnemyDeckData(CreateEnemyDeckIDList(setup.Condition.EnemyInfo));
+			dataMgr.PracticeDifficultyDegreeId = setup.PracticeDegreeId;
 		}
 
 		public abstract VfxBase Recovery(BattlePlayer battlePlayer, BattleEnemy battleEnemy, Func<IEnumerator, Coroutine> startCoroutine);
@@ -79,6 +102,7 @@ namespace Wizard.Battle.Recovery
 		protected void EndDataRecovery()
 		{
 			_needUpdate = false;
+			BattleMgrBase.GetIns().IsRecovery = false;
 			var recoveryVfxMgr = BattleMgrBase.GetIns().VfxMgr as RecoveryVfxMgr;
 			if (recoveryVfxMgr != null)
 			{

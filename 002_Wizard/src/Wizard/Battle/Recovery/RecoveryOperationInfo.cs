@@ -20,6 +20,11 @@ namespace Wizard.Battle.Recovery
 			public bool DidPlayerGoFirst;
 			public bool HasMulligan;
 			public List<int> PlayerMulliganReplaceCards = new List<int>();
+			public int EnemyAILevel;
+			public int EnemyAIDeckLevel;
+			public int EnemyAIMaxLife;
+			public int PracticeDegreeId;
+			public BattleConditionInfo Condition;
 		}
 
 		public RecoveryOperationInfo(JsonData recordData)
@@ -38,6 +43,14 @@ namespace Wizard.Battle.Recovery
 				SetupInfo.RandomSeed = GetInt(setup, "random_seed");
 				SetupInfo.BackGroundId = GetInt(setup, "background_id");
 				SetupInfo.DidPlayerGoFirst = GetInt(setup, "start_turn_is_player") == 1;
+				SetupInfo.EnemyAILevel = GetInt(setup, "enemy_ai_level");
+				SetupInfo.EnemyAIDeckLevel = GetInt(setup, "enemy_ai_deck_level");
+				SetupInfo.EnemyAIMaxLife = GetInt(setup, "enemy_ai_max_life");
+				SetupInfo.PracticeDegreeId = GetInt(setup, "practice_degree_id");
+				if (setup.ContainsKey("player") && setup.ContainsKey("enemy"))
+				{
+					SetupInfo.Condition = new BattleConditionInfo(setup, false);
+				}
 				if (setup.ContainsKey("player_mulligan"))
 				{
 					SetupInfo.HasMulligan = true;

@@ -34,10 +34,16 @@ namespace Wizard.Battle.Recovery
 			_recorder.RecordRandomSeed(randomSeed);
 			_recorder.RecordBackGroundId(backGroundId);
 			_recorder.RecordStartTurnIsPlayer(!battleMgr.m_FirstFlg);
+			DataMgr dataMgr = GameMgr.GetIns().GetDataMgrIns();
+			_recorder.RecordEnemyAILevel(dataMgr.m_EnemyAILogicLevel);
+			_recorder.RecordEnemyAIDeckLevel(dataMgr.m_EnemyAIDeckLevel);
+			_recorder.RecordEnemyAIMaxLife(dataMgr.m_EnemyAIMaxLife);
+			_recorder.RecordPracticeDifficultyDegreeId(dataMgr.PracticeDifficultyDegreeId);
 			foreach (BattlePlayerBase side in new BattlePlayerBase[] { battleMgr.BattlePlayer, battleMgr.BattleEnemy })
 			{
 				string name = side.IsPlayer ? "player" : "enemy";
-				_recorder.RecordClass(name, side.Class != null ? (int)side.Class.BaseParameter.Clan : 0);
+				_recorder.RecordClass(name, side.IsPlayer ? dataMgr.GetPlayerClassId() : dataMgr.GetEnemyClassId());
+				_recorder.RecordChara(name, side.IsPlayer ? dataMgr.GetPlayerCharaId() : dataMgr.GetEnemyCharaId());
 				_recorder.RecordDeck(name, side.IsPlayer ? 'p' : 'e', side.DeckCardList.OrderBy(c => c.Index).Select(c => c.CardId));
 			}
 
@@ -62,6 +68,19 @@ namespace Wizard.Battle.Recovery
 			if (_recorder != null)
 			{
 				_recorder.RecordSkillTargets(_lastSkillTargets);
+			}
+		}
+
+		/// <summary>The cards a side gave back in its mulligan.</summary>
+		public void RecordMulligan(bool isPlayer, IList<BattleCardBase> changeCards, IList<int> afterIndexes)
+		{
+			if (isPlayer)
+			{
+				_recorder.RecordPlayerMulliganReplaceCards(changeCards, afterIndexes);
+			}
+			else
+			{
+				_recorder.RecordEnemyMulliganReplaceCards(changeCards, afterIndexes);
 			}
 		}
 

@@ -853,6 +853,7 @@ public class DialogBase : MonoBehaviour
 
 	/// <summary>
 	/// Creates a dialog holding an image selection list; button 1 confirms the selected item.
+	/// The list is its owner's to open again: closing puts it back where it was, hidden.
 	/// </summary>
 	public static DialogBase CreateImageSelectionDialog(Wizard.UI.Dialog.ImageSelection.ImageSelection selection, string titleTextId, Size size)
 	{
@@ -860,7 +861,13 @@ public class DialogBase : MonoBehaviour
 		dialogBase.SetSize(size);
 		dialogBase.SetTitleLabel(Wizard.Data.SystemText.Get(titleTextId));
 		dialogBase.SetButtonLayout(ButtonLayout.BlueBtn_CancelBtn);
+		Transform parent = selection.transform.parent;
 		dialogBase.SetObj(selection.gameObject);
+		dialogBase.OnCloseStart += delegate
+		{
+			selection.transform.parent = parent;
+			selection.gameObject.SetActive(false);
+		};
 		return dialogBase;
 	}
 }

@@ -164,6 +164,29 @@ public class ScreenTests2
 	}
 
 	[Fact]
+	public void ProfileTakesAnEmblemTwiceInOneVisit()
+	{
+		Home();
+		Menu(6);
+		Tap("ProfileButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
+		// The page's emblem list opens again, whole, after a choice, and the second choice is saved too.
+		foreach (int emblem in new[] { 100004, 100002 })
+		{
+			Tap("_obj_emblemChangeBtn");
+			Assert.Contains("Silver Crown", DialogShown());
+			Assert.True(UICamera.Click(GameObject.Find("Item_" + emblem).transform.Find("_obj_collider").gameObject));
+			TapInDialog("button1");
+			Engine.RunFrames(30);
+			lock (GameServer.SyncRoot)
+			{
+				Assert.Equal(emblem, (int)GameServer.State["user_info"]["selected_emblem_id"]);
+			}
+		}
+		TestGame.ToMyPage();
+	}
+
+	[Fact]
 	public void MissionsAchievementsAndTheLoginBonus()
 	{
 		Home();

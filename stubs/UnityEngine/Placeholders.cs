@@ -340,35 +340,54 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Puts the objects of the listed fields under children of the root of the given names (made if missing; a first part may name a field), or out of the tree.</summary>
+		/// <summary>
+		/// Puts the objects of the listed fields under children of the root of the given names (made if missing; a first part may name a field), or out of the tree.
+		/// "a.b@Parent" moves the objects of the field b (each item of a list) of what the field a holds.
+		/// </summary>
 		static void PlaceUnderParents(GameObject go, List<Component> components, Dictionary<string, string> parents)
 		{
 			foreach (KeyValuePair<string, string> entry in parents)
 			{
-				GameObject held = null;
-				foreach (Component c in components)
+				List<GameObject> helds = new List<GameObject>();
+				List<Component> holders = components;
+				foreach (string field in entry.Key.Split('.'))
 				{
-					for (Type t = c.GetType(); held is null && t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+					helds = new List<GameObject>();
+					foreach (Component c in holders)
 					{
-						object v = t.GetField(entry.Key, InstanceFields)?.GetValue(c);
-						held = v is Component fc ? fc.gameObject : v as GameObject;
+						for (Type t = c.GetType(); helds.Count == 0 && t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+						{
+							object v = t.GetField(field, InstanceFields)?.GetValue(c);
+							foreach (object item in v is IEnumerable items && !(v is Component) ? items : new[] { v })
+							{
+								GameObject itemObject = item is Component fc ? fc.gameObject : item as GameObject;
+								if (!(itemObject is null))
+								{
+									helds.Add(itemObject);
+								}
+							}
+						}
 					}
+					holders = helds.SelectMany(h => h.m_components).ToList();
 				}
-				if (held is null)
+				if (helds.Count == 0)
 				{
 					Debug.LogWarning("prefabs.txt: " + go.name + " has no object in " + entry.Key);
 					continue;
 				}
-				held.m_transform.m_parent?.m_children.Remove(held.m_transform);
-				if (entry.Value.Length == 0)
+				foreach (GameObject held in helds)
 				{
-					// "field@": a prefab of its own that the field refers to, outside the tree.
-					held.m_transform.m_parent = null;
-					continue;
+					held.m_transform.m_parent?.m_children.Remove(held.m_transform);
+					if (entry.Value.Length == 0)
+					{
+						// "field@": a prefab of its own that the field refers to, outside the tree.
+						held.m_transform.m_parent = null;
+						continue;
+					}
+					Transform parent = ChildOf(go, components, entry.Value).m_transform;
+					held.m_transform.m_parent = parent;
+					parent.m_children.Add(held.m_transform);
 				}
-				Transform parent = ChildOf(go, components, entry.Value).m_transform;
-				held.m_transform.m_parent = parent;
-				parent.m_children.Add(held.m_transform);
 			}
 		}
 

@@ -3,6 +3,7 @@
 // birth date. The accounts of the other players on this machine are their state files in the
 // folders beside this one's (each player's own folder); an account moved here by its transition
 // code becomes this server's state.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using LitJson;
@@ -138,11 +139,7 @@ namespace GameServerHandlers
 			JsonData account = request.State;
 			if (viewerId != GameJson.GetInt(account, "viewer_id").ToString())
 			{
-				string name = Path.GetFileName(GameServer.StateFilePath);
-				account = Directory.GetDirectories(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetFullPath(GameServer.StateFilePath))))
-					.Where(folder => File.Exists(Path.Combine(folder, name)))
-					.Select(folder => JsonMapper.ToObject(File.ReadAllText(Path.Combine(folder, name))))
-					.FirstOrDefault(state => GameJson.GetInt(state, "viewer_id").ToString() == viewerId);
+				account = PlayerStates().FirstOrDefault(state => GameJson.GetInt(state, "viewer_id").ToString() == viewerId);
 			}
 			string password = account == null ? string.Empty : GameJson.GetString(account, "transition_code_password");
 			if (password.Length == 0 || request.GetString("password") != password)
@@ -150,6 +147,15 @@ namespace GameServerHandlers
 				throw new GameApiException(RC_TRANSITION_CODE_NODATA_ERROR);
 			}
 			return account;
+		}
+
+		/// <summary>The state files of the players on this machine, read from their folders.</summary>
+		internal static IEnumerable<JsonData> PlayerStates()
+		{
+			string name = Path.GetFileName(GameServer.StateFilePath);
+			return Directory.GetDirectories(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetFullPath(GameServer.StateFilePath))))
+				.Where(folder => File.Exists(Path.Combine(folder, name)))
+				.Select(folder => JsonMapper.ToObject(File.ReadAllText(Path.Combine(folder, name))));
 		}
 
 		/// <summary>The account's id, name and rank, and the name and rank of the one on this device.</summary>

@@ -1,8 +1,10 @@
 // Stands in for the deck builder's API: it turns a deck into a short deck code (the same deck,
 // the same code) and a deck code back into its deck, and draws a deck's image for sharing (a
-// blank picture). Codes are kept in the user state.
+// blank picture). Codes are kept in the user state; a code another player on this machine made is
+// found in that player's state file, as a transition code's account is.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using LitJson;
 
@@ -71,6 +73,10 @@ namespace GameServerHandlers
 			JsonData codes = GameJson.Child(request.State, "deck_codes");
 			string code = request.GetString("deck_code").Trim().ToLowerInvariant();
 			if (!codes.ContainsKey(code))
+			{
+				codes = AccountApi.PlayerStates().Select(state => GameJson.Child(state, "deck_codes")).FirstOrDefault(other => other.ContainsKey(code));
+			}
+			if (codes == null)
 			{
 				throw new GameApiException(RC_DECK_CODE_NOT_FOUND);
 			}

@@ -93,10 +93,14 @@ namespace Wizard.DeckCardEdit
         {
             DataMgr dataMgrIns = GameMgr.GetIns().GetDataMgrIns();
             _deckCards.Clear();
+            if (CopySrcDeckData != null)
+            {
+                // A copied deck (or one a deck code built) brings its class.
+                CurrentClassType = (CardBasePrm.ClanType)CopySrcDeckData.GetDeckClassID();
+            }
             _skinId = dataMgrIns.GetCharaPrmByClassId((int)CurrentClassType, true).skin_id;
             if (CopySrcDeckData != null)
             {
-                CurrentClassType = (CardBasePrm.ClanType)CopySrcDeckData.GetDeckClassID();
                 _deckCards.AddRange(CopySrcDeckData.GetCardIdList());
                 if (IsCopySkinAndSleeve)
                 {

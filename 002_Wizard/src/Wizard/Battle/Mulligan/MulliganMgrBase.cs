@@ -59,7 +59,11 @@ namespace Wizard.Battle.Mulligan
 			OpponentFirstDrawCards = battleMgr.BattleEnemy.DrawFirstHand();
 			battleMgr.WriteLog("Opening hands: player " + string.Join(", ", PlayerFirstDrawCards.Select(c => c.ToString()).ToArray())
 				+ "; enemy " + (battleMgr.IsEnemyHandHidden ? OpponentFirstDrawCards.Count + " cards" : string.Join(", ", OpponentFirstDrawCards.Select(c => c.ToString()).ToArray())));
-			return NullVfx.GetInstance();
+			if (PlayerMlgCtrl == null || m_OpponentMlgCtrl == null)
+			{
+				return NullVfx.GetInstance();
+			}
+			return ParallelVfxPlayer.Create(PlayerMlgCtrl.StartMulliganVfx(skillProcessor), m_OpponentMlgCtrl.StartMulliganVfx(skillProcessor));
 		}
 
 		/// <summary>
@@ -112,29 +116,12 @@ namespace Wizard.Battle.Mulligan
 		public virtual VfxBase CompleteMulligan(BattleMgrBase battleMgr)
 		{
 			IsCompleted = true;
-			var vfx = ParallelVfxPlayer.Create();
-			foreach (var side in new BattlePlayerBase[] { battleMgr.BattlePlayer, battleMgr.BattleEnemy })
+			if (_mulliganInfo == null || battleMgr.BattlePlayer.IsNullView)
 			{
-				if (side.IsNullView || side.BattleView == null || side.BattleView.HandView == null)
-				{
-					continue;
-				}
-				var handView = side.BattleView.HandView;
-				var cards = side.HandCardList.ToList();
-				vfx.Register(InstantVfx.Create(() =>
-				{
-					foreach (var card in cards)
-					{
-						if (!handView.CardViewList.Contains(card.BattleCardView))
-						{
-							// The kept cards leave the mulligan zones for the hand.
-							handView.GetHandControl().AttachCardView(card.BattleCardView);
-							handView.AddCardToView(card.BattleCardView, HandViewBase.REARRANGE_TIME);
-						}
-					}
-				}));
+				return NullVfx.GetInstance();
 			}
-			return vfx;
+			return SequentialVfxPlayer.Create(new MulliganEndVfx(_mulliganInfo, battleMgr.BattlePlayer, battleMgr.BattleEnemy),
+				new PlayerAndEnemyReadyVfx(battleMgr.BattlePlayer, battleMgr.BattleEnemy));
 		}
 
 		public virtual VfxBase RecoverMulligan(bool didPlayerSubmitMulligan, BattleMgrBase battleMgr)

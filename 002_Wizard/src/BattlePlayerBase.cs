@@ -644,7 +644,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 
 	protected VfxBase RaiseAddCemeteryAfter()
 	{
-		var vfx = ParallelVfxPlayer.Create();
+		var vfx = ParallelVfxPlayer.Create(IsNullView ? NullVfx.GetInstance() : new CemeteryChangeVfx(this));
 		if (OnAddCemeteryAfterEvent != null)
 		{
 			foreach (Func<VfxBase> handler in OnAddCemeteryAfterEvent.GetInvocationList())

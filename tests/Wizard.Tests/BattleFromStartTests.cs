@@ -481,6 +481,26 @@ public class BattleFromStartTests
 		}
 		return 0;
 	}
+
+	[Fact]
+	public void GraveyardCountShownAfterADestroy()
+	{
+		// Followers are played and turns ended until one is destroyed; its side's panel counts its graveyard.
+		BattleMgrBase battle = StartPracticeBattle();
+		System.Func<string> destroyed = () => TestGame.BattleLog(battle).FirstOrDefault(l => l.EndsWith(" is destroyed"));
+		for (int i = 0; i < 10 && destroyed() == null; i++)
+		{
+			BattleCardBase card = PlayableFollower(battle);
+			if (card != null)
+			{
+				Drag(card.GameObject, null);
+			}
+			EndTurn(battle);
+		}
+		BattlePlayerBase side = destroyed().StartsWith("Player") ? (BattlePlayerBase)battle.BattlePlayer : battle.BattleEnemy;
+		Assert.Equal(side.CemeteryList.Count.ToString(), side.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "GraveLabel").text);
+		RetireToMyPage();
+	}
 }
 
 /// <summary>

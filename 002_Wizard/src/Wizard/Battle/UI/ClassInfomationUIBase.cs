@@ -227,6 +227,7 @@ namespace Wizard.Battle.UI
 			var color = GetHandCardCountColor(battlePlayer.HandCardList.Count);
 			_handCountLabel.color = color;
 			_handCountIcon.color = color;
+			battlePlayer.StatusPanelControl.SetHandCount(battlePlayer.HandCardList.Count);
 		}
 
 		public void SetIsSelect(bool flg)

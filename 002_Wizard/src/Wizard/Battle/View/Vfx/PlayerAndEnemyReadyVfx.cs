@@ -37,11 +37,11 @@ namespace Wizard.Battle.View.Vfx
 					battleEnemy.StatusPanelControl.ShowStatusPanelAlways();
 					//デッキ残り枚数の反映
 					battlePlayer.StatusPanelControl.SetDeck(battlePlayer._battleMgr.MaxDeckCount - 3);
-					// Counts are fixed, not read from the hand lists. With a MaxDeckCount of 40,
-					// each deck shows 37 and each hand shows 3.
-					battlePlayer.StatusPanelControl.SetHandCount(3);
+					// The decks show a fixed count (37 with a MaxDeckCount of 40); the hands show
+					// their lists, which may already hold the first turn's draw.
+					battlePlayer.StatusPanelControl.SetHandCount(battlePlayer.HandCardList.Count);
 					battleEnemy.StatusPanelControl.SetDeck(battleEnemy._battleMgr.MaxDeckCount - 3);
-					battleEnemy.StatusPanelControl.SetHandCount(3);
+					battleEnemy.StatusPanelControl.SetHandCount(battleEnemy.HandCardList.Count);
 				} else {
 					// This branch differs from the spectator branch only in where the player's
 					// turn flag comes from.
@@ -52,9 +52,9 @@ namespace Wizard.Battle.View.Vfx
 					battleEnemy.StatusPanelControl.ShowStatusPanelAlways();
 					//デッキ残り枚数の反映
 					battlePlayer.StatusPanelControl.SetDeck(battlePlayer._battleMgr.MaxDeckCount - 3);
-					battlePlayer.StatusPanelControl.SetHandCount(3);
+					battlePlayer.StatusPanelControl.SetHandCount(battlePlayer.HandCardList.Count);
 					battleEnemy.StatusPanelControl.SetDeck(battleEnemy._battleMgr.MaxDeckCount - 3);
-					battleEnemy.StatusPanelControl.SetHandCount(3);
+					battleEnemy.StatusPanelControl.SetHandCount(battleEnemy.HandCardList.Count);
 				}
 			}));
 

@@ -5,9 +5,6 @@ using Game = Wizard.Tests.NetworkBattleTests.Game;
 /// <summary>A battle cut off by the program's end, resumed on the named player's next start.</summary>
 public class ResumeBattleTests
 {
-	private const string SETTINGS = "tap BattleMenuBtn\ntap button1\ntap GameMgr/UIManager(Clone)/frontLayer/dialogOriginalClose(Clone)/InsideObject/"
-		+ "settingBaseOriginal(Clone)/m_scrollView/MOUSE_CONTROL/_toggle\ntap _closeButton\ntap _closeButton\n";
-
 	/// <summary>The resumed practice battle rebuilds its board and goes on to the player's next turn.</summary>
 	[Fact]
 	public void PracticeBattleCutOffIsResumedToItsNextTurn()
@@ -32,7 +29,7 @@ public class ResumeBattleTests
 	{
 		public CutOff(int viewerId) : base("tap BtnTouchStart\nwait 60\ntap button2\nwait 600\ntap NextButton\nwait 300\ntap FirstTipsPrefab(Clone)\nwait 60\n"
 			+ "tap prefabFooter._underButtons1\nwait 100\ntap ButtonList1.buttons0\nwait 100\ntap prefabFooter._underButtons1\nwait 100\ntap ButtonList1.buttons1\n"
-			+ "wait 300\ntap Deck_1\ntap button1\nwait 300\ntap Class_5\nwait 800\ntap DecideButton\nwait 300\n" + SETTINGS + "tap TurnEndBtn\nwait 900\n"
+			+ "wait 300\ntap Deck_1\ntap button1\nwait 300\ntap Class_5\nwait 800\ntap DecideButton\nwait 600\ntap TurnEndBtn\nwait 900\n"
 			+ "drag PCard_21 up\nwait 120\n", "resumer")
 		{
 		}

@@ -176,11 +176,13 @@ internal sealed partial class BattleHub
 		{
 			connection.ViewerId = viewerId;
 			Channel channel = GetChannel(connection.GetQuery("BattleId"));
+			// Acked before Attach hands over what waited for the member: the client listens for
+			// that (the opponent's Matched) once its first message is acked.
+			connection.Ack(ackId, hasSeq ? new object[] { pubSeq } : new object[0]);
 			Member member = Attach(channel, connection, viewerId, category == CAT_WATCH);
 
 			if (hasSeq)
 			{
-				connection.Ack(ackId, pubSeq);
 				// The client resends the one message that waits for its ack after a lost
 				// connection ("try" above 1); it is handled once. A new connection's numbers
 				// start again from 1.
@@ -190,10 +192,6 @@ internal sealed partial class BattleHub
 				}
 				member.LastPubSeq = pubSeq;
 				member.LastPubUri = uri;
-			}
-			else
-			{
-				connection.Ack(ackId);
 			}
 
 			if (uri == "PingStat")

@@ -3,6 +3,7 @@
 // queues its callbacks here, and a hidden object's Update runs them once per frame.
 using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using UnityEngine;
 
 namespace BestHTTP
@@ -30,8 +31,23 @@ namespace BestHTTP
 			_mainThreadQueue.Enqueue(action);
 		}
 
-		/// <summary>Runs the actions queued so far; actions queued while it runs wait for the next call.</summary>
+		/// <summary>
+		/// Runs the actions queued so far. As the engine's WWW waits for its requests, a frame waits
+		/// (half a second at most) for what a socket is owed on loopback, its connection and the acks
+		/// of its messages: frames run far faster than the network, so these came frames late at random.
+		/// </summary>
 		public static void OnUpdate()
+		{
+			RunQueued();
+			while (SocketIO.SocketManager.IsAnyAwaitingReply())
+			{
+				Thread.Sleep(1);
+				RunQueued();
+			}
+		}
+
+		/// <summary>Runs the actions queued so far; actions queued while it runs wait for the next call.</summary>
+		private static void RunQueued()
 		{
 			int count = _mainThreadQueue.Count;
 			for (int i = 0; i < count; i++)

@@ -33,6 +33,9 @@ namespace BestHTTP.SocketIO
 		/// <summary>Whether the server has accepted the namespace connection and it has not ended since.</summary>
 		public bool IsOpen { get; private set; }
 
+		/// <summary>Whether acks of sent messages are still to come.</summary>
+		internal bool HasPendingAcks { get { return _pendingAcks.Count > 0; } }
+
 		/// <summary>Adds a handler for an event name; "connect", "disconnect", "error", "reconnect", "reconnecting" and "reconnect_failed" are raised by the client itself.</summary>
 		public Socket On(string eventName, SocketIOCallback callback)
 		{
@@ -75,6 +78,7 @@ namespace BestHTTP.SocketIO
 				sent.EventName = eventName;
 				sent.Args = args;
 				_pendingAcks[id] = new KeyValuePair<SocketIOAckCallback, Packet>(callback, sent);
+				Manager.ExpectReply();
 			}
 			Send(SocketIOEventTypes.Event, id, payload);
 			return this;

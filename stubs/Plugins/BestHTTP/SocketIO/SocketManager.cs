@@ -33,6 +33,9 @@ namespace BestHTTP.SocketIO
 		}
 
 		private static readonly System.Random _random = new System.Random();
+		private static readonly List<SocketManager> s_managers = new List<SocketManager>();
+		private static readonly TimeSpan REPLY_WAIT = TimeSpan.FromMilliseconds(500);
+		private DateTime _replyDue;
 
 		private readonly Dictionary<string, Socket> _sockets = new Dictionary<string, Socket>();
 		private BestHTTP.WebSocket.WebSocket _transport;
@@ -45,6 +48,10 @@ namespace BestHTTP.SocketIO
 			Options = options ?? new SocketOptions();
 			State = States.Initial;
 			HTTPManager.Setup();
+			lock (s_managers)
+			{
+				s_managers.Add(this);
+			}
 			if (Options.AutoConnect)
 			{
 				Open();
@@ -86,6 +93,21 @@ namespace BestHTTP.SocketIO
 			return socket;
 		}
 
+		/// <summary>Whether a manager waits for its connection or an ack that is due (see <see cref="HTTPManager.OnUpdate"/>).</summary>
+		internal static bool IsAnyAwaitingReply()
+		{
+			lock (s_managers)
+			{
+				return s_managers.Any(m => DateTime.UtcNow < m._replyDue && m._sockets.Values.Any(s => !s.IsOpen || s.HasPendingAcks));
+			}
+		}
+
+		/// <summary>A reply is due: the connection asked for, or the ack of a message.</summary>
+		internal void ExpectReply()
+		{
+			_replyDue = DateTime.UtcNow + REPLY_WAIT;
+		}
+
 		/// <summary>Starts connecting, unless a connection is already open or being made.</summary>
 		public void Open()
 		{
@@ -96,6 +118,7 @@ namespace BestHTTP.SocketIO
 			HTTPManager.Setup();
 			State = States.Opening;
 			ReconnectAttempts = 0;
+			ExpectReply();
 			_epoch++;
 			int epoch = _epoch;
 			_runCancel = new CancellationTokenSource();

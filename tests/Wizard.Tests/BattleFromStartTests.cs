@@ -232,6 +232,12 @@ public class BattleFromStartTests
 
 			// The second, which opens mid-battle with its board set: its steps and free play until it is won.
 			Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<string>("Battle") == "Tutorial2BattleMgr", game), "the second tutorial battle: " + game.Get<string>("Where"));
+			// Its Pike Sergeant shows its numbers on the board, before and after it evolves (the first step).
+			Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<bool>("Ready"), game), "the player's turn: " + game.Get<string>("Where"));
+			Assert.Equal("2/2", game.Get<string>("BoardNumbers"));
+			game.Do("Act");
+			Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<bool>("Ready"), game), "the player's turn: " + game.Get<string>("Where"));
+			Assert.Equal("4/4", game.Get<string>("BoardNumbers"));
 			for (int i = 0; i < 40 && game.Get<int>("TutorialStep") == 11; i++)
 			{
 				Assert.True(Wizard.Tests.NetworkBattleTests.Run(() => game.Get<bool>("Ready") || game.Get<int>("TutorialStep") != 11, game), "the player's turn: " + game.Get<string>("Where"));
@@ -650,6 +656,16 @@ public sealed class NewPlayerClient
 			}
 		}
 		Engine.RunFrames(30);
+	}
+
+	/// <summary>The attack and life that the player's first follower in play shows on the board.</summary>
+	public string BoardNumbers
+	{
+		get
+		{
+			CardTemplate template = Tutorial.BattlePlayer.InPlayCards.First().BattleCardView.CardTemplate;
+			return template.AtkLabelTemp.gameObject.activeInHierarchy ? template.AtkLabelTemp.text + "/" + template.LifeLabelTemp.text : "";
+		}
 	}
 
 	/// <summary>The battle's log lines.</summary>

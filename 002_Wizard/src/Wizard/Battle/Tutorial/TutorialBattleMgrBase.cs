@@ -149,7 +149,8 @@ namespace Wizard.Battle.Tutorial
 		}
 
 		/// <summary>
-		/// The decks keep the script's order, and the board is set as the script says.
+		/// The decks keep the script's order, and the board is set as the script says (its cards laid
+		/// on the board as a resumed battle's are).
 		/// </summary>
 		public override void SetupBattle(BattleSetupInfo info)
 		{
@@ -167,6 +168,7 @@ namespace Wizard.Battle.Tutorial
 						VfxMgr.RegisterSequentialVfx(side.PutIntoPlay(card, processor, false, null));
 					}
 				}
+				VfxMgr.RegisterSequentialVfx(side.BattleView.RecoveryInPlayCards());
 				foreach (var row in ScriptRows("pp", side.IsPlayer))
 				{
 					VfxMgr.RegisterSequentialVfx(side.SetPpTotal(Column(row, 4, 0)));

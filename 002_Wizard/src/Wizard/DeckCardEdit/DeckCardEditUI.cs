@@ -295,7 +295,7 @@ namespace Wizard.DeckCardEdit
             DialogBase dialogBase = UIManager.GetInstance().CreateDialogClose();
             dialogBase.SetSize(DialogBase.Size.S);
             dialogBase.SetTitleLabel(Data.SystemText.Get("Common_0021"));
-            dialogBase.SetText(Data.SystemText.Get("Card_0153"));
+            dialogBase.SetText(Data.SystemText.Get("Card_0156"));
             dialogBase.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
             dialogBase.onPushButton1 = delegate
             {

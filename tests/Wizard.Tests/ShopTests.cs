@@ -89,6 +89,10 @@ public class ShopTests
 		int uploads = NicoNico.SharedInstance.Uploads.Count;
 		TestGame.Tap("_buttonPlay");
 		Assert.True(NicoNico.SharedInstance.IsRecording);
+		// The other menu's account entry while recording: a notice, not the data transfer menu.
+		TestGame.Tap("AccountButton");
+		Assert.Contains(Wizard.Data.SystemText.Get("VideoHosting_0056"), UIManager.GetInstance().NowOpenDialog.Describe());
+		TestGame.Tap("button1");
 		TestGame.Tap("_buttonPlay");
 		Assert.False(NicoNico.SharedInstance.IsRecording);
 		TestGame.Tap("button2");

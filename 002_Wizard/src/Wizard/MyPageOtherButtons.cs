@@ -121,6 +121,11 @@ namespace Wizard
 		private void OnClickAccount()
 		{
 			PlayDecideSe();
+			if (SingletonMonoBehaviour<VideoHostingManager>.instance.IsRecording() || SingletonMonoBehaviour<VideoHostingManager>.instance.IsPublising())
+			{
+				VideoHostingUtil.CreateDialogPrivacyAccount();
+				return;
+			}
 			UIManager.GetInstance().createAccount(AccountBase.DisplayType.TITLE, AccountBase.TransitionOriginalScreen.OTHER);
 		}
 

@@ -954,7 +954,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		card.deathTypes.whenDestroy = card.Skills.Any(s => s.OnWhenDestroyStart != null);
 		LogBattle(": " + card + " is destroyed");
 		vfx.Register(card.RaiseDestroy(processor));
-		vfx.Register(card.CardVfxCreator.CreateDestroy(card.deathTypes, this));
+		vfx.Register(IsNullView ? NullVfx.GetInstance() : new DestroyInPlayCardVfx(card.BattleCardView, card.deathTypes, this, _battleMgr.BattleResourceMgr));
 		vfx.Register(RaiseAddCemeteryAfter());
 		var option = new SkillConditionCheckerOption { DestroyedCard = card };
 		var lastWords = card.IsEvolution ? card.Skills.Concat(card.EvolutionSkills) : card.Skills;

@@ -501,7 +501,8 @@ public class BattleFromStartTests
 	[Fact]
 	public void GraveyardCountShownAfterADestroy()
 	{
-		// Followers are played and turns ended until one is destroyed; its side's panel counts its graveyard.
+		// Followers are played and turns ended until one is destroyed; its side's panel counts its graveyard,
+		// and the board no longer shows the card's labels.
 		BattleMgrBase battle = StartPracticeBattle();
 		System.Func<string> destroyed = () => TestGame.BattleLog(battle).FirstOrDefault(l => l.EndsWith(" is destroyed"));
 		for (int i = 0; i < 10 && destroyed() == null; i++)
@@ -515,6 +516,8 @@ public class BattleFromStartTests
 		}
 		BattlePlayerBase side = destroyed().StartsWith("Player") ? (BattlePlayerBase)battle.BattlePlayer : battle.BattleEnemy;
 		Assert.Equal(side.CemeteryList.Count.ToString(), side.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "GraveLabel").text);
+		BattleCardBase dead = side.CemeteryList.Single(c => destroyed().EndsWith(": " + c + " is destroyed"));
+		Assert.Empty(dead.GameObject.GetComponentsInChildren<UILabel>().Intersect(UIManager.GetInstance().GetUiBaseOfCurrentScene().GetComponentsInChildren<UILabel>()));
 		RetireToMyPage();
 	}
 }

@@ -1,11 +1,12 @@
 using System.IO;
+using LitJson;
 using Xunit;
 using Game = Wizard.Tests.NetworkBattleTests.Game;
 
 /// <summary>A battle cut off by the program's end, resumed on the named player's next start.</summary>
 public class ResumeBattleTests
 {
-	/// <summary>The resumed practice battle rebuilds its board and goes on to the player's next turn.</summary>
+	/// <summary>The resumed practice battle rebuilds its board and goes on to the player's next turn; retired, it gives its deck's class a loss's experience.</summary>
 	[Fact]
 	public void PracticeBattleCutOffIsResumedToItsNextTurn()
 	{
@@ -23,6 +24,7 @@ public class ResumeBattleTests
 			Assert.Contains("Recovered: player life 19, 4 in hand, 1 in play", printed);
 			Assert.Contains("[Battle] Player starts turn 3", printed);
 		}
+		Assert.Equal(50, (int)JsonMapper.ToObject(File.ReadAllText(Path.Combine(folder, "user.json")))["user_class_list"][0]["exp"]);
 	}
 
 	public sealed class CutOff : ProgramStart
@@ -37,7 +39,8 @@ public class ResumeBattleTests
 
 	public sealed class Resume : ProgramStart
 	{
-		public Resume(int viewerId) : base("tap BtnTouchStart\nwait 60\ntap button2\nwait 300\ntap button1\nwait 900\ntap TurnEndBtn\nwait 900\n", "resumer")
+		public Resume(int viewerId) : base("tap BtnTouchStart\nwait 60\ntap button2\nwait 300\ntap button1\nwait 900\ntap TurnEndBtn\nwait 900\n"
+			+ "tap BattleMenuBtn\ntap button2\ntap button1\nwait 600\n", "resumer")
 		{
 		}
 	}

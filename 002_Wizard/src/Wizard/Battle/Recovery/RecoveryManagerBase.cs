@@ -65,7 +65,7 @@ namespace Wizard.Battle.Recovery
 			get { return _operationInfo.SetupInfo.HasMulligan; }
 		}
 
-		/// <summary>The data manager gets the recorded sides and enemy AI levels back, as the battle's selection set them.</summary>
+		/// <summary>The data manager gets the recorded sides and enemy AI levels back, as the battle's selection set them, and the deck chosen, as the battle screen stored it.</summary>
 		public void Setup()
 		{
 			RecoveryOperationInfo.RecoverySetupInfo setup = _operationInfo.SetupInfo;
@@ -80,6 +80,8 @@ namespace Wizard.Battle.Recovery
 			dataMgr.SetCurrentEnemyDeckDataFromAIDeck(dataMgr.GetEnemyClassId(), setup.EnemyAIDeckLevel, setup.EnemyAILevel, setup.EnemyAIMaxLife);
 			dataMgr.SetCurrentEnemyDeckData(CreateEnemyDeckIDList(setup.Condition.EnemyInfo));
 			dataMgr.PracticeDifficultyDegreeId = setup.PracticeDegreeId;
+			dataMgr.SetSelectDefDeck(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.LAST_BATTLE_IS_DEFDECK));
+			dataMgr.SetSelectDeckId(PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_BATTLE_DECK_ID));
 		}
 
 		public abstract VfxBase Recovery(BattlePlayer battlePlayer, BattleEnemy battleEnemy, Func<IEnumerator, Coroutine> startCoroutine);

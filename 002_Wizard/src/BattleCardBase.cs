@@ -216,11 +216,11 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	}
 
 	/// <summary>
-	/// Shows the card back in hand (after a recovery).
+	/// Shows the card back in hand (after a recovery), its field mesh off as a draw leaves it.
 	/// </summary>
 	public VfxBase RecoveryInHand()
 	{
-		return BattleCardView.ShowHandCardInfo(true);
+		return SequentialVfxPlayer.Create(InstantVfx.Create(() => BattleCardView.CardTemplate.FieldNormalMeshTemp.gameObject.SetActive(false)), BattleCardView.ShowHandCardInfo(true));
 	}
 
 	/// <summary>

@@ -2208,6 +2208,7 @@ public class MyPageUINew : UIBase {
 		if(Data.MyPage.data.ReceiveInviteCount > 0) {
 			_isInviteFriend = true;
 		}
+		Debug.Log("[MyPage] room invitations: " + Data.MyPage.data.ReceiveInviteCount);
 		UIManager.GetInstance()._Footer.InviteIconDisp(_isInviteFriend);
 
 		_InviteIconList[(int)INVITE_ICON.CARD].SetActive(_isInviteFriend);

@@ -1,5 +1,6 @@
 // Part of the realtime battle server stand-in: rooms (an owner, a guest and watchers), the room
-// messages relayed between them, the state watchers poll, and the battles fought in a room.
+// messages relayed between them, the state watchers poll, the battles fought in a room, and the
+// owners' invitations of friends to their rooms (kept here, where every program's server asks).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +11,7 @@ internal sealed partial class BattleHub
 	private const int ERROR_ROOM_FULL = 1752;
 
 	private readonly Dictionary<int, Room> _rooms = new Dictionary<int, Room>();
+	private readonly List<Invitation> _invitations = new List<Invitation>();
 
 	/// <summary>One room: its players, what the owner told about the series, and its message log.</summary>
 	internal sealed class Room
@@ -33,6 +35,15 @@ internal sealed partial class BattleHub
 		{
 			get { return Id.ToString(); }
 		}
+	}
+
+	/// <summary>A room owner's invitation of a friend (by viewer ids); the owner as the friend's list shows it.</summary>
+	internal sealed class Invitation
+	{
+		public int RoomId;
+		public int OwnerId;
+		public int FriendId;
+		public Dictionary<string, object> Owner;
 	}
 
 	private Dictionary<string, object> Result(int result)
@@ -136,6 +147,54 @@ internal sealed partial class BattleHub
 			room.IsClosed = true;
 		}
 		return Result(0);
+	}
+
+	/// <summary>The open invitations: an invitation ends with its room.</summary>
+	private List<Invitation> Invitations()
+	{
+		_invitations.RemoveAll(i => _rooms[i.RoomId].IsClosed);
+		return _invitations;
+	}
+
+	/// <summary>The owner of room_id invites friend_viewer_id (an invitation of the same friend before is replaced).</summary>
+	private Dictionary<string, object> RoomInvite(Dictionary<string, object> request)
+	{
+		Room room = FindRoom(request);
+		int ownerId = Json.GetInt(request, "viewer_id");
+		if (room == null || room.Owner.ViewerId != ownerId)
+		{
+			return Result(ERROR_ROOM_NOT_FOUND);
+		}
+		int friendId = Json.GetInt(request, "friend_viewer_id");
+		Invitations().RemoveAll(i => i.OwnerId == ownerId && i.FriendId == friendId);
+		_invitations.Add(new Invitation { RoomId = room.Id, OwnerId = ownerId, FriendId = friendId, Owner = request["owner"] as Dictionary<string, object> });
+		return Result(0);
+	}
+
+	/// <summary>The owners who invite viewer_id, as its list shows them.</summary>
+	private Dictionary<string, object> RoomInvitations(Dictionary<string, object> request)
+	{
+		int viewerId = Json.GetInt(request, "viewer_id");
+		var reply = Result(0);
+		reply["invitations"] = Invitations().Where(i => i.FriendId == viewerId).Select(i => (object)i.Owner).ToList();
+		return reply;
+	}
+
+	/// <summary>The invitation of friend_viewer_id by owner_viewer_id ends (cancelled or accepted); an accepted one names its room.</summary>
+	private Dictionary<string, object> RoomInviteEnd(Dictionary<string, object> request)
+	{
+		int ownerId = Json.GetInt(request, "owner_viewer_id");
+		int friendId = Json.GetInt(request, "friend_viewer_id");
+		Invitation invitation = Invitations().FirstOrDefault(i => i.OwnerId == ownerId && i.FriendId == friendId);
+		if (invitation == null)
+		{
+			return Result(ERROR_ROOM_NOT_FOUND);
+		}
+		_invitations.Remove(invitation);
+		var reply = Result(0);
+		reply["room_id"] = invitation.RoomId;
+		reply["rule"] = _rooms[invitation.RoomId].Rule;
+		return reply;
 	}
 
 	/// <summary>

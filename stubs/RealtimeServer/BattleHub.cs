@@ -355,6 +355,15 @@ internal sealed partial class BattleHub
 				case "/room/close":
 					reply = RoomClose(request);
 					break;
+				case "/room/invite":
+					reply = RoomInvite(request);
+					break;
+				case "/room/invitations":
+					reply = RoomInvitations(request);
+					break;
+				case "/room/invite_end":
+					reply = RoomInviteEnd(request);
+					break;
 				case "/room/matching":
 					reply = RoomMatching(request);
 					break;

@@ -114,6 +114,28 @@ namespace Wizard.Tests
 			}
 		}
 
+		/// <summary>
+		/// A room invitation: the friend applies to the owner, who approves it, creates a room and
+		/// invites the friend from the opponent's waiting message; the friend's invitations (my
+		/// page's room menu) list the owner, and choosing the row enters the owner's room.
+		/// </summary>
+		[Fact]
+		public void InvitationIsAcceptedIntoTheOwnersRoom()
+		{
+			using (var owner = new Game(910000071))
+			using (var friend = new Game(910000072))
+			{
+				// Past the first tips, home again (its friends button), as the walks go.
+				friend.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0", "FriendButton", "SearchTab", "_searchInput", "type 910000071", "SearchButton", "Apply_910000071" });
+				Assert.True(Run(() => friend.Get<bool>("Tapped"), friend), "the friend applies: " + friend.Get<string>("Where") + friend.Get<string>("Shown"));
+				owner.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0", "FriendButton", "ReceiveTab", "Approve_1000", "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons0", "RoomCreateButtonBase.buttons0", "button1", "m_messageObjs", "_buttonObject #2", "button1", "button1" });
+				Assert.True(Run(() => owner.Get<bool>("Tapped"), owner), "the owner invites the friend: " + owner.Get<string>("Where"));
+				friend.Do("TapInTurn", (object)new[] { "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons1", "RoomInButtonBase.buttons1", "Invite_910000071" });
+				Assert.True(Run(() => owner.Get<int>("RoomId") != 0 && friend.Get<int>("RoomId") == owner.Get<int>("RoomId") && owner.Get<bool>("OpponentInRoom"), owner, friend),
+					"the friend is in the owner's room: " + owner.Get<string>("Where") + " / " + friend.Get<string>("Where"));
+			}
+		}
+
 		[Fact]
 		public void TwoPickRunDraftsAndBattles()
 		{
@@ -348,7 +370,7 @@ namespace Wizard.Tests
 
 		/// <summary>
 		/// Taps these in turn, ten seconds on and then a second apart, each once it is there: "menu N" is my page's footer
-		/// menu N (what its button calls), "type TEXT" types into the input tapped last.
+		/// menu N (what its button calls), "type TEXT" types into the input tapped last, "NAME #N" the N-th of that name.
 		/// </summary>
 		public void TapInTurn(string[] names)
 		{
@@ -380,10 +402,16 @@ namespace Wizard.Tests
 				UICamera.selectedObject.GetComponentInParent<UIInput>().value = name.Substring(5);
 				_tapIndex++;
 			}
-			else if (UICamera.Click(name))
+			else if (name.Contains(" #") ? UICamera.Click(name.Split(" #")[0], int.Parse(name.Split(" #")[1])) : UICamera.Click(name))
 			{
 				_tapIndex++;
 			}
+		}
+
+		/// <summary>Whether every tap given has been made.</summary>
+		public bool Tapped
+		{
+			get { return _tapIndex >= _taps.Length; }
 		}
 
 		private int _frames;

@@ -1,8 +1,10 @@
 // Stands in for the game server's friends: the server holds one player, so the other players are
-// records in the user state (other_users). The player's friends, the applications sent and
+// records in the user state (other_users), or the players on this machine (read from their state
+// files; the applications they sent the player are taken in as received ones). The player's friends, the applications sent and
 // received, searching a player by viewer id, applying, approving, rejecting, cancelling,
 // removing a friend, and the players met in battle (played together).
 using System;
+using System.Linq;
 using LitJson;
 
 namespace GameServerHandlers
@@ -59,6 +61,21 @@ namespace GameServerHandlers
 		public static JsonData ReceiveApplyInfo(GameApiRequest request)
 		{
 			JsonData state = request.State;
+			JsonData received = GameJson.List(state, RECEIVED_APPLY_KEY);
+			foreach (JsonData player in AccountApi.PlayerStates())
+			{
+				int viewerId = GameJson.GetInt(player, "viewer_id");
+				JsonData sent = UserRewards.Find(GameJson.List(player, SENT_APPLY_KEY), "viewer_id", GameJson.GetInt(state, "viewer_id"));
+				if (sent != null && UserRewards.Find(received, "viewer_id", viewerId) == null && !IsFriend(state, viewerId))
+				{
+					JsonData apply = GameJson.Object();
+					apply["apply_id"] = NextApplyId(state);
+					apply["viewer_id"] = viewerId;
+					apply["apply_time"] = GameJson.GetInt(sent, "apply_time");
+					received.Add(apply);
+				}
+			}
+			request.Save();
 			JsonData data = GameJson.Object();
 			data["receive_applies"] = Applies(state, RECEIVED_APPLY_KEY);
 			data["approve_apply_count"] = Math.Max(0, FRIEND_MAX_COUNT - GameJson.List(state, FRIEND_KEY).Count);
@@ -194,6 +211,11 @@ namespace GameServerHandlers
 		private static JsonData User(JsonData state, int viewerId)
 		{
 			JsonData user = UserRewards.Find(GameJson.List(state, OTHER_USER_KEY), "viewer_id", viewerId);
+			if (user == null && viewerId != GameJson.GetInt(state, "viewer_id"))
+			{
+				JsonData player = AccountApi.PlayerStates().FirstOrDefault(p => GameJson.GetInt(p, "viewer_id") == viewerId);
+				return player == null ? null : UserOf(player);
+			}
 			if (user == null || viewerId == GameJson.GetInt(state, "viewer_id"))
 			{
 				return null;
@@ -211,7 +233,25 @@ namespace GameServerHandlers
 			return json;
 		}
 
-		private static bool IsFriend(JsonData state, int viewerId)
+		/// <summary>A player on this machine as another player reads it, from its state.</summary>
+		internal static JsonData UserOf(JsonData player)
+		{
+			JsonData info = GameJson.Child(player, "user_info");
+			JsonData rank = GameJson.Child(player, "user_rank");
+			JsonData json = GameJson.Object();
+			json["viewer_id"] = GameJson.GetInt(player, "viewer_id");
+			json["name"] = GameJson.GetString(info, "name");
+			json["emblem_id"] = GameJson.GetInt(info, "selected_emblem_id");
+			json["degree_id"] = GameJson.GetInt(info, "selected_degree_id");
+			json["country_code"] = GameJson.GetString(info, "country_code");
+			json["rank"] = GameJson.GetInt(rank, "rank", 1);
+			json["is_master_rank"] = GameJson.GetInt(rank, "is_master_rank") != 0;
+			json["last_play_time"] = 0;
+			json["is_online"] = true;
+			return json;
+		}
+
+		internal static bool IsFriend(JsonData state, int viewerId)
 		{
 			return UserRewards.Find(GameJson.List(state, FRIEND_KEY), "viewer_id", viewerId) != null;
 		}

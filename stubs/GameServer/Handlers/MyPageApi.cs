@@ -50,7 +50,7 @@ namespace GameServerHandlers
 			data["total_bp_period"] = null;
 			data["can_give_daily_login_bonus"] = false;
 			data["user_config"] = GameJson.Copy(UserConfig(state));
-			data["friend_battle_invite_count"] = GameJson.List(state, "friend_battle_invitation_list").Count;
+			data["friend_battle_invite_count"] = FriendBattleApi.Invitations(state).Count;
 			data["banner"] = GameJson.Copy(Content["banner"]);
 			return data;
 		}
@@ -60,7 +60,7 @@ namespace GameServerHandlers
 		public static JsonData Refresh(GameApiRequest request)
 		{
 			JsonData data = GameJson.Object();
-			data["friend_battle_invite_count"] = GameJson.List(request.State, "friend_battle_invitation_list").Count;
+			data["friend_battle_invite_count"] = FriendBattleApi.Invitations(request.State).Count;
 			return data;
 		}
 

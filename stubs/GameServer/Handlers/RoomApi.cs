@@ -31,7 +31,7 @@ namespace GameServerHandlers
 		}
 
 		/// <summary>Answers the realtime server's result as a result code when it is not a success.</summary>
-		private static JsonData Check(JsonData reply)
+		internal static JsonData Check(JsonData reply)
 		{
 			int result = GameJson.GetInt(reply, "result");
 			if (result != 0)

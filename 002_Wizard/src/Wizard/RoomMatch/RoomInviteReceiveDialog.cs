@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Wizard.RoomMatch
 {
-	/// <summary>The invitations the player received (on my page), one row per inviting friend.</summary>
+	/// <summary>The invitations the player received (on my page), one row per inviting friend; a row chosen accepts it.</summary>
 	public class RoomInviteReceiveDialog : MonoBehaviour
 	{
 		private readonly List<GameObject> _rows = new List<GameObject>();
@@ -33,6 +33,8 @@ namespace Wizard.RoomMatch
 				row.transform.parent = transform;
 				row.transform.localScale = Vector3.one;
 				row.AddComponent<UILabel>().text = friend.name;
+				int viewerId = friend.viewer_id;
+				EventDelegate.Set(row.AddComponent<UIButton>().onClick, () => Accept(viewerId));
 				_rows.Add(row);
 			}
 			_dialog = UIManager.GetInstance().CreateDialogClose(false);
@@ -40,6 +42,18 @@ namespace Wizard.RoomMatch
 			_dialog.SetObj(gameObject);
 			_dialog.SetButtonLayout(DialogBase.ButtonLayout.GrayBtn);
 			_dialog.SetButtonText(Data.SystemText.Get("Common_0005"));
+		}
+
+		/// <summary>Accepts the friend's invitation and enters its room as a visitor, as the room number entry does.</summary>
+		private void Accept(int friendViewerId)
+		{
+			var task = new InviteAcceptTask();
+			task.SetParameter(friendViewerId);
+			StartCoroutine(Toolbox.NetworkManager.Connect(task, result =>
+			{
+				MyPageUINewClass.StartCoroutine(MyPageUINewClass.JoinRoom(RoomConnectController.eMODE.VISITOR, Data.InviteFriendBattle.Rule, Data.InviteFriendBattle.RoomId, false, true));
+				_dialog.Close();
+			}, null, null, true, false, true));
 		}
 	}
 }

@@ -43,6 +43,8 @@ namespace UnityEngine
 			public List<KeyValuePair<string, string>> Children = new List<KeyValuePair<string, string>>();
 			/// <summary>For path "*": list sizes per component type, for every placeholder component of it.</summary>
 			public Dictionary<string, Dictionary<string, int>> TypeLists = new Dictionary<string, Dictionary<string, int>>();
+			/// <summary>For path "*": the children's components, parents and clicks per component type, for every placeholder component of it.</summary>
+			public Dictionary<string, PrefabSpec> TypeSpecs = new Dictionary<string, PrefabSpec>();
 		}
 
 		/// <summary>
@@ -129,6 +131,7 @@ namespace UnityEngine
 							foreach (string type in spec.Components)
 							{
 								any.TypeLists[type] = spec.Lists;
+								any.TypeSpecs[type] = spec;
 							}
 							spec = any;
 						}
@@ -207,19 +210,7 @@ namespace UnityEngine
 						FillLists(c, spec.Lists);
 						added.Add(c);
 					}
-					foreach (KeyValuePair<string, string> child in spec.Children)
-					{
-						Type childType = FindType(child.Value);
-						if (childType != null)
-						{
-							// Its fields count as the prefab's: listed buttons, parents and lists are looked up there too.
-							Component c = ChildOf(go, added, child.Key).AddComponent(childType);
-							FillLists(c, spec.Lists);
-							added.Add(c);
-						}
-					}
-					PlaceUnderParents(go, added, spec.Parents);
-					BindClicks(go, added, spec.Clicks);
+					Build(go, added, spec);
 				}
 				return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
 			}
@@ -239,6 +230,24 @@ namespace UnityEngine
 			return o;
 		}
 
+		/// <summary>The listed children's components, the parents and the clicks of a prefab whose components are added.</summary>
+		static void Build(GameObject go, List<Component> added, PrefabSpec spec)
+		{
+			foreach (KeyValuePair<string, string> child in spec.Children)
+			{
+				Type childType = FindType(child.Value);
+				if (childType != null)
+				{
+					// Its fields count as the prefab's: listed buttons, parents and lists are looked up there too.
+					Component c = ChildOf(go, added, child.Key).AddComponent(childType);
+					FillLists(c, spec.Lists);
+					added.Add(c);
+				}
+			}
+			PlaceUnderParents(go, added, spec.Parents);
+			BindClicks(go, added, spec.Clicks);
+		}
+
 		/// <summary>Gives a component added to a placeholder blank values in its serialized fields.</summary>
 		public static void Fill(Component c)
 		{
@@ -246,6 +255,7 @@ namespace UnityEngine
 			if (FindSpec("*") is PrefabSpec any && any.TypeLists.TryGetValue(c.GetType().Name, out Dictionary<string, int> lists))
 			{
 				FillLists(c, lists);
+				Build(c.gameObject, new List<Component> { c }, any.TypeSpecs[c.GetType().Name]);
 			}
 		}
 

@@ -339,6 +339,30 @@ public class ScreenTests2
 	/// My page with its home menu (the mail, mission and friend buttons). The first time my page
 	/// opens, it shows its tips and first guide; the player follows them.
 	/// </summary>
+	[Fact]
+	public void ABannersVoteIsKept()
+	{
+		Home();
+		// The vote's banner (the tenth), a candidate (Crown, the second), the confirmation.
+		Transform banner = Object.FindObjectOfType<MyPageBanner>().transform.Find("_uiWrapContent/9");
+		Assert.True(UICamera.Click(banner.gameObject));
+		Assert.True(Engine.RunUntil(() => Dialog() != null && GameObject.Find("objs1.buttons0") != null, 600), "the vote's candidates are shown");
+		Assert.True(UICamera.Click("objs1.buttons0", 2));
+		Engine.RunFrames(30);
+		TapInDialog("button1");
+		Assert.True(Engine.RunUntil(() => DialogShown().Contains("Thank you for voting."), 600), "the vote is cast");
+		lock (GameServer.SyncRoot)
+		{
+			Assert.Equal(2, (int)GameServer.State["user_vote_list"][0]["target_id"]);
+		}
+		TapInDialog("button1");
+
+		// A second look says whom the player voted for.
+		Assert.True(UICamera.Click(banner.gameObject));
+		Assert.True(Engine.RunUntil(() => DialogShown().Contains("You voted for Crown."), 600), "the banner shows the vote: " + DialogShown());
+		TapInDialog("button1");
+	}
+
 	private static void Home()
 	{
 		TestGame.ToMyPage();

@@ -137,6 +137,25 @@ public class ShopTests
 	}
 
 	/// <summary>The other menu's video settings (agreed to first if asked), a mode's settings, its switch flipped, OK.</summary>
+	[Fact]
+	public void AnItemExchangeTakesTheItemPaidAndGivesTheItemBought()
+	{
+		OpenShopMenu();
+		TapWhenReady("ButtonList5.buttons0");
+		TapWhenReady("InfoSupply.buttons2");
+		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked() && GameObject.Find("_btnBuyItem") != null, 600), "the exchange list is shown");
+
+		// The first entry: a Basic Pack Ticket (item 1) for 200 red ether.
+		int redEther = ServerCount("red_ether");
+		int tickets = ServerTickets();
+		Assert.True(UICamera.Click("_btnBuyItem", 1));
+		Engine.RunFrames(30);
+		TestGame.Tap("button1");
+		Assert.True(Engine.RunUntil(() => ServerTickets() == tickets + 1, 600), "the ticket bought is the player's");
+		Assert.Equal(redEther - 200, ServerCount("red_ether"));
+		CloseDialogs();
+	}
+
 	private static void SwitchVideoMode(string settingsButton, Wizard.Dialog.Setting.SettingBase.ID mode)
 	{
 		MyPageUINew.GetInstance().ChangeMenu((int)Wizard.Footer.FooterUI.OTHER);
@@ -208,6 +227,15 @@ public class ShopTests
 		lock (GameServer.SyncRoot)
 		{
 			return (int)GameServer.State["user_crystal_count"][key];
+		}
+	}
+
+	private static int ServerTickets()
+	{
+		lock (GameServer.SyncRoot)
+		{
+			JsonData list = GameServer.State["user_item_list"];
+			return Enumerable.Range(0, list.Count).Where(i => (int)list[i]["item_id"] == 1).Sum(i => (int)list[i]["number"]);
 		}
 	}
 

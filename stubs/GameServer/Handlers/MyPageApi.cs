@@ -14,7 +14,7 @@ namespace GameServerHandlers
 		private static JsonData s_content;
 
 		/// <summary>My page's content (GameServerData/mypage.json).</summary>
-		private static JsonData Content
+		internal static JsonData Content
 		{
 			get
 			{

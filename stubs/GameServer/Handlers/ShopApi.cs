@@ -42,7 +42,7 @@ namespace GameServerHandlers
 		private static JsonData s_catalogue;
 
 		/// <summary>The products on sale (GameServerData/shop.json).</summary>
-		private static JsonData Catalogue
+		internal static JsonData Catalogue
 		{
 			get
 			{

@@ -306,7 +306,7 @@ namespace UnityEngine
 		DontRequireReceiver
 	}
 
-	/// <summary>Calls a named method on each MonoBehaviour of an object (SendMessage).</summary>
+	/// <summary>Calls a named method on each MonoBehaviour of an object (SendMessage), starting it if it is a coroutine.</summary>
 	internal static class Messages
 	{
 		public static bool Send(GameObject go, string methodName, object value)
@@ -326,7 +326,11 @@ namespace UnityEngine
 				any = true;
 				ParameterInfo[] ps = m.GetParameters();
 				object[] args = ps.Length == 0 ? null : new object[] { value };
-				Engine.Call(c, m, args);
+				// A message that is a coroutine is started, as the engine does.
+				if (Engine.Call(c, m, args) is System.Collections.IEnumerator routine)
+				{
+					((MonoBehaviour)c).StartCoroutine(routine);
+				}
 			}
 			return any;
 		}

@@ -705,6 +705,7 @@ public class TwoPickUI : UIBase
 		// The effect takes the place of the box sprite.
 		RewardGrpObj.objs[REWARD_GET_ITEM_OBJ].GetComponent<UISprite>().enabled = false;
 		tresureEffectObject.SetActive(true);
+		Debug.Log("[TwoPick] reward effect " + tresureEffectObject.name + " shown");
 		
 		yield return new WaitForSeconds(2.5f);
 		_notColliderObject.SetActive(false);

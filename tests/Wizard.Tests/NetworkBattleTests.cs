@@ -115,7 +115,7 @@ namespace Wizard.Tests
 		}
 
 		[Fact]
-		public void TwoPickRunDraftsAndBattles()
+		public void TwoPickRunDraftsBattlesAndEndsWithRewards()
 		{
 			using (var a = new Game(910000031))
 			using (var b = new Game(910000032))
@@ -129,6 +129,29 @@ namespace Wizard.Tests
 				// The crystal entry took 150 of the 500 crystals held.
 				Assert.Equal("350", a.Get<string>("Crystals"));
 				PlayToResult(a, b);
+				// Battles 2 to 5 from the result's Back to Two Pick.
+				for (int played = 1; played < 5; played++)
+				{
+					foreach (var game in new[] { a, b })
+					{
+						game.Do("TapInTurn", (object)new[] { "RetryBtnObj.buttons0" });
+						Assert.True(Run(() => game.Get<bool>("TwoPickReady"), a, b), "back to the arena: " + game.Get<string>("Where"));
+						game.Do("TwoPickBattle");
+					}
+					PlayToResult(a, b);
+				}
+				// Home, the run resumed and its Get Rewards: the Presents dialog, the top bar's rupies as the server keeps them.
+				int rupies = a.Get<int>("StateRupies") + b.Get<int>("StateRupies");
+				foreach (var game in new[] { a, b })
+				{
+					game.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 3", "ButtonList3.buttons0", "ButtonResume" });
+					Assert.True(Run(() => game.Get<bool>("TwoPickReady"), a, b), "the run resumed: " + game.Get<string>("Where"));
+					game.Do("TwoPickBattle");
+					Assert.True(Run(() => game.Get<string>("Shown").Contains("[Dialog] _titleLabel: Presents"), a, b), "the presents: " + game.Get<string>("Shown"));
+					Assert.Equal(game.Get<int>("StateRupies").ToString(), game.Get<string>("Rupies"));
+				}
+				// The five battles' wins, 50 rupies each.
+				Assert.Equal(rupies + 250, a.Get<int>("StateRupies") + b.Get<int>("StateRupies"));
 			}
 		}
 
@@ -638,13 +661,31 @@ namespace Wizard.Tests
 			get { return GameObject.Find("OriginalTopBar.labels2").GetComponent<UILabel>().text; }
 		}
 
-		/// <summary>The arena screen offers its battle.</summary>
+		/// <summary>The rupies the top bar shows.</summary>
+		public string Rupies
+		{
+			get { return GameObject.Find("OriginalTopBar.labels1").GetComponent<UILabel>().text; }
+		}
+
+		/// <summary>The player's rupies as its application server keeps them.</summary>
+		public int StateRupies
+		{
+			get
+			{
+				lock (GameServer.SyncRoot)
+				{
+					return GameJson.GetInt(GameJson.Child(GameServer.State, "user_crystal_count"), "rupy");
+				}
+			}
+		}
+
+		/// <summary>The arena screen offers its battle (after the fifth, its rewards).</summary>
 		public bool TwoPickReady
 		{
 			get
 			{
 				var ui = Object.FindObjectOfType<TwoPickUI>();
-				return ui != null && ui.Step == TwoPickUI.STEP.SCENE_BATTLE_OK && !UIManager.GetInstance().IsLocked();
+				return ui != null && (ui.Step == TwoPickUI.STEP.SCENE_BATTLE_OK || ui.Step == TwoPickUI.STEP.SCENE_RESULT) && !UIManager.GetInstance().IsLocked();
 			}
 		}
 

@@ -288,6 +288,11 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	/// <summary>The collection that plays a received message (a live opponent's by default).</summary>
 	protected virtual NetworkOperationCollectionBase CreateNetworkOperationCollection(NetworkBattleReceiver.ReceiveData receivedData, bool isPlayer)
 	{
+		if (IsRecovery)
+		{
+			// A recovery replays the battle's log: the messages of both sides.
+			return new WatchOperationCollection(this, OperateMgr, receivedData, networkBattleData, isPlayer);
+		}
 		return new NetworkOperationCollection(this, OperateMgr, receivedData, networkBattleData);
 	}
 
@@ -710,6 +715,22 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		{
 			if (!side.IsNullView)
 			{
+				// The replay destroys without effects (DestroyInPlayCardVfx plays nothing in a
+				// recovery): the graveyard's cards leave the board here; and it plays the side's
+				// own cards without a touch, which hides a played card's hand numbers.
+				BattlePlayerBase owner = side;
+				vfx.Register(InstantVfx.Create(() =>
+				{
+					foreach (BattleCardBase card in owner.CemeteryList.Where(c => c.BattleCardView != null && !c.BattleCardView.IsNullView))
+					{
+						card.BattleCardView.GameObject.SetActive(false);
+						owner.BattleView.InPlayView.RemoveCardFromView(card.BattleCardView, 0f);
+					}
+					foreach (BattleCardBase card in owner.InPlayCards.Where(c => c.BattleCardView != null && !c.BattleCardView.IsNullView))
+					{
+						card.BattleCardView.HideHandCardInfo();
+					}
+				}));
 				vfx.Register(side.Recovery());
 			}
 		}

@@ -34,7 +34,7 @@ namespace Wizard.Battle.View.Vfx
 						view.CardTemplate.FieldNormalMeshTemp.gameObject.SetActive(true);
 					}
 				}
-				view.UpdateParameterView(pickCard.Atk, pickCard.Life, pickCard.Cost, pickCard.GetName(), true, BattleMgrBase.GetIns().IsRecovery);
+				view.UpdateParameterView(pickCard.Atk, pickCard.Life, pickCard.Cost, pickCard.GetName(), true, BattleMgrBase.GetIns().IsRecovery && view.HandParam != null);
 			}));
 
 			if (summonEffect != null)

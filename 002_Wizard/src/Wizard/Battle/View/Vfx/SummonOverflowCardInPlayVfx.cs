@@ -24,7 +24,7 @@ namespace Wizard.Battle.View.Vfx
 				view.Transform.localRotation = Quaternion.identity;
 				view.Transform.localScale = Vector3.one;
 				view.GameObject.SetActive(true);
-				view.UpdateParameterView(pickCard.Atk, pickCard.Life, pickCard.Cost, pickCard.GetName(), true, BattleMgrBase.GetIns().IsRecovery);
+				view.UpdateParameterView(pickCard.Atk, pickCard.Life, pickCard.Cost, pickCard.GetName(), true, BattleMgrBase.GetIns().IsRecovery && view.HandParam != null);
 			}));
 			if (summonEffect != null)
 			{

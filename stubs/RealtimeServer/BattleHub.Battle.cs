@@ -212,7 +212,7 @@ internal sealed partial class BattleHub
 	/// <summary>
 	/// The battle's result per player (1 win, 2 lose, 3 draw): a retiring player loses; a
 	/// "BattleFinish" tells the sender's "result", and the opponent gets the opposite unless it
-	/// told its own.
+	/// told its own. The first of them ends the battle.
 	/// </summary>
 	private static void RecordResult(Battle battle, int viewerId, string uri, Dictionary<string, object> message)
 	{
@@ -226,6 +226,11 @@ internal sealed partial class BattleHub
 			result = Json.GetInt(message, "result", RESULT_LOSE);
 		}
 		else
+		{
+			return;
+		}
+		// A finished battle's results stay (a retire after its end changes nothing).
+		if (battle.IsFinished)
 		{
 			return;
 		}

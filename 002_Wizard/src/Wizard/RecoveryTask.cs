@@ -27,8 +27,8 @@ namespace Wizard
 			}
 
 			JsonData recodes = ResponseData["data"];
-			// On success the recovery info is always replaced.
-			Data.BattleRecoveryInfo = new BattleRecoveryInfo( recodes );
+			// On success the recovery info is always replaced; none when the battle is gone (no data).
+			Data.BattleRecoveryInfo = recodes.Count != 0 ? new BattleRecoveryInfo( recodes ) : null;
 
 			// twoPickInfo and arenaInfo are optional. When they are absent, the earlier
 			// Data.TwoPickInfo and Data.ArenaActiveList are kept rather than cleared.

@@ -227,15 +227,6 @@ namespace GameServerHandlers
 			return GameJson.Object();
 		}
 
-		/// <summary>Drops the battle the player could have resumed.</summary>
-		[GameApi("battle/abort_recovery")]
-		public static JsonData AbortRecovery(GameApiRequest request)
-		{
-			request.State["battle_recovery_status"] = 0;
-			request.Save();
-			return GameJson.Object();
-		}
-
 		private static int AgreementState(int agreedId, int currentId)
 		{
 			if (agreedId == 0)

@@ -443,22 +443,24 @@ namespace GameServerHandlers
 		#region recovery
 
 		/// <summary>
-		/// What the client needs to resume its battle: both sides, its deck, who went first, the
-		/// stage and seed, how far each side's messages went, and the battle's log.
+		/// What the client needs to resume its battle, or to give it up (it reconnects and
+		/// retires): both sides, its deck, who went first, the stage and seed, how far each side's
+		/// messages went, and the battle's log. A battle the realtime server no longer has is gone:
+		/// nothing to resume, and the recovery status is cleared.
 		/// </summary>
 		[GameApi("battle/get_recevery_params")]
+		[GameApi("battle/abort_recovery")]
 		public static JsonData RecoveryParams(GameApiRequest request)
 		{
 			JsonData state = request.State;
 			JsonData battle = state.ContainsKey("network_battle") ? state["network_battle"] : null;
-			if (battle == null)
-			{
-				return GameJson.Object();
-			}
 			int viewerId = GameJson.GetInt(state, "viewer_id");
-			JsonData log = AskRealtime("battle/log", LogRequest(battle, viewerId));
-			if (GameJson.GetInt(log, "result") != 1)
+			JsonData log = battle != null ? AskRealtime("battle/log", LogRequest(battle, viewerId)) : null;
+			if (log == null || GameJson.GetInt(log, "result") != 1)
 			{
+				state["battle_recovery_status"] = RECOVERY_STATUS_NONE;
+				state["network_battle"] = null;
+				request.Save();
 				return GameJson.Object();
 			}
 			JsonData self = null;
@@ -500,6 +502,50 @@ namespace GameServerHandlers
 			data["play_list"] = playList;
 			return data;
 		}
+
+		/// <summary>
+		/// My page's finish of a battle left unfinished (my page said one exists), as the realtime
+		/// server has it: a battle still open is given up (the player's loss); its result, class
+		/// experience, rank points and replay as at a battle's finish (check 1, is_win); a battle
+		/// the server no longer has is not found (check 2). The recovery status is cleared.
+		/// </summary>
+		[GameApi("mypage/finish_battle")]
+		public static JsonData MyPageFinishBattle(GameApiRequest request)
+		{
+			JsonData state = request.State;
+			JsonData battle = state.ContainsKey("network_battle") ? state["network_battle"] : null;
+			int viewerId = GameJson.GetInt(state, "viewer_id");
+			JsonData log = battle != null ? AskRealtime("battle/log", LogRequest(battle, viewerId)) : null;
+			JsonData data;
+			if (log != null && GameJson.GetInt(log, "result") == 1)
+			{
+				if (!(bool)log["is_finished"])
+				{
+					JsonData retire = LogRequest(battle, viewerId);
+					retire["is_win"] = BATTLE_RESULT_LOSE;
+					AskRealtime("battle/finish", retire);
+				}
+				data = Finish(request, GameJson.GetString(battle, "kind") == "rank");
+				data["check_unfinished_battle"] = CHECK_FINISH_BATTLE_WAITING;
+				data["is_win"] = data["battle_result"];
+			}
+			else
+			{
+				data = GameJson.Object();
+				data["check_unfinished_battle"] = CHECK_DATA_NOT_FOUND;
+				state["battle_recovery_status"] = RECOVERY_STATUS_NONE;
+				state["network_battle"] = null;
+				request.Save();
+			}
+			foreach (string key in new[] { "user_class_list", "user_rank_match_list", "user_rank", "user_rank_match_total_count", "user_rank_match_total_win", "user_promotion_match" })
+			{
+				data[key] = GameJson.Copy(state[key]);
+			}
+			return data;
+		}
+
+		private const int CHECK_FINISH_BATTLE_WAITING = 1;
+		private const int CHECK_DATA_NOT_FOUND = 2;
 
 		private static void AddSide(JsonData data, string prefix, JsonData profile)
 		{

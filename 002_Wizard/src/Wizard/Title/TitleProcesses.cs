@@ -184,7 +184,8 @@ namespace Wizard.Title {
         {
             var task = new RecoveryTask();
             task.SetParameter();
-            UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task, r => Recovery(), null, null, true));
+            // A battle that is gone (no recovery data) is not resumed: the title goes on as after Cancel.
+            UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(task, r => { if (Data.BattleRecoveryInfo != null) { Recovery(); } else { Cancel(); } }, null, null, true));
         }
 
         private void RecoveryRetire()

@@ -84,10 +84,14 @@ namespace Wizard.Battle.Recovery
 			}
 		}
 
-		/// <summary>Removes every battle record (nothing is left to resume).</summary>
+		/// <summary>
+		/// Removes the battle's operation records (nothing is left to resume). The battle's kind
+		/// stays until the next battle: a network battle given up at the title is reconnected to be
+		/// retired after this.
+		/// </summary>
 		public static void DeleteRecoveryFile()
 		{
-			foreach (string file in new[] { SINGLE_RECORD_FILE, NETWORK_RECORD_FILE, BATTLE_RECORD_FILE })
+			foreach (string file in new[] { SINGLE_RECORD_FILE, NETWORK_RECORD_FILE })
 			{
 				string path = OperationRecorderBase.RecordDirectoryPath + file;
 				if (File.Exists(path))

@@ -38,6 +38,13 @@ public static class Program
 		// name the game server starts from its initial state each time, and so does the
 		// engine's data (prefs), as on a fresh device. "new" after the name (-- NAME new) begins
 		// as a brand-new account: no name, no agreement, the tutorial's first step.
+		// "--realtime-server" starts the realtime battle server stand-in alone and keeps it running
+		// until the program is ended, so that a battle outlives the programs that played it.
+		if (args.Length > 0 && args[0] == "--realtime-server")
+		{
+			Console.WriteLine("[Realtime] " + RealtimeServer.Start());
+			System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+		}
 		if (args.Length == 0 && Directory.Exists(Application.DataRoot))
 		{
 			Directory.Delete(Application.DataRoot, true);

@@ -5,7 +5,8 @@
 # on. Every output line is printed with its player's name in front. In a line, {LABEL} stands for
 # the text that label showed last in any program's output (a "show" line prints them), e.g.
 # "type {m_labelRoomID}" types the room id that the owner's room screen showed. Each name starts
-# as a fresh player (a folder left by an earlier run goes first).
+# as a fresh player (a folder left by an earlier run goes first), unless "--keep" comes first: then
+# each name comes back as it left.
 #   example/walks/pair.sh alice=example/walks/room-owner.txt bob=example/walks/room-guest.txt
 set -e
 cd "$(dirname "$0")/../.."
@@ -13,10 +14,12 @@ dotnet build example -nologo -v q > /dev/null
 export WIZARD_REALTIME_SERVER_PORT=${WIZARD_REALTIME_SERVER_PORT:-47100}
 dir=$(mktemp -d)
 names=() pids=() fds=() files=()
+keep=
+if [[ $1 == --keep ]]; then keep=1; shift; fi
 for arg in "$@"; do
 	name=${arg%%=*}
 	mkfifo "$dir/$name"
-	rm -rf "${TMPDIR:-/tmp}/wizard-player-$name"
+	[[ $keep ]] || rm -rf "${TMPDIR:-/tmp}/wizard-player-$name"
 	dotnet example/bin/Debug/net10.0/example.dll "$name" < "$dir/$name" > >(sed -u "s/^/$name: /" | tee -a "$dir/out") 2>&1 &
 	pids+=($!)
 	exec {fd}> "$dir/$name"

@@ -279,10 +279,12 @@ namespace Wizard.Tests
 	/// The player of one game instance (runs inside the instance's load context): what its taps
 	/// call on the screens, and what the tests read back.
 	/// </summary>
-	public sealed class GameClient
+	public class GameClient
 	{
 		private readonly int _viewerId;
 		private readonly int _tutorialStep = 100;
+		private readonly string _folder;
+		private bool _resume;
 
 		public GameClient(int viewerId)
 		{
@@ -296,10 +298,18 @@ namespace Wizard.Tests
 			_tutorialStep = tutorialStep;
 		}
 
+		/// <summary>A player of this folder (it comes back as it left) who resumes a battle the title offers.</summary>
+		protected GameClient(int viewerId, string folder)
+		{
+			_viewerId = viewerId;
+			_folder = folder;
+			_resume = true;
+		}
+
 		/// <summary>Its own user (a viewer id of its own) and data folder; then the game started as the program starts it.</summary>
 		public void Boot()
 		{
-			string stateFile = GameStart.NewPlayer(Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + _viewerId + "-" + Guid.NewGuid().ToString("N")), _viewerId);
+			string stateFile = GameStart.NewPlayer(_folder ?? Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + _viewerId + "-" + Guid.NewGuid().ToString("N")), _viewerId);
 			string dir = Path.GetDirectoryName(stateFile);
 			if (_tutorialStep != 100)
 			{
@@ -326,7 +336,11 @@ namespace Wizard.Tests
 			if (Scene == UIManager.ViewScene.Title && _frames > _nextTap && Object.FindObjectOfType<TitleUI>() != null)
 			{
 				_nextTap = _frames + 30;
-				if (UICamera.Click("button2"))
+				if (_resume && _linkAnswered && UICamera.Click("button1"))
+				{
+					_resume = false;
+				}
+				else if (UICamera.Click("button2"))
 				{
 					_linkAnswered = true;
 				}
@@ -497,6 +511,17 @@ namespace Wizard.Tests
 		}
 
 		public string Played { get; private set; }
+
+		/// <summary>Each side's leader life, PP, deck, hand, cards in play (with their numbers) and graveyard.</summary>
+		public string Board
+		{
+			get
+			{
+				BattleMgrBase battle = BattleMgrBase.GetIns();
+				return string.Join(" / ", new BattlePlayerBase[] { battle.BattlePlayer, battle.BattleEnemy }.Select(s => "life " + s.Class.Life + ", PP " + s.Pp + "/" + s.PpTotal
+					+ ", deck " + s.DeckCardList.Count + ", hand " + s.HandCardList.Count + ", in play " + string.Join(" ", s.InPlayCards.Select(c => c.GetName() + " " + c.Atk + "/" + c.Life)) + ", graveyard " + s.CemeteryList.Count));
+			}
+		}
 
 		public string[] BattleLog
 		{

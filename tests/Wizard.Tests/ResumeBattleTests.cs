@@ -2,10 +2,64 @@ using System.IO;
 using LitJson;
 using Xunit;
 using Game = Wizard.Tests.NetworkBattleTests.Game;
+using static Wizard.Tests.NetworkBattleTests;
 
 /// <summary>A battle cut off by the program's end, resumed on the named player's next start.</summary>
+[Collection("NetworkBattle")]
 public class ResumeBattleTests
 {
+	/// <summary>
+	/// A free match cut off by both programs' end (the realtime server keeps it) and resumed on both
+	/// sides: the replayed board is the board of the cut, and the battle plays on to both results.
+	/// </summary>
+	[Fact]
+	public void NetworkBattleCutOffIsResumedOnBothSidesFromTheCut()
+	{
+		RealtimeServer.Start();
+		foreach (int id in new[] { 910000061, 910000062 })
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "wizard-resume-" + id);
+			if (Directory.Exists(folder))
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+		string[] cut;
+		using (var a = new Game(910000061, typeof(Returning)))
+		using (var b = new Game(910000062, typeof(Returning)))
+		{
+			Assert.True(Run(() => a.Get<bool>("AtMyPage") && b.Get<bool>("AtMyPage"), a, b));
+			a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+			b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+			Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the first turn starts");
+			for (int turn = 0; turn < 3; turn++)
+			{
+				Game side = a.Get<bool>("InTurn") ? a : b;
+				Game other = side == a ? b : a;
+				side.Do("PlayFollower");
+				side.Do("EndTurn");
+				Assert.True(Run(() => other.Get<bool>("InTurn"), a, b), "the turn passes");
+			}
+			cut = new[] { a.Get<string>("Board"), b.Get<string>("Board") };
+		}
+		using (var a = new Game(910000061, typeof(Returning)))
+		using (var b = new Game(910000062, typeof(Returning)))
+		{
+			Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "a side's turn goes on: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
+			Assert.Equal(cut, new[] { a.Get<string>("Board"), b.Get<string>("Board") });
+			(a.Get<bool>("InTurn") ? a : b).Do("Retire");
+			Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach their results");
+		}
+	}
+
+	/// <summary>A player coming back to the same folder, who answers the title's question with Resume.</summary>
+	public sealed class Returning : Wizard.Tests.GameClient
+	{
+		public Returning(int viewerId) : base(viewerId, Path.Combine(Path.GetTempPath(), "wizard-resume-" + viewerId))
+		{
+		}
+	}
+
 	/// <summary>The resumed practice battle rebuilds its board and goes on to the player's next turn; retired, it gives its deck's class a loss's experience.</summary>
 	[Fact]
 	public void PracticeBattleCutOffIsResumedToItsNextTurn()

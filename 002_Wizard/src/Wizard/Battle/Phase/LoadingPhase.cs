@@ -31,8 +31,11 @@ namespace Wizard.Battle.Phase
 			{
 				return new VfxWith<IPhase>(NullVfx.GetInstance(), null);
 			}
+			// The opening phase is set up (its vfx queued) before the opening starts, so what starts
+			// with it waits for them.
+			_battleMgr.VfxMgr.RegisterSequentialVfx(_battleMgr.ChangePhase(_battleMgr.PhaseCreator.CreateOpeningPhase()));
 			_battleMgr.StartOpening(_battleMgr.m_FirstFlg ? 0 : 1);
-			return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateOpeningPhase());
+			return new VfxWith<IPhase>(NullVfx.GetInstance(), null);
 		}
 
 		public virtual VfxBase Teardown()

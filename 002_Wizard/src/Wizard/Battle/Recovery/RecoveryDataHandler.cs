@@ -202,7 +202,7 @@ namespace Wizard.Battle.Recovery
                 }
                 
 				// 最後まで再生したら処理停止
-				if (receivedMaxSequenceNum > 0 && stockReceiveMessageMgr.SequenceAlreadyNumber == GetWatchSequenceNum()) { CallRecoveryFinish(onFinishRecoveringData, true); }
+				if (stockReceiveMessageMgr.SequenceAlreadyNumber == GetWatchSequenceNum()) { CallRecoveryFinish(onFinishRecoveringData, true); }
 
 				Dictionary<string, object> selectData = stockReceiveMessageMgr.GetFrontData();
 				

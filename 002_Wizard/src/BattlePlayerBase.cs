@@ -1093,9 +1093,16 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public VfxBase DestroyLethalCards(SkillProcessor processor)
 	{
 		var vfx = ParallelVfxPlayer.Create();
-		foreach (var card in InPlayCards.Where(c => c.IsLethal).ToList())
+		var lethalCards = InPlayCards.Where(c => c.IsLethal).ToList();
+		foreach (var card in lethalCards)
 		{
 			vfx.Register(Destroy(card, processor));
+		}
+		// Each destroy shows the graveyard count of its own time and they end in any order: the
+		// count after all of them is shown last.
+		if (lethalCards.Count > 1 && !IsNullView)
+		{
+			return SequentialVfxPlayer.Create(vfx, new CemeteryChangeVfx(this));
 		}
 		return vfx;
 	}

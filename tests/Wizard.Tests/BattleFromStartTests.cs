@@ -338,19 +338,19 @@ public class BattleFromStartTests
 		RetireToMyPage();
 	}
 
-	/// <summary>A practice battle from my page (the first deck against the second class) at the player's first turn, with touch controls; the first opening card given back in the mulligan if asked.</summary>
-	private static BattleMgrBase StartPracticeBattle(bool returnFirst = false)
+	/// <summary>A practice battle from my page (the first deck against the second class, or the deck and class named) at the player's first turn, with touch controls; the first opening card given back in the mulligan if asked.</summary>
+	private static BattleMgrBase StartPracticeBattle(bool returnFirst = false, string deck = "Deck_1", string enemyClass = "Class_2", int seed = 0)
 	{
 		TestGame.ToMyPage();
 		OpenQuestMenu();
 		TestGame.Tap("ButtonList1.buttons1");
-		Assert.True(Engine.RunUntil(() => GameObject.Find("Deck_1") != null, 600), "the deck list opens");
-		TestGame.Tap("Deck_1");
+		Assert.True(Engine.RunUntil(() => GameObject.Find(deck) != null, 600), "the deck list opens");
+		TestGame.Tap(deck);
 		TestGame.Tap("button1");
-		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find("Class_2") != null, 600));
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && GameObject.Find(enemyClass) != null, 600));
 		// The battle's deal comes from the engine's random numbers: the same deal each run.
-		UnityEngine.Random.InitState(0);
-		TestGame.Tap("Class_2");
+		UnityEngine.Random.InitState(seed);
+		TestGame.Tap(enemyClass);
 		Assert.True(Engine.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().BattlePlayer.HandCardList.Count == 3
 			&& BattleMgrBase.GetIns().VfxMgr.IsEnd && GameObject.Find("DecideButton") != null, 1200), "the battle opens on the mulligan");
 		BattleMgrBase battle = BattleMgrBase.GetIns();
@@ -509,22 +509,53 @@ public class BattleFromStartTests
 	{
 		// Followers are played and turns ended until one is destroyed; its side's panel counts its graveyard,
 		// and the board no longer shows the card's labels.
-		BattleMgrBase battle = StartPracticeBattle();
+		BattleMgrBase battle = StartPracticeBattle(false, "DefaultDeck_3", "Class_5", 23);
 		System.Func<string> destroyed = () => TestGame.BattleLog(battle).FirstOrDefault(l => l.EndsWith(" is destroyed"));
-		for (int i = 0; i < 10 && destroyed() == null; i++)
-		{
-			BattleCardBase card = PlayableFollower(battle);
-			if (card != null)
-			{
-				Drag(card.GameObject, null);
-			}
-			EndTurn(battle);
-		}
+		PlayTurnsUntil(battle, () => destroyed() != null);
 		BattlePlayerBase side = destroyed().StartsWith("Player") ? (BattlePlayerBase)battle.BattlePlayer : battle.BattleEnemy;
 		Assert.Equal(side.CemeteryList.Count.ToString(), side.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "GraveLabel").text);
 		BattleCardBase dead = side.CemeteryList.Single(c => destroyed().EndsWith(": " + c + " is destroyed"));
 		Assert.Empty(dead.GameObject.GetComponentsInChildren<UILabel>().Intersect(UIManager.GetInstance().GetUiBaseOfCurrentScene().GetComponentsInChildren<UILabel>()));
+
+		// The witch's Archmage of Spires destroys several enemy followers at once: the enemy's panel counts them all.
+		PlayTurnsUntil(battle, () => TestGame.BattleLog(battle).Any(l => l.StartsWith("Player plays Archmage of Spires")));
+		Assert.True(TestGame.BattleLog(battle).SkipWhile(l => !l.StartsWith("Player plays Archmage")).TakeWhile(l => !l.StartsWith("Player ends turn")).Count(l => l.StartsWith("Enemy: ") && l.EndsWith(" is destroyed")) >= 3);
+		UILabel grave = battle.BattleEnemy.BattleView.StatusParentPanel.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "GraveLabel");
+		Assert.True(Engine.RunUntil(() => grave.text == battle.BattleEnemy.CemeteryList.Count.ToString(), 600), grave.text + " shown for " + battle.BattleEnemy.CemeteryList.Count);
 		RetireToMyPage();
+	}
+
+	[Fact]
+	public void CardSummonedOntoAFullFieldLeavesTheBoard()
+	{
+		// The witch's default deck against the fifth class, played until a token is summoned onto the enemy's
+		// full field: the rules put it out of play, and the battle screen no longer shows it.
+		BattleMgrBase battle = StartPracticeBattle(false, "DefaultDeck_3", "Class_5", 23);
+		PlayTurnsUntil(battle, () => battle.BattleEnemy.BanishList.Any());
+		BattleCardBase overflow = battle.BattleEnemy.BanishList.Single();
+		Assert.Contains(TestGame.BattleLog(battle), l => l == "Enemy: no room in play for " + overflow + "; it is banished");
+		Assert.Empty(overflow.GameObject.GetComponentsInChildren<UILabel>().Intersect(UIManager.GetInstance().GetUiBaseOfCurrentScene().GetComponentsInChildren<UILabel>()));
+		RetireToMyPage();
+	}
+
+	/// <summary>The player's turns: the dearest follower the play points pay for (none that asks for a target), again while they pay, then the turn's end; until the condition holds.</summary>
+	private static void PlayTurnsUntil(BattleMgrBase battle, System.Func<bool> done)
+	{
+		for (int i = 0; i < 12 && !done(); i++)
+		{
+			BattleCardBase card;
+			while ((card = battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp && !c.Skills.Any(s => s.IsUserSelectType)).OrderByDescending(c => c.Cost).FirstOrDefault()) != null)
+			{
+				Drag(card.GameObject, null);
+				Assert.True(Engine.RunUntil(() => battle.VfxMgr.IsEnd && !battle.BattlePlayer.HandCardList.Contains(card), 600), "the card is played");
+			}
+			Engine.RunFrames(60);
+			if (!done())
+			{
+				EndTurn(battle);
+			}
+		}
+		Assert.True(done(), string.Join("\n", TestGame.BattleLog(battle)));
 	}
 }
 

@@ -34,6 +34,8 @@ namespace Wizard.Battle.View.Vfx
 			{
 				Register(WaitVfx.Create(SHOW_TIME));
 			}
+			// Then it leaves the board, as the rules put it out of play.
+			Register(new DestroyOverflowCard(view, pickCard.SelfBattlePlayer, resourceMgr));
 		}
 	}
 }

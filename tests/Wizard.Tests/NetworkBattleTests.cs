@@ -142,14 +142,19 @@ namespace Wizard.Tests
 			using (var a = new Game(910000031))
 			using (var b = new Game(910000032))
 			{
+				// b takes the 500 rupies present and exchanges an Arena Ticket for 2500 rupies, then enters with the ticket.
+				b.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0", "MailButton", "Receive_4", "button1", "prefabFooter._underButtons0", "menu 5", "ButtonList5.buttons0", "InfoSupply.buttons2", "_btnBuyItem #4", "button1", "button1", "button1" });
+				Assert.True(Run(() => b.Get<bool>("Tapped") && b.Get<bool>("AtMyPage"), b), "the ticket exchanged: " + b.Get<string>("Where"));
+				int rupies = b.Get<int>("StateRupies");
 				foreach (var game in new[] { a, b })
 				{
-					game.Do("TwoPickDraft", game == a ? "CrystalButton" : "RupyButton");
+					game.Do("TwoPickDraft", game == a ? "CrystalButton" : "TicketButton");
 					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX && game.Get<bool>("TwoPickReady"), game), "the draft ends with a full deck: " + game.Get<string>("Where"));
 					game.Do("TwoPickBattle");
 				}
-				// The crystal entry took 150 of the 500 crystals held.
+				// The crystal entry took 150 of the 500 crystals held, the ticket entry no rupies.
 				Assert.Equal("350", a.Get<string>("Crystals"));
+				Assert.Equal(rupies, b.Get<int>("StateRupies"));
 				PlayToResult(a, b);
 				// Battles 2 to 5 from the result's Back to Two Pick.
 				for (int played = 1; played < 5; played++)
@@ -163,7 +168,7 @@ namespace Wizard.Tests
 					PlayToResult(a, b);
 				}
 				// Home, the run resumed and its Get Rewards: the Presents dialog, the top bar's rupies as the server keeps them.
-				int rupies = a.Get<int>("StateRupies") + b.Get<int>("StateRupies");
+				rupies = a.Get<int>("StateRupies") + b.Get<int>("StateRupies");
 				foreach (var game in new[] { a, b })
 				{
 					game.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 3", "ButtonList3.buttons0", "ButtonResume" });

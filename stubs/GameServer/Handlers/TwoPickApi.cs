@@ -1,4 +1,4 @@
-// Stands in for the game server's arena two pick APIs: the entry (paid in rupies or crystals),
+// Stands in for the game server's arena two pick APIs: the entry (paid in rupies, crystals or two pick tickets),
 // the class choice, the card pair picks up to a 30 card deck, the entry's battle results, and its
 // end with rewards.
 using System;
@@ -10,9 +10,13 @@ namespace GameServerHandlers
 	{
 		/// <summary>The client's pay types (TwoPickUI.eARENA_PAY).</summary>
 		private const int CONSUME_CRYSTAL = 1;
+		private const int CONSUME_TICKET = 3;
 		private const int CONSUME_RUPY = 4;
 		private const int ENTRY_RUPY = 150;
 		private const int ENTRY_CRYSTAL = 150;
+		private const int ENTRY_TICKET = 1;
+		/// <summary>The two pick ticket's item id in user_item_list (Item.TicketType.TwoPickTicket, shop.json's exchange).</summary>
+		private const int ITEM_TWO_PICK_TICKET = 2;
 		private const int MAX_BATTLE_COUNT = 5;
 		private const int DRAFT_TURNS = 15;
 		private const int CANDIDATE_CLASS_COUNT = 3;
@@ -71,18 +75,23 @@ namespace GameServerHandlers
 			return result;
 		}
 
-		/// <summary>The arenas my page lists: the two pick, whether an entry runs and its prices (no ticket entry here).</summary>
+		/// <summary>The arenas my page lists: the two pick, whether an entry runs, its prices and the tickets held.</summary>
 		internal static JsonData ArenaInfo(JsonData state)
 		{
 			JsonData twoPick = GameJson.Object();
 			twoPick["is_join"] = HasEntry(Arena(state));
 			twoPick["cost"] = ENTRY_CRYSTAL;
 			twoPick["rupy_cost"] = ENTRY_RUPY;
-			twoPick["ticket_cost"] = 1;
-			twoPick["ticket_number"] = 0;
+			twoPick["ticket_cost"] = ENTRY_TICKET;
+			twoPick["ticket_number"] = GameJson.GetInt(Tickets(state), "number");
 			JsonData list = GameJson.Array();
 			list.Add(twoPick);
 			return list;
+		}
+
+		private static JsonData Tickets(JsonData state)
+		{
+			return UserRewards.Find(GameJson.List(state, "user_item_list"), "item_id", ITEM_TWO_PICK_TICKET);
 		}
 
 		[GameApi("arena_two_pick/top")]
@@ -97,13 +106,14 @@ namespace GameServerHandlers
 		{
 			JsonData counts = GameJson.Child(request.State, "user_crystal_count");
 			int consume = request.GetInt("consume_item_type", CONSUME_RUPY);
-			string key = consume == CONSUME_CRYSTAL ? "total_crystal" : "rupy";
-			int price = consume == CONSUME_CRYSTAL ? ENTRY_CRYSTAL : ENTRY_RUPY;
-			if (GameJson.GetInt(counts, key) < price)
+			JsonData held = consume == CONSUME_TICKET ? Tickets(request.State) : counts;
+			string key = consume == CONSUME_CRYSTAL ? "total_crystal" : consume == CONSUME_TICKET ? "number" : "rupy";
+			int price = consume == CONSUME_CRYSTAL ? ENTRY_CRYSTAL : consume == CONSUME_TICKET ? ENTRY_TICKET : ENTRY_RUPY;
+			if (GameJson.GetInt(held, key) < price)
 			{
 				throw new GameApiException(RC_NOT_ENOUGH);
 			}
-			counts[key] = GameJson.GetInt(counts, key) - price;
+			held[key] = GameJson.GetInt(held, key) - price;
 			if (consume == CONSUME_CRYSTAL)
 			{
 				// Free crystals first, then bought ones.

@@ -44,6 +44,14 @@ namespace Wizard.Tests
 				// The result screen counts in the points the finish answer gave (both players start at 0).
 				Assert.True(Run(() => winner.Get<int[]>("ResultPoints")[0] == winner.Get<int>("RankPoint") && winner.Get<int[]>("ResultPoints")[1] > 0, a, b),
 					"the result screen shows the rank points and class experience gained: " + string.Join(", ", winner.Get<int[]>("ResultPoints")));
+				// The winner (rank 3 with 100 points) loses the next: the rank reached is kept, and so is its name.
+				Assert.True(Run(() => a.Get<bool>("HomeFromResult") & b.Get<bool>("HomeFromResult"), a, b), "home: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
+				a.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+				b.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+				Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the second match starts");
+				winner.Do("Retire");
+				Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach the second result");
+				Assert.Equal("3 Beginner 2", winner.Get<string>("Rank"));
 			}
 		}
 
@@ -648,6 +656,19 @@ namespace Wizard.Tests
 				lock (GameServer.SyncRoot)
 				{
 					return GameJson.GetInt(GameJson.Child(GameServer.State, "user_rank"), "battle_point");
+				}
+			}
+		}
+
+		/// <summary>The player's rank and its name as its application server keeps them.</summary>
+		public string Rank
+		{
+			get
+			{
+				lock (GameServer.SyncRoot)
+				{
+					JsonData rank = GameJson.Child(GameServer.State, "user_rank");
+					return GameJson.GetInt(rank, "rank") + " " + GameJson.GetString(rank, "rank_name");
 				}
 			}
 		}

@@ -402,12 +402,13 @@ namespace GameServerHandlers
 			int streak = isWin ? GameJson.GetInt(rank, "successive_win_number") + 1 : 0;
 			rank["successive_win_number"] = streak;
 
-			// The rank is the highest one whose accumulated points are reached.
+			// The rank is the highest one reached (kept after a loss) or whose accumulated points are
+			// reached; its name is that rank's.
 			JsonData ranks = GameJson.List(state, "rank_info");
 			int rankId = GameJson.GetInt(rank, "rank", 1);
 			for (int i = 0; i < ranks.Count; i++)
 			{
-				if (point >= GameJson.GetInt(ranks[i], "accumulate_point"))
+				if (point >= GameJson.GetInt(ranks[i], "accumulate_point") || GameJson.GetInt(ranks[i], "rank_id") <= rankId)
 				{
 					rankId = Math.Max(rankId, GameJson.GetInt(ranks[i], "rank_id"));
 					rank["rank_name"] = GameJson.GetString(ranks[i], "rank_name");

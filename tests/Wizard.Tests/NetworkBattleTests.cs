@@ -44,6 +44,14 @@ namespace Wizard.Tests
 				// The result screen counts in the points the finish answer gave (both players start at 0).
 				Assert.True(Run(() => winner.Get<int[]>("ResultPoints")[0] == winner.Get<int>("RankPoint") && winner.Get<int[]>("ResultPoints")[1] > 0, a, b),
 					"the result screen shows the rank points and class experience gained: " + string.Join(", ", winner.Get<int[]>("ResultPoints")));
+				// The winner (rank 3 with 100 points) loses the next: the rank reached is kept, and so is its name.
+				Assert.True(Run(() => a.Get<bool>("HomeFromResult") & b.Get<bool>("HomeFromResult"), a, b), "home: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
+				a.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+				b.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+				Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the second match starts");
+				winner.Do("Retire");
+				Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach the second result");
+				Assert.Equal("3 Beginner 2", winner.Get<string>("Rank"));
 			}
 		}
 
@@ -142,14 +150,19 @@ namespace Wizard.Tests
 			using (var a = new Game(910000031))
 			using (var b = new Game(910000032))
 			{
+				// b takes the 500 rupies present and exchanges an Arena Ticket for 2500 rupies, then enters with the ticket.
+				b.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0", "MailButton", "Receive_4", "button1", "prefabFooter._underButtons0", "menu 5", "ButtonList5.buttons0", "InfoSupply.buttons2", "_btnBuyItem #4", "button1", "button1", "button1" });
+				Assert.True(Run(() => b.Get<bool>("Tapped") && b.Get<bool>("AtMyPage"), b), "the ticket exchanged: " + b.Get<string>("Where"));
+				int rupies = b.Get<int>("StateRupies");
 				foreach (var game in new[] { a, b })
 				{
-					game.Do("TwoPickDraft", game == a ? "CrystalButton" : "RupyButton");
+					game.Do("TwoPickDraft", game == a ? "CrystalButton" : "TicketButton");
 					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX && game.Get<bool>("TwoPickReady"), game), "the draft ends with a full deck: " + game.Get<string>("Where"));
 					game.Do("TwoPickBattle");
 				}
-				// The crystal entry took 150 of the 500 crystals held.
+				// The crystal entry took 150 of the 500 crystals held, the ticket entry no rupies.
 				Assert.Equal("350", a.Get<string>("Crystals"));
+				Assert.Equal(rupies, b.Get<int>("StateRupies"));
 				PlayToResult(a, b);
 				// Battles 2 to 5 from the result's Back to Two Pick.
 				for (int played = 1; played < 5; played++)
@@ -163,7 +176,7 @@ namespace Wizard.Tests
 					PlayToResult(a, b);
 				}
 				// Home, the run resumed and its Get Rewards: the Presents dialog, the top bar's rupies as the server keeps them.
-				int rupies = a.Get<int>("StateRupies") + b.Get<int>("StateRupies");
+				rupies = a.Get<int>("StateRupies") + b.Get<int>("StateRupies");
 				foreach (var game in new[] { a, b })
 				{
 					game.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 3", "ButtonList3.buttons0", "ButtonResume" });
@@ -643,6 +656,19 @@ namespace Wizard.Tests
 				lock (GameServer.SyncRoot)
 				{
 					return GameJson.GetInt(GameJson.Child(GameServer.State, "user_rank"), "battle_point");
+				}
+			}
+		}
+
+		/// <summary>The player's rank and its name as its application server keeps them.</summary>
+		public string Rank
+		{
+			get
+			{
+				lock (GameServer.SyncRoot)
+				{
+					JsonData rank = GameJson.Child(GameServer.State, "user_rank");
+					return GameJson.GetInt(rank, "rank") + " " + GameJson.GetString(rank, "rank_name");
 				}
 			}
 		}

@@ -33,6 +33,15 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
+	/// <summary>A scroll view's panel always clips (NGUI makes a non-clipping one ConstrainButDontClip): its window is the clip region.</summary>
+	void Awake()
+	{
+		if (panel != null && panel.clipping == UIPanel.Clipping.None)
+		{
+			panel.clipping = UIPanel.Clipping.ConstrainButDontClip;
+		}
+	}
+
 	bool canMoveHorizontally
 	{
 		get { return movement == Movement.Horizontal || movement == Movement.Unrestricted; }

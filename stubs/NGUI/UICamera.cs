@@ -47,7 +47,7 @@ public class UICamera : MonoBehaviour
 	/// (the one under the panel drawn last: highest sorting order, then depth; of equal panels, or
 	/// of none, the newer; of one panel the first), or with <paramref name="nth"/> from 1 on the n-th of that name in the scene tree's
 	/// order (the items of a list). A name with '/' is a path. False when there is none, or when
-	/// its collider is disabled (NGUI's ray would not hit it).
+	/// its collider, or its button, is disabled (NGUI's ray would not hit it).
 	/// </summary>
 	public static bool Click(string name, int nth = 0)
 	{
@@ -111,8 +111,10 @@ public class UICamera : MonoBehaviour
 		{
 			return false;
 		}
+		// A disabled button's collider is off; a button without one stands for its collider itself.
 		Collider col = NGUITools.Existing<Collider>(go);
-		if (col != null && !col.enabled)
+		UIButton button = NGUITools.Existing<UIButton>(go);
+		if (col != null ? !col.enabled : button != null && !button.isEnabled)
 		{
 			return false;
 		}

@@ -37,15 +37,10 @@ public class ShopTests
 	public void SleevesAndClassSkinsBoughtWithCrystalsOrRupiesLandInTheUsersState()
 	{
 		OpenSleeveShop();
-		int crystals = ServerCount("free_crystal") + ServerCount("crystal");
-		BuySleeve(102, "m_buttonCrystal");
-		Assert.Equal(crystals - 100, ServerCount("free_crystal") + ServerCount("crystal"));
-		Assert.Contains(3000102, ServerSleeves());
-
 		int rupies = ServerCount("rupy");
-		BuySleeve(101, "m_buttonRupy");
+		BuySleeve(102, "m_buttonRupy");
 		Assert.Equal(rupies - 1000, ServerCount("rupy"));
-		Assert.Contains(3000101, ServerSleeves());
+		Assert.Contains(3000102, ServerSleeves());
 
 		OpenShopMenu();
 		TapWhenReady("ButtonList5.buttons0");
@@ -68,6 +63,17 @@ public class ShopTests
 		Assert.Equal(Wizard.Data.SystemText.Get("Shop_0026"), UIManager.GetInstance().NowOpenDialog.GetTitleText());
 		CloseDialogs();
 		Assert.False(GameMgr.GetIns().GetDataMgrIns().GetCharaPrmBySkinId(201).IsAcquired);
+
+		// 250 rupies left: a sleeve's greyed rupy button takes no tap, crystals buy it; then series 2's one sleeve.
+		OpenSleeveShop();
+		int crystals = ServerCount("free_crystal") + ServerCount("crystal");
+		BuySleeve(101, "m_buttonCrystal", "m_buttonRupy");
+		Assert.Equal(crystals - 100, ServerCount("free_crystal") + ServerCount("crystal"));
+		Assert.Contains(3000101, ServerSleeves());
+		TestGame.Tap("DrumrollItem_1");
+		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked(), 600));
+		BuySleeve(201, "m_buttonCrystal");
+		Assert.Contains(3000201, ServerSleeves());
 	}
 
 	[Fact]
@@ -200,12 +206,13 @@ public class ShopTests
 			&& Object.FindObjectsOfType<CardSleevePlate>().Any(p => p.ProductInfo != null), 3000), "the sleeve shop lists its products: " + TestGame.Scene + " locked " + UIManager.GetInstance().IsLocked() + " plates " + Object.FindObjectsOfType<CardSleevePlate>().Length + " " + Object.FindObjectsOfType<DialogBase>().Length);
 	}
 
-	/// <summary>The product's plate's buy button, the currency's button, then the confirm dialog's buy.</summary>
-	private static void BuySleeve(int productId, string currencyButton)
+	/// <summary>The product's plate's buy button, the currency's button (a greyed one's tap refused first), then the confirm dialog's buy.</summary>
+	private static void BuySleeve(int productId, string currencyButton, string greyedButton = null)
 	{
 		CardSleevePlate plate = Object.FindObjectsOfType<CardSleevePlate>().First(p => p.ProductInfo != null && p.ProductInfo.product_id == productId);
 		Assert.True(UICamera.Click(plate.transform.Find("m_BtnBuy").gameObject));
 		Engine.RunFrames(30);
+		Assert.False(greyedButton != null && UICamera.Click(greyedButton), "a greyed button takes no tap");
 		TestGame.Tap(currencyButton);
 		TestGame.Tap("button1");
 		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked(), 600));

@@ -1,8 +1,9 @@
 // Stands in for the game server's friends: the server holds one player, so the other players are
 // records in the user state (other_users), or the players on this machine (read from their state
-// files; the applications they sent the player are taken in as received ones). The player's friends, the applications sent and
-// received, searching a player by viewer id, applying, approving, rejecting, cancelling,
-// removing a friend, and the players met in battle (played together).
+// files; the applications they sent the player are taken in as received ones, and their approvals
+// of the player's applications as friends). The player's friends, the applications sent and
+// received, searching a player by viewer id, applying, approving, rejecting, cancelling, removing a
+// friend, and the players met in battle (played together, each network battle's opponent).
 using System;
 using System.Linq;
 using LitJson;
@@ -29,6 +30,7 @@ namespace GameServerHandlers
 		public static JsonData Info(GameApiRequest request)
 		{
 			JsonData state = request.State;
+			TakeApproved(request);
 			JsonData friends = GameJson.Array();
 			JsonData ids = GameJson.List(state, FRIEND_KEY);
 			for (int i = 0; i < ids.Count; i++)
@@ -50,6 +52,7 @@ namespace GameServerHandlers
 		public static JsonData SendApplyInfo(GameApiRequest request)
 		{
 			JsonData state = request.State;
+			TakeApproved(request);
 			JsonData data = GameJson.Object();
 			data["send_applies"] = Applies(state, SENT_APPLY_KEY);
 			data["remaining_apply_count"] = Math.Max(0, SEND_APPLY_MAX_COUNT - GameJson.List(state, SENT_APPLY_KEY).Count);
@@ -112,7 +115,7 @@ namespace GameServerHandlers
 			return GameJson.Object();
 		}
 
-		/// <summary>Approves a received application: its sender becomes a friend.</summary>
+		/// <summary>Approves a received application: its sender becomes a friend (and takes the player as one, see TakeApproved).</summary>
 		[GameApi("friend/approve_apply")]
 		public static JsonData ApproveApply(GameApiRequest request)
 		{
@@ -205,6 +208,54 @@ namespace GameServerHandlers
 			JsonData data = GameJson.Object();
 			data["histories"] = histories;
 			return data;
+		}
+
+		/// <summary>
+		/// The applications the player sent that their players on this machine approved (they list
+		/// the player as a friend): each ends, and its player becomes the player's friend too.
+		/// </summary>
+		private static void TakeApproved(GameApiRequest request)
+		{
+			JsonData state = request.State;
+			int self = GameJson.GetInt(state, "viewer_id");
+			JsonData sent = GameJson.List(state, SENT_APPLY_KEY);
+			for (int i = sent.Count - 1; i >= 0; i--)
+			{
+				int viewerId = GameJson.GetInt(sent[i], "viewer_id");
+				if (AccountApi.PlayerStates().Any(p => GameJson.GetInt(p, "viewer_id") == viewerId && IsFriend(p, self)))
+				{
+					AddFriend(state, viewerId);
+					Take(state, SENT_APPLY_KEY, GameJson.GetInt(sent[i], "apply_id"));
+					request.Save();
+				}
+			}
+		}
+
+		/// <summary>Puts the battle's opponent (of the realtime server's log) first in the players met.</summary>
+		internal static void AddPlayedTogether(JsonData state, JsonData players, int self)
+		{
+			for (int i = 0; players != null && i < players.Count; i++)
+			{
+				int viewerId = GameJson.GetInt(players[i], "viewerId");
+				if (viewerId == self)
+				{
+					continue;
+				}
+				JsonData played = GameJson.Array();
+				JsonData entry = GameJson.Object();
+				entry["viewer_id"] = viewerId;
+				entry["battle_time"] = UserRewards.Now();
+				played.Add(entry);
+				JsonData list = GameJson.List(state, PLAYED_TOGETHER_KEY);
+				for (int j = 0; j < list.Count; j++)
+				{
+					if (GameJson.GetInt(list[j], "viewer_id") != viewerId)
+					{
+						played.Add(list[j]);
+					}
+				}
+				state[PLAYED_TOGETHER_KEY] = played;
+			}
 		}
 
 		/// <summary>Another player as the client reads one (a copy), or null.</summary>

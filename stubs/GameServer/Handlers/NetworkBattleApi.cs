@@ -286,8 +286,9 @@ namespace GameServerHandlers
 		}
 
 		/// <summary>
-		/// The battle's end: its result as the realtime server recorded it, class experience, the
-		/// rank's points and records for a rank match, the replay, and no more recovery.
+		/// The battle's end: its result as the realtime server recorded it, class experience (none
+		/// for a room's battle), the rank's points and records for a rank match, the replay, the
+		/// opponent among the players met, and no more recovery.
 		/// </summary>
 		private static JsonData Finish(GameApiRequest request, bool isRank)
 		{
@@ -305,13 +306,17 @@ namespace GameServerHandlers
 
 			JsonData data = GameJson.Object();
 			data["battle_result"] = result;
-			AddClassExperience(state, classId, isWin ? WIN_CLASS_EXPERIENCE : LOSE_CLASS_EXPERIENCE, data);
+			if (!GameJson.GetString(battle, "kind").StartsWith("room", StringComparison.Ordinal))
+			{
+				AddClassExperience(state, classId, isWin ? WIN_CLASS_EXPERIENCE : LOSE_CLASS_EXPERIENCE, data);
+			}
 			data["achieved_info"] = MissionApi.Count(state, MissionApi.BATTLE_WIN, isWin ? 1 : 0, classId);
 			if (isRank)
 			{
 				AddRankResult(state, classId, isWin, data);
 			}
 			AddReplay(state, GameJson.GetString(battle, "kind"), log, viewerId, isWin);
+			FriendApi.AddPlayedTogether(state, log.ContainsKey("players") ? log["players"] : null, viewerId);
 			if (GameJson.GetString(battle, "kind") == "two_pick")
 			{
 				TwoPickApi.AddBattleResult(state, isWin);

@@ -111,6 +111,9 @@ namespace Wizard.Tests
 				Assert.Equal(retiring == owner ? "RetireLose" : "RetireWin", watcher.Get<string>("Ending"));
 				// The watcher sees the first turn begin as the owner did.
 				Assert.Contains(owner.Get<string[]>("BattleLog").First(l => l.Contains(" starts turn 1 ")), watcher.Get<string[]>("BattleLog"));
+				// Each side's finish names the other as the last player met, and gives no class experience.
+				Assert.True(Run(() => owner.Get<int>("LastPlayedWith") == visitor.ViewerId && visitor.Get<int>("LastPlayedWith") == owner.ViewerId, owner, visitor), "each side played with the other");
+				Assert.Equal(0, owner.Get<int>("ClassExp") + visitor.Get<int>("ClassExp"));
 			}
 		}
 
@@ -130,6 +133,8 @@ namespace Wizard.Tests
 				Assert.True(Run(() => friend.Get<bool>("Tapped"), friend), "the friend applies: " + friend.Get<string>("Where") + friend.Get<string>("Shown"));
 				owner.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0", "FriendButton", "ReceiveTab", "Approve_1000", "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons0", "RoomCreateButtonBase.buttons0", "button1", "m_messageObjs", "_buttonObject #2", "button1", "button1" });
 				Assert.True(Run(() => owner.Get<bool>("Tapped"), owner), "the owner invites the friend: " + owner.Get<string>("Where"));
+				friend.Do("TapInTurn", (object)new[] { "FriendListTab" });
+				Assert.True(Run(() => friend.Get<string>("Shown").Contains("Friend_910000071"), friend), "the approved friend lists the owner: " + friend.Get<string>("Shown"));
 				friend.Do("TapInTurn", (object)new[] { "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons1", "RoomInButtonBase.buttons1", "Invite_910000071" });
 				Assert.True(Run(() => owner.Get<int>("RoomId") != 0 && friend.Get<int>("RoomId") == owner.Get<int>("RoomId") && owner.Get<bool>("OpponentInRoom"), owner, friend),
 					"the friend is in the owner's room: " + owner.Get<string>("Where") + " / " + friend.Get<string>("Where"));
@@ -643,6 +648,32 @@ namespace Wizard.Tests
 				lock (GameServer.SyncRoot)
 				{
 					return GameJson.GetInt(GameJson.Child(GameServer.State, "user_rank"), "battle_point");
+				}
+			}
+		}
+
+		/// <summary>The player last met in battle, as the application server keeps it.</summary>
+		public int LastPlayedWith
+		{
+			get
+			{
+				lock (GameServer.SyncRoot)
+				{
+					JsonData played = GameJson.List(GameServer.State, "played_together_list");
+					return played.Count == 0 ? 0 : GameJson.GetInt(played[0], "viewer_id");
+				}
+			}
+		}
+
+		/// <summary>The class experience of all classes, as the application server keeps it.</summary>
+		public int ClassExp
+		{
+			get
+			{
+				lock (GameServer.SyncRoot)
+				{
+					JsonData classes = GameJson.List(GameServer.State, "user_class_list");
+					return Enumerable.Range(0, classes.Count).Sum(i => GameJson.GetInt(classes[i], "exp"));
 				}
 			}
 		}

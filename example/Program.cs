@@ -10,7 +10,8 @@
 //              first active object of that name, rests there, presses and lets go
 //   drag NAME TARGET  presses on NAME (the pointer rested there first), moves the pointer a little
 //              and then up over TARGET (an object's name, or "up" for the board above) and lets
-//              go there (a card played, an attack)
+//              go there (a card played, an attack); "TARGET #N" the N-th active object of that
+//              name, in the order they were made
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
 //   show       print what the current screen shows (its labels' texts, images and switches)
@@ -20,6 +21,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -132,6 +134,11 @@ public static class Program
 		string[] names = args.Split(' ');
 		GameObject from = GameObject.Find(names[0]);
 		GameObject to = (kind == "drag" && names.Length > 1 && names[1] != "up") ? GameObject.Find(names[1]) : null;
+		if (to != null && names.Length > 2 && names[2].StartsWith("#", StringComparison.Ordinal))
+		{
+			// "#N": the N-th active object of that name, in the order they were made (two leaders of one class).
+			to = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(o => o.name == names[1]).ElementAtOrDefault(int.Parse(names[2].Substring(1)) - 1);
+		}
 		if (from == null || (kind == "drag" && names.Length > 1 && names[1] != "up" && to == null))
 		{
 			return false;

@@ -241,7 +241,8 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 				inPlayView.AddCardToView(BattleCardView, 0f);
 			}), new SummonCardInPlayVfx(this, false, null));
 		}
-		return SequentialVfxPlayer.Create(BattleCardView.RecoveryInPlay(), InstantVfx.Create(() => BattleCardView.UpdateLife(Life)));
+		// A leader the opening built (a network battle's recovery plays after its opening) is kept, not built again.
+		return SequentialVfxPlayer.Create(new DelaySetupVfx(() => BattleCardView.GameObject == null ? BattleCardView.RecoveryInPlay() : NullVfx.GetInstance()), InstantVfx.Create(() => BattleCardView.UpdateLife(Life)));
 	}
 
 	public VfxBase CreateSkillEffectVfx(SkillBase skill, List<BattleCardBase> targets)

@@ -563,6 +563,27 @@ namespace Wizard.Tests
 
 		public string Played { get; private set; }
 
+		/// <summary>A follower in play may attack the enemy's leader (no Bulwark on its side).</summary>
+		public bool MayAttackLeader
+		{
+			get { return BattleMgrBase.GetIns().BattlePlayer.InPlayCards.Any(c => c.Attackable && !c.IsCantAttackClass) && !BattleMgrBase.GetIns().BattleEnemy.InPlayCards.Any(c => c.IsGuard); }
+		}
+
+		/// <summary>Such a follower dragged onto the enemy's leader as the board shows it: the first active object of its name that is the enemy's.</summary>
+		public void AttackLeader()
+		{
+			BattleMgrBase battle = BattleMgrBase.GetIns();
+			BattleFromStartTests.UseTouchControls();
+			GameObject leader = Object.FindObjectsOfType<GameObject>().First(o => o.name == battle.BattleEnemy.Class.GameObject.name && o.tag == battle.BattleEnemy.Class.GameObject.tag);
+			BattleFromStartTests.Drag(battle.BattlePlayer.InPlayCards.First(c => c.Attackable && !c.IsCantAttackClass).GameObject, leader);
+		}
+
+		/// <summary>The player's and the enemy's leader life.</summary>
+		public int[] Lives
+		{
+			get { return new[] { BattleMgrBase.GetIns().BattlePlayer.Class.Life, BattleMgrBase.GetIns().BattleEnemy.Class.Life }; }
+		}
+
 		/// <summary>Each side's leader life, PP, deck, hand, cards in play (with their numbers) and graveyard.</summary>
 		public string Board
 		{

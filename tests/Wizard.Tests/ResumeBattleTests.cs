@@ -10,7 +10,8 @@ public class ResumeBattleTests
 {
 	/// <summary>
 	/// A free match cut off by both programs' end (the realtime server keeps it) and resumed on both
-	/// sides: the replayed board is the board of the cut, and the battle plays on to both results.
+	/// sides: the replayed board is the board of the cut, a leader attacked loses life on both boards
+	/// (one leader each, not the opening's and the recovery's), and the battle plays on to both results.
 	/// </summary>
 	[Fact]
 	public void NetworkBattleCutOffIsResumedOnBothSidesFromTheCut()
@@ -47,6 +48,22 @@ public class ResumeBattleTests
 		{
 			Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "a side's turn goes on: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
 			Assert.Equal(cut, new[] { a.Get<string>("Board"), b.Get<string>("Board") });
+			// Once the resumed boards take input (after some seconds, as the walks wait), the side in turn attacks the
+			// other's leader (turns played on until a follower may): its life falls on both boards.
+			int frames = 0;
+			Run(() => ++frames > 700, a, b);
+			for (int turn = 0; !(a.Get<bool>("InTurn") ? a : b).Get<bool>("MayAttackLeader"); turn++)
+			{
+				Game side = a.Get<bool>("InTurn") ? a : b;
+				Assert.True(turn < 6, "a follower may attack");
+				side.Do("PlayFollower");
+				side.Do("EndTurn");
+				Assert.True(Run(() => (side == a ? b : a).Get<bool>("InTurn"), a, b), "the turn passes");
+			}
+			Game attacker = a.Get<bool>("InTurn") ? a : b, defender = attacker == a ? b : a;
+			int life = defender.Get<int[]>("Lives")[0];
+			attacker.Do("AttackLeader");
+			Assert.True(Run(() => attacker.Get<int[]>("Lives")[1] < life && defender.Get<int[]>("Lives")[0] < life, a, b), "the enemy leader's life falls on both boards: " + attacker.Get<string>("Board") + " / " + defender.Get<string>("Board"));
 			(a.Get<bool>("InTurn") ? a : b).Do("Retire");
 			Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach their results");
 		}

@@ -570,10 +570,10 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		switch (resultType)
 		{
 			case BATTLE_RESULT_TYPE.CONSISTENCY:
-				textKey = "Battle_0479";
+				textKey = "BattleResult_Draw";
 				break;
 			case BATTLE_RESULT_TYPE.WIN:
-				textKey = JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.DisconnectWin ? "Battle_0413" : "Battle_0478";
+				textKey = JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.DisconnectWin ? "Battle_0413" : "BattleResult_OpponentRetired";
 				break;
 			default:
 				textKey = "Battle_0409";

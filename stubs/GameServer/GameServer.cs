@@ -274,12 +274,14 @@ public static class GameServer
 	}
 
 	/// <summary>
-	/// A request that carries another viewer id than the signed-up player's is a session error.
+	/// A request that carries another viewer id than the signed-up player's, or comes from a device
+	/// the account is not on (moved from it by a transition code), is a session error.
 	/// </summary>
 	private static void CheckViewer(GameApiRequest request)
 	{
 		int viewerId = GameJson.GetInt(State, "viewer_id");
-		if (request.Path != SIGNUP_PATH && request.Body.ContainsKey("viewer_id") && viewerId != 0 && request.ViewerId != viewerId)
+		string udid = GameJson.GetString(State, "udid");
+		if (request.Path != SIGNUP_PATH && request.Body.ContainsKey("viewer_id") && viewerId != 0 && (request.ViewerId != viewerId || udid.Length > 0 && request.Udid != udid))
 		{
 			throw new GameApiException(RESULT_CODE_SESSION_ERROR);
 		}

@@ -26,13 +26,15 @@ public class ReturningPlayerTests
 
 	/// <summary>
 	/// A transfer code set from the Other menu opens the account on another player's title: a
-	/// wrong password is refused, the right one moves the account there and the game restarts as it.
+	/// wrong password is refused, the right one moves the account there and the game restarts as it;
+	/// the giver's next start ends its session, and a third player is refused the spent code.
 	/// </summary>
 	[Fact]
 	public void TransferCodeFromTheOtherMenuMovesTheAccount()
 	{
 		Fresh("giver");
 		Fresh("taker");
+		Fresh("third");
 		using (var giver = new Game(0, typeof(CodeSet)))
 		{
 			Assert.Contains("ID: " + GameStart.ViewerIdOf("giver") + "\nPassword: giver2transfer", giver.Get<string>("Printed"));
@@ -42,6 +44,14 @@ public class ReturningPlayerTests
 			string printed = taker.Get<string>("Printed");
 			Assert.Contains("Transfer Failed | The ID or the password is wrong.", printed);
 			Assert.Contains(string.Format("UserIDLabel: ID: {0:#,0}", GameStart.ViewerIdOf("giver")).Replace(",", " "), printed.Substring(printed.IndexOf("Transfer Complete")));
+		}
+		using (var giver = new Game(0, typeof(GiverAgain)))
+		{
+			Assert.Contains("Session Ended | This data is in use on another device.", giver.Get<string>("Printed"));
+		}
+		using (var third = new Game(0, typeof(SecondUse)))
+		{
+			Assert.Contains("Transfer Failed | The ID or the password is wrong.", third.Get<string>("Printed"));
 		}
 	}
 
@@ -84,10 +94,26 @@ public class ReturningPlayerTests
 		{
 		}
 
-		private static string Code(string password)
+		internal static string Code(string password)
 		{
 			return "tap _inputCodeButton\ntap dialogInputOriginalClose.labels0\ntype " + GameStart.ViewerIdOf("giver") + "\ntap button1\n"
 				+ "tap dialogInputOriginalClose.labels0\ntype " + password + "\ntap button1\nwait 60\n";
+		}
+	}
+
+	/// <summary>The giver's next start, after the account moved to the taker.</summary>
+	public sealed class GiverAgain : ProgramStart
+	{
+		public GiverAgain(int viewerId) : base("tap BtnTouchStart\nwait 60\n", "giver")
+		{
+		}
+	}
+
+	/// <summary>The title's data transfer with the giver's id and password, once the taker spent them.</summary>
+	public sealed class SecondUse : ProgramStart
+	{
+		public SecondUse(int viewerId) : base("tap ButtonTransfer\nwait 60\ntap button1\n" + Transfer.Code("giver2transfer"), "third")
+		{
 		}
 	}
 }

@@ -2,10 +2,12 @@
 // player sets to move the account to another device), links to social service accounts and the
 // birth date. The accounts of the other players on this machine are their state files in the
 // folders beside this one's (each player's own folder); an account moved here by its transition
-// code becomes this server's state.
+// code becomes this server's state, and the record it was moved from keeps it with the code spent
+// and this device's udid.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using LitJson;
 
 namespace GameServerHandlers
@@ -36,18 +38,24 @@ namespace GameServerHandlers
 		[GameApi("account/get_game_data_by_transition_code")]
 		public static JsonData GetGameDataByTransitionCode(GameApiRequest request)
 		{
-			JsonData data = AccountSummary(TransitionCodeAccount(request), request.State);
+			string file;
+			JsonData data = AccountSummary(TransitionCodeAccount(request, out file), request.State);
 			data["password"] = request.GetString("password");
 			return data;
 		}
 
-		/// <summary>Moves the account a transition code opens to this device.</summary>
+		/// <summary>
+		/// Moves the account a transition code opens to this device: the record it was found in is
+		/// written back with the code spent and this device's udid, so its device no longer opens it.
+		/// </summary>
 		[GameApi("account/migrate_by_transition_code")]
 		public static JsonData MigrateByTransitionCode(GameApiRequest request)
 		{
-			JsonData account = TransitionCodeAccount(request);
+			string file;
+			JsonData account = TransitionCodeAccount(request, out file);
 			account["udid"] = request.Udid;
 			account["transition_code_password"] = string.Empty;
+			File.WriteAllText(file, GameServer.JsonToText(account), Encoding.UTF8);
 			GameServer.State = account;
 			request.Save();
 			JsonData data = GameJson.Object();
@@ -132,14 +140,21 @@ namespace GameServerHandlers
 			return GameJson.Object();
 		}
 
-		/// <summary>The account (this one or another player's) whose viewer id and password the request gives.</summary>
-		private static JsonData TransitionCodeAccount(GameApiRequest request)
+		/// <summary>
+		/// The account (this one or another player's) whose viewer id and password the request gives,
+		/// and its state file; of a moved account's records, the one whose code is not spent.
+		/// </summary>
+		private static JsonData TransitionCodeAccount(GameApiRequest request, out string file)
 		{
 			string viewerId = request.GetString("input_viewer_id");
 			JsonData account = request.State;
+			file = GameServer.StateFilePath;
 			if (viewerId != GameJson.GetInt(account, "viewer_id").ToString())
 			{
-				account = PlayerStates().FirstOrDefault(state => GameJson.GetInt(state, "viewer_id").ToString() == viewerId);
+				var found = PlayerStateFiles().Select(path => new { path, state = JsonMapper.ToObject(File.ReadAllText(path)) })
+					.FirstOrDefault(player => GameJson.GetInt(player.state, "viewer_id").ToString() == viewerId && GameJson.GetString(player.state, "transition_code_password") == request.GetString("password"));
+				file = found?.path;
+				account = found?.state;
 			}
 			string password = account == null ? string.Empty : GameJson.GetString(account, "transition_code_password");
 			if (password.Length == 0 || request.GetString("password") != password)
@@ -152,10 +167,16 @@ namespace GameServerHandlers
 		/// <summary>The state files of the players on this machine, read from their folders.</summary>
 		internal static IEnumerable<JsonData> PlayerStates()
 		{
+			return PlayerStateFiles().Select(path => JsonMapper.ToObject(File.ReadAllText(path)));
+		}
+
+		/// <summary>The state files of the players on this machine, one in each player's folder.</summary>
+		private static IEnumerable<string> PlayerStateFiles()
+		{
 			string name = Path.GetFileName(GameServer.StateFilePath);
 			return Directory.GetDirectories(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetFullPath(GameServer.StateFilePath))))
-				.Where(folder => File.Exists(Path.Combine(folder, name)))
-				.Select(folder => JsonMapper.ToObject(File.ReadAllText(Path.Combine(folder, name))));
+				.Select(folder => Path.Combine(folder, name))
+				.Where(File.Exists);
 		}
 
 		/// <summary>The account's id, name and rank, and the name and rank of the one on this device.</summary>

@@ -11,7 +11,8 @@ public class ResumeBattleTests
 	/// <summary>
 	/// A free match cut off by both programs' end (the realtime server keeps it) and resumed on both
 	/// sides: the replayed board is the board of the cut, a leader attacked loses life on both boards
-	/// (one leader each, not the opening's and the recovery's), and the battle plays on to both results.
+	/// (one leader each, not the opening's and the recovery's), and the battle plays on to both results,
+	/// each counting in the class experience its finish gave.
 	/// </summary>
 	[Fact]
 	public void NetworkBattleCutOffIsResumedOnBothSidesFromTheCut()
@@ -64,8 +65,12 @@ public class ResumeBattleTests
 			int life = defender.Get<int[]>("Lives")[0];
 			attacker.Do("AttackLeader");
 			Assert.True(Run(() => attacker.Get<int[]>("Lives")[1] < life && defender.Get<int[]>("Lives")[0] < life, a, b), "the enemy leader's life falls on both boards: " + attacker.Get<string>("Board") + " / " + defender.Get<string>("Board"));
+			int[] exp = { a.Get<int>("ClassExp"), b.Get<int>("ClassExp") };
 			(a.Get<bool>("InTurn") ? a : b).Do("Retire");
 			Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach their results");
+			// Each result counts in the class experience its finish gave (a win's 100, a loss's 50), as the state keeps it.
+			Assert.True(Run(() => a.Get<int[]>("ResultPoints")[1] > 0 && b.Get<int[]>("ResultPoints")[1] > 0, a, b), "both results count in class experience");
+			Assert.Equal(new[] { a.Get<int>("ClassExp") - exp[0], b.Get<int>("ClassExp") - exp[1] }, new[] { a.Get<int[]>("ResultPoints")[1], b.Get<int[]>("ResultPoints")[1] });
 		}
 	}
 

@@ -256,7 +256,10 @@ public class UIWrapContent : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>Orders the active children along the scroll axis and lines them up from the start.</summary>
+	/// <summary>
+	/// Orders the children along the scroll axis and lines them up from the start; hidden ones too
+	/// (NGUI skips them only with hideInactive, off unless set), so an item hidden past a list's end is filled again.
+	/// </summary>
 	public virtual void SortBasedOnScrollMovement()
 	{
 		if (!CacheScrollView())
@@ -266,11 +269,7 @@ public class UIWrapContent : MonoBehaviour
 		mChildren.Clear();
 		for (int i = 0; i < mTrans.childCount; i++)
 		{
-			Transform t = mTrans.GetChild(i);
-			if (t.gameObject.activeInHierarchy)
-			{
-				mChildren.Add(t);
-			}
+			mChildren.Add(mTrans.GetChild(i));
 		}
 		if (mHorizontal)
 		{

@@ -74,6 +74,15 @@ public class ShopTests
 		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked(), 600));
 		BuySleeve(201, "m_buttonCrystal");
 		Assert.Contains(3000201, ServerSleeves());
+		// Series 1, 2 and 1 again: each lists all its sleeves, a bought one reading "Purchased" alone.
+		string[] series1 = { "101 Purchased", "102 Purchased", "103 Get" };
+		TestGame.Tap("DrumrollItem_0");
+		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked(), 600));
+		Assert.Equal(series1, ShownPlates());
+		TestGame.Tap("DrumrollItem_1");
+		Assert.Equal(new[] { "201 Purchased" }, ShownPlates());
+		TestGame.Tap("DrumrollItem_0");
+		Assert.Equal(series1, ShownPlates());
 	}
 
 	[Fact]
@@ -218,6 +227,13 @@ public class ShopTests
 		Assert.True(Engine.RunUntil(() => !UIManager.GetInstance().IsLocked(), 600));
 		Engine.RunFrames(60);
 		CloseDialogs();
+	}
+
+	/// <summary>The shown sleeve plates: each product id with its shown buy caption or purchased label.</summary>
+	private static string[] ShownPlates()
+	{
+		return Object.FindObjectsOfType<CardSleevePlate>().Where(p => p.gameObject.activeInHierarchy).Select(p => p.ProductInfo.product_id
+			+ string.Concat(p.GetComponentsInChildren<UILabel>().Where(l => (l.name == "m_LabelBuy" || l.name == "m_LabelPurchased") && l.text != "").Select(l => " " + l.text))).OrderBy(s => s).ToArray();
 	}
 
 	private static void CloseDialogs()

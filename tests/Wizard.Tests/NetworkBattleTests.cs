@@ -44,14 +44,14 @@ namespace Wizard.Tests
 				// The result screen counts in the points the finish answer gave (both players start at 0).
 				Assert.True(Run(() => winner.Get<int[]>("ResultPoints")[0] == winner.Get<int>("RankPoint") && winner.Get<int[]>("ResultPoints")[1] > 0, a, b),
 					"the result screen shows the rank points and class experience gained: " + string.Join(", ", winner.Get<int[]>("ResultPoints")));
-				// The winner (rank 3 with 100 points) loses the next: the rank reached is kept, and so is its name.
+				// The winner (rank 3 with 100 points) loses the next: the rank reached is kept, and so is its name; 150 - 50 points to rank 4.
 				Assert.True(Run(() => a.Get<bool>("HomeFromResult") & b.Get<bool>("HomeFromResult"), a, b), "home: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
 				a.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
 				b.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
 				Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the second match starts");
 				winner.Do("Retire");
 				Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach the second result");
-				Assert.Equal("3 Beginner 2", winner.Get<string>("Rank"));
+				Assert.Equal("3 Beginner 2 (100 to next)", winner.Get<string>("Rank"));
 			}
 		}
 
@@ -126,9 +126,11 @@ namespace Wizard.Tests
 		}
 
 		/// <summary>
-		/// A room invitation: the friend applies to the owner, who approves it, creates a room and
-		/// invites the friend from the opponent's waiting message; the friend's invitations (my
-		/// page's room menu) list the owner, and choosing the row enters the owner's room.
+		/// A room invitation: the friend applies to the owner (my page counts it with the stand-in's own
+		/// application), who approves it, creates a room and invites the friend from the opponent's
+		/// waiting message; the friend removes the owner and applies again (pending, not a friend at
+		/// once); the friend's invitations (my page's room menu) list the owner, and choosing the row
+		/// enters the owner's room.
 		/// </summary>
 		[Fact]
 		public void InvitationIsAcceptedIntoTheOwnersRoom()
@@ -139,10 +141,14 @@ namespace Wizard.Tests
 				// Past the first tips, home again (its friends button), as the walks go.
 				friend.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0", "FriendButton", "SearchTab", "_searchInput", "type 910000071", "SearchButton", "Apply_910000071" });
 				Assert.True(Run(() => friend.Get<bool>("Tapped"), friend), "the friend applies: " + friend.Get<string>("Where") + friend.Get<string>("Shown"));
-				owner.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0", "FriendButton", "ReceiveTab", "Approve_1000", "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons0", "RoomCreateButtonBase.buttons0", "button1", "m_messageObjs", "_buttonObject #2", "button1", "button1" });
+				owner.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0" });
+				Assert.True(Run(() => owner.Get<bool>("Tapped") && owner.Get<string>("Shown").Contains("_friendNumberLabel: 2"), owner), "my page counts the applications: " + owner.Get<string>("Shown"));
+				owner.Do("TapInTurn", (object)new[] { "FriendButton", "ReceiveTab", "Approve_1000", "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons0", "RoomCreateButtonBase.buttons0", "button1", "m_messageObjs", "_buttonObject #2", "button1", "button1" });
 				Assert.True(Run(() => owner.Get<bool>("Tapped"), owner), "the owner invites the friend: " + owner.Get<string>("Where"));
 				friend.Do("TapInTurn", (object)new[] { "FriendListTab" });
 				Assert.True(Run(() => friend.Get<string>("Shown").Contains("Friend_910000071"), friend), "the approved friend lists the owner: " + friend.Get<string>("Shown"));
+				friend.Do("TapInTurn", (object)new[] { "Remove_910000071", "SearchTab", "_searchInput", "type 910000071", "SearchButton", "Apply_910000071", "SendTab" });
+				Assert.True(Run(() => friend.Get<bool>("Tapped") && friend.Get<string>("Shown").Contains("SendApply_"), friend), "the new application waits: " + friend.Get<string>("Shown"));
 				friend.Do("TapInTurn", (object)new[] { "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons1", "RoomInButtonBase.buttons1", "Invite_910000071" });
 				Assert.True(Run(() => owner.Get<int>("RoomId") != 0 && friend.Get<int>("RoomId") == owner.Get<int>("RoomId") && owner.Get<bool>("OpponentInRoom"), owner, friend),
 					"the friend is in the owner's room: " + owner.Get<string>("Where") + " / " + friend.Get<string>("Where"));
@@ -686,7 +692,7 @@ namespace Wizard.Tests
 			}
 		}
 
-		/// <summary>The player's rank and its name as its application server keeps them.</summary>
+		/// <summary>The player's rank, its name and the points to the next rank as its application server keeps them.</summary>
 		public string Rank
 		{
 			get
@@ -694,7 +700,7 @@ namespace Wizard.Tests
 				lock (GameServer.SyncRoot)
 				{
 					JsonData rank = GameJson.Child(GameServer.State, "user_rank");
-					return GameJson.GetInt(rank, "rank") + " " + GameJson.GetString(rank, "rank_name");
+					return GameJson.GetInt(rank, "rank") + " " + GameJson.GetString(rank, "rank_name") + " (" + GameJson.GetInt(rank, "until_next_rank_point") + " to next)";
 				}
 			}
 		}

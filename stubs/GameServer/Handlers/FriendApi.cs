@@ -1,9 +1,10 @@
 // Stands in for the game server's friends: the server holds one player, so the other players are
 // records in the user state (other_users), or the players on this machine (read from their state
-// files; the applications they sent the player are taken in as received ones, and their approvals
-// of the player's applications as friends). The player's friends, the applications sent and
-// received, searching a player by viewer id, applying, approving, rejecting, cancelling, removing a
-// friend, and the players met in battle (played together, each network battle's opponent).
+// files; the applications they sent the player are taken in as received ones, their approvals
+// of the player's applications as friends, and their removals of the player). The player's
+// friends, the applications sent and received, searching a player by viewer id, applying,
+// approving, rejecting, cancelling, removing a friend, and the players met in battle (played
+// together, each network battle's opponent).
 using System;
 using System.Linq;
 using LitJson;
@@ -64,21 +65,7 @@ namespace GameServerHandlers
 		public static JsonData ReceiveApplyInfo(GameApiRequest request)
 		{
 			JsonData state = request.State;
-			JsonData received = GameJson.List(state, RECEIVED_APPLY_KEY);
-			foreach (JsonData player in AccountApi.PlayerStates())
-			{
-				int viewerId = GameJson.GetInt(player, "viewer_id");
-				JsonData sent = UserRewards.Find(GameJson.List(player, SENT_APPLY_KEY), "viewer_id", GameJson.GetInt(state, "viewer_id"));
-				if (sent != null && UserRewards.Find(received, "viewer_id", viewerId) == null && !IsFriend(state, viewerId))
-				{
-					JsonData apply = GameJson.Object();
-					apply["apply_id"] = NextApplyId(state);
-					apply["viewer_id"] = viewerId;
-					apply["apply_time"] = GameJson.GetInt(sent, "apply_time");
-					received.Add(apply);
-				}
-			}
-			request.Save();
+			TakeApplies(request);
 			JsonData data = GameJson.Object();
 			data["receive_applies"] = Applies(state, RECEIVED_APPLY_KEY);
 			data["approve_apply_count"] = Math.Max(0, FRIEND_MAX_COUNT - GameJson.List(state, FRIEND_KEY).Count);
@@ -115,7 +102,7 @@ namespace GameServerHandlers
 			return GameJson.Object();
 		}
 
-		/// <summary>Approves a received application: its sender becomes a friend (and takes the player as one, see TakeApproved).</summary>
+		/// <summary>Approves a received application: its sender becomes a friend (and takes the player as one by it, see TakeApproved).</summary>
 		[GameApi("friend/approve_apply")]
 		public static JsonData ApproveApply(GameApiRequest request)
 		{
@@ -125,7 +112,7 @@ namespace GameServerHandlers
 			{
 				throw new GameApiException(RC_FRIEND_ERROR);
 			}
-			AddFriend(state, GameJson.GetInt(apply, "viewer_id"));
+			AddFriend(state, GameJson.GetInt(apply, "viewer_id"), GameJson.GetInt(apply, "send_apply_id"));
 			request.Save();
 			return GameJson.Object();
 		}
@@ -162,7 +149,7 @@ namespace GameServerHandlers
 			return GameJson.Object();
 		}
 
-		/// <summary>Stops being friends with friend_id.</summary>
+		/// <summary>Stops being friends with friend_id (who stops too, see TakeApproved).</summary>
 		[GameApi("friend/reject_friend")]
 		public static JsonData RejectFriend(GameApiRequest request)
 		{
@@ -172,16 +159,7 @@ namespace GameServerHandlers
 			{
 				throw new GameApiException(RC_FRIEND_ERROR);
 			}
-			JsonData friends = GameJson.List(state, FRIEND_KEY);
-			JsonData rest = GameJson.Array();
-			for (int i = 0; i < friends.Count; i++)
-			{
-				if (GameJson.GetInt(friends[i], "viewer_id") != viewerId)
-				{
-					rest.Add(friends[i]);
-				}
-			}
-			state[FRIEND_KEY] = rest;
+			RemoveFriend(state, viewerId);
 			request.Save();
 			return GameJson.Object();
 		}
@@ -211,8 +189,36 @@ namespace GameServerHandlers
 		}
 
 		/// <summary>
+		/// The applications the players on this machine sent the player, taken in as received ones
+		/// (the Receive tab lists them, my page counts them); a friend's removal is taken in first.
+		/// </summary>
+		internal static void TakeApplies(GameApiRequest request)
+		{
+			JsonData state = request.State;
+			TakeApproved(request);
+			JsonData received = GameJson.List(state, RECEIVED_APPLY_KEY);
+			foreach (JsonData player in AccountApi.PlayerStates())
+			{
+				int viewerId = GameJson.GetInt(player, "viewer_id");
+				JsonData sent = UserRewards.Find(GameJson.List(player, SENT_APPLY_KEY), "viewer_id", GameJson.GetInt(state, "viewer_id"));
+				if (sent != null && UserRewards.Find(received, "viewer_id", viewerId) == null && !IsFriend(state, viewerId))
+				{
+					JsonData apply = GameJson.Object();
+					apply["apply_id"] = NextApplyId(state);
+					apply["viewer_id"] = viewerId;
+					apply["apply_time"] = GameJson.GetInt(sent, "apply_time");
+					apply["send_apply_id"] = GameJson.GetInt(sent, "apply_id");
+					received.Add(apply);
+				}
+			}
+			request.Save();
+		}
+
+		/// <summary>
 		/// The applications the player sent that their players on this machine approved (they list
-		/// the player as a friend): each ends, and its player becomes the player's friend too.
+		/// the player as a friend by that application): each ends, and its player becomes the
+		/// player's friend too. A friend on this machine who no longer lists the player, and whose
+		/// application the player approved is not pending, removed the player: no longer a friend.
 		/// </summary>
 		private static void TakeApproved(GameApiRequest request)
 		{
@@ -222,10 +228,23 @@ namespace GameServerHandlers
 			for (int i = sent.Count - 1; i >= 0; i--)
 			{
 				int viewerId = GameJson.GetInt(sent[i], "viewer_id");
-				if (AccountApi.PlayerStates().Any(p => GameJson.GetInt(p, "viewer_id") == viewerId && IsFriend(p, self)))
+				int applyId = GameJson.GetInt(sent[i], "apply_id");
+				if (AccountApi.PlayerStates().Any(p => GameJson.GetInt(p, "viewer_id") == viewerId && GameJson.GetInt(UserRewards.Find(GameJson.List(p, FRIEND_KEY), "viewer_id", self), "send_apply_id") == applyId))
 				{
-					AddFriend(state, viewerId);
-					Take(state, SENT_APPLY_KEY, GameJson.GetInt(sent[i], "apply_id"));
+					AddFriend(state, viewerId, 0);
+					Take(state, SENT_APPLY_KEY, applyId);
+					request.Save();
+				}
+			}
+			JsonData friends = GameJson.List(state, FRIEND_KEY);
+			for (int i = friends.Count - 1; i >= 0; i--)
+			{
+				int viewerId = GameJson.GetInt(friends[i], "viewer_id");
+				int applyId = GameJson.GetInt(friends[i], "send_apply_id");
+				JsonData[] players = AccountApi.PlayerStates().Where(p => GameJson.GetInt(p, "viewer_id") == viewerId).ToArray();
+				if (players.Length > 0 && !players.Any(p => IsFriend(p, self) || UserRewards.Find(GameJson.List(p, SENT_APPLY_KEY), "apply_id", applyId) != null))
+				{
+					RemoveFriend(state, viewerId);
 					request.Save();
 				}
 			}
@@ -307,14 +326,30 @@ namespace GameServerHandlers
 			return UserRewards.Find(GameJson.List(state, FRIEND_KEY), "viewer_id", viewerId) != null;
 		}
 
-		private static void AddFriend(JsonData state, int viewerId)
+		/// <summary>Lists viewerId as a friend, by its application sendApplyId approved (0: the player's own).</summary>
+		private static void AddFriend(JsonData state, int viewerId, int sendApplyId)
 		{
 			if (!IsFriend(state, viewerId))
 			{
 				JsonData friend = GameJson.Object();
 				friend["viewer_id"] = viewerId;
+				friend["send_apply_id"] = sendApplyId;
 				GameJson.List(state, FRIEND_KEY).Add(friend);
 			}
+		}
+
+		private static void RemoveFriend(JsonData state, int viewerId)
+		{
+			JsonData friends = GameJson.List(state, FRIEND_KEY);
+			JsonData rest = GameJson.Array();
+			for (int i = 0; i < friends.Count; i++)
+			{
+				if (GameJson.GetInt(friends[i], "viewer_id") != viewerId)
+				{
+					rest.Add(friends[i]);
+				}
+			}
+			state[FRIEND_KEY] = rest;
 		}
 
 		private static JsonData Applies(JsonData state, string key)

@@ -38,6 +38,7 @@ namespace GameServerHandlers
 			data["user_info"] = userInfo;
 			data["user_crystal_count"] = GameJson.Copy(GameJson.Child(state, "user_crystal_count"));
 			data["unreceived_mission_reward_count"] = MissionApi.CountUnreceived(state);
+			FriendApi.TakeApplies(request);
 			data["receive_friend_apply_count"] = GameJson.List(state, FriendApi.RECEIVED_APPLY_KEY).Count;
 			data["unread_present_count"] = GiftApi.CountUnreceived(state);
 			data["last_announce_id"] = 0;

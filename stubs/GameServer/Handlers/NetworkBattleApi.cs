@@ -420,6 +420,13 @@ namespace GameServerHandlers
 				}
 			}
 			rank["rank"] = rankId;
+			// The points to the next rank: its accumulated points less those held; the rank's span.
+			JsonData next = UserRewards.Find(ranks, "rank_id", rankId + 1);
+			if (next != null)
+			{
+				rank["until_next_rank_point"] = GameJson.GetInt(next, "accumulate_point") - point;
+				rank["next_rank_necessary_point"] = GameJson.GetInt(UserRewards.Find(ranks, "rank_id", rankId), "necessary_point");
+			}
 
 			int total = GameJson.GetInt(state, "user_rank_match_total_count") + 1;
 			int wins = GameJson.GetInt(state, "user_rank_match_total_win") + (isWin ? 1 : 0);

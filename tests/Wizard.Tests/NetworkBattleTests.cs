@@ -375,10 +375,15 @@ namespace Wizard.Tests
 			_resume = true;
 		}
 
-		/// <summary>Its own user (a viewer id of its own) and data folder; then the game started as the program starts it.</summary>
+		/// <summary>
+		/// Its own user (a viewer id of its own) and data folder, beside only this test run's players (the
+		/// game server reads the players beside it); then the game started as the program starts it.
+		/// </summary>
 		public void Boot()
 		{
-			string stateFile = GameStart.NewPlayer(_folder ?? Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + _viewerId + "-" + Guid.NewGuid().ToString("N")), _viewerId);
+			var process = System.Diagnostics.Process.GetCurrentProcess();
+			string run = Path.Combine(Path.GetTempPath(), "wizard-netbattle-" + process.Id + "-" + process.StartTime.Ticks);
+			string stateFile = GameStart.NewPlayer(_folder ?? Path.Combine(run, _viewerId + "-" + Guid.NewGuid().ToString("N")), _viewerId);
 			string dir = Path.GetDirectoryName(stateFile);
 			if (_tutorialStep != 100)
 			{

@@ -578,11 +578,15 @@ namespace Wizard.Tests
 			BattleMgrBase.GetIns().OperateMgr.TurnEndOperation(true);
 		}
 
-		/// <summary>A follower the play points pay for, dragged up from the hand with the touch controls; Played names it (null: none).</summary>
+		/// <summary>
+		/// A follower the play points pay for, and with no guard of its own (so that the other side's followers may
+		/// go on to attack the leader), dragged up from the hand with the touch controls; Played names it (null: none).
+		/// </summary>
 		public void PlayFollower()
 		{
 			BattleFromStartTests.UseTouchControls();
-			BattleCardBase card = BattleFromStartTests.PlayableFollower(BattleMgrBase.GetIns());
+			BattleMgrBase battle = BattleMgrBase.GetIns();
+			BattleCardBase card = battle.BattlePlayer.HandCardList.Where(c => c.IsUnit && c.Cost <= battle.BattlePlayer.Pp && !c.BaseParameter.Skill.Contains("guard")).OrderBy(c => c.Cost).FirstOrDefault();
 			Played = card == null ? null : card.ToString();
 			if (card != null)
 			{

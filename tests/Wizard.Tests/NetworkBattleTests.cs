@@ -127,7 +127,10 @@ namespace Wizard.Tests
 
 		/// <summary>
 		/// A room invitation: the friend applies to the owner (my page counts it with the stand-in's own
-		/// application), who approves it, creates a room and invites the friend from the opponent's
+		/// application), cancels it and applies again; the owner rejects that (neither lists it again),
+		/// each applies to the other and the owner approves the friend's (both Send tabs empty); the
+		/// friend removes the owner, who applies again from a Search tab opened before (pending) and is
+		/// approved; the owner creates a room and invites the friend from the opponent's
 		/// waiting message; the friend removes the owner and applies again (pending, not a friend at
 		/// once); the friend's invitations (my page's room menu) list the owner, and choosing the row
 		/// enters the owner's room.
@@ -143,7 +146,26 @@ namespace Wizard.Tests
 				Assert.True(Run(() => friend.Get<bool>("Tapped"), friend), "the friend applies: " + friend.Get<string>("Where") + friend.Get<string>("Shown"));
 				owner.Do("TapInTurn", (object)new[] { "FirstTipsPrefab(Clone)", "button1", "prefabFooter._underButtons1", "ButtonList1.buttons0", "prefabFooter._underButtons0" });
 				Assert.True(Run(() => owner.Get<bool>("Tapped") && owner.Get<string>("Shown").Contains("_friendNumberLabel: 2"), owner), "my page counts the applications: " + owner.Get<string>("Shown"));
-				owner.Do("TapInTurn", (object)new[] { "FriendButton", "ReceiveTab", "Approve_1000", "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons0", "RoomCreateButtonBase.buttons0", "button1", "m_messageObjs", "_buttonObject #2", "button1", "button1" });
+				// A cancelled application ends for the owner too (her tab lists the new one), a rejected one on both sides.
+				friend.Do("TapInTurn", (object)new[] { "SendTab", "Cancel_1000", "SearchTab", "_searchInput", "type 910000071", "SearchButton", "Apply_910000071" });
+				Assert.True(Run(() => friend.Get<bool>("Tapped"), friend), "the friend cancels and applies again: " + friend.Get<string>("Shown"));
+				owner.Do("TapInTurn", (object)new[] { "FriendButton", "ReceiveTab", "Reject_1001", "SearchTab", "_searchInput", "type 910000072", "SearchButton", "Apply_910000072", "ReceiveTab" });
+				Assert.True(Run(() => owner.Get<bool>("Tapped") && owner.Get<string>("Shown").Contains("_countLabel: 1 |"), owner), "the cancelled application ends, the rejected one is not listed again: " + owner.Get<string>("Shown"));
+				friend.Do("TapInTurn", (object)new[] { "SendTab", "SearchTab", "_searchInput", "type 910000071", "SearchButton", "Apply_910000071", "SendTab" });
+				Assert.True(Run(() => friend.Get<bool>("Tapped") && friend.Get<string>("Shown").Contains("SendApply_1002: Player  ID:910000071  Rank 1 | _countLabel: 9/10"), friend), "the friend's Send tab holds only the new one: " + friend.Get<string>("Shown"));
+				// Crossed applications: the owner approves the friend's, and her own to the friend ends.
+				owner.Do("TapInTurn", (object)new[] { "ReceiveTab", "Approve_1003", "SendTab" });
+				Assert.True(Run(() => owner.Get<bool>("Tapped") && owner.Get<string>("Shown").Contains("_countLabel: 10/10"), owner), "the owner's Send tab is empty: " + owner.Get<string>("Shown"));
+				// The friend removes the owner, who applies from the Search tab opened before: pending; the friend approves it.
+				owner.Do("TapInTurn", (object)new[] { "SearchTab", "_searchInput", "type 910000072", "SearchButton" });
+				Assert.True(Run(() => owner.Get<bool>("Tapped"), owner), "the owner's Search tab: " + owner.Get<string>("Shown"));
+				friend.Do("TapInTurn", (object)new[] { "FriendListTab", "Remove_910000071" });
+				Assert.True(Run(() => friend.Get<bool>("Tapped") && friend.Get<string>("Shown").Contains("_countLabel: 1/30"), friend), "the friend removes the owner: " + friend.Get<string>("Shown"));
+				owner.Do("TapInTurn", (object)new[] { "Apply_910000072", "SendTab" });
+				Assert.True(Run(() => owner.Get<bool>("Tapped") && owner.Get<string>("Shown").Contains("SendApply_"), owner), "the owner's application waits: " + owner.Get<string>("Shown"));
+				friend.Do("TapInTurn", (object)new[] { "ReceiveTab", "Approve_1003" });
+				Assert.True(Run(() => friend.Get<bool>("Tapped"), friend), "the friend approves the owner: " + friend.Get<string>("Shown"));
+				owner.Do("TapInTurn", (object)new[] { "prefabFooter._underButtons0", "menu 2", "ButtonList2.buttons2", "RoomButtonBase.buttons0", "RoomCreateButtonBase.buttons0", "button1", "m_messageObjs", "_buttonObject #2", "button1", "button1" });
 				Assert.True(Run(() => owner.Get<bool>("Tapped"), owner), "the owner invites the friend: " + owner.Get<string>("Where"));
 				friend.Do("TapInTurn", (object)new[] { "FriendListTab" });
 				Assert.True(Run(() => friend.Get<string>("Shown").Contains("Friend_910000071"), friend), "the approved friend lists the owner: " + friend.Get<string>("Shown"));

@@ -1,7 +1,7 @@
 // Stands in for the game server's friends: the server holds one player, so the other players are
 // records in the user state (other_users), or the players on this machine (read from their state
 // files; the applications they sent the player are taken in as received ones, their approvals
-// of the player's applications as friends, and their removals of the player). The player's
+// of the player's applications as friends, their rejections, cancels and removals). The player's
 // friends, the applications sent and received, searching a player by viewer id, applying,
 // approving, rejecting, cancelling, removing a friend, and the players met in battle (played
 // together, each network battle's opponent).
@@ -17,6 +17,7 @@ namespace GameServerHandlers
 		public const string RECEIVED_APPLY_KEY = "friend_apply_receive_list";
 
 		private const string SENT_APPLY_KEY = "friend_apply_send_list";
+		private const string REJECTED_APPLY_KEY = "friend_apply_reject_list";
 		private const string FRIEND_KEY = "friend_list";
 		private const string OTHER_USER_KEY = "other_users";
 		private const string PLAYED_TOGETHER_KEY = "played_together_list";
@@ -82,11 +83,12 @@ namespace GameServerHandlers
 			return data;
 		}
 
-		/// <summary>Applies to be friends with friend_id.</summary>
+		/// <summary>Applies to be friends with friend_id (a friend's removal taken in first).</summary>
 		[GameApi("friend/send_apply")]
 		public static JsonData SendApply(GameApiRequest request)
 		{
 			JsonData state = request.State;
+			TakeApproved(request);
 			int viewerId = request.GetInt("friend_id");
 			JsonData sent = GameJson.List(state, SENT_APPLY_KEY);
 			if (User(state, viewerId) == null || IsFriend(state, viewerId) || UserRewards.Find(sent, "viewer_id", viewerId) != null || sent.Count >= SEND_APPLY_MAX_COUNT)
@@ -117,10 +119,12 @@ namespace GameServerHandlers
 			return GameJson.Object();
 		}
 
+		/// <summary>Rejects a received application: kept as rejected, so that it is not taken in again and its sender drops it (see TakeApproved).</summary>
 		[GameApi("friend/reject_apply")]
 		public static JsonData RejectApply(GameApiRequest request)
 		{
-			Take(request.State, RECEIVED_APPLY_KEY, request.GetInt("apply_id"));
+			JsonData apply = Take(request.State, RECEIVED_APPLY_KEY, request.GetInt("apply_id"));
+			GameJson.List(request.State, REJECTED_APPLY_KEY).Add(apply);
 			request.Save();
 			return GameJson.Object();
 		}
@@ -190,18 +194,31 @@ namespace GameServerHandlers
 
 		/// <summary>
 		/// The applications the players on this machine sent the player, taken in as received ones
-		/// (the Receive tab lists them, my page counts them); a friend's removal is taken in first.
+		/// (the Receive tab lists them, my page counts them), but for those rejected; a friend's removal
+		/// is taken in first. One that its sender on this machine no longer holds (cancelled), or from a
+		/// friend, ends.
 		/// </summary>
 		internal static void TakeApplies(GameApiRequest request)
 		{
 			JsonData state = request.State;
 			TakeApproved(request);
 			JsonData received = GameJson.List(state, RECEIVED_APPLY_KEY);
+			for (int i = received.Count - 1; i >= 0; i--)
+			{
+				int viewerId = GameJson.GetInt(received[i], "viewer_id");
+				int sendApplyId = GameJson.GetInt(received[i], "send_apply_id");
+				JsonData[] players = AccountApi.PlayerStates().Where(p => GameJson.GetInt(p, "viewer_id") == viewerId).ToArray();
+				if (IsFriend(state, viewerId) || players.Length > 0 && !players.Any(p => UserRewards.Find(GameJson.List(p, SENT_APPLY_KEY), "apply_id", sendApplyId) != null))
+				{
+					Take(state, RECEIVED_APPLY_KEY, GameJson.GetInt(received[i], "apply_id"));
+				}
+			}
+			received = GameJson.List(state, RECEIVED_APPLY_KEY);
 			foreach (JsonData player in AccountApi.PlayerStates())
 			{
 				int viewerId = GameJson.GetInt(player, "viewer_id");
 				JsonData sent = UserRewards.Find(GameJson.List(player, SENT_APPLY_KEY), "viewer_id", GameJson.GetInt(state, "viewer_id"));
-				if (sent != null && UserRewards.Find(received, "viewer_id", viewerId) == null && !IsFriend(state, viewerId))
+				if (sent != null && UserRewards.Find(received, "viewer_id", viewerId) == null && !IsFriend(state, viewerId) && !Rejected(state, viewerId, GameJson.GetInt(sent, "apply_id")))
 				{
 					JsonData apply = GameJson.Object();
 					apply["apply_id"] = NextApplyId(state);
@@ -217,8 +234,9 @@ namespace GameServerHandlers
 		/// <summary>
 		/// The applications the player sent that their players on this machine approved (they list
 		/// the player as a friend by that application): each ends, and its player becomes the
-		/// player's friend too. A friend on this machine who no longer lists the player, and whose
-		/// application the player approved is not pending, removed the player: no longer a friend.
+		/// player's friend too; those to a friend (crossed applications) and those rejected end too. A
+		/// friend on this machine who no longer lists the player, and whose application the player
+		/// approved is not pending, removed the player: no longer a friend.
 		/// </summary>
 		private static void TakeApproved(GameApiRequest request)
 		{
@@ -232,6 +250,9 @@ namespace GameServerHandlers
 				if (AccountApi.PlayerStates().Any(p => GameJson.GetInt(p, "viewer_id") == viewerId && GameJson.GetInt(UserRewards.Find(GameJson.List(p, FRIEND_KEY), "viewer_id", self), "send_apply_id") == applyId))
 				{
 					AddFriend(state, viewerId, 0);
+				}
+				if (IsFriend(state, viewerId) || AccountApi.PlayerStates().Any(p => GameJson.GetInt(p, "viewer_id") == viewerId && Rejected(p, self, applyId)))
+				{
 					Take(state, SENT_APPLY_KEY, applyId);
 					request.Save();
 				}
@@ -324,6 +345,12 @@ namespace GameServerHandlers
 		internal static bool IsFriend(JsonData state, int viewerId)
 		{
 			return UserRewards.Find(GameJson.List(state, FRIEND_KEY), "viewer_id", viewerId) != null;
+		}
+
+		/// <summary>Whether the player of state rejected viewerId's application sendApplyId.</summary>
+		private static bool Rejected(JsonData state, int viewerId, int sendApplyId)
+		{
+			return GameJson.List(state, REJECTED_APPLY_KEY).Cast<JsonData>().Any(r => GameJson.GetInt(r, "viewer_id") == viewerId && GameJson.GetInt(r, "send_apply_id") == sendApplyId);
 		}
 
 		/// <summary>Lists viewerId as a friend, by its application sendApplyId approved (0: the player's own).</summary>

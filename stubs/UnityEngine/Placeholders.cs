@@ -66,14 +66,22 @@ namespace UnityEngine
 						Target = t.m_go.m_components.FirstOrDefault(c => c.GetType().Name == TargetType && !c.m_destroyed);
 					}
 				}
-				MethodInfo m = Target == null ? null : Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				MethodInfo m = Target == null ? null : ClickMethod(Target.GetType(), Method);
 				if (m == null)
 				{
 					Debug.LogError("prefabs.txt: no method " + Method + "() on " + (Target == null ? "null" : Target.GetType().Name));
 					return;
 				}
-				m.Invoke(Target, null);
+				// A handler of one GameObject (a listener's click) gets the button clicked.
+				m.Invoke(Target, m.GetParameters().Length == 0 ? null : new object[] { gameObject });
 			}
+		}
+
+		/// <summary>The click handler of that name: one without parameters, else one of the GameObject clicked.</summary>
+		static MethodInfo ClickMethod(Type type, string method)
+		{
+			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			return type.GetMethod(method, All, null, Type.EmptyTypes, null) ?? type.GetMethod(method, All, null, new[] { typeof(GameObject) }, null);
 		}
 
 		static Dictionary<string, PrefabSpec> s_prefabs;
@@ -408,13 +416,12 @@ namespace UnityEngine
 		/// </summary>
 		static void BindClicks(GameObject go, List<Component> components, Dictionary<string, string> clicks)
 		{
-			const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			foreach (KeyValuePair<string, string> click in clicks)
 			{
 				// "button:Type.Method" calls Method of the Type component found on the button or its parents when clicked.
 				string targetType = click.Value.Contains('.') ? click.Value.Substring(0, click.Value.LastIndexOf('.')) : null;
 				string method = click.Value.Substring(click.Value.LastIndexOf('.') + 1);
-				Component target = targetType != null ? null : components.FirstOrDefault(c => c.GetType().GetMethod(method, All, null, Type.EmptyTypes, null) != null);
+				Component target = targetType != null ? null : components.FirstOrDefault(c => ClickMethod(c.GetType(), method) != null);
 				if (target is null && targetType == null)
 				{
 					Debug.LogWarning("prefabs.txt: no component of " + go.name + " has " + method + "()");

@@ -64,6 +64,25 @@ public class ShopTests
 		CloseDialogs();
 		Assert.False(GameMgr.GetIns().GetDataMgrIns().GetCharaPrmBySkinId(201).IsAcquired);
 
+		// The bought skin chosen in the profile on its class's page: the picker cancelled once, then its OK.
+		TestGame.ToMyPage();
+		MyPageUINew.GetInstance().ChangeMenu((int)Wizard.Footer.FooterUI.OTHER);
+		TapWhenReady("ProfileButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.True(UICamera.Click(Object.FindObjectsOfType<Wizard.UI.Common.Tab>().First(t => t.name == "Class_2(Clone)").gameObject));
+		foreach (string button in new[] { "button2", "button1" })
+		{
+			Assert.True(UICamera.Click(GameObject.Find("ClassPage_2").transform.Find("ChangeSkinBtn").gameObject));
+			Assert.True(UICamera.Click(GameObject.Find("Item_101").transform.Find("_obj_collider").gameObject));
+			TestGame.Tap(button);
+			Engine.RunFrames(30);
+			lock (GameServer.SyncRoot)
+			{
+				Assert.Equal(button == "button1" ? 101 : 2, (int)GameServer.State["user_class_list"][1]["leader_skin_id"]);
+			}
+		}
+		Assert.Contains("_charaNameLabel: Aldric (Winter Garb)", GameStart.Show());
+
 		// 250 rupies left: a sleeve's greyed rupy button takes no tap, crystals buy it; then series 2's one sleeve.
 		OpenSleeveShop();
 		int crystals = ServerCount("free_crystal") + ServerCount("crystal");

@@ -172,6 +172,10 @@ public class ScreenTests
 		Tap("InfoCard.buttons0");
 		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.Gacha && !string.IsNullOrEmpty(Label("m_LabelPackDescription"))));
 		Assert.Equal(Wizard.Data.PackInfo.dataList[0].gacha_detail, Label("m_LabelPackDescription"));
+		// The pack's rates: its rate page opened in the browser.
+		Tap("BtnShowGachaRate");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.Equal(Wizard.Data.SystemText.Get("URL_0010_steam", Wizard.Data.PackInfo.dataList[0].parent_gacha_id.ToString()), Application.OpenedUrls.Last());
 
 		int rupies = Rupies();
 		int tickets = Tickets();

@@ -140,6 +140,19 @@ public class ShopTests
 	[Fact]
 	public void SharesAndWebViewsOpenTheirUrlsAndAchievementsAreReported()
 	{
+		// A build deck's details: its cards listed from its deck code, and its code copied.
+		OpenShopMenu();
+		TapWhenReady("ButtonList5.buttons1");
+		TapWhenReady("InfoCard.buttons1");
+		TapWhenReady("_eventListenerDeckImage");
+		TestGame.Tap("BtnShowCardList");
+		Assert.True(Engine.RunUntil(() => GameStart.Show().Contains("_cardNumLabel: 40/40"), 600), "the deck's cards are listed: " + GameStart.Show());
+		Assert.Contains("Card_100111010: Moss Fawn ×3", GameStart.Show());
+		TestGame.Tap("BtnCopyDeckCode");
+		Assert.Equal("bd1001", Cute.NativePluginWrapper.Clipboard);
+		Assert.Contains("bd1001", UIManager.GetInstance().NowOpenDialog.Describe());
+		CloseDialogs();
+
 		TestGame.ToMyPage();
 		MyPageUINew.GetInstance().ChangeMenu((int)Wizard.Footer.FooterUI.OTHER);
 		Engine.RunFrames(30);

@@ -1,5 +1,6 @@
 // Stands in for the game's wrapper of small native device calls: the clipboard, toast messages and
-// the web cache. The clipboard is kept in memory; a toast is written to the log and remembered.
+// the web cache. The clipboard is kept in memory and logged; a toast is written to the log and
+// remembered.
 using UnityEngine;
 
 namespace Cute
@@ -15,6 +16,7 @@ namespace Cute
 		public static void SetStringToClipboard(string text)
 		{
 			Clipboard = text;
+			Debug.Log("Clipboard: " + text);
 		}
 
 		public static void ShowToast(string message)

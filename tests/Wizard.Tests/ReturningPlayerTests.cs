@@ -27,7 +27,8 @@ public class ReturningPlayerTests
 	/// <summary>
 	/// A transfer code set from the Other menu opens the account on another player's title: a
 	/// wrong password is refused, the right one moves the account there and the game restarts as it;
-	/// the giver's next start ends its session, and a third player is refused the spent code.
+	/// the giver's next start ends its session, and a third player is refused the spent code; the
+	/// account renamed on the taker's next start is found by the third's friend search by that name.
 	/// </summary>
 	[Fact]
 	public void TransferCodeFromTheOtherMenuMovesTheAccount()
@@ -52,6 +53,13 @@ public class ReturningPlayerTests
 		using (var third = new Game(0, typeof(SecondUse)))
 		{
 			Assert.Contains("Transfer Failed | The ID or the password is wrong.", third.Get<string>("Printed"));
+		}
+		using (new Game(0, typeof(TakerRenames)))
+		{
+		}
+		using (var third = new Game(0, typeof(ThirdSearches)))
+		{
+			Assert.Contains("Found_" + GameStart.ViewerIdOf("giver") + ": Tak Er  ID:", third.Get<string>("Printed"));
 		}
 	}
 
@@ -113,6 +121,24 @@ public class ReturningPlayerTests
 	public sealed class SecondUse : ProgramStart
 	{
 		public SecondUse(int viewerId) : base("tap ButtonTransfer\nwait 60\ntap button1\n" + Transfer.Code("giver2transfer"), "third")
+		{
+		}
+	}
+
+	/// <summary>The taker's next start: the moved account renamed from the profile screen.</summary>
+	public sealed class TakerRenames : ProgramStart
+	{
+		public TakerRenames(int viewerId) : base("tap BtnTouchStart\nwait 60\ntap button2\nwait 600\ntap FirstTipsPrefab(Clone)\nwait 60\ntap button1\ntap prefabFooter._underButtons1\nwait 120\n"
+			+ "tap ButtonList1.buttons0\nwait 120\ntap prefabFooter._underButtons6\nwait 120\ntap ProfileButton\nwait 120\ntap _obj_userNameChangeBtn\ntap dialogInputOriginalClose.labels0\ntype Tak Er\ntap button1\nwait 60\n", "taker")
+		{
+		}
+	}
+
+	/// <summary>The third player's friend search of the giver's id.</summary>
+	public sealed class ThirdSearches : ProgramStart
+	{
+		public ThirdSearches(int viewerId) : base(TO_OTHER_MENU + "tap prefabFooter._underButtons0\nwait 120\ntap FriendButton\nwait 90\ntap SearchTab\ntap _searchInput\ntype "
+			+ GameStart.ViewerIdOf("giver") + "\ntap SearchButton\nwait 90\nshow\n", "third")
 		{
 		}
 	}

@@ -2,8 +2,8 @@
 // player sets to move the account to another device), links to social service accounts and the
 // birth date. The accounts of the other players on this machine are their state files in the
 // folders beside this one's (each player's own folder); an account moved here by its transition
-// code becomes this server's state, and the record it was moved from keeps it with the code spent
-// and this device's udid.
+// code becomes this server's state, and the record it was moved from keeps it with the code spent,
+// this device's udid and a mark that it was moved out (no longer read as that player).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -46,7 +46,8 @@ namespace GameServerHandlers
 
 		/// <summary>
 		/// Moves the account a transition code opens to this device: the record it was found in is
-		/// written back with the code spent and this device's udid, so its device no longer opens it.
+		/// written back with the code spent, this device's udid and the mark "moved_out", so its device
+		/// no longer opens it and the players on this machine leave it out.
 		/// </summary>
 		[GameApi("account/migrate_by_transition_code")]
 		public static JsonData MigrateByTransitionCode(GameApiRequest request)
@@ -55,7 +56,9 @@ namespace GameServerHandlers
 			JsonData account = TransitionCodeAccount(request, out file);
 			account["udid"] = request.Udid;
 			account["transition_code_password"] = string.Empty;
-			File.WriteAllText(file, GameServer.JsonToText(account), Encoding.UTF8);
+			JsonData movedOut = GameJson.Copy(account);
+			movedOut["moved_out"] = true;
+			File.WriteAllText(file, GameServer.JsonToText(movedOut), Encoding.UTF8);
 			GameServer.State = account;
 			request.Save();
 			JsonData data = GameJson.Object();
@@ -164,10 +167,10 @@ namespace GameServerHandlers
 			return account;
 		}
 
-		/// <summary>The state files of the players on this machine, read from their folders.</summary>
+		/// <summary>The state files of the players on this machine, read from their folders; not the records accounts were moved out of.</summary>
 		internal static IEnumerable<JsonData> PlayerStates()
 		{
-			return PlayerStateFiles().Select(path => JsonMapper.ToObject(File.ReadAllText(path)));
+			return PlayerStateFiles().Select(path => JsonMapper.ToObject(File.ReadAllText(path))).Where(state => !state.ContainsKey("moved_out"));
 		}
 
 		/// <summary>The state files of the players on this machine, one in each player's folder.</summary>

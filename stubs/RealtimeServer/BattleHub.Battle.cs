@@ -212,9 +212,10 @@ internal sealed partial class BattleHub
 	/// <summary>
 	/// The battle's result per player (1 win, 2 lose, 3 draw): a retiring player loses; a
 	/// "BattleFinish" tells the sender's "result", and the opponent gets the opposite unless it
-	/// told its own. The first of them ends the battle.
+	/// told its own. The first of them ends the battle, and a room's battle counts its winner's win
+	/// in the room.
 	/// </summary>
-	private static void RecordResult(Battle battle, int viewerId, string uri, Dictionary<string, object> message)
+	private void RecordResult(Battle battle, int viewerId, string uri, Dictionary<string, object> message)
 	{
 		int result;
 		if (uri == "Retire")
@@ -245,6 +246,12 @@ internal sealed partial class BattleHub
 			{
 				battle.Results[player.ViewerId] = result == RESULT_WIN ? RESULT_LOSE : result == RESULT_LOSE ? RESULT_WIN : result;
 			}
+		}
+		Room room = GetChannel(battle.ChannelKey).Room;
+		if (room != null)
+		{
+			room.OwnerWins += battle.Results[room.Owner.ViewerId] == RESULT_WIN ? 1 : 0;
+			room.GuestWins += battle.Results[battle.Opponent(room.Owner.ViewerId).ViewerId] == RESULT_WIN ? 1 : 0;
 		}
 	}
 

@@ -115,8 +115,14 @@ namespace Wizard.Tests
 				visitor.Do("RoomReady");
 				Assert.True(Run(() => watcher.Get<int>("RoomSeatsReady") == 2, visitor, watcher), "the watcher sees both ready");
 				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle") && watcher.Get<bool>("InBattle"), owner, visitor, watcher), "the room's battle starts and is watched: " + string.Join(" / ", new[] { owner, visitor, watcher }.Select(g => g.Get<string>("Where"))));
-				Game retiring = PlayToResult(owner, visitor, watcher);
+				Assert.True(Run(() => owner.Get<bool>("InTurn") || visitor.Get<bool>("InTurn"), owner, visitor, watcher), "the first turn starts");
+				Game retiring = owner.Get<bool>("InTurn") ? owner : visitor;
+				retiring.Do("Retire");
+				Assert.True(Run(() => retiring.Get<bool>("AtResult"), retiring) && Run(() => watcher.Get<bool>("AtResult"), watcher), "the retiring side and the watcher reach their results");
 				Assert.Equal(retiring == owner ? "RetireLose" : "RetireWin", watcher.Get<string>("Ending"));
+				// The watcher back in the room before the players (held at the result): its room counts the win.
+				Assert.True(Run(() => watcher.Get<int>("RoomId") == roomId && watcher.Get<string>("Shown").Contains("m_win: 1 wins"), watcher), "the watcher's room counts the win: " + watcher.Get<string>("Shown"));
+				Assert.True(Run(() => owner.Get<bool>("AtResult") && visitor.Get<bool>("AtResult"), owner, visitor), "both players reach their result screens");
 				// The watcher sees the first turn begin as the owner did.
 				Assert.Contains(owner.Get<string[]>("BattleLog").First(l => l.Contains(" starts turn 1 ")), watcher.Get<string[]>("BattleLog"));
 				// Each side's finish names the other as the last player met, and gives no class experience.

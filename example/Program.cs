@@ -291,7 +291,7 @@ public static class GameStart
 		return shown;
 	}
 
-	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states and a battle's evolution point icons.</summary>
+	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states, a battle's evolution point icons and the master menu's place digits.</summary>
 	private static List<string> Shown(Component root)
 	{
 		List<string> texts = new List<string>();
@@ -309,9 +309,9 @@ public static class GameStart
 			{
 				texts.Add(toggle.name + ": " + (toggle.value ? "on" : "off"));
 			}
-			else if (c is UISprite sprite && sprite.name.StartsWith("EpList", StringComparison.Ordinal) && !string.IsNullOrEmpty(sprite.spriteName))
+			else if (c is UISprite sprite && (sprite.name.StartsWith("EpList", StringComparison.Ordinal) || sprite.name.StartsWith("_partsRankingOrderSprite", StringComparison.Ordinal)) && !string.IsNullOrEmpty(sprite.spriteName))
 			{
-				// A battle's evolution points show as icons, lit (evo_on) or not.
+				// A battle's evolution points show as icons, lit (evo_on) or not; the master menu's place as digits.
 				texts.Add(sprite.name + ": " + sprite.spriteName);
 			}
 		}

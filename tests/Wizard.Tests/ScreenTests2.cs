@@ -161,6 +161,41 @@ public class ScreenTests2
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Ranking && !UIManager.GetInstance().IsLocked(), 1200));
 		Assert.Contains("_label_playerName: Cid", GameStart.Show());
 		TestGame.ToMyPage();
+
+		// A Master-rank player with a past season (the state edited, and the rank the client loaded with it,
+		// as the next start's load gives it): the master menu shows this season's points and place as the
+		// master point ranking has them, and Past Rankings the past season.
+		UserRank loaded = Wizard.Data.Load.data.user_rank;
+		int place, points = loaded.master_point;
+		lock (GameServer.SyncRoot)
+		{
+			GameServer.State["user_rank"]["is_master_rank"] = 1;
+			GameServer.State["user_rank"]["master_point"] = 1800;
+			GameServer.State["master_point_histories"] = JsonMapper.ToObject("[{\"period_id\": 2, \"begin_time\": \"2026-11-01 00:00:00\", \"end_time\": \"2026-11-30 23:59:59\", \"is_calculated\": 1, \"rank\": 3, \"score\": 2100}]");
+			JsonData others = GameServer.State["other_users"];
+			place = 1 + Enumerable.Range(0, others.Count).Count(i => (int)others[i]["master_point"] > 1800);
+		}
+		loaded.is_master_rank = true;
+		loaded.master_point = 1800;
+		Menu(6);
+		Tap("ProfileButton");
+		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
+		Tap("_obj_masterMenuBtn");
+		Assert.Contains("_partsRankingOrderSprite: number_master_menu_" + place + " | _label_headline_masterPoint: Master Points | _label_masterPoint: 1800", GameStart.Show());
+		Tap("_obj_pastRankingBtn");
+		Assert.Contains("_label_seasonName: Season 2", DialogShown());
+		Assert.Contains("_label_masterPoint: 2100 | _label_headline_masterRanking: Master Ranking | _label_masterRanking: 3", DialogShown());
+		TapInDialog("button1");
+		Tap("_obj_okBtn");
+		lock (GameServer.SyncRoot)
+		{
+			GameServer.State["user_rank"]["is_master_rank"] = 0;
+			GameServer.State["user_rank"]["master_point"] = points;
+			GameServer.State.Remove("master_point_histories");
+		}
+		loaded.is_master_rank = false;
+		loaded.master_point = points;
+		TestGame.ToMyPage();
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 // Stands in for the game server's rankings: one period (the current month) per ranking, and the
 // month's rankings of master points, rank match wins per class and arena two pick wins, made of
-// the player and the other players the state holds (other_users), highest score first; and the
-// player's master points when a new month starts.
+// the player and the other players the state holds (other_users), highest score first; the
+// player's master points when a new month starts; and the player's master point seasons.
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -58,12 +58,29 @@ namespace GameServerHandlers
 			return data;
 		}
 
-		/// <summary>The player's past master point standings: none yet.</summary>
+		/// <summary>The player's master point seasons: the current one as the master point ranking has it (its
+		/// period, the player's points and place), then the past ones the state holds (master_point_histories).</summary>
 		[GameApi("ranking/my_master_point_histories")]
 		public static JsonData MyMasterPointHistories(GameApiRequest request)
 		{
+			JsonData ranking = MasterPoint(request);
+			JsonData player = UserRewards.Find(ranking["ranking"], "viewer_id", GameJson.GetInt(request.State, "viewer_id"));
+			JsonData current = GameJson.Object();
+			current["period_id"] = ranking["period"]["id"];
+			current["begin_time"] = ranking["period"]["begin_time"];
+			current["end_time"] = ranking["period"]["end_time"];
+			current["is_calculated"] = true;
+			current["rank"] = player["ranking_rank"];
+			current["score"] = player["score"];
+			JsonData histories = GameJson.Array();
+			histories.Add(current);
+			JsonData past = GameJson.List(request.State, "master_point_histories");
+			for (int i = 0; i < past.Count; i++)
+			{
+				histories.Add(past[i]);
+			}
 			JsonData data = GameJson.Object();
-			data["histories"] = GameJson.Array();
+			data["histories"] = histories;
 			return data;
 		}
 

@@ -181,7 +181,8 @@ public class ScreenTests2
 		Tap("ProfileButton");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
 		Tap("_obj_masterMenuBtn");
-		Assert.Contains("_partsRankingOrderSprite: number_master_menu_" + place + " | _label_headline_masterPoint: Master Points | _label_masterPoint: 1800", GameStart.Show());
+		string menu = "_partsRankingOrderSprite: number_master_menu_" + place + " | _label_headline_masterPoint: Master Points | _label_masterPoint: 1800";
+		Assert.True(Engine.RunUntil(() => GameStart.Show().Contains(menu), 600), GameStart.Show());
 		Tap("_obj_pastRankingBtn");
 		Assert.Contains("_label_seasonName: Season 2", DialogShown());
 		Assert.Contains("_label_masterPoint: 2100 | _label_headline_masterRanking: Master Ranking | _label_masterRanking: 3", DialogShown());

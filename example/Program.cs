@@ -3,7 +3,8 @@
 // the framework's boot and GameManagerSeed; the GameMgr scene with Wizard.SetUp, the task manager,
 // the video hosting managers and the UI root; the blank scene between scenes; the title scene),
 // loads the first scene and runs frames. Lines on standard input act as the user:
-//   tap NAME   the engine's click on the active object of that name in front (the dialog in front)
+//   tap NAME   the engine's click on the active object of that name in front (the dialog in front):
+//              pressed, a frame run, then let go, as a finger's tap
 //   tap NAME #N  the same on the N-th active object of that name (from 1, in the scene tree's
 //              order: the items of a list)
 //   touch NAME a touch on the board (the battle's cards and leaders): the pointer goes over the
@@ -291,7 +292,7 @@ public static class GameStart
 		return shown;
 	}
 
-	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states and a battle's evolution point icons.</summary>
+	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states, a battle's evolution point icons and the banner in front.</summary>
 	private static List<string> Shown(Component root)
 	{
 		List<string> texts = new List<string>();
@@ -313,6 +314,11 @@ public static class GameStart
 			{
 				// A battle's evolution points show as icons, lit (evo_on) or not.
 				texts.Add(sprite.name + ": " + sprite.spriteName);
+			}
+			else if (c is UISprite marker && marker.spriteName == "carousel_marker_on")
+			{
+				// My page's banners: the lit marker, named after the banner in front.
+				texts.Add("banner in front: " + marker.name);
 			}
 		}
 		return texts;

@@ -102,8 +102,9 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Taps the object: it takes the focus, then gets OnPress(true), OnPress(false) and OnClick,
-	/// which buttons, toggles, event listeners and the game's own scripts answer.
+	/// Taps the object: it takes the focus, then gets OnPress(true), a frame later (as a finger
+	/// holds it for a moment) OnPress(false) and OnClick, which buttons, toggles, event listeners
+	/// and the game's own scripts answer.
 	/// </summary>
 	public static bool Click(GameObject go)
 	{
@@ -131,6 +132,7 @@ public class UICamera : MonoBehaviour
 
 		selectedObject = go;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Engine.Step();
 		if (go != null)
 		{
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

@@ -38,6 +38,12 @@ public class ScreenTests
 		List<string> images = banner.GetComponentsInChildren<UITexture>().Select(t => t.mainTexture == null ? null : t.mainTexture.name).ToList();
 		Assert.Contains("banner_card_pack_10001", images);
 		Assert.Contains("banner_mission", images);
+		// A tap on an arrow holds it for a frame: the banners slide left, then right again.
+		int front = BannerInFront();
+		Tap("_buttonLeftObject");
+		Assert.Equal((front + images.Count - 1) % images.Count, BannerInFront());
+		Tap("_buttonRightObject");
+		Assert.Equal(front, BannerInFront());
 
 		// The news opens the information page (in the browser).
 		Tap("InfoButton");
@@ -318,6 +324,12 @@ public class ScreenTests
 	{
 		GameObject go = GameObject.Find(name);
 		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>My page's banner in front, as "show" gives it.</summary>
+	private static int BannerInFront()
+	{
+		return int.Parse(System.Text.RegularExpressions.Regex.Match(GameStart.Show(), "banner in front: ([0-9]+)").Groups[1].Value);
 	}
 
 	private static string Label(GameObject root, string name)

@@ -169,6 +169,14 @@ namespace Wizard.Tests
 				{
 					game.Do("TwoPickDraft", game == a ? "CrystalButton" : "TicketButton");
 					Assert.True(Run(() => game.Get<int>("TwoPickDeckCount") == TwoPickCardSelectBase.DECK_CARD_MAX && game.Get<bool>("TwoPickReady"), game), "the draft ends with a full deck: " + game.Get<string>("Where"));
+					if (game == a)
+					{
+						// The arena's stage select opens its dialog, closed with its OK.
+						game.Do("TapInTurn", (object)new[] { "StageSelectButton" });
+						Assert.True(Run(() => game.Get<bool>("Tapped") && game.Get<string>("Shown").Contains("[Dialog] _titleLabel: Confirm"), game), "the stage select opens: " + game.Get<string>("Shown"));
+						game.Do("TapInTurn", (object)new[] { "button1" });
+						Assert.True(Run(() => game.Get<bool>("Tapped") && !game.Get<string>("Shown").Contains("Confirm"), game), "the stage select closes: " + game.Get<string>("Shown"));
+					}
 					game.Do("TwoPickBattle");
 				}
 				// The crystal entry took 150 of the 500 crystals held, the ticket entry no rupies.

@@ -19,6 +19,9 @@ public class ScreenTests
 	/// <summary>A silver (rarity 2) card the user state holds from the start, on a later page of the card list.</summary>
 	private const int WYRM_ALTAR = 100422080;
 
+	/// <summary>A Grove (class 1) card of cost 2 on the craft screen's first page, beside the neutral Roadside Squire.</summary>
+	private const int BRIAR_ARCHER = 100111020;
+
 	[Fact]
 	public void MyPageShowsHeaderFooterNewsAndBanners()
 	{
@@ -167,6 +170,31 @@ public class ScreenTests
 		Application.logMessageReceived -= onLog;
 		Assert.Empty(faults);
 		Tap("ReturnButton");
+
+		// The craft screen's filters: the selection's narrows the cards chosen, the list's own filter
+		// its pages, each to Grove's cards; each cleared again.
+		Tap("BtnSellAll");
+		Tap("SelectDestructButton");
+		Tap("Card_" + ROADSIDE_SQUIRE);
+		Tap("Card_" + BRIAR_ARCHER);
+		Tap("SelectCardFilterButton");
+		Tap("Clan_1");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) == null && GameObject.Find("Selected_" + BRIAR_ARCHER) != null));
+		Tap("SelectCardFilterButton");
+		Tap("ResetButton");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) != null));
+		Tap("OwnFilterButton");
+		Tap("Clan_1");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Card_" + ROADSIDE_SQUIRE) == null && GameObject.Find("Card_" + BRIAR_ARCHER) != null));
+		Tap("OwnFilterButton");
+		Tap("ResetButton");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Card_" + ROADSIDE_SQUIRE) != null));
+		Tap("Selected_" + ROADSIDE_SQUIRE);
+		Tap("Selected_" + BRIAR_ARCHER);
 		BackToMyPage();
 	}
 

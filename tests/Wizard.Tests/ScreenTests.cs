@@ -19,6 +19,9 @@ public class ScreenTests
 	/// <summary>A silver (rarity 2) card the user state holds from the start, on a later page of the card list.</summary>
 	private const int WYRM_ALTAR = 100422080;
 
+	/// <summary>A Grove (class 1) card of cost 2 on the craft screen's first page, beside the neutral Roadside Squire.</summary>
+	private const int BRIAR_ARCHER = 100111020;
+
 	[Fact]
 	public void MyPageShowsHeaderFooterNewsAndBanners()
 	{
@@ -38,6 +41,12 @@ public class ScreenTests
 		List<string> images = banner.GetComponentsInChildren<UITexture>().Select(t => t.mainTexture == null ? null : t.mainTexture.name).ToList();
 		Assert.Contains("banner_card_pack_10001", images);
 		Assert.Contains("banner_mission", images);
+		// A tap on an arrow holds it for a frame: the banners slide left, then right again.
+		int front = BannerInFront();
+		Tap("_buttonLeftObject");
+		Assert.Equal((front + images.Count - 1) % images.Count, BannerInFront());
+		Tap("_buttonRightObject");
+		Assert.Equal(front, BannerInFront());
 
 		// The news opens the information page (in the browser).
 		Tap("InfoButton");
@@ -161,6 +170,31 @@ public class ScreenTests
 		Application.logMessageReceived -= onLog;
 		Assert.Empty(faults);
 		Tap("ReturnButton");
+
+		// The craft screen's filters: the selection's narrows the cards chosen, the list's own filter
+		// its pages, each to Grove's cards; each cleared again.
+		Tap("BtnSellAll");
+		Tap("SelectDestructButton");
+		Tap("Card_" + ROADSIDE_SQUIRE);
+		Tap("Card_" + BRIAR_ARCHER);
+		Tap("SelectCardFilterButton");
+		Tap("Clan_1");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) == null && GameObject.Find("Selected_" + BRIAR_ARCHER) != null));
+		Tap("SelectCardFilterButton");
+		Tap("ResetButton");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) != null));
+		Tap("OwnFilterButton");
+		Tap("Clan_1");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Card_" + ROADSIDE_SQUIRE) == null && GameObject.Find("Card_" + BRIAR_ARCHER) != null));
+		Tap("OwnFilterButton");
+		Tap("ResetButton");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Card_" + ROADSIDE_SQUIRE) != null));
+		Tap("Selected_" + ROADSIDE_SQUIRE);
+		Tap("Selected_" + BRIAR_ARCHER);
 		BackToMyPage();
 	}
 
@@ -322,6 +356,12 @@ public class ScreenTests
 	{
 		GameObject go = GameObject.Find(name);
 		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>My page's banner in front, as "show" gives it.</summary>
+	private static int BannerInFront()
+	{
+		return int.Parse(System.Text.RegularExpressions.Regex.Match(GameStart.Show(), "banner in front: ([0-9]+)").Groups[1].Value);
 	}
 
 	private static string Label(GameObject root, string name)

@@ -15,7 +15,8 @@
 // clicked; "field@Parent" puts the field's object under a child of the root named Parent
 // ("field@" takes it out of the tree: a prefab of its own that the field refers to); "Child+Type"
 // gives the root a child of that name with a component of that type (in both, a first path part
-// naming a field of the root's components is the object that field holds: "field/child+Type").
+// naming a field of the root's components is the object that field holds: "field/child+Type");
+// "a.b,c@Parent" moves the fields b and c of what a holds; "!path" starts that object inactive.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +42,8 @@ namespace UnityEngine
 			public Dictionary<string, string> Parents = new Dictionary<string, string>();
 			/// <summary>"Child+Type": the object a field of that name holds (e.g. a prefab), else a child of the root of that name, carries a component of that type.</summary>
 			public List<KeyValuePair<string, string>> Children = new List<KeyValuePair<string, string>>();
+			/// <summary>"!path": the object at that path starts inactive (a part the code shows when opened).</summary>
+			public List<string> Inactive = new List<string>();
 			/// <summary>For path "*": list sizes per component type, for every placeholder component of it.</summary>
 			public Dictionary<string, Dictionary<string, int>> TypeLists = new Dictionary<string, Dictionary<string, int>>();
 			/// <summary>For path "*": the children's components, parents and clicks per component type, for every placeholder component of it.</summary>
@@ -118,12 +121,18 @@ namespace UnityEngine
 							}
 							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('@')))
 							{
-								spec.Parents[item.Split('@')[0]] = item.Split('@')[1];
+								// "a.b,c@Parent": the fields b and c of what a holds, under one parent.
+								string key = item.Split('@')[0], holder = key.Substring(0, key.LastIndexOf('.') + 1);
+								foreach (string field in key.Substring(holder.Length).Split(','))
+								{
+									spec.Parents[holder + field] = item.Split('@')[1];
+								}
 							}
 							foreach (string item in cols[2].Split(' ').Where(i => i.Contains('+')))
 							{
 								spec.Children.Add(new KeyValuePair<string, string>(item.Split('+')[0], item.Split('+')[1]));
 							}
+							spec.Inactive.AddRange(cols[2].Split(' ').Where(i => i.StartsWith("!")).Select(i => i.Substring(1)));
 						}
 						if (cols.Length > 3)
 						{
@@ -254,6 +263,10 @@ namespace UnityEngine
 			}
 			PlaceUnderParents(go, added, spec.Parents);
 			BindClicks(go, added, spec.Clicks);
+			foreach (string path in spec.Inactive)
+			{
+				ChildOf(go, added, path).SetActive(false);
+			}
 		}
 
 		/// <summary>Gives a component added to a placeholder blank values in its serialized fields.</summary>

@@ -171,20 +171,14 @@ public class ScreenTests
 		Assert.Empty(faults);
 		Tap("ReturnButton");
 
-		// The craft screen's filters: the selection's narrows the cards chosen, the list's own filter
-		// its pages, each to Grove's cards; each cleared again.
+		// The craft screen's filters, hidden until opened: the list's own filter narrows its pages, the
+		// selection's the cards chosen, each to Grove's cards; each cleared again (the own one's Reset
+		// before the selection's was ever opened).
 		Tap("BtnSellAll");
 		Tap("SelectDestructButton");
 		Tap("Card_" + ROADSIDE_SQUIRE);
 		Tap("Card_" + BRIAR_ARCHER);
-		Tap("SelectCardFilterButton");
-		Tap("Clan_1");
-		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
-		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) == null && GameObject.Find("Selected_" + BRIAR_ARCHER) != null));
-		Tap("SelectCardFilterButton");
-		Tap("ResetButton");
-		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
-		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) != null));
+		Assert.Null(GameObject.Find("Clan_1"));
 		Tap("OwnFilterButton");
 		Tap("Clan_1");
 		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
@@ -193,6 +187,14 @@ public class ScreenTests
 		Tap("ResetButton");
 		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
 		Assert.True(WaitFor(() => GameObject.Find("Card_" + ROADSIDE_SQUIRE) != null));
+		Tap("SelectCardFilterButton");
+		Tap("Clan_1");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) == null && GameObject.Find("Selected_" + BRIAR_ARCHER) != null));
+		Tap("SelectCardFilterButton");
+		Tap("ResetButton");
+		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
+		Assert.True(WaitFor(() => GameObject.Find("Selected_" + ROADSIDE_SQUIRE) != null));
 		Tap("Selected_" + ROADSIDE_SQUIRE);
 		Tap("Selected_" + BRIAR_ARCHER);
 		BackToMyPage();

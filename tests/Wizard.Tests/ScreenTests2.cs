@@ -138,6 +138,9 @@ public class ScreenTests2
 		Tap("ProfileButton");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
 		Assert.Contains("_label_userName: Player", GameStart.Show());
+		// A rank 1 player: its battle points, no master points and no master menu.
+		Assert.DoesNotContain("_label_headline_MP", GameStart.Show());
+		Assert.False(UICamera.Click("_obj_pastRankingBtn"));
 
 		// A new emblem and title, picked in their lists.
 		Tap("_obj_emblemChangeBtn");
@@ -180,6 +183,7 @@ public class ScreenTests2
 		Menu(6);
 		Tap("ProfileButton");
 		Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.Profile && !UIManager.GetInstance().IsLocked(), 1200));
+		Assert.DoesNotContain("Past Rankings", GameStart.Show());
 		Tap("_obj_masterMenuBtn");
 		string menu = "_partsRankingOrderSprite: number_master_menu_" + place + " | _label_headline_masterPoint: Master Points | _label_masterPoint: 1800";
 		Assert.True(Engine.RunUntil(() => GameStart.Show().Contains(menu), 600), GameStart.Show());

@@ -604,7 +604,7 @@ public class DialogBase : MonoBehaviour
 		}
 	}
 
-	/// <summary>Puts obj inside the window, at its own local position unless one is given.</summary>
+	/// <summary>Puts obj inside the window (a child of the dialog), at its own local position unless one is given.</summary>
 	public void SetObj(GameObject obj)
 	{
 		SetObj(obj, obj.transform.localPosition);
@@ -612,8 +612,7 @@ public class DialogBase : MonoBehaviour
 
 	public void SetObj(GameObject obj, Vector3 localPosition)
 	{
-		Transform parent = (InsideObject != null) ? InsideObject.transform : base.transform;
-		obj.transform.parent = parent;
+		obj.transform.parent = base.transform;
 		obj.transform.localPosition = localPosition;
 		obj.transform.localScale = Vector3.one;
 		obj.SetActive(true);

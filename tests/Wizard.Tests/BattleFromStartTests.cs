@@ -13,7 +13,7 @@ using Xunit;
 [Collection("The started game's battles")]
 public class BattleFromStartTests
 {
-	internal const string MOUSE_CONTROL_TOGGLE = "GameMgr/UIManager(Clone)/frontLayer/dialogOriginalClose(Clone)/InsideObject/settingBaseOriginal(Clone)/m_scrollView/MOUSE_CONTROL/_toggle";
+	internal const string MOUSE_CONTROL_TOGGLE = "GameMgr/UIManager(Clone)/frontLayer/dialogOriginalClose(Clone)/settingBaseOriginal(Clone)/m_scrollView/MOUSE_CONTROL/_toggle";
 
 	[Fact]
 	public void PracticeBattleFromMyPageToItsResult()

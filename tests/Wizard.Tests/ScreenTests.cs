@@ -129,6 +129,27 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void BattleDeckDialogOpensItsCardListTwice()
+	{
+		ToMyPageMenu(1);
+		Tap("ButtonList1.buttons1");
+		Tap("Deck_1");
+		DialogBase deck = TopDialog();
+		Assert.Equal("Card List", Label(deck.gameObject, "_button2Label"));
+		// The list hides the dialog; its close shows the dialog again.
+		for (int i = 0; i < 2; i++)
+		{
+			Tap("button2");
+			Assert.True(WaitFor(() => Object.FindObjectsOfType<UICardList>().Any(l => l.gameObject.activeInHierarchy)), "the card list opens");
+			Tap("_closeButton");
+			Assert.Same(deck, TopDialog());
+		}
+		Tap("button1");
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage));
+		BackToMyPage();
+	}
+
+	[Fact]
 	public void CraftAndDestructChangeRedEther()
 	{
 		ToMyPageMenu(DECK_MENU);

@@ -44,7 +44,8 @@ namespace Wizard.Battle.Phase
 
 		public virtual VfxWith<IPhase> Update(float dt)
 		{
-			if (_mulliganOperateControl != null && _battleMgr.TouchControl != null && _battleMgr.Camera != null)
+			// Once the exchange is done the cards are the hand's, though the first turn's start still plays in this phase.
+			if (_mulliganOperateControl != null && !IsMulliganCompleted() && _battleMgr.TouchControl != null && _battleMgr.Camera != null)
 			{
 				// A press picks up the opening card under the pointer; the control moves it and puts it down.
 				if (GameMgr.GetIns().GetInputMgrIns().IsDown())

@@ -115,8 +115,12 @@ namespace Wizard.Tests
 				visitor.Do("RoomReady");
 				Assert.True(Run(() => watcher.Get<int>("RoomSeatsReady") == 2, visitor, watcher), "the watcher sees both ready");
 				Assert.True(Run(() => owner.Get<bool>("InBattle") && visitor.Get<bool>("InBattle") && watcher.Get<bool>("InBattle"), owner, visitor, watcher), "the room's battle starts and is watched: " + string.Join(" / ", new[] { owner, visitor, watcher }.Select(g => g.Get<string>("Where"))));
+				// The side going first drags a hand card while its first turn's start still plays: the card stays in the hand.
+				Assert.True(Run(() => owner.Get<bool>("TurnStarting") || visitor.Get<bool>("TurnStarting"), owner, visitor, watcher), "the first turn's start");
+				(owner.Get<bool>("TurnStarting") ? owner : visitor).Do("DragHandCard");
 				Assert.True(Run(() => owner.Get<bool>("InTurn") || visitor.Get<bool>("InTurn"), owner, visitor, watcher), "the first turn starts");
 				Game retiring = owner.Get<bool>("InTurn") ? owner : visitor;
+				Assert.True(retiring.Get<bool>("HandCardShown"), "the dragged card is shown in the hand");
 				retiring.Do("Retire");
 				Assert.True(Run(() => retiring.Get<bool>("AtResult"), retiring) && Run(() => watcher.Get<bool>("AtResult"), watcher), "the retiring side and the watcher reach their results");
 				Assert.Equal(retiring == owner ? "RetireLose" : "RetireWin", watcher.Get<string>("Ending"));
@@ -606,6 +610,32 @@ namespace Wizard.Tests
 					mgr.MulliganSubmit();
 				}
 				return mgr.BattlePlayer.IsSelfTurn && mgr.VfxMgr.IsEnd && (mulligan == null || mulligan.IsOpponentSubmitted);
+			}
+		}
+
+		/// <summary>The player's first turn's start still plays, the exchange done and the first hand card in the hand view.</summary>
+		public bool TurnStarting
+		{
+			get
+			{
+				BattleMgrBase mgr = BattleMgrBase.GetIns();
+				var mulligan = InTurn || !InBattle ? null : mgr.m_MulliganMgr as Wizard.Battle.Mulligan.MulliganMgrBase;
+				return mulligan != null && mulligan.IsCompleted && mgr.BattlePlayer.IsSelfTurn && mgr.BattlePlayer.BattleView.HandView.CardViewList.Contains(mgr.BattlePlayer.HandCardList[0].BattleCardView);
+			}
+		}
+
+		/// <summary>The first hand card dragged up; HandCardShown: it is still shown in the hand.</summary>
+		public void DragHandCard()
+		{
+			BattleFromStartTests.Drag(BattleMgrBase.GetIns().BattlePlayer.HandCardList[0].GameObject, null);
+		}
+
+		public bool HandCardShown
+		{
+			get
+			{
+				BattlePlayerBase player = BattleMgrBase.GetIns().BattlePlayer;
+				return player.HandCardList[0].GameObject.transform.parent == player.HandControl.Transform;
 			}
 		}
 

@@ -297,6 +297,9 @@ public static class GameServer
 		context.Response.StatusCode = status;
 		context.Response.ContentType = contentType;
 		context.Response.ContentLength64 = bytes.Length;
+		// Each answer closes its connection (as the realtime server's do): the listener drops a connection
+		// idle for 15 s, and a request sent on it just then would fail.
+		context.Response.KeepAlive = false;
 		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 		context.Response.OutputStream.Close();
 	}

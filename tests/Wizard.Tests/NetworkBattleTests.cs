@@ -44,14 +44,15 @@ namespace Wizard.Tests
 				// The result screen counts in the points the finish answer gave (both players start at 0).
 				Assert.True(Run(() => winner.Get<int[]>("ResultPoints")[0] == winner.Get<int>("RankPoint") && winner.Get<int[]>("ResultPoints")[1] > 0, a, b),
 					"the result screen shows the rank points and class experience gained: " + string.Join(", ", winner.Get<int[]>("ResultPoints")));
-				// The winner (rank 3 with 100 points) loses the next: the rank reached is kept, and so is its name; 150 - 50 points to rank 4.
+				// The winner (rank 3 with 100 points) loses the next: the rank reached is kept, and so are its name and its first 100 points; 150 - 100 to rank 4.
 				Assert.True(Run(() => a.Get<bool>("HomeFromResult") & b.Get<bool>("HomeFromResult"), a, b), "home: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
 				a.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
 				b.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
 				Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the second match starts");
 				winner.Do("Retire");
 				Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach the second result");
-				Assert.Equal("3 Beginner 2 (100 to next)", winner.Get<string>("Rank"));
+				Assert.Equal("3 Beginner 2 (50 to next)", winner.Get<string>("Rank"));
+				Assert.Equal(100, winner.Get<int>("RankPoint"));
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard;
@@ -47,5 +48,17 @@ public class NetworkTaskTests
 		back.SetParameter(name);
 		network.StartCoroutine(network.Connect(back, null, null, null, true, false, true));
 		Engine.RunFrames(30);
+	}
+
+	/// <summary>
+	/// The server stand-in closes each connection it answers: its listener drops one idle for 15 s, and a
+	/// request the program sends on it just then is lost.
+	/// </summary>
+	[Fact]
+	public void AnAnswerClosesItsConnection()
+	{
+		TestGame.Boot();
+		WWW ask = new WWW(GameServer.BaseUrl + "check/get_language", new byte[0]);
+		Assert.Equal("close", ask.responseHeaders.GetValueOrDefault("CONNECTION"));
 	}
 }

@@ -403,7 +403,6 @@ namespace GameServerHandlers
 		{
 			JsonData rank = GameJson.Child(state, "user_rank");
 			int point = Math.Max(0, GameJson.GetInt(rank, "battle_point") + (isWin ? WIN_BATTLE_POINT : -LOSE_BATTLE_POINT));
-			rank["battle_point"] = point;
 			int streak = isWin ? GameJson.GetInt(rank, "successive_win_number") + 1 : 0;
 			rank["successive_win_number"] = streak;
 
@@ -420,6 +419,9 @@ namespace GameServerHandlers
 				}
 			}
 			rank["rank"] = rankId;
+			// A loss takes the points no lower than the kept rank's accumulated points.
+			point = Math.Max(point, GameJson.GetInt(UserRewards.Find(ranks, "rank_id", rankId), "accumulate_point"));
+			rank["battle_point"] = point;
 			// The points to the next rank: its accumulated points less those held; the rank's span.
 			JsonData next = UserRewards.Find(ranks, "rank_id", rankId + 1);
 			if (next != null)

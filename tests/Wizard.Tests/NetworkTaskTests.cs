@@ -27,6 +27,8 @@ public class NetworkTaskTests
 		rename.SetParameter("Renamed");
 		network.StartCoroutine(network.Connect(rename, code => succeeded = true, null, null, true, false, true));
 		Assert.True(Engine.RunUntil(() => succeeded, 600), "the name update succeeds");
+		// Each answer closes its connection: the listener drops one idle for 15 s, and a request sent on it just then is lost.
+		Assert.Equal("close", new WWW(GameServer.BaseUrl + "check/get_language", new byte[0]).responseHeaders.GetValueOrDefault("CONNECTION"));
 		lock (GameServer.SyncRoot)
 		{
 			Assert.Equal("Renamed", GameServer.State["user_info"]["name"].ToString());
@@ -48,17 +50,5 @@ public class NetworkTaskTests
 		back.SetParameter(name);
 		network.StartCoroutine(network.Connect(back, null, null, null, true, false, true));
 		Engine.RunFrames(30);
-	}
-
-	/// <summary>
-	/// The server stand-in closes each connection it answers: its listener drops one idle for 15 s, and a
-	/// request the program sends on it just then is lost.
-	/// </summary>
-	[Fact]
-	public void AnAnswerClosesItsConnection()
-	{
-		TestGame.Boot();
-		WWW ask = new WWW(GameServer.BaseUrl + "check/get_language", new byte[0]);
-		Assert.Equal("close", ask.responseHeaders.GetValueOrDefault("CONNECTION"));
 	}
 }

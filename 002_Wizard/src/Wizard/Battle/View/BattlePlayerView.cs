@@ -99,6 +99,8 @@ namespace Wizard.Battle.View
 		public override void Setup( GameObject statusPanel, GameObject uiContainer, GameObject btlContainer, GameObject battle3DContainer )
 		{
 			base.Setup( statusPanel, uiContainer, btlContainer, battle3DContainer );
+			// The turn ends without asking only when no follower can attack and no hand card can be played.
+			OnCheckImmediateTurnEnd += () => !_battlePlayer.CheckAttackableCards() && !_battlePlayer.HandCardList.Any(c => c.Movable(true));
 
 			TurnEndBtn = uiContainer.transform.FindChild("TurnEndBtn").gameObject;
 			TurnEndBtn.transform.localPosition = new Vector3(601.5f, -7.5f, 0);

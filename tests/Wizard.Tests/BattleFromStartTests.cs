@@ -338,6 +338,33 @@ public class BattleFromStartTests
 		RetireToMyPage();
 	}
 
+	[Fact]
+	public void TurnEndAsksWhileACardCanBePlayed()
+	{
+		// "Confirm Turn End" is on at first: End Turn asks while a hand card can be played; Cancel keeps the turn.
+		BattleMgrBase battle = StartPracticeBattle();
+		for (int i = 0; i < 5 && PlayableFollower(battle) == null; i++)
+		{
+			EndTurn(battle);
+		}
+		int turn = battle.TurnCount;
+		TestGame.Tap("TurnEndBtn");
+		Assert.Contains(Wizard.Data.SystemText.Get("Battle_0110"), UIManager.GetInstance().NowOpenDialog.Describe());
+		TestGame.Tap("button2");
+		Assert.Null(UIManager.GetInstance().NowOpenDialog);
+		// The keyboard's Enter on the turn end slot (right of the last hand card) asks alike.
+		battle._isKeyboardEnable = true;
+		foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.Return })
+		{
+			Input.PressKey(key);
+			Engine.RunFrames(30);
+		}
+		Assert.NotNull(UIManager.GetInstance().NowOpenDialog);
+		TestGame.Tap("button2");
+		Assert.Equal(turn, battle.TurnCount);
+		RetireToMyPage();
+	}
+
 	/// <summary>A practice battle from my page (the first deck against the second class, or the deck and class named) at the player's first turn, with touch controls; the first opening card given back in the mulligan if asked.</summary>
 	private static BattleMgrBase StartPracticeBattle(bool returnFirst = false, string deck = "Deck_1", string enemyClass = "Class_2", int seed = 0)
 	{

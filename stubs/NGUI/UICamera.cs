@@ -46,12 +46,13 @@ public class UICamera : MonoBehaviour
 	/// Taps the active object named <paramref name="name"/> that is in front, as a finger would
 	/// (the one under the panel drawn last: highest sorting order, then depth; of equal panels, or
 	/// of none, the newer; of one panel the first), or with <paramref name="nth"/> from 1 on the n-th of that name in the scene tree's
-	/// order (the items of a list). A name with '/' is a path. False when there is none, or when
+	/// order (the items of a list). A name with '/' is a path from a root (nothing made for a missing
+	/// name, as GameObject.Find makes under a placeholder). False when there is none, or when
 	/// its collider, or its button, is disabled (NGUI's ray would not hit it).
 	/// </summary>
 	public static bool Click(string name, int nth = 0)
 	{
-		GameObject go = name.Contains("/") ? GameObject.Find(name) : Pick(name, nth);
+		GameObject go = Pick(name, nth);
 		return go != null && Click(go);
 	}
 
@@ -60,7 +61,7 @@ public class UICamera : MonoBehaviour
 		List<Transform> found = new List<Transform>();
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())
 		{
-			if (t.name == name)
+			if (name.Contains("/") ? PathOf(t) == name.TrimStart('/') : t.name == name)
 			{
 				found.Add(t);
 			}
@@ -90,6 +91,11 @@ public class UICamera : MonoBehaviour
 		return front != null ? front.gameObject : null;
 	}
 
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
 	/// <summary>Sorts objects in the scene tree's order: the sibling indexes from the root down.</summary>
 	static string TreeKey(Transform t)
 	{
@@ -99,6 +105,32 @@ public class UICamera : MonoBehaviour
 			key = t.GetSiblingIndex().ToString("D6") + "/" + key;
 		}
 		return key;
+	}
+
+	/// <summary>
+	/// Whether a dialog's back view (its _backView, shown over the whole screen until the game
+	/// hides it) takes the touch: the object is neither in that dialog nor shown after it (a dialog
+	/// or a list opened over it).
+	/// </summary>
+	static bool Behind(GameObject go)
+	{
+		foreach (Transform back in Object.FindObjectsOfType<Transform>())
+		{
+			if (back.name != "_backView" || back.parent == null || Engine.ShownAt(back.parent.gameObject) < Engine.ShownAt(go))
+			{
+				continue;
+			}
+			Transform t = go.transform;
+			while (t != null && t != back.parent)
+			{
+				t = t.parent;
+			}
+			if (t == null)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>
@@ -115,7 +147,7 @@ public class UICamera : MonoBehaviour
 		// A disabled button's collider is off; a button without one stands for its collider itself.
 		Collider col = NGUITools.Existing<Collider>(go);
 		UIButton button = NGUITools.Existing<UIButton>(go);
-		if (col != null ? !col.enabled : button != null && !button.isEnabled)
+		if ((col != null ? !col.enabled : button != null && !button.isEnabled) || Behind(go))
 		{
 			return false;
 		}

@@ -66,6 +66,17 @@ namespace UnityEngine
 			return condition();
 		}
 
+		/// <summary>When the object came into view, on the instance ids' count: the last that it or a parent was made or shown.</summary>
+		public static int ShownAt(GameObject go)
+		{
+			int at = 0;
+			for (Transform t = go.m_transform; !(t is null); t = t.m_parent)
+			{
+				at = Math.Max(at, Math.Max(t.m_go.GetInstanceID(), t.m_go.m_shownAt));
+			}
+			return at;
+		}
+
 		/// <summary>Destroys every object and clears time, input and scenes (for a fresh start in one process).</summary>
 		public static void Reset()
 		{

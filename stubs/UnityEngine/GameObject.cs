@@ -19,6 +19,8 @@ namespace UnityEngine
 		/// <summary>-1 for a real object; else the depth of a blank placeholder below its loaded root.</summary>
 		internal int m_placeholderDepth = -1;
 		internal SceneManagement.Scene m_scene;
+		/// <summary>When it was last shown, on the instance ids' count.</summary>
+		internal int m_shownAt;
 		string m_tag = "Untagged";
 
 		public GameObject() : this("New Game Object")
@@ -79,6 +81,7 @@ namespace UnityEngine
 				return;
 			}
 			m_activeSelf = value;
+			m_shownAt = value ? System.Threading.Interlocked.Increment(ref s_nextId) : m_shownAt;
 			Engine.SyncTree(this);
 		}
 

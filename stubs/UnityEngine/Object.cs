@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int s_nextId;
+		internal static int s_nextId;
 
 		int m_id = System.Threading.Interlocked.Increment(ref s_nextId);
 		internal bool m_destroyed;

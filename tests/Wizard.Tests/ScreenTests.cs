@@ -47,10 +47,14 @@ public class ScreenTests
 		Assert.Equal((front + images.Count - 1) % images.Count, BannerInFront());
 		Tap("_buttonRightObject");
 		Assert.Equal(front, BannerInFront());
+		// A path that names no banner taps nothing.
+		Assert.False(UICamera.Click("GameMgr/UIManager(Clone)/UIRoot/CameraUI/MyPageSub/m_OtherObj/_myPageBannerPrefab(Clone)/_uiWrapContent/12"));
 
 		// The news opens the information page (in the browser).
 		Tap("InfoButton");
 		Assert.Equal(Wizard.Data.SystemText.Get("Common_0036"), TopDialog().GetTitleText());
+		// Its back view takes a tap on the footer behind it.
+		Assert.False(UICamera.Click("prefabFooter._underButtons" + DECK_MENU));
 		Assert.True(UICamera.Click(Child(TopDialog().gameObject, "button1")));
 		Engine.RunFrames(30);
 		Assert.Equal(Wizard.Data.SystemText.Get("URL_0004_steam"), Application.OpenedUrls.Last());

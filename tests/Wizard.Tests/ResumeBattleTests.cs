@@ -105,7 +105,7 @@ public class ResumeBattleTests
 
 	public sealed class CutOff : ProgramStart
 	{
-		public CutOff(int viewerId) : base("tap BtnTouchStart\nwait 60\ntap button2\nwait 600\ntap NextButton\nwait 300\ntap FirstTipsPrefab(Clone)\nwait 60\n"
+		public CutOff(int viewerId) : base("tap BtnTouchStart\nwait 60\ntap button2\nwait 600\ntap NextButton\nwait 300\ntap FirstTipsPrefab(Clone)\nwait 60\ntap button1\n"
 			+ "tap prefabFooter._underButtons1\nwait 100\ntap ButtonList1.buttons0\nwait 100\ntap prefabFooter._underButtons1\nwait 100\ntap ButtonList1.buttons1\n"
 			+ "wait 300\ntap Deck_1\ntap button1\nwait 300\ntap Class_5\nwait 800\ntap DecideButton\nwait 600\ntap TurnEndBtn\nwait 900\n"
 			+ "drag PCard_21 up\nwait 120\n", "resumer")

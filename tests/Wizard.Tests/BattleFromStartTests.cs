@@ -443,28 +443,11 @@ public class BattleFromStartTests
 		Assert.False(BattleMgrBase.UseMouseControl);
 	}
 
-	/// <summary>
-	/// My page's quest menu with its practice card usable: during my page's first guide (its tips,
-	/// then the story card first) the story is opened once and the footer brings my page back.
-	/// </summary>
+	/// <summary>My page's quest menu (TestGame.ToMyPage has walked my page's first guide, so its practice card is usable).</summary>
 	private static void OpenQuestMenu()
 	{
-		Engine.RunUntil(() => GameObject.Find("FirstTipsPrefab(Clone)") != null, 120);
-		if (GameObject.Find("FirstTipsPrefab(Clone)") != null)
-		{
-			TestGame.Tap("FirstTipsPrefab(Clone)");
-			Engine.RunFrames(60);
-		}
 		TestGame.Tap("prefabFooter._underButtons1");
 		Engine.RunFrames(100);
-		if (!GameObject.Find("ButtonList1.buttons1").GetComponent<UIButton>().isEnabled)
-		{
-			TestGame.Tap("ButtonList1.buttons0");
-			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && !UIManager.GetInstance().IsLocked(), 600));
-			TestGame.Tap("prefabFooter._underButtons1");
-			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.MyPage && !UIManager.GetInstance().IsLocked(), 600));
-			Engine.RunFrames(100);
-		}
 	}
 
 	/// <summary>The turn end button (confirming when the game asks), then the enemy's turn, back to the player's.</summary>

@@ -283,33 +283,15 @@ public class ScreenTests
 		Engine.RunFrames(60);
 	}
 
-	/// <summary>My page with the given menu open; the first visit's guide is walked as a player does (tips, then the story card).</summary>
+	/// <summary>My page with the given menu open (TestGame.ToMyPage walks the first visit's guide).</summary>
 	private static void ToMyPageMenu(int menu)
 	{
 		for (int i = 0; i < 5 && TopDialog() != null; i++)
 		{
 			CloseTopDialog();
 		}
-		if (TestGame.Scene == UIManager.ViewScene.None || TestGame.Scene == UIManager.ViewScene.Title)
-		{
-			TestGame.ToMyPage();
-		}
+		TestGame.ToMyPage();
 		BackToMyPage();
-		if (!UIManager.GetInstance()._Footer._underButtons[DECK_MENU].isEnabled)
-		{
-			if (GameObject.Find("FirstTipsPrefab(Clone)") != null)
-			{
-				Tap("FirstTipsPrefab(Clone)");
-			}
-			Assert.True(WaitFor(() => TopDialog() != null), "the guide's dialog opens");
-			CloseTopDialog();
-			Tap("prefabFooter._underButtons1");
-			// The menu's cards move in first.
-			Engine.RunFrames(60);
-			Tap("ButtonList1.buttons0");
-			Assert.True(WaitFor(() => TestGame.Scene != UIManager.ViewScene.MyPage));
-			BackToMyPage();
-		}
 		if (UIManager.GetInstance()._Footer.CurrentIndex != menu)
 		{
 			Tap("prefabFooter._underButtons" + menu);

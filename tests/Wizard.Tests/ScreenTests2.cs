@@ -406,22 +406,6 @@ public class ScreenTests2
 	private static void Home()
 	{
 		TestGame.ToMyPage();
-		if (Wizard.FirstTips.IsFirstTipsOpen(Wizard.FirstTips.TipsType.MyPage))
-		{
-			Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Wizard.FirstTips>().Length > 0, 1200), "my page shows its tips");
-			for (int i = 0; i < 10 && Object.FindObjectsOfType<Wizard.FirstTips>().Length > 0; i++)
-			{
-				UICamera.Click(Object.FindObjectsOfType<Wizard.FirstTips>()[0].gameObject);
-				Engine.RunFrames(30);
-			}
-			Assert.True(Engine.RunUntil(() => Dialog() != null, 600), "my page shows its first guide");
-			TapInDialog("button1");
-			// The guide leads to the story.
-			Menu(1);
-			Tap("ButtonList1.buttons0");
-			Assert.True(Engine.RunUntil(() => TestGame.Scene == UIManager.ViewScene.ClassSelectionPage && !UIManager.GetInstance().IsLocked(), 1200));
-			TestGame.ToMyPage();
-		}
 		if (UIManager.GetInstance()._Footer.CurrentIndex != 0)
 		{
 			Menu(0);

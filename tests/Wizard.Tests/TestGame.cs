@@ -20,19 +20,24 @@ public static class TestGame
 		get { return UIManager.GetInstance() != null ? UIManager.GetInstance().GetCurrentScene() : UIManager.ViewScene.None; }
 	}
 
-	/// <summary>Boots the game once, to its title screen; later calls leave it where it is.</summary>
+	/// <summary>Boots the game once, to its title screen, with the engine's data (prefs) in a new folder of this test run's own; later calls leave it where it is.</summary>
 	public static void Boot()
 	{
 		if (!s_booted)
 		{
 			s_booted = true;
+			var process = System.Diagnostics.Process.GetCurrentProcess();
+			Application.DataRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "wizard-engine-" + process.Id + "-" + process.StartTime.Ticks);
 			GameStart.Boot();
 			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<TitleUI>() != null, 3000), "the game reaches its title");
 			Engine.RunFrames(60);
 		}
 	}
 
-	/// <summary>From the title (booting there first) or any screen, to my page.</summary>
+	/// <summary>
+	/// From the title (booting there first) or any screen, to my page; its first guide walked when
+	/// it shows, as the walks do: the tips and their dialog closed, the story opened once.
+	/// </summary>
 	public static void ToMyPage()
 	{
 		Boot();
@@ -47,6 +52,18 @@ public static class TestGame
 			UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.MyPage);
 		}
 		Assert.True(Engine.RunUntil(() => Scene == UIManager.ViewScene.MyPage && !UIManager.GetInstance().IsLocked(), 3000), "the game reaches my page");
+		if (Wizard.FirstTips.IsFirstTipsOpen(Wizard.FirstTips.TipsType.MyPage))
+		{
+			Assert.True(Engine.RunUntil(() => GameObject.Find("FirstTipsPrefab(Clone)") != null, 1200), "my page shows its tips");
+			Tap("FirstTipsPrefab(Clone)");
+			Engine.RunFrames(60);
+			Tap("button1");
+			Tap("prefabFooter._underButtons1");
+			Engine.RunFrames(100);
+			Tap("ButtonList1.buttons0");
+			Assert.True(Engine.RunUntil(() => Scene == UIManager.ViewScene.ClassSelectionPage && !UIManager.GetInstance().IsLocked(), 1200), "the guide leads to the story");
+			ToMyPage();
+		}
 	}
 
 	/// <summary>The example's "tap NAME": the engine's click on the first active object of that name, then a few frames.</summary>

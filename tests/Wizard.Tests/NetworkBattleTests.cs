@@ -44,15 +44,18 @@ namespace Wizard.Tests
 				// The result screen counts in the points the finish answer gave (both players start at 0).
 				Assert.True(Run(() => winner.Get<int[]>("ResultPoints")[0] == winner.Get<int>("RankPoint") && winner.Get<int[]>("ResultPoints")[1] > 0, a, b),
 					"the result screen shows the rank points and class experience gained: " + string.Join(", ", winner.Get<int[]>("ResultPoints")));
-				// The winner (rank 3 with 100 points) loses the next: the rank reached is kept, and so are its name and its first 100 points; 150 - 100 to rank 4.
+				// A win climbs one rank: the rank-up panel's icon turns to the rank reached.
+				Assert.True(Run(() => winner.Get<int>("TierUpIcon") != 0, a, b), "the rank-up panel's spin ends");
+				Assert.Equal(int.Parse(winner.Get<string>("Rank").Split(' ')[0]), winner.Get<int>("TierUpIcon"));
+				// The winner (rank 2 with 50 points) loses the next: the rank reached is kept, and so are its name and its first 50 points; 100 - 50 to rank 3.
 				Assert.True(Run(() => a.Get<bool>("HomeFromResult") & b.Get<bool>("HomeFromResult"), a, b), "home: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
 				a.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
 				b.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
 				Assert.True(Run(() => a.Get<bool>("InTurn") || b.Get<bool>("InTurn"), a, b), "the second match starts");
 				winner.Do("Retire");
 				Assert.True(Run(() => a.Get<bool>("AtResult") && b.Get<bool>("AtResult"), a, b), "both reach the second result");
-				Assert.Equal("3 Beginner 2 (50 to next)", winner.Get<string>("Rank"));
-				Assert.Equal(100, winner.Get<int>("RankPoint"));
+				Assert.Equal("2 Beginner 1 (50 to next)", winner.Get<string>("Rank"));
+				Assert.Equal(50, winner.Get<int>("RankPoint"));
 			}
 		}
 
@@ -745,6 +748,17 @@ namespace Wizard.Tests
 			{
 				BattleResultNewControl result = Object.FindObjectOfType<BattleResultNewControl>();
 				return result == null ? new int[2] : new[] { result.RankExpAdd, result.ClassExpAdd };
+			}
+		}
+
+		/// <summary>The rank-up panel's icon once its spin has ended (its front art shows): the icon's rank, 0 until then.</summary>
+		public int TierUpIcon
+		{
+			get
+			{
+				UISprite front = Object.FindObjectsOfType<UISprite>().FirstOrDefault(s => s.name == "TierUpFrontImg");
+				UITexture icon = Object.FindObjectsOfType<UITexture>().FirstOrDefault(t => t.name == "TierRankIcon");
+				return front != null && front.alpha > 0f && icon != null && icon.mainTexture != null ? int.Parse(icon.mainTexture.name) : 0;
 			}
 		}
 

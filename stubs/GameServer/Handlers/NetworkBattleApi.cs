@@ -35,7 +35,8 @@ namespace GameServerHandlers
 		/// <summary>Replay list entries kept per player.</summary>
 		private const int REPLAY_MAX = 20;
 
-		private const int WIN_BATTLE_POINT = 100;
+		/// <summary>A win's points: one rank's span in the rank data, so that a win climbs one rank.</summary>
+		private const int WIN_BATTLE_POINT = 50;
 		private const int LOSE_BATTLE_POINT = 50;
 		internal const int WIN_CLASS_EXPERIENCE = 100;
 		internal const int LOSE_CLASS_EXPERIENCE = 50;

@@ -13,14 +13,19 @@
 //              and then up over TARGET (an object's name, or "up" for the board above) and lets
 //              go there (a card played, an attack); "TARGET #N" the N-th active object of that
 //              name, in the order they were made
+//   slide NAME VALUE  drags the slider of the active object of that name in front (e.g. a
+//              settings row: BGM, SE, VOICE) to VALUE, from 0 to 1, and lets go; "NAME #N" as tap;
+//              a greyed slider takes no drag
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
-//   show       print what the current screen shows (its labels' texts, images and switches)
+//   show       print what the current screen shows (its labels' texts, images, switches and
+//              sliders' values)
 //   type TEXT  types TEXT into the input last tapped (its UIInput, else its label) and submits it
 //              with Enter; TEXT may be empty
 // Without input lines it runs until the game has settled on a screen.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LitJson;
@@ -63,10 +68,16 @@ public static class Program
 			switch (words[0])
 			{
 			case "tap":
-				int hash = rest.LastIndexOf(" #", StringComparison.Ordinal);
-				int nth = 0;
-				bool tapped = hash > 0 && int.TryParse(rest.Substring(hash + 2), out nth) ? UICamera.Click(rest.Substring(0, hash), nth) : UICamera.Click(rest);
+				bool tapped = UICamera.Click(Nth(rest, out int nth), nth);
 				Console.WriteLine("tap " + rest + (tapped ? string.Empty : ": nothing to tap"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
+			case "slide":
+				int cut = rest.LastIndexOf(' ');
+				float value = 0f;
+				bool isValue = cut > 0 && float.TryParse(rest.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+				bool slid = isValue && UICamera.Slide(Nth(rest.Substring(0, cut), out int nthSlider), nthSlider, value);
+				Console.WriteLine("slide " + rest + (slid ? string.Empty : isValue ? ": nothing to slide" : ": no value from 0 to 1"));
 				RunFrames(FRAMES_PER_LINE);
 				break;
 			case "touch":
@@ -95,6 +106,14 @@ public static class Program
 				break;
 			}
 		}
+	}
+
+	/// <summary>"NAME" or "NAME #N" (the N-th active object of that name, from 1): the name, and N (0 for none).</summary>
+	private static string Nth(string text, out int nth)
+	{
+		int hash = text.LastIndexOf(" #", StringComparison.Ordinal);
+		nth = 0;
+		return hash > 0 && int.TryParse(text.Substring(hash + 2), out nth) ? text.Substring(0, hash) : text;
 	}
 
 	/// <summary>
@@ -292,7 +311,7 @@ public static class GameStart
 		return shown;
 	}
 
-	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states, a battle's evolution point icons, the master menu's place digits and the banner in front.</summary>
+	/// <summary>In the tree's order: the texts of the labels, the images of the textures ([name]), the switches' states, the sliders' values, a battle's evolution point icons, the master menu's place digits and the banner in front.</summary>
 	private static List<string> Shown(Component root)
 	{
 		List<string> texts = new List<string>();
@@ -309,6 +328,10 @@ public static class GameStart
 			else if (c is UIToggle toggle)
 			{
 				texts.Add(toggle.name + ": " + (toggle.value ? "on" : "off"));
+			}
+			else if (c is UISlider slider)
+			{
+				texts.Add(slider.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
 			}
 			else if (c is UISprite sprite && (sprite.name.StartsWith("EpList", StringComparison.Ordinal) || sprite.name.StartsWith("_partsRankingOrderSprite", StringComparison.Ordinal)) && !string.IsNullOrEmpty(sprite.spriteName))
 			{

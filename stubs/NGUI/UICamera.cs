@@ -1,7 +1,8 @@
 // Stand-in for NGUI's UICamera and UIEventListener. NGUI's camera script turns touches into
 // messages (OnPress, OnClick, OnSelect ...) sent to the object under the touch. Nothing is
 // rendered here, so there is no ray: Click(name) touches the active object of that name that is in
-// front, as a tap on it would, and UIEventListener hands those messages to delegates.
+// front, as a tap on it would, Slide(name, n, value) drags its slider, and UIEventListener hands
+// those messages to delegates.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -175,6 +176,31 @@ public class UICamera : MonoBehaviour
 		}
 		return true;
 	}
+
+	/// <summary>
+	/// Drags along the slider of the active object named <paramref name="name"/> that is in front
+	/// (or the n-th, as Click picks them; the slider is the object's own or one below it), as a
+	/// finger would: pressed, moved to <paramref name="value"/> (from 0 to 1, its value as the drag
+	/// sets it) over a frame, then let go (OnPress(false) and OnDragEnd). False when there is none,
+	/// or when the slider is disabled (greyed) or what an open dialog's back view covers.
+	/// </summary>
+	public static bool Slide(string name, int nth, float value)
+	{
+		GameObject go = Pick(name, nth);
+		UISlider slider = go != null && go.activeInHierarchy ? go.GetComponentInChildren<UISlider>() : null;
+		if (slider == null || !slider.enabled || Behind(slider.gameObject))
+		{
+			return false;
+		}
+		go = slider.gameObject;
+		selectedObject = go;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		slider.value = value;
+		Engine.Step();
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
 }
 
 /// <summary>Hands NGUI's event messages on to delegates: UIEventListener.Get(go).onClick = ...</summary>
@@ -200,6 +226,11 @@ public class UIEventListener : MonoBehaviour
 	void OnPress(bool isPressed)
 	{
 		onPress?.Invoke(gameObject, isPressed);
+	}
+
+	void OnDragEnd()
+	{
+		onDragEnd?.Invoke(gameObject);
 	}
 
 	/// <summary>The listener on the object, added if missing.</summary>

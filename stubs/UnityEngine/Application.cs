@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static int targetFrameRate { get; set; } = -1;
 
-		/// <summary>The folder that holds the persistent data folder and the saved prefs (default: a temp folder); setting it reads the prefs saved there.</summary>
+		/// <summary>The folder that holds the persistent data folder, the saved prefs and the screen's size and mode (default: a temp folder); setting it reads the prefs and the screen kept there.</summary>
 		public static string DataRoot
 		{
 			get
@@ -59,6 +59,7 @@ namespace UnityEngine
 			{
 				s_root = value;
 				PlayerPrefs.Read();
+				Screen.Read();
 			}
 		}
 

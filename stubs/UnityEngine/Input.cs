@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's Input: keys, mouse buttons, touches and typed text are a state
 // that the start sets (PressKey, HoldKey, PressMouseButton, SetMousePosition, TypeText); a press
-// shows as "down" for one frame.
+// shows as "down" for one frame. The Screen keeps its size and mode in the data folder.
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -171,12 +172,17 @@ namespace UnityEngine
 		public int height { get; set; }
 	}
 
-	/// <summary>The screen: 1920x1080 unless SetResolution changes it.</summary>
+	/// <summary>
+	/// The screen: 1920x1080 windowed unless SetResolution changes it; its size and mode are kept in
+	/// the data folder (screen.txt), as a desktop player keeps its window's from one start to the next.
+	/// </summary>
 	public static class Screen
 	{
+		static string FilePath => Path.Combine(Application.DataRoot, "screen.txt");
+
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
-		public static bool fullScreen { get; set; }
+		public static bool fullScreen { get; private set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
@@ -195,6 +201,17 @@ namespace UnityEngine
 			width = w;
 			height = h;
 			fullScreen = fullscreen;
+			Directory.CreateDirectory(Application.DataRoot);
+			File.WriteAllText(FilePath, w + " " + h + " " + fullscreen);
+		}
+
+		/// <summary>The size and mode kept in the data folder, or 1920x1080 windowed.</summary>
+		internal static void Read()
+		{
+			string[] kept = (File.Exists(FilePath) ? File.ReadAllText(FilePath) : "1920 1080 False").Split(' ');
+			width = int.Parse(kept[0]);
+			height = int.Parse(kept[1]);
+			fullScreen = bool.Parse(kept[2]);
 		}
 	}
 }

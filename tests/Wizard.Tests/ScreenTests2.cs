@@ -1,7 +1,10 @@
+using System.IO;
 using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using Game = Wizard.Tests.NetworkBattleTests.Game;
+using SettingBase = Wizard.Dialog.Setting.SettingBase;
 
 /// <summary>
 /// The screens outside battle that the title, my page's menus and the footer lead to: title jobs,
@@ -376,6 +379,105 @@ public class ScreenTests2
 	}
 
 	/// <summary>
+	/// Opened again with Mouse Control off, the settings grey its three "with the Mouse" rows (their
+	/// buttons take no tap), as right after it is switched off; switched on, the rows take taps.
+	/// </summary>
+	[Fact]
+	public void SettingsOpenedWithMouseControlOffGreyTheMouseRows()
+	{
+		Home();
+		Menu(6);
+		Tap("SettingButton");
+		bool mouseControl = Wizard.PlayerPrefsWrapper.GetBool(Wizard.PlayerPrefsWrapper.MOUSE_CONTROL);
+		if (mouseControl)
+		{
+			Assert.True(UICamera.Click(SettingPart(SettingBase.ID.MOUSE_CONTROL, "_toggle")));
+			Engine.RunFrames(10);
+		}
+		TapInDialog("button1");
+		Tap("SettingButton");
+		foreach (SettingBase.ID row in new[] { SettingBase.ID.MOUSE_SHORTCUT_PLAY, SettingBase.ID.MOUSE_SHORTCUT_EVOLUTION, SettingBase.ID.MOUSE_SHORTCUT_DETAIL })
+		{
+			Assert.False(UICamera.Click(SettingPart(row, "_nextButton")), row + " is greyed");
+			Assert.False(UICamera.Click(SettingPart(row, "_prevButton")), row + " is greyed");
+		}
+		Assert.True(UICamera.Click(SettingPart(SettingBase.ID.MOUSE_CONTROL, "_toggle")));
+		Engine.RunFrames(10);
+		Assert.True(UICamera.Click(SettingPart(SettingBase.ID.MOUSE_SHORTCUT_DETAIL, "_nextButton")));
+		Assert.True(UICamera.Click(SettingPart(SettingBase.ID.MOUSE_SHORTCUT_DETAIL, "_prevButton")));
+		if (!mouseControl)
+		{
+			Assert.True(UICamera.Click(SettingPart(SettingBase.ID.MOUSE_CONTROL, "_toggle")));
+			Engine.RunFrames(10);
+		}
+		TapInDialog("button1");
+	}
+
+	/// <summary>A screen size and Full Screen chosen in the settings show again on the player's next start, as a desktop player keeps its window.</summary>
+	[Fact]
+	public void SettingsKeepTheScreenSizeAndFullScreenOnTheNextStart()
+	{
+		FreshPlayer("windowed");
+		using (new Game(0, typeof(ScreenChosen)))
+		{
+		}
+		using (var again = new Game(0, typeof(ScreenShownAgain)))
+		{
+			Assert.Contains("Resolution | _valueLabel: 1280×720 | _titleLabel: Full Screen | _toggle: on", again.Get<string>("Printed"));
+		}
+	}
+
+	/// <summary>The BGM and Voice sliders dragged by the program's input lines: the volumes shown, kept on reopening and on the next start.</summary>
+	[Fact]
+	public void SettingsVolumesSlidAreKept()
+	{
+		FreshPlayer("slider");
+		using (var first = new Game(0, typeof(VolumesSlid)))
+		{
+			string reopened = first.Get<string>("Printed").Split("tap SettingButton").Last();
+			Assert.Contains("BGM Volume | _slider: 0.3 | _titleLabel: Sound Effect Volume | _slider: 1 | _titleLabel: Voice Volume | _slider: 0.6", reopened);
+		}
+		using (var again = new Game(0, typeof(VolumesShownAgain)))
+		{
+			Assert.Contains("BGM Volume | _slider: 0.3 | _titleLabel: Sound Effect Volume | _slider: 1 | _titleLabel: Voice Volume | _slider: 0.6", again.Get<string>("Printed"));
+		}
+	}
+
+	/// <summary>The program's input lines from the title to the settings: on a first start past my page's tips and first guide, on a later one straight.</summary>
+	private const string TO_MY_PAGE = "tap BtnTouchStart\nwait 60\ntap button2\nwait 600\ntap NextButton\nwait 300\n";
+	private const string TO_SETTINGS_FIRST = TO_MY_PAGE + "tap FirstTipsPrefab(Clone)\nwait 60\ntap button1\ntap prefabFooter._underButtons1\nwait 120\n"
+		+ "tap ButtonList1.buttons0\nwait 120\ntap prefabFooter._underButtons6\nwait 120\ntap SettingButton\n";
+	private const string TO_SETTINGS_AGAIN = TO_MY_PAGE + "tap prefabFooter._underButtons6\nwait 120\ntap SettingButton\nshow\n";
+
+	public sealed class ScreenChosen : ProgramStart
+	{
+		public ScreenChosen(int viewerId) : base(TO_SETTINGS_FIRST + "tap _prevButton #1\ntap _toggle #1\ntap button1\n", "windowed")
+		{
+		}
+	}
+
+	public sealed class ScreenShownAgain : ProgramStart
+	{
+		public ScreenShownAgain(int viewerId) : base(TO_SETTINGS_AGAIN, "windowed")
+		{
+		}
+	}
+
+	public sealed class VolumesSlid : ProgramStart
+	{
+		public VolumesSlid(int viewerId) : base(TO_SETTINGS_FIRST + "slide BGM 0.3\nslide VOICE 0.6\ntap button1\ntap SettingButton\nshow\n", "slider")
+		{
+		}
+	}
+
+	public sealed class VolumesShownAgain : ProgramStart
+	{
+		public VolumesShownAgain(int viewerId) : base(TO_SETTINGS_AGAIN, "slider")
+		{
+		}
+	}
+
+	/// <summary>
 	/// My page with its home menu (the mail, mission and friend buttons). The first time my page
 	/// opens, it shows its tips and first guide; the player follows them.
 	/// </summary>
@@ -444,6 +546,23 @@ public class ScreenTests2
 			Assert.Fail("no " + name + " on " + TestGame.Scene + " (dialog " + (Dialog() != null ? Dialog().Describe() : "none") + "): " + buttons);
 		}
 		TestGame.Tap(name);
+	}
+
+	/// <summary>The part of that name in the settings row of that id, in the dialog in front.</summary>
+	private static GameObject SettingPart(SettingBase.ID id, string name)
+	{
+		SettingBase setting = Dialog().GetComponentInChildren<SettingBase>();
+		return setting.FindItem(id).GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+	}
+
+	/// <summary>A player name without data (its first start).</summary>
+	private static void FreshPlayer(string name)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "wizard-player-" + name);
+		if (Directory.Exists(folder))
+		{
+			Directory.Delete(folder, true);
+		}
 	}
 
 	/// <summary>The dialog in front.</summary>

@@ -42,11 +42,28 @@ namespace Wizard.Dialog.Setting
 
         private bool _value;
 
+        private bool _started;
+
+        private bool _forceActionOnStart;
+
         private void Awake()
         {
             _stateLabel.gameObject.SetActive(false);
             _separatorLineObj.SetActive(false);
             EventDelegate.Add(_toggle.onChange, OnToggleChange);
+        }
+
+        /// <summary>
+        /// Runs a forced action set before the first frame, as NGUI's UIToggle notifies at Start:
+        /// it reaches the change callbacks attached right after the value was set.
+        /// </summary>
+        private void Start()
+        {
+            _started = true;
+            if (_forceActionOnStart)
+            {
+                InvokeCallbacks();
+            }
         }
 
         /// <summary>Runs when the player flips the toggle.</summary>
@@ -85,7 +102,8 @@ namespace Wizard.Dialog.Setting
         }
 
         /// <summary>
-        /// Sets the toggle; forceAction runs the change callbacks even when the value stays.
+        /// Sets the toggle; forceAction runs the change callbacks even when the value stays (at Start
+        /// when set before it).
         /// </summary>
         public void SetValue(bool value, bool forceAction = false)
         {
@@ -93,7 +111,11 @@ namespace Wizard.Dialog.Setting
             _value = value;
             _toggle.value = value;
             UpdateLooks();
-            if (changed || forceAction)
+            if (forceAction && !_started)
+            {
+                _forceActionOnStart = true;
+            }
+            else if (changed || forceAction)
             {
                 InvokeCallbacks();
             }

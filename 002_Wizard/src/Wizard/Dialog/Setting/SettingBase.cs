@@ -324,8 +324,8 @@ namespace Wizard.Dialog.Setting
 				this.CreateVideoHostingMenuPublish();
 			}
 			
-			// The snapshot is taken after the items are built. Their initial SetValue calls run
-			// before the change callbacks are attached, so the snapshot equals the loaded
+			// The snapshot is taken after the items are built. Their forced initial actions run at
+			// the items' Start and write back the same values, so the snapshot equals the loaded
 			// user_config.
 			_startInvitationFriendRoom		= Data.Load.data.user_config.ReceivedInvite;
 			_startInvitationInBattle		= Data.Load.data.user_config.ReceivedInviteInBattle;
@@ -969,9 +969,8 @@ namespace Wizard.Dialog.Setting
 				var value = item.GetValue();
 				PlayerPrefsWrapper.SetBool( PlayerPrefsWrapper.MOUSE_CONTROL, value );
 				InputMgr.MouseControl = value;
-				// The callback is attached after the initial SetValue. That matters because the
-				// three shortcut selects are created later in Create, and the casts below have no
-				// null check.
+				// The forced initial action runs at the item's Start, once Create has built the
+				// three shortcut selects; that matters because the casts below have no null check.
 				ItemSelect itemSelect = ( ItemSelect )this.FindItem( ID.MOUSE_SHORTCUT_PLAY );
 				itemSelect.SetToGrey( !value );
 				itemSelect = ( ItemSelect )this.FindItem( ID.MOUSE_SHORTCUT_EVOLUTION );

@@ -18,7 +18,8 @@ internal sealed partial class BattleHub
 	private readonly Dictionary<long, Battle> _battles = new Dictionary<long, Battle>();
 	/// <summary>Seeds, stages and who goes first; a WIZARD_REALTIME_SEED number deals them alike each run (for walks).</summary>
 	private readonly Random _random = int.TryParse(Environment.GetEnvironmentVariable("WIZARD_REALTIME_SEED"), out int seed) ? new Random(seed) : new Random();
-	private long _nextBattleId = 100000001;
+	/// <summary>The last battle id given: ids follow the clock's milliseconds, so that no start of the server gives one again.</summary>
+	private long _lastBattleId;
 
 	/// <summary>A player's profile as the application server hands it over (viewerId, userName, deck ...).</summary>
 	internal sealed class Profile
@@ -384,7 +385,7 @@ internal sealed partial class BattleHub
 	{
 		var battle = new Battle
 		{
-			Id = _nextBattleId++,
+			Id = _lastBattleId = Math.Max(_lastBattleId + 1, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()),
 			Kind = kind,
 			ChannelKey = channelKey,
 			Seed = _random.Next(1, int.MaxValue),

@@ -264,6 +264,51 @@ namespace Wizard.Tests
 			}
 		}
 
+		/// <summary>
+		/// A rank match, then a free match, each under a start of the realtime stand-in of its own (loaded
+		/// anew, as a new program starts it): the free match's row plays the free match.
+		/// </summary>
+		[Fact]
+		public void ReplayOfABattleAfterTheRealtimeServerStartedAgainIsThatBattle()
+		{
+			string url = Environment.GetEnvironmentVariable(RealtimeServer.URL_ENVIRONMENT_VARIABLE);
+			string port = Environment.GetEnvironmentVariable(RealtimeServer.PORT_ENVIRONMENT_VARIABLE);
+			using (var a = new Game(910000081))
+			using (var b = new Game(910000082))
+			{
+				try
+				{
+					Environment.SetEnvironmentVariable(RealtimeServer.PORT_ENVIRONMENT_VARIABLE, null);
+					StartRealtimeServerAgain();
+					a.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+					b.Do("StartMatch", (int)DataMgr.BattleType.RANKBATTLE);
+					Game loser = PlayToResult(a, b);
+					Game winner = loser == a ? b : a;
+					Assert.True(Run(() => a.Get<bool>("HomeFromResult") & b.Get<bool>("HomeFromResult"), a, b), "home: " + a.Get<string>("Where") + " / " + b.Get<string>("Where"));
+					StartRealtimeServerAgain();
+					a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+					b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
+					PlayToResult(a, b);
+					loser.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 6", "ReplayButton", "_replayDialogContent" });
+					Assert.True(Run(() => loser.Get<bool>("InBattle") && loser.Get<bool>("IsReplay"), a, b), "the replay starts: " + loser.Get<string>("Where"));
+					// The opponent had no rank points when the rank match began, and the rank win's when the free match did.
+					Assert.Equal(winner.Get<int>("RankPoint"), loser.Get<int>("ReplayOpponentPoint"));
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable(RealtimeServer.URL_ENVIRONMENT_VARIABLE, url);
+					Environment.SetEnvironmentVariable(RealtimeServer.PORT_ENVIRONMENT_VARIABLE, port);
+				}
+			}
+		}
+
+		/// <summary>A new start of the realtime stand-in (its statics its own); the application servers use it from then on.</summary>
+		private static void StartRealtimeServerAgain()
+		{
+			Assembly server = new AssemblyLoadContext("the realtime stand-in started again").LoadFromAssemblyPath(typeof(RealtimeServer).Assembly.Location);
+			Assert.NotEqual(RealtimeServer.BaseUrl, server.GetType("RealtimeServer").GetMethod("Start").Invoke(null, null));
+		}
+
 		[Fact]
 		public void DroppedConnectionRecoversTheBattle()
 		{
@@ -591,6 +636,12 @@ namespace Wizard.Tests
 		public bool IsReplay
 		{
 			get { return GameMgr.GetIns().IsReplayBattle; }
+		}
+
+		/// <summary>The rank points the replay's opponent had when its battle began, as its detail answer gave them.</summary>
+		public int ReplayOpponentPoint
+		{
+			get { return Data.ReplayBattleInfo.opponent_battle_point; }
 		}
 
 		public bool InBattle

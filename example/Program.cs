@@ -16,6 +16,9 @@
 //   slide NAME VALUE  drags the slider of the active object of that name in front (e.g. a
 //              settings row: BGM, SE, VOICE) to VALUE, from 0 to 1, and lets go; "NAME #N" as tap;
 //              a greyed slider takes no drag
+//   swipe NAME DX DY  presses on the active object of that name in front ("NAME #N" as tap),
+//              moves the pointer by DX, DY screen pixels (right and up) over a few frames and lets
+//              go: a list dragged, a card flicked
 //   key KEY    a key press (a UnityEngine.KeyCode name, e.g. Escape)
 //   wait N     run N frames
 //   show       print what the current screen shows (its labels' texts, images, switches and
@@ -78,6 +81,14 @@ public static class Program
 				bool isValue = cut > 0 && float.TryParse(rest.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 				bool slid = isValue && UICamera.Slide(Nth(rest.Substring(0, cut), out int nthSlider), nthSlider, value);
 				Console.WriteLine("slide " + rest + (slid ? string.Empty : isValue ? ": nothing to slide" : ": no value from 0 to 1"));
+				RunFrames(FRAMES_PER_LINE);
+				break;
+			case "swipe":
+				string[] move = rest.Split(' ');
+				float dx = 0f, dy = 0f;
+				bool isMove = move.Length > 2 && float.TryParse(move[move.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) && float.TryParse(move[move.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy);
+				bool swiped = isMove && UICamera.Swipe(Nth(string.Join(" ", move, 0, move.Length - 2), out int nthSwiped), nthSwiped, new Vector2(dx, dy));
+				Console.WriteLine("swipe " + rest + (swiped ? string.Empty : isMove ? ": nothing to swipe" : ": no move DX DY"));
 				RunFrames(FRAMES_PER_LINE);
 				break;
 			case "touch":

@@ -1,8 +1,8 @@
 // Stand-in for NGUI's UICamera and UIEventListener. NGUI's camera script turns touches into
 // messages (OnPress, OnClick, OnSelect ...) sent to the object under the touch. Nothing is
 // rendered here, so there is no ray: Click(name) touches the active object of that name that is in
-// front, as a tap on it would, Slide(name, n, value) drags its slider, and UIEventListener hands
-// those messages to delegates.
+// front, as a tap on it would, Slide(name, n, value) drags its slider, Swipe(name, n, move) drags
+// on it, and UIEventListener hands those messages to delegates.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -141,6 +141,31 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static bool Click(GameObject go)
 	{
+		if (!Touchable(go))
+		{
+			return false;
+		}
+		selectedObject = go;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Engine.Step();
+		if (go != null)
+		{
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+		if (go != null && go.activeInHierarchy)
+		{
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Whether a touch reaches the object (false when it is inactive, its collider, or its button,
+	/// is disabled, or an open dialog's back view covers it); if so the event's camera, position
+	/// and hit are the object's.
+	/// </summary>
+	static bool Touchable(GameObject go)
+	{
 		if (go == null || !go.activeInHierarchy)
 		{
 			return false;
@@ -162,17 +187,44 @@ public class UICamera : MonoBehaviour
 		RaycastHit hit = new RaycastHit();
 		hit.point = pos;
 		lastHit = hit;
+		return true;
+	}
 
+	/// <summary>Frames over which a swipe moves the pointer.</summary>
+	const int SWIPE_FRAMES = 3;
+
+	/// <summary>
+	/// Swipes on the active object named <paramref name="name"/> that is in front (or the n-th, as
+	/// Click picks them), as a finger would: pressed, the pointer moved by <paramref name="move"/>
+	/// screen pixels over a few frames, then let go. As NGUI, the pressed object gets OnPress(true),
+	/// OnDragStart, OnDrag with each frame's move, then OnDragEnd and OnPress(false), and no click.
+	/// False when a tap would find nothing.
+	/// </summary>
+	public static bool Swipe(string name, int nth, Vector2 move)
+	{
+		GameObject go = Pick(name, nth);
+		if (!Touchable(go))
+		{
+			return false;
+		}
 		selectedObject = go;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Engine.Step();
 		if (go != null)
 		{
-			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
 		}
-		if (go != null && go.activeInHierarchy)
+		for (int i = 0; i < SWIPE_FRAMES && go != null; i++)
 		{
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			Vector2 delta = move * (1f / SWIPE_FRAMES);
+			lastEventPosition += delta;
+			go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+			Engine.Step();
+		}
+		if (go != null)
+		{
+			go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		}
 		return true;
 	}
@@ -226,6 +278,16 @@ public class UIEventListener : MonoBehaviour
 	void OnPress(bool isPressed)
 	{
 		onPress?.Invoke(gameObject, isPressed);
+	}
+
+	void OnDragStart()
+	{
+		onDragStart?.Invoke(gameObject);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		onDrag?.Invoke(gameObject, delta);
 	}
 
 	void OnDragEnd()

@@ -293,7 +293,7 @@ public class UIWrapContent : MonoBehaviour
 		}
 	}
 
-	/// <summary>Moves items that left the window by the length of all items to the other end, and refills them.</summary>
+	/// <summary>Moves items that left the window by the length of all items to the other end, and refills them; an item past minIndex or maxIndex stays.</summary>
 	public virtual void WrapContent()
 	{
 		if (mScroll == null && !CacheScrollView())
@@ -305,6 +305,7 @@ public class UIWrapContent : MonoBehaviour
 			return;
 		}
 		float extents = itemSize * mChildren.Count * 0.5f;
+		bool allWithinRange = true;
 		Vector4 clip = mPanel.drawCallClipRange;
 		Vector3 center = mTrans.InverseTransformPoint(mPanel.transform.TransformPoint(new Vector3(clip.x, clip.y, 0f)));
 		for (int i = 0; i < mChildren.Count; i++)
@@ -331,7 +332,13 @@ public class UIWrapContent : MonoBehaviour
 				t.localPosition = pos;
 				UpdateItem(t, i);
 			}
+			else
+			{
+				allWithinRange = false;
+			}
 		}
+		// Past the list's first or last item the rows stop: letting go brings them back inside the window.
+		mScroll.restrictWithinPanel = !allWithinRange;
 	}
 
 	/// <summary>Asks the game to fill the item for the row at its position.</summary>

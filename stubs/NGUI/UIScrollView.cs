@@ -18,6 +18,8 @@ public class UIScrollView : MonoBehaviour
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 	public Vector3 currentMomentum = Vector3.zero;
 	public UIProgressBar verticalScrollBar;
+	/// <summary>Whether letting go of a drag moves the content back inside the window (a wrapped list clears it between its ends).</summary>
+	public bool restrictWithinPanel = true;
 
 	UIPanel mPanel;
 
@@ -213,6 +215,36 @@ public class UIScrollView : MonoBehaviour
 		return 0f;
 	}
 
+	/// <summary>Let go of a drag: the content goes back inside the window.</summary>
+	public void Press(bool pressed)
+	{
+		if (!pressed && restrictWithinPanel)
+		{
+			RestrictWithinBounds(false);
+		}
+	}
+
+	/// <summary>
+	/// Moves the content along its movement by a drag of delta screen pixels (a UI unit under the
+	/// UIRoot is a pixel); content that fits the window along an axis does not move along it.
+	/// </summary>
+	public void Drag(Vector2 delta)
+	{
+		if (!enabled || !gameObject.activeInHierarchy)
+		{
+			return;
+		}
+		UIRoot root = GetComponentInParent<UIRoot>();
+		Vector3 world = root != null ? root.transform.TransformPoint(delta) - root.transform.TransformPoint(Vector3.zero) : (Vector3)delta;
+		Vector3 move = transform.InverseTransformPoint(world) - transform.InverseTransformPoint(Vector3.zero);
+		Rect b = Bounds;
+		Rect v = View;
+		move.x = canMoveHorizontally && b.width > v.width ? move.x : 0f;
+		move.y = canMoveVertically && b.height > v.height ? move.y : 0f;
+		move.z = 0f;
+		MoveRelative(move);
+	}
+
 	/// <summary>Scrolls by a wheel amount along the movement axis.</summary>
 	public void Scroll(float delta)
 	{
@@ -228,6 +260,22 @@ public class UIScrollView : MonoBehaviour
 public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
+
+	void OnPress(bool pressed)
+	{
+		if (scrollView != null && enabled)
+		{
+			scrollView.Press(pressed);
+		}
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (scrollView != null && enabled)
+		{
+			scrollView.Drag(delta);
+		}
+	}
 }
 
 /// <summary>Eases a panel to a local position over frames.</summary>

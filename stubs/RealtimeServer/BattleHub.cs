@@ -89,6 +89,8 @@ internal sealed partial class BattleHub
 		public int Seed;
 		public int FieldId;
 		public int FirstViewerId;
+		/// <summary>When the battle was made, in the clock's milliseconds.</summary>
+		public long StartTime;
 		public List<Profile> Players = new List<Profile>();
 		/// <summary>Every battle message of both players, numbered by "seq", with the sender as "vid".</summary>
 		public List<Dictionary<string, object>> Log = new List<Dictionary<string, object>>();
@@ -390,6 +392,7 @@ internal sealed partial class BattleHub
 			ChannelKey = channelKey,
 			Seed = _random.Next(1, int.MaxValue),
 			FieldId = 1 + _random.Next(3),
+			StartTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
 		};
 		battle.Players.AddRange(players);
 		battle.FirstViewerId = battle.Players[_random.Next(battle.Players.Count)].ViewerId;
@@ -450,6 +453,7 @@ internal sealed partial class BattleHub
 			{ "seed", battle.Seed },
 			{ "field_id", battle.FieldId },
 			{ "first_viewer_id", battle.FirstViewerId },
+			{ "start_time", battle.StartTime },
 			{ "players", battle.Players.Select(p => (object)p.Data).ToList() },
 			{ "play_list", Json.Copy(battle.Log.Cast<object>().ToList()) },
 			{ "is_finished", battle.IsFinished },

@@ -634,7 +634,7 @@ namespace GameServerHandlers
 			replay["battle_id"] = log["battle_id"];
 			int battleType;
 			replay["battle_type"] = MatchTypes.TryGetValue(kind, out battleType) ? battleType : 0;
-			replay["battle_start_time"] = UserRewards.ServerTime.ToString("yyyy/MM/dd HH:mm:ss");
+			replay["battle_start_time"] = DateTimeOffset.FromUnixTimeMilliseconds((long)log["start_time"]).UtcDateTime.AddHours(9).ToString("yyyy/MM/dd HH:mm:ss");
 			replay["is_win"] = isWin ? 1 : 0;
 			replay["is_two_pick"] = kind.Contains("two_pick") ? 1 : 0;
 			replay["field_id"] = log["field_id"];

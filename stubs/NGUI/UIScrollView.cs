@@ -261,6 +261,15 @@ public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
 
+	/// <summary>As NGUI's, one with no scroll view set drags the scroll view above it (a placeholder's blank one, its child, is none).</summary>
+	void Start()
+	{
+		if (scrollView == null || scrollView.transform.parent == transform)
+		{
+			scrollView = GetComponentInParent<UIScrollView>();
+		}
+	}
+
 	void OnPress(bool pressed)
 	{
 		if (scrollView != null && enabled)

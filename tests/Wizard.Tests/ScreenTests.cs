@@ -133,6 +133,26 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void CardDetailFlickedCrossesThePageEnd()
+	{
+		ToMyPageMenu(DECK_MENU);
+		Tap("ButtonList4.buttons1");
+		Assert.True(WaitFor(() => TestGame.Scene == UIManager.ViewScene.CardAllList && (Label("PageLabel") ?? "").StartsWith("1/")));
+		// The first page's last card opened; a left swipe turns the page and shows its first card, a right one goes back.
+		string last = System.Text.RegularExpressions.Regex.Matches(GameStart.Show(), "Card_[0-9]+").Last().Value;
+		string lastName = Label(GameObject.Find(last), "NameLabel");
+		Tap(last);
+		Assert.True(WaitFor(() => Label("_nameValueLabel") == lastName));
+		Assert.True(UICamera.Swipe("Frame", 0, new Vector2(-300, 0)));
+		Assert.True(WaitFor(() => Label("PageLabel").StartsWith("2/") && Label("_nameValueLabel") == Label(GameObject.Find(System.Text.RegularExpressions.Regex.Match(GameStart.Show(), "Card_[0-9]+").Value), "NameLabel")), GameStart.Show());
+		Engine.RunFrames(100);
+		Assert.True(UICamera.Swipe("Frame", 0, new Vector2(300, 0)));
+		Assert.True(WaitFor(() => Label("PageLabel").StartsWith("1/") && Label("_nameValueLabel") == lastName), GameStart.Show());
+		Tap("ReturnButton");
+		BackToMyPage();
+	}
+
+	[Fact]
 	public void BattleDeckDialogOpensItsCardListTwice()
 	{
 		ToMyPageMenu(1);

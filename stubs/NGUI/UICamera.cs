@@ -141,13 +141,10 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static bool Click(GameObject go)
 	{
-		if (!Touchable(go))
+		if (!Press(go))
 		{
 			return false;
 		}
-		selectedObject = go;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		Engine.Step();
 		if (go != null)
 		{
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -160,11 +157,11 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Whether a touch reaches the object (false when it is inactive, its collider, or its button,
-	/// is disabled, or an open dialog's back view covers it); if so the event's camera, position
-	/// and hit are the object's.
+	/// Presses the object where a touch reaches it (not when it is inactive, its collider, or its
+	/// button, is disabled, or an open dialog's back view covers it): the event's camera, position
+	/// and hit are the object's, it takes the focus and gets OnPress(true), and a frame runs.
 	/// </summary>
-	static bool Touchable(GameObject go)
+	static bool Press(GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy)
 		{
@@ -187,6 +184,9 @@ public class UICamera : MonoBehaviour
 		RaycastHit hit = new RaycastHit();
 		hit.point = pos;
 		lastHit = hit;
+		selectedObject = go;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Engine.Step();
 		return true;
 	}
 
@@ -203,13 +203,10 @@ public class UICamera : MonoBehaviour
 	public static bool Swipe(string name, int nth, Vector2 move)
 	{
 		GameObject go = Pick(name, nth);
-		if (!Touchable(go))
+		if (!Press(go))
 		{
 			return false;
 		}
-		selectedObject = go;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		Engine.Step();
 		if (go != null)
 		{
 			go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);

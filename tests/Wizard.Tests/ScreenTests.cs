@@ -148,6 +148,8 @@ public class ScreenTests
 		Engine.RunFrames(100);
 		Assert.True(UICamera.Swipe("Frame", 0, new Vector2(300, 0)));
 		Assert.True(WaitFor(() => Label("PageLabel").StartsWith("1/") && Label("_nameValueLabel") == lastName), GameStart.Show());
+		// That card, a spell, shown after the follower shows none of the follower's texts.
+		Assert.True(Label("SpellCardSkill") != null && Label("UnitCardSkill") == null && Label("UnitCardAtkRight") == null && Label("_evolutionButtonLabel") == null, GameStart.Show());
 		Tap("ReturnButton");
 		BackToMyPage();
 	}

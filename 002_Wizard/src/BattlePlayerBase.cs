@@ -963,7 +963,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		{
 			processor.Register(other.Skills.CreateInfo(s => s.OnWhenDestroyOtherStart, option), false);
 		}
-		if (!_battleMgr.IsVirtualBattle && !IsNullView)
+		// A skill's destroy is logged by the skill itself.
+		if (!_battleMgr.IsVirtualBattle && !IsNullView && !card.isDestroyedBySkill)
 		{
 			Wizard.Battle.UI.BattleLogManager.GetInstance().AddLogDeath(card);
 		}

@@ -296,7 +296,12 @@ public class BattleFromStartTests
 	[Fact]
 	public void BattleLogWindowFromTheBattlesButton()
 	{
-		BattleMgrBase battle = StartPracticeBattle();
+		// The necromancer's default deck: on turn 2 its Wither destroys the enemy's follower.
+		BattleMgrBase battle = StartPracticeBattle(false, "DefaultDeck_5", "Class_2", 1);
+		EndTurn(battle);
+		BattleCardBase withered = battle.BattleEnemy.InPlayCards.Single();
+		Drag(battle.BattlePlayer.HandCardList.Single(c => c.BaseParameter.CardName == "Wither").GameObject, null);
+		Touch(withered.GameObject);
 		for (int i = 0; i < 5 && PlayableFollower(battle) == null; i++)
 		{
 			EndTurn(battle);
@@ -312,6 +317,8 @@ public class BattleFromStartTests
 		var entries = Object.FindObjectOfType<Wizard.Battle.UI.BattleLogWindow>()._logGrid.GetComponentsInChildren<UILabel>().Select(l => l.text).ToList();
 		Assert.Contains(Wizard.Battle.UI.BattleLogUtility.BuildTextTurn(true), entries);
 		Assert.Contains(Wizard.Battle.UI.BattleLogUtility.BuildTextPlay(card), entries);
+		// The withered follower is listed destroyed once.
+		Assert.Single(Object.FindObjectsOfType<Wizard.Battle.UI.BattleLogItem>(), i => i.GetCard() == withered && i.GetLogType() == Wizard.Battle.UI.LogType.Destroy);
 
 		// Its close button goes back to the board, the log button with it.
 		TestGame.Tap("_closeButton");

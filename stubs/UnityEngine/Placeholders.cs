@@ -373,18 +373,20 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Puts the objects of the listed fields under children of the root of the given names (made if missing; a first part may name a field), or out of the tree.
-		/// "a.b@Parent" moves the objects of the field b (each item of a list) of what the field a holds.
+		/// "a.b@Parent" moves the objects of the field b (each item of a list) of what the field a holds (a's object, or a serializable part
+		/// of a script such as a player's info); "a.b@a.c" puts them under the object of the field c of what a holds.
 		/// </summary>
 		static void PlaceUnderParents(GameObject go, List<Component> components, Dictionary<string, string> parents)
 		{
-			foreach (KeyValuePair<string, string> entry in parents)
+			List<GameObject> Held(string key)
 			{
 				List<GameObject> helds = new List<GameObject>();
-				List<Component> holders = components;
-				foreach (string field in entry.Key.Split('.'))
+				List<object> holders = components.Cast<object>().ToList();
+				foreach (string field in key.Split('.'))
 				{
 					helds = new List<GameObject>();
-					foreach (Component c in holders)
+					List<object> parts = new List<object>();
+					foreach (object c in holders)
 					{
 						for (Type t = c.GetType(); helds.Count == 0 && t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 						{
@@ -396,11 +398,20 @@ namespace UnityEngine
 								{
 									helds.Add(itemObject);
 								}
+								else if (item != null && !(item is Object) && !item.GetType().IsValueType)
+								{
+									parts.Add(item);
+								}
 							}
 						}
 					}
-					holders = helds.SelectMany(h => h.m_components).ToList();
+					holders = helds.SelectMany(h => h.m_components).Concat(parts).ToList();
 				}
+				return helds;
+			}
+			foreach (KeyValuePair<string, string> entry in parents)
+			{
+				List<GameObject> helds = Held(entry.Key);
 				if (helds.Count == 0)
 				{
 					Debug.LogWarning("prefabs.txt: " + go.name + " has no object in " + entry.Key);
@@ -415,7 +426,7 @@ namespace UnityEngine
 						held.m_transform.m_parent = null;
 						continue;
 					}
-					Transform parent = ChildOf(go, components, entry.Value).m_transform;
+					Transform parent = (entry.Value.Contains('.') ? Held(entry.Value)[0] : ChildOf(go, components, entry.Value)).m_transform;
 					held.m_transform.m_parent = parent;
 					parent.m_children.Add(held.m_transform);
 				}

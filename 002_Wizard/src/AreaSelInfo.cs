@@ -154,6 +154,10 @@ public class AreaSelInfo : MonoBehaviour
 		QuestReward reward = null;
 		for( int stageDataIndex = 0;stageDataIndex < stageDataList.Count;stageDataIndex++ )
 		{
+			if( stageDataList[stageDataIndex].Reward == null )
+			{
+				continue;
+			}
 			for( int rewardIndex = 0; rewardIndex < stageDataList[stageDataIndex].Reward.Length; rewardIndex++ )
 			{
 				reward = stageDataList[stageDataIndex].Reward[rewardIndex];

@@ -104,8 +104,8 @@ public class AreaSelectUtility
 	public static bool IsChapterCleared(int classId, int chapterId)
 	{
 		var tmp	= (Wizard.Data.QuestInfo.data.user_quest_list.FindAll((UserQuest quest) => { return quest.quest_id == classId; }));
-		// A record for the chapter must exist: Find returns null otherwise, and reading is_finish
-		// then throws.
-		return tmp.Find((UserQuest quest) => { return quest.chapter_id == chapterId;}).is_finish != 0;
+		// A chapter with no record counts as not cleared: Find returns null for it.
+		UserQuest found = tmp.Find((UserQuest quest) => { return quest.chapter_id == chapterId;});
+		return found != null && found.is_finish != 0;
 	}
 }

@@ -66,12 +66,15 @@ public class BattleUI : UIBase
 
 
 		// Subscribed before WaitCallBack starts waiting.
-		m_SBattleLoad.OnEndWaitCallBack += () =>
-		{
-			OnEndSetup.Call();
-		};
+		m_SBattleLoad.OnEndWaitCallBack -= HandleEndWait;
+		m_SBattleLoad.OnEndWaitCallBack += HandleEndWait;
 
 		m_SBattleLoad.WaitCallBack();
+	}
+
+	private void HandleEndWait()
+	{
+		OnEndSetup.Call();
 	}
 
 	IEnumerator InitBattleBase()

@@ -294,6 +294,13 @@ public class CardAllListUI : UIBase
 		// Keeps the loading overlay hidden until WaitForSetup finishes.
 		isSetup = true;
 
+		// The filter is destroyed on close, so it is created again when reopened.
+		if (_filter == null)
+		{
+			_filter = GameObject.Instantiate(_prefabFilter);
+			_filter.Hide();
+		}
+
 		// Initialize the CardDetail
 		if(CardDetail == null)
 		{

@@ -545,9 +545,9 @@ public class CardSleevePurchasePage : UIBase
                 if (newSeriesList[i].series_id == _selectSeriesInfo.series_id)
                 {
                     // If the tapped plate still shows the bought product, only that plate is
-                    // redrawn with fresh data. Otherwise the series is reselected, which is a
-                    // cache hit. A product that has gone gives pickIndex -1, and the plate is
-                    // hidden.
+                    // redrawn with fresh data. Otherwise, unless the list is rebuilt below, the
+                    // series is reselected, which is a cache hit. A product that has gone gives
+                    // pickIndex -1, and the plate is hidden.
                     if (_selectPlate.ProductInfo.product_id == _purchaseProductInfo.product_id)
                     {
                         _selectSeriesInfo = newSeriesList[i];
@@ -557,7 +557,7 @@ public class CardSleevePurchasePage : UIBase
                             });
                         _OnInitializeItem(_selectPlate.gameObject, 0, pickIndex);
                     }
-                    else
+                    else if (!isAddImage)
                     {
                         onSelectSeries(i);
                     }

@@ -103,6 +103,9 @@ public class CriManaPlayerFullScreen
 	
 	public void Stop()
 	{
+		if (!_camera)
+			return;
+		
 		if (this.IsPlaying() || this.IsPaused())
 		{
 			_player.Stop();

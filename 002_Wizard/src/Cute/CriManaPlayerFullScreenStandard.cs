@@ -12,6 +12,7 @@ public class CriManaPlayerFullScreenStandard : MonoBehaviour
 	
 	public MovieReady CallbackReady = null;
 	public MovieEnd CallbackEnd = null;
+	private bool _endNotified = false;
 
 	#endregion Protocol
 
@@ -24,7 +25,7 @@ public class CriManaPlayerFullScreenStandard : MonoBehaviour
 
 		switch (_player.status)
 		{
-		// CallbackEnd is cleared after its first call, so later PlayEnd frames do not invoke it
+		// CallbackEnd is invoked once per loaded movie, so later PlayEnd frames do not invoke it
 		// again.
 		case CriManaPlayer.Status.PlayEnd:	OnEnd();	break;
 		}
@@ -42,6 +43,7 @@ public class CriManaPlayerFullScreenStandard : MonoBehaviour
 	{
 		_player.Stop();
 		_player.moviePath = filename;
+		_endNotified = false;
 		_player.Prepare();
         // The ready callback fires here, right after Prepare is requested; it does not wait for
         // Ready status.
@@ -170,10 +172,10 @@ public class CriManaPlayerFullScreenStandard : MonoBehaviour
 	{
 		this.Stop();
 
-		if (CallbackEnd != null)
+		if (CallbackEnd != null && !_endNotified)
 		{
+			_endNotified = true;
 			CallbackEnd();
-			CallbackEnd = null;
 		}
 	}
 	#endregion CallbackFuncs

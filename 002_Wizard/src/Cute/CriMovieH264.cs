@@ -182,7 +182,11 @@ public class CriMovieH264 : MonoBehaviour, IMoviePlayer
 			return -1;
 		}
 
-		return GetSeekPosition() / GetDuration() * 100;
+		int duration = GetDuration();
+		if (duration == 0) {
+			return -1;
+		}
+		return GetSeekPosition() * 100 / duration;
 	}
 
 	public void SeekTo(int seek){

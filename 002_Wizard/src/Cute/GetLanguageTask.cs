@@ -91,8 +91,8 @@ namespace Cute
                 if (string.IsNullOrEmpty(langStatus))
                 {
                     Toolbox.SavedataManager.SetString("LANG_SETTING", "Jpn");
-                    // font_language_list must hold an Eng entry at this point.
-                    Toolbox.SavedataManager.SetString("LANG_FONT", Global.font_language_list[Global.LANG_TYPE.Eng.ToString()]);
+                    // font_language_list must hold a Jpn entry at this point.
+                    Toolbox.SavedataManager.SetString("LANG_FONT", Global.font_language_list["Jpn"]);
 
                     Toolbox.SavedataManager.SetString("LANG_SOUND_SETTING", SwitchLanguage.GetDefaultVoiceLanguage("Jpn"));
 

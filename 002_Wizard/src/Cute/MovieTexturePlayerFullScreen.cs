@@ -118,7 +118,10 @@ namespace Cute
 			}
 			
 			// The camera is switched off even when nothing was playing.
-			_camera.enabled = false;
+			if (_camera)
+			{
+				_camera.enabled = false;
+			}
 		}
 		
 		public void Pause()

@@ -817,6 +817,11 @@ public class DetailPanelControl : UIBase
         // whose path is then added to BattleListAssetPathList.
         if (resMgr.IsLoadedAssetBundle(cardAssetPath))
         {
+            if (!isBattleLogHeader && loadHeaderCoroutine != null)
+            {
+                BattleCoroutine.GetInstance().StopCoroutine(loadHeaderCoroutine);
+                loadHeaderCoroutine = null;
+            }
             var tex = resMgr.LoadObject<Texture>(resMgr.GetAssetTypePath(cardNameBgPath, resourceType, true)); // テクスチャーをロード
             headerUITexture.mainTexture = tex;
             cbOnLoaded.Call(tex);

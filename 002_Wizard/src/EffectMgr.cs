@@ -451,6 +451,11 @@ public class EffectMgr {
 							m_LatestEffectObjList.Add(tmp_effect);
 						}
 					}
+					else
+					{
+						m_EffectDetailList.RemoveAt(i);
+						i--;
+					}
 				}
 				
 				SetUIParticleShader(m_EffectObjList,()=>{
@@ -887,6 +892,8 @@ public class EffectMgr {
 	/// </summary>
 	public Effect Start(EffectType type, float PosX, float PosY )
 	{
+		if(_lastCacheEffect != null && _lastCacheEffect.GetEffectType() != type)
+			_lastCacheEffect = null;
 		for(int i = 0;i < m_Effect.Count;i++)
 		{
 			if(m_Effect[i].GetEffectType() == type && m_Effect[i].IsOn() == false)

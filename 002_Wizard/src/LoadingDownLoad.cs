@@ -458,10 +458,12 @@ public class LoadingDownLoad : LoadingBase {
 		TweenPosition tp = CardSprite.GetComponent<TweenPosition>();
 		TweenRotation tr = CardSprite.GetComponent<TweenRotation>();
 		
-		// The card's rest pose is captured here. It is the target of both the exit move and the
-		// return move.
-		DefaultPosList ["CardSprite"] = CardSprite.transform.localPosition;
-		DefaultRotList ["CardSprite"] = CardSprite.transform.localRotation;
+		// The card's rest pose is captured here on the first change. It is the target of both the
+		// exit move and the return move.
+		if (!DefaultPosList.ContainsKey ("CardSprite")) {
+			DefaultPosList ["CardSprite"] = CardSprite.transform.localPosition;
+			DefaultRotList ["CardSprite"] = CardSprite.transform.localRotation;
+		}
 		
 		tp.enabled = false;
 		tr.enabled = false;
@@ -670,6 +672,7 @@ public class LoadingDownLoad : LoadingBase {
 			if (time >= CHARACTER_TWEEN_TIME) {
 				break;
 			}
+			yield return null;
 		}
 
 		isAnimatingNow = false;

@@ -752,6 +752,7 @@ public class MyPageCardMoveNew : MonoBehaviour {
 		cardList = new List<UIBase_CardManager.CardObjData>();
 		Destroy (UnitCardObj);	UnitCardObj = null;
 		Destroy (SpellCardObj);	SpellCardObj = null;
+		Destroy (FieldCardObj);	FieldCardObj = null;
 	}
 
 	/// <summary>

@@ -118,14 +118,14 @@ public class MyPageCostList : UIBase {
 		for( int i = 1; i < CostObjs.Length; i++)
 		{
 			Vector3 vector = CostObjs[i].labels[1].transform.localPosition;
-			if( costs[i] == 1)
+			if( costs[i] == 0)
 			{
 				CostObjs[i].sprites[0].transform.localScale= new Vector3( 1f, 0f , 1);
 				CostObjs[i].labels[1].transform.localPosition = new Vector3( vector.x, 25, vector.z);
 			}
 			else
 			{
-				// バーの大きさ最小が0.2なので、20%の底上げがかかる。なので、0にくる可能性はないから、最低の数値は2になる！！
+				// バーの大きさ最小が0.2なので、20%の底上げがかかる。なので、0にくる可能性はないから、最低の数値は1になる！！
 				CostObjs[i].sprites[0].transform.localScale= new Vector3( 1, 0.2f + 0.8f* Mathf.Max( ( ( float)costs[i])/( ( float)high), 0.0f), 1);
 				CostObjs[i].labels[1].transform.localPosition = new Vector3( vector.x, 25 + 55* Mathf.Max( ( ( float)costs[i])/( ( float)high), 0.0f), vector.z);
 			}

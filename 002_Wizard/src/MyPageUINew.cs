@@ -2483,6 +2483,7 @@ public class MyPageUINew : UIBase {
 		bool isCheckNextNotification = true;
 		switch((Notification)noticeTarget) {
 		case Notification.Info:
+			StartCoroutine(showNextNotification());
 			break;
 		case Notification.PointSeasonChanged:
 			dia = UIManager.GetInstance().CreateDialogClose(false);
@@ -2492,7 +2493,7 @@ public class MyPageUINew : UIBase {
 			break;
 		}
 
-		// The next notification is chained only through the OnClose of a dialog opened here. It
+		// When a dialog is opened here, the next notification is chained through its OnClose. It
 		// runs only while bits remain, and it starts after the player closes the current dialog.
 		if(isCheckNextNotification && NotificationMask > 0 && dia != null){
 			dia.OnClose = delegate() {

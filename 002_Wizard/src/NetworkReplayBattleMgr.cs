@@ -169,7 +169,7 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr {
   /// <see cref="BattleMgr:ReceiveRetire">
   public override void ReceiveRetire(bool isWin) {
     // リプレイデータの勝敗と引数isWinの勝敗の両方をチェック
-    if (isWin == ReplayBattleInfo.is_win) {
+    if (isWin != ReplayBattleInfo.is_win) {
       FinishBattleSend("Replay Retire Diff", ReplayBattleInfo.is_win);
     } else {
       base.ReceiveRetire(isWin);

@@ -253,7 +253,7 @@ namespace Wizard.Tests
 			{
 				a.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
 				b.Do("StartMatch", (int)DataMgr.BattleType.FREEBATTLE);
-				PlayToResult(a, b);
+				Game retiring = PlayToResult(a, b);
 				// Home from the result, the other menu's replay list naming the battle, and its newest row.
 				a.Do("TapInTurn", (object)new[] { "HomeBtnObj.buttons0", "menu 6", "ReplayButton" });
 				Assert.True(Run(() => a.Get<bool>("AtMyPage"), a), "home from the result: " + a.Get<string>("Where"));
@@ -261,6 +261,7 @@ namespace Wizard.Tests
 				a.Do("TapInTurn", (object)new[] { "_replayDialogContent" });
 				Assert.True(Run(() => a.Get<bool>("InBattle") && a.Get<bool>("IsReplay"), a), "the replay starts: " + a.Get<string>("Where"));
 				Assert.True(Run(() => a.Get<bool>("AtResult"), a), "the replay reaches its result");
+				Assert.Equal(retiring == a ? "RetireLose" : "RetireWin", a.Get<string>("Ending"));
 			}
 		}
 

@@ -24,6 +24,8 @@ public class Password : UIBase
 
     bool m_isPlaySe;
 
+    TouchScreenKeyboard m_keyboard;
+
     /// <summary>
     /// 初回Startで呼ばれる。
     /// </summary>
@@ -62,6 +64,19 @@ public class Password : UIBase
 
     public void Update()
     {
+        if (m_keyboard == null || !(m_keyboard.done || m_keyboard.wasCanceled))
+        {
+            return;
+        }
+        TouchScreenKeyboard keyboard = m_keyboard;
+        m_keyboard = null;
+
+        // A cancelled or empty input leaves EntryText unchanged.
+        if (keyboard.wasCanceled || string.IsNullOrEmpty(keyboard.text))
+        {
+            return;
+        }
+        EntryText.text = keyboard.text;
     }
 
     /// <summary>
@@ -122,14 +137,8 @@ public class Password : UIBase
 
     public void OpenKeyboard()
     {
-        TouchScreenKeyboard keyboard = TouchScreenKeyboard.Open(string.Empty);
-
-        // A cancelled or empty input leaves EntryText unchanged.
-        if (keyboard.wasCanceled || string.IsNullOrEmpty(keyboard.text))
-        {
-            return;
-        }
-        EntryText.text = keyboard.text;
+        // The typed text is read in Update once the keyboard closes.
+        m_keyboard = TouchScreenKeyboard.Open(string.Empty);
         return;
     }
 

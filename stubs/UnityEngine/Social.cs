@@ -58,6 +58,7 @@ namespace UnityEngine
 	{
 		public string text { get; set; } = "";
 		public bool wasCanceled => true;
+		public bool done => true;
 
 		public static TouchScreenKeyboard Open(string text)
 		{

@@ -20,12 +20,14 @@ public class SkillTargetFightTargetFilter : ISkillTargetFilter {
     public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IBattlePlayerReadOnlyInfo> battlePlayerInfos, SkillConditionCheckerOption option) {
         var cardList = new List<IReadOnlyBattleCardInfo>();
 
-        // Empty only when both cards are missing.
+        // Empty when the opponent card is missing.
         if (option.AttackTargetCard == null && option.AttackerCard == null)
             return cardList;
 
         //攻撃関連
-        cardList.Add(_ownerCard == option.AttackerCard ? option.AttackTargetCard : option.AttackerCard);
+        var opponentCard = _ownerCard == option.AttackerCard ? option.AttackTargetCard : option.AttackerCard;
+        if (opponentCard != null)
+            cardList.Add(opponentCard);
 
         return cardList;
 

@@ -152,7 +152,7 @@ public class Skill_damage_cut : SkillBase {
             // Runs when the card loses the skill, such as on leaving the field. It does the same
             // undo as Stop and drops the entry so Stop skips this card.
             targetCard.OnLoseSkillOneTime += () => {
-                                                    targetCard.RemoveBuffInfo(buff);
+                                                    targetCard.RemoveBuffInfo(contant._buffInfo);
                                                     _buffinfoContainer.Remove(contant);
                                                     return depriveFuncOnRemoveFromInPlay(targetCard);
                                                 };

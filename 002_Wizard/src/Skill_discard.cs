@@ -36,6 +36,7 @@ public class Skill_discard : SkillBase {
 
         // 追加する.
         vfxPlayer.Register(SkillPrm.selfBattlePlayer.CardManagement(selfDiscards, parameter.skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY));
+        vfxPlayer.Register(SkillPrm.opponentBattlePlayer.CardManagement(opponentDiscards, parameter.skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY));
 
         return vfxPlayer;
 	}

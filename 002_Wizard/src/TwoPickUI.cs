@@ -620,7 +620,7 @@ public class TwoPickUI : UIBase
 				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.RankMatch);
 			}
 		}
-		else if (winCount == maxBattleCount)
+		else if (winCount == maxBattleCount || isRetire)
 		{
 			GameMgr.GetIns().GetSoundMgrIns().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 			Finish();

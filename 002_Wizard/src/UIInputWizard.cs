@@ -22,5 +22,9 @@ public class UIInputWizard : UIInput {
 	protected override void OnDeselectEvent()
 	{
         base.OnDeselectEvent();
+		// The callbacks read the field from UIInput.current, as the submit callbacks do.
+		current = this;
+		EventDelegate.Execute(onDeselect);
+		current = null;
 	}
 }

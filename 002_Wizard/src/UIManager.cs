@@ -2521,7 +2521,11 @@ public class UIManager : MonoBehaviour, Cute.IManager
 	{
 		for (int i = 0; i < m_CrystalLabelList.Count; i++)
 		{
-			m_CrystalLabelList[i].text = PlayerStaticData.UserCrystalCount.ToString();
+			// Labels of destroyed top bars stay in the list and are skipped.
+			if (!(m_CrystalLabelList[i] == null))
+			{
+				m_CrystalLabelList[i].text = PlayerStaticData.UserCrystalCount.ToString();
+			}
 		}
 	}
 

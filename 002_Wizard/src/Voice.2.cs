@@ -172,8 +172,8 @@ public class Voice
 
     public void StopVoice(float fadeout)
     {
-        // Stops only one channel: A if its source reports Playing, otherwise B.
-        if (m_VoiceAudioSourceA.status == CriAtomSource.Status.Playing)
+        // Stops only one channel: A if AudioManager reports it playing, otherwise B.
+        if (Toolbox.AudioManager.IsPlayVoice(VoiceA))
         {
             Toolbox.AudioManager.StopVoice(VoiceA, fadeout);
         }

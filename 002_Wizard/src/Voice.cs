@@ -48,6 +48,10 @@ public class VoiceDictionaries
 	{
 		// Only the first entry of each dictionary is examined. An empty first entry skips the
 		// whole dictionary, even if later entries are filled.
+		if( null == dic )
+		{
+			return false;
+		}
 		string[] allVoiceList = dic.GetAllVoiceList();
 		
 		if( 0 >= allVoiceList.Length )
@@ -353,7 +357,7 @@ public class VoiceDictionary
 		{
             var list = voice.Split(new[] { "{" }, System.StringSplitOptions.None).ToList();
 
-            waitTime = float.Parse(list[1].Replace("}", string.Empty));
+            waitTime = float.Parse(list[1].Replace("}", string.Empty), System.Globalization.CultureInfo.InvariantCulture);
             voice = list[0];
 		}
 				

@@ -419,6 +419,7 @@ namespace Wizard
 						}
 					}
 
+					bool hasGuardField = false;
 					/// 敵の攻撃ブレイクパターン数分ループ
 					for (int enBreakIndex = 0; enBreakIndex < enemyGuardBreakPtn; enBreakIndex++)
 					{
@@ -435,6 +436,10 @@ namespace Wizard
 										useEvoPenaltyType,
 										eIndex,
 										enBreakIndex);
+						if (curMaxField != null)
+						{
+							hasGuardField = true;
+						}
 
 						/// 距離や進化やフォロワー数を加味した値が暫定の最大以上の時記録
 						lock (lockJobs)
@@ -463,7 +468,7 @@ namespace Wizard
 
 					}
 					/// 守護貫通フィールドがなければ抜ける
-					if (Cr_MaxField == null)
+					if (!hasGuardField)
 					{
 						Interlocked.Increment(ref doneJobs);
 						return;

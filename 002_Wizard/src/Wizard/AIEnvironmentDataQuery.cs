@@ -222,7 +222,7 @@ namespace Wizard
                 }
             }
 
-            return maxValue;
+            return maxValue == float.MinValue ? 0 : maxValue;
         }
 
         /// <summary>

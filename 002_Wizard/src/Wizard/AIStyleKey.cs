@@ -30,6 +30,8 @@ namespace Wizard
 
         public static bool operator== (AIStyleKey lhs, AIStyleKey rhs)
         {
+            if (ReferenceEquals(lhs, rhs)) return true;
+            if (ReferenceEquals(lhs, null) || ReferenceEquals(rhs, null)) return false;
             return (lhs.category == rhs.category && lhs.policy == rhs.policy) ? true : false;
         }
 

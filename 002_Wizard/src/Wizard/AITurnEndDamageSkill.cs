@@ -62,6 +62,10 @@ namespace Wizard
                 {
                     result = _baseCard.SelfField.paramQuery.EvalRandomDamageMultiTimesVirtualField(_damage, _count, _skillTargets, ref _worstBreakIndexes);
                 }
+                else
+                {
+                    _worstBreakIndexes = new List<int>();
+                }
                 return result;
             };
             _baseCard.OnBeforeEvaluateThreaten += () => {

@@ -370,6 +370,10 @@ namespace Wizard
 					allyCards.Add(virtualCard);
 				}
 			}
+			for (int l = 0; l < allyAmulets.Count; l++)
+			{
+				allyCards.Add(allyAmulets[l]);
+			}
 		}
 
 		/// <summary>
@@ -1313,7 +1317,7 @@ namespace Wizard
 			}
 			// A force-attack-unit card may not hit the leader while any attackable non-amulet
 			// enemy exists. If isSkillCantAtkUnitNotHasGuard is set, only guards count for this.
-			if (isTargetClass && attacker.IsForceAttackUnit && enemyCards.Any((AIVirtualCard c) => !c.IsCantUnderAttack(paramQuery, attacker) && !c.isAmulet && (!attacker.isSkillCantAtkUnitNotHasGuard || c.isGuard)))
+			if (isTargetClass && attacker.IsForceAttackUnit && enemyCards.Any((AIVirtualCard c) => !c.IsDead && !c.IsCantUnderAttack(paramQuery, attacker) && !c.isAmulet && (!attacker.isSkillCantAtkUnitNotHasGuard || c.isGuard)))
 			{
 				return false;
 			}

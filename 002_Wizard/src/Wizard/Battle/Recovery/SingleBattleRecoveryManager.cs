@@ -48,7 +48,8 @@ namespace Wizard.Battle.Recovery
             _battleEnemy = battleEnemy;
 
             // AI and emotions stay off while replaying so that only recorded commands change the
-            // board. They are switched back on only after the views have been restored.
+            // board. They are switched back on after the views have been restored, or at once when
+            // there is nothing to replay.
             _battleEnemy.EnableEnemyAI = false;
             _battlePlayer.Emotion.Enable = false;
             _battleEnemy.Emotion.Enable = false;
@@ -74,6 +75,9 @@ namespace Wizard.Battle.Recovery
                 // No mulligan data means there is nothing to replay, so both end events are raised
                 // right away.
                 EndDataRecoveryEvent.Call();
+                _battleEnemy.EnableEnemyAI = true;
+                _battlePlayer.Emotion.Enable = true;
+                _battleEnemy.Emotion.Enable = true;
                 EndRecoveryEvent.Call();
                 return NullVfx.GetInstance();
             }

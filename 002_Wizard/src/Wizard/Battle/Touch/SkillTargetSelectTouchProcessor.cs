@@ -92,6 +92,7 @@ namespace Wizard.Battle.Touch
 			{
 				_stopSelectFlag = true;
 				_selectedCard = null;
+				return NullVfx.GetInstance();
 			}
 
 			var battlePlayerPair = _battleManager.GetBattlePlayerPair(isSelfTurn);

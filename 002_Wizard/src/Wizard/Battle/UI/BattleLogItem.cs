@@ -207,6 +207,7 @@ namespace Wizard.Battle.UI
             // item assigned.
             if (null == card) { return; }
 
+            _cardTexture.gameObject.SetActive(true);
             _cardTexture.mainTexture = BattleLogTextureCache.GetCachedTexture(card, textureOption);
 
             // On a cache miss the cache is handed the UITexture itself so it can fill it in.

@@ -158,10 +158,10 @@ namespace Wizard.Battle.UI
 				GameObject.Destroy( _battleLogRoot );
 				_battleLogRoot = null;
 			}
-			if ( null != _logButton )
+			if ( null != _battleLogButtonRoot )
 			{
-				GameObject.Destroy( _logButton );
-				_logButton = null;
+				GameObject.Destroy( _battleLogButtonRoot );
+				_battleLogButtonRoot = null;
 			}
 
 			_logWindow = null;

@@ -169,7 +169,7 @@ namespace Wizard.Battle.UI
               var animator = UnityEngine.Object.Instantiate(GameMgr.PrefabMgrIns().Get("UI/Battle/BishopSummonInfomation"));
               animObjectList.Add(animator);
               chantMinions[i].BattleCardView.AttachChild("BishopSummonInfomation_" + j, animator, false);
-              var summonId = chantMinions[i].BaseParameter.SummonTokenId[j].ToString();
+              var summonId = GetSummonCard(chantMinions[i])[j].ToString();
               animator.transform.FindChild("Infomation/Cost").FindChild("Label").gameObject.GetComponent<UILabel>().text = CardMaster.GetInstance().GetCardParameterFromId(int.Parse(summonId)).Cost.ToString();
               animator.transform.FindChild("Infomation/Attack").FindChild("Label").gameObject.GetComponent<UILabel>().text = CardMaster.GetInstance().GetCardParameterFromId(int.Parse(summonId)).Atk.ToString();
               animator.transform.FindChild("Infomation/Life").FindChild("Label").gameObject.GetComponent<UILabel>().text = CardMaster.GetInstance().GetCardParameterFromId(int.Parse(summonId)).Life.ToString();

@@ -1137,6 +1137,10 @@ namespace Wizard.Battle.View
 			// original layout. resetKeyText also drops them so it matches the names in the keyword
 			// list.
 			keywordText = Regex.Replace( keywordText, @"(\[[^ub\]]*\])?(\[/?[ub]\])?", "" );
+			if( getEnd == 0 )
+			{
+				keywordText = string.Empty;
+			}
 			resetKeyText = Regex.Replace(resetKeyText, @"(\[[^ub\]]*\])?(\[/?[ub]\])?\n?", "");
 
 			// スクロールビュー生成

@@ -52,7 +52,7 @@ namespace Wizard.Battle.View
             // Deferred until the earlier steps run, so the card material is loaded before it is
             // looked up.
             seqPlayerVfx.Register(InstantVfx.Create(() => {
-                var mat = Cute.Toolbox.ResourcesManager.FindCardMaterial(cardParam.CardId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false);
+                var mat = Cute.Toolbox.ResourcesManager.FindCardMaterial(cardParam.NormalCardId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false);
 
                 // Assigns the shader that Shader.Find returns for the same name, instead of
                 // keeping the reference the material was loaded with.

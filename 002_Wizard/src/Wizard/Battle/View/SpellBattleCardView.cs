@@ -45,7 +45,7 @@ namespace Wizard.Battle.View
 
             vfxPlayer.Register<InstantVfx>(InstantVfx.Create(() =>
             {
-                var cardMaterial = Cute.Toolbox.ResourcesManager.FindCardMaterial(baseParams.CardId,
+                var cardMaterial = Cute.Toolbox.ResourcesManager.FindCardMaterial(baseParams.NormalCardId,
                     Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial,
                     false);
                 cardMaterial.shader = Shader.Find(cardMaterial.shader.name); // こうしないとシェーダが切り替わらないバグがでる

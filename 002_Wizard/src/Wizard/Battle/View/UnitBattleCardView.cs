@@ -37,7 +37,7 @@ namespace Wizard.Battle.View
             var vfx1 = this._resourceMgr.LoadAsset(baseParams.NormalCardId.ToString(), Cute.ResourcesManager.AssetLoadPathType.UnitCardMaterial, () =>
             {
                 var cardMaterial = Cute.Toolbox.ResourcesManager.FindCardMaterial(
-                    baseParams.CardId,
+                    baseParams.NormalCardId,
                     Cute.ResourcesManager.AssetLoadPathType.UnitCardMaterial,
                     false);
                 cardMaterial.shader = Shader.Find(cardMaterial.shader.name); // こうしないとシェーダが切り替わらないバグがでる

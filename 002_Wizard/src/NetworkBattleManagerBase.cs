@@ -715,9 +715,8 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		{
 			if (!side.IsNullView)
 			{
-				// The replay destroys without effects (DestroyInPlayCardVfx plays nothing in a
-				// recovery): the graveyard's cards leave the board here; and it plays the side's
-				// own cards without a touch, which hides a played card's hand numbers.
+				// A graveyard card still shown on the board leaves it here; and the replay plays the
+				// side's own cards without a touch, which hides a played card's hand numbers.
 				BattlePlayerBase owner = side;
 				vfx.Register(InstantVfx.Create(() =>
 				{

@@ -134,34 +134,36 @@ namespace Wizard.Battle.View.Vfx
             ) :
             base(targetToDestroyView, resourceMgr)
         {
-            // During recovery nothing is registered. This VFX then neither hides the card nor
-            // moves it under the cemetery parent.
-            if (BattleMgrBase.GetIns().IsRecovery) return;
-            // The voice resource must be loaded before the next step tries to play the death
-            // voice.
-            RegisterToMainVfx(new WaitLoadVoiceResourceVfx(targetToDestroyView, targetToDestroyView.VoiceInfo.VoiceId));
-
-            RegisterToMainVfx(InstantVfx.Create(() =>
+            // During recovery no voice or effect is played. The card is still hidden and
+            // moved under the cemetery parent.
+            if (!BattleMgrBase.GetIns().IsRecovery)
             {
-                if (targetToDestroyView.playVoiceOnDeath)
-                {
-                    // The destroy voice depends on whether the card is evolved and whether an
-                    // earth rite was executed.
-                    var playCriSoundVfx = new PlayCRISoundVfx(
-                        targetToDestroyView,
-                        targetToDestroyView.VoiceInfo.GetDestroyVoice(targetToDestroyView.CardInfo.IsEvolution, targetToDestroyView.CardInfo.IsExecutedEarthRite).Voice
-                        );
-                    playCriSoundVfx.Play();
-                }
-            }));
+                // The voice resource must be loaded before the next step tries to play the death
+                // voice.
+                RegisterToMainVfx(new WaitLoadVoiceResourceVfx(targetToDestroyView, targetToDestroyView.VoiceInfo.VoiceId));
 
-            DestroyVfx.FileNamePair fileNamePair = GetDestroyEffectFileNames(deathTypes, targetToDestroyView);
-            RegisterToMainVfx(ParallelVfxPlayer.Create(
-                new LoadAndPlayEffectVfx(fileNamePair.ObjectFileName, fileNamePair.SeFileName,
-                                         targetToDestroyView.Transform),
-                InstantVfx.Create(() => PlayDestroySE(deathTypes))
-                )
-                );
+                RegisterToMainVfx(InstantVfx.Create(() =>
+                {
+                    if (targetToDestroyView.playVoiceOnDeath)
+                    {
+                        // The destroy voice depends on whether the card is evolved and whether an
+                        // earth rite was executed.
+                        var playCriSoundVfx = new PlayCRISoundVfx(
+                            targetToDestroyView,
+                            targetToDestroyView.VoiceInfo.GetDestroyVoice(targetToDestroyView.CardInfo.IsEvolution, targetToDestroyView.CardInfo.IsExecutedEarthRite).Voice
+                            );
+                        playCriSoundVfx.Play();
+                    }
+                }));
+
+                DestroyVfx.FileNamePair fileNamePair = GetDestroyEffectFileNames(deathTypes, targetToDestroyView);
+                RegisterToMainVfx(ParallelVfxPlayer.Create(
+                    new LoadAndPlayEffectVfx(fileNamePair.ObjectFileName, fileNamePair.SeFileName,
+                                             targetToDestroyView.Transform),
+                    InstantVfx.Create(() => PlayDestroySE(deathTypes))
+                    )
+                    );
+            }
 
             RegisterToMainVfx(InstantVfx.Create(() =>
             {

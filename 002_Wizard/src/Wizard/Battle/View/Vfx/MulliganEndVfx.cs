@@ -46,6 +46,7 @@ namespace Wizard.Battle.View.Vfx
             var EndMulliganHandDeckVfx = SequentialVfxPlayer.Create();
             EndMulliganHandDeckVfx.Register(new PlayerEndDrawVfx(_battlePlayer.HandCardList));
             EndMulliganHandDeckVfx.Register(WaitVfx.Create(0.4f));
+            var loadResourceVfx = SequentialVfxPlayer.Create();
             EndMulliganHandDeckVfx.Register(InstantVfx.Create(() =>
             {
                 // The enemy hand is read when this step runs, not when the sequence is built, so
@@ -53,9 +54,10 @@ namespace Wizard.Battle.View.Vfx
                 foreach (var card in _battleEnemy.HandCardList)
                 {
                     var vfx = card.LoadResource();
-                    EndMulliganHandDeckVfx.Register(vfx);
+                    loadResourceVfx.Register(vfx);
                 }
             }));
+            EndMulliganHandDeckVfx.Register(loadResourceVfx);
             // ToList copies the enemy hand when the constructor runs, so later changes to the hand
             // do not change which cards this draw animates.
             EndMulliganHandDeckVfx.Register(new OpponentDrawCardToHandVfx(_battleEnemy.HandCardList.ToList(), 0.3f, string.Empty));

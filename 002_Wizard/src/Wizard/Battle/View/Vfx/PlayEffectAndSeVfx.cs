@@ -14,7 +14,11 @@ namespace Wizard.Battle.View.Vfx
 		public override void Play()
 		{
 			base.Play();
-			// m_effectObject is assigned inside base.Play.
+			// m_effectObject is assigned inside base.Play unless it returns early.
+			if (m_effectObject == null)
+			{
+				return;
+			}
 			var source = m_effectObject.GetComponent<CriAtomSource>();
 			if (source != null)
 			{

@@ -114,7 +114,7 @@ namespace Wizard
 
 			// An unknown id resolves to the default degree, so the methods below act on that
 			// degree instead.
-			if (res == null) res = Get(Data.Load.data._defaultDegreeId); // デフォルト値
+			if (res == null && id != Data.Load.data._defaultDegreeId) res = Get(Data.Load.data._defaultDegreeId); // デフォルト値
 		
 			return res;
 		}

@@ -93,7 +93,7 @@ namespace Wizard
 
 			// An unknown id resolves to the default emblem, so path and flag calls act on it
 			// instead.
-			if (res == null) res = Get(Data.Load.data._defaultEmblemId); // デフォルト値
+			if (res == null && id != Data.Load.data._defaultEmblemId) res = Get(Data.Load.data._defaultEmblemId); // デフォルト値
 		
 			return res;
 		}

@@ -202,6 +202,10 @@ namespace Wizard
 			string	tipsPrefabName = m_TipsData[m_PageNo][(int)Csv.PrefabName];
 			if ( m_TipsData[m_PageNo][(int)Csv.PrefabName] != string.Empty )
 			{
+				if (m_TipsPrefab != null)
+				{
+					GameObject.Destroy(m_TipsPrefab);
+				}
 				path = Cute.Toolbox.ResourcesManager.GetAssetTypePath(tipsPrefabName, m_AssetType, true);
 				m_TipsPrefab = Cute.Toolbox.ResourcesManager.LoadObject<GameObject>( path, true );
 				m_TipsPrefab = ((GameObject)GameObject.Instantiate( m_TipsPrefab ) );

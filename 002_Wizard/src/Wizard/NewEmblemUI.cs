@@ -27,6 +27,10 @@ namespace Wizard
 
 		void Start()
 		{
+			if (emblemPath != null)
+			{
+				return;
+			}
 			// Kept hidden until the texture is loaded and the animation sets its starting values.
 			MainPanel.alpha = 0;
 			CreateNewEmblem(Data.Master.EmblemMgr.Get(2));

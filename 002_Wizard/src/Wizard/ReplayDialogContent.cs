@@ -95,9 +95,9 @@ public class ReplayDialogContent : MonoBehaviour
             var emblemPath = Toolbox.ResourcesManager.GetAssetTypePath(item.opponent_emblem_id, ResourcesManager.AssetLoadPathType.Emblem_S, false);
             var countryPath = Toolbox.ResourcesManager.GetAssetTypePath(item.opponent_country_code, ResourcesManager.AssetLoadPathType.Country_S, false);
             if(!loadedTextures.Contains(emblemPath)) { yield return null; continue; }
-            // An empty country path means there is no country image, so only the emblem is waited
+            // An empty country code means there is no country image, so only the emblem is waited
             // for.
-            if(!string.IsNullOrEmpty(countryPath) && !loadedTextures.Contains(countryPath)) { yield return null; continue; }
+            if(!string.IsNullOrEmpty(item.opponent_country_code) && !loadedTextures.Contains(countryPath)) { yield return null; continue; }
             break;
         }
 

@@ -525,7 +525,7 @@ namespace Wizard.RoomMatch
             PlayerController room = OwnCtrl;
             // The owner closes the room; anyone else leaves by RoomID. The local connection is
             // dropped either way.
-            if (IsOwner)
+            if (Mode == eMODE.OWNER)
             {
                 OpenRoomBattleCloseRoomTask cr = new OpenRoomBattleCloseRoomTask(IsOfflineTournament);
                 room.ConnectAPI(cr);

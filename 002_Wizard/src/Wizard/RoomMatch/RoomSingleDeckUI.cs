@@ -516,9 +516,9 @@ namespace Wizard.RoomMatch
 			if (RoomBase.ConnectController.OwnCtrl.Target.IsOwner == true)		// 部屋を生成したのが自分の場合.
 			{
 				m_enemyInfo.UpdateState(Data.SystemText.Get("RoomBattle_0023"), this);
-				// inIsEnemy is false here, so SetPlayerData shows the full name and feeds
-				// DisplayObjectOwner instead of DisplayObjectGuest.
-				yield return UIManager.GetInstance().StartCoroutine(m_enemyInfo.AttachWithDownload(RoomBase.ConnectController.OppoCtrl.Target, false, this));
+				// inIsEnemy is true here, so SetPlayerData hides the name and feeds
+				// DisplayObjectGuest instead of DisplayObjectOwner.
+				yield return UIManager.GetInstance().StartCoroutine(m_enemyInfo.AttachWithDownload(RoomBase.ConnectController.OppoCtrl.Target, true, this));
 				UpdateFriendUI(RoomBase.ConnectController.OppoCtrl.Target.IsFriend);
 			} // if
 

@@ -4,8 +4,8 @@ using Tellalin.Extensions;
 namespace Wizard.RoomMatch
 {
 	/// <summary>
-	/// One side of a draft room; IsEnemy decides which. Start hides everything, and presence and
-	/// draft events show it again.
+	/// One side of a draft room; IsEnemy decides which. Start hides everything but the player-side
+	/// active root, and presence and draft events show it again.
 	/// </summary>
 	public class RoomTwoPickDraftPlayerDisplay : RoomPlayerDisplayBase
 	{
@@ -56,7 +56,7 @@ namespace Wizard.RoomMatch
 
 		void Start ()
 		{
-			_activeRoot.SetActive(false);
+			_activeRoot.SetActive(!IsEnemy);
 			SetEnableDeckSelectButton(false);
 			SetStageSettingButtonVisible(false);
 			SetEnableDeckReCreateButton (false);

@@ -293,7 +293,7 @@ namespace Wizard
 			if(!success)
 			{
 				dataMgr.SetPlayerCharaId( dataMgr.m_DefaultDeckDataDict[1].GetDeckClassID() );
-				dataMgr.SetCurrentDeckData( m_DefaultDeckList );
+				dataMgr.SetCurrentDeckData( m_DefaultChachedDeckList[1] );
 			}
 
 			// Initialize UserCards Data based on User and Deck Information based.

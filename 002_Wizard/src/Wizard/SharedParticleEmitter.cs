@@ -78,6 +78,10 @@ namespace Wizard
                 // The next burst comes after one emission interval.
                 m_Timer = m_EmissionFrequency;
             }
+            else
+            {
+                m_Timer = float.PositiveInfinity;
+            }
         }
     }
 }

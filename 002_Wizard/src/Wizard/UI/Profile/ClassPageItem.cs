@@ -196,7 +196,7 @@ namespace Wizard.UI.Profile
             dialog.onPushButton1 += () =>
             {
                 string selectedKey = this.SkinSelection.GetSelectedItemKey();
-                int skinId = int.Parse(selectedKey);
+                int skinId = string.IsNullOrEmpty(selectedKey) ? 0 : int.Parse(selectedKey);
 
                 // スキン差分変更
                 if (!string.IsNullOrEmpty(selectedKey)

@@ -10,7 +10,7 @@ using SettingBase = Wizard.Dialog.Setting.SettingBase;
 /// The screens outside battle that the title, my page's menus and the footer lead to: title jobs,
 /// story, profile, missions, presents, friends and settings, walked with their own buttons.
 /// </summary>
-public class ScreenTests2
+public class MenuScreenTests
 {
 	[Fact]
 	public void TitleSignsUpAsksForTheNewTermsAndLooksUpATransitionCode()

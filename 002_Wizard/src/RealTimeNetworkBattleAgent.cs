@@ -206,15 +206,15 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent {
 	}
 
 	public override bool IsPlayReceiveDataOk(string uri = null, bool isWatchCheck = false){
-        //2106 10/10 ワッチ入室時OKが届く前に通信がくると受信できず戦闘が止まる問題
+        //ワッチ入室時OKが届く前に通信がくると受信できず戦闘が止まる問題
 		if(!isWatchCheck){
 			if(CurrentMatchingStatus == MatchingStatus.Disconnected) return false;
-            //2111 7/29 準備中に相手からプレイが来ても止まらず処理されてしまう不具合を修正のためスルーチェック 
+            //準備中に相手からプレイが来ても止まらず処理されてしまう不具合を修正のためスルーチェック 
 			if(CurrentMatchingStatus < MatchingStatus.Loaded) return false;
 			if(uri == NetworkDataURI.FirstCard.ToString() && CurrentMatchingStatus < MatchingStatus.PreparedOppoMulligan) return false;
 		}
 		if(networkBattleMgr != null){
-			//2104 board_version_04 相手プレイエコー中に相手のアクションを受信して暴走 対策
+			//相手プレイエコー中に相手のアクションを受信して暴走 対策
 			if(!networkBattleMgr.VfxMgr.IsEnd) return false;
 			if(!GameMgr.GetIns().IsWatchBattle && networkBattleMgr.IsEchoWait()) return false;
 		}
@@ -331,7 +331,7 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent {
 					
 				case "selfInfo":
 					GameMgr.GetIns().SettingSelfInfo(pair.Value as Dictionary<string, object>);
-					// 2610  Board_Ver_09 最初の山札(ドラフトデッキ)で [通信対戦先攻2ndなし][自分分の devil_flame]
+					// 最初の山札(ドラフトデッキ)で [通信対戦先攻2ndなし][自分分の devil_flame]
 					Wizard.Data.RoomTwoPickBeforeBattleInfo.SelfInfoClasIdCopyTwoPickDraftData();
 					break;
 					
@@ -503,7 +503,7 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent {
 	{
 		var ins = GameMgr.GetIns();
 		DataMgr dataMgr = ins.GetDataMgrIns();
-		//不具合_#3216 通信対戦時、クラスを変更しデッキ更新した状態でアリーナ戦に出撃した場合、既に選択したクラスから対戦クラスが変更される
+		//通信対戦時、クラスを変更しデッキ更新した状態でアリーナ戦に出撃した場合、既に選択したクラスから対戦クラスが変更される
         return dataMgr.GetPlayerClassId();
 		
 	}
@@ -698,7 +698,7 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent {
 		ManagerClose();
 		
         if(!isNotCloseWindow){
-            // 2102 board_version_02 通信対戦終了コネクション切断時の error 表示タイミング
+            // 通信対戦終了コネクション切断時の error 表示タイミング
             UIManager.GetInstance().dialogAllClear();
         }
 	}

@@ -596,7 +596,7 @@ public partial class AreaSelectUI : UIBase
 		//敵のデッキをセット
 		dataMgr.SetCurrentEnemyDeckDataFromAIDeck(SELECT_QUEST_ENEMY_CLAN_ID, SELECT_QUEST_ENEMY_AI_DECK_LEVEL, SELECT_QUEST_ENEMY_AI_LOGIC_LEVEL, SELECT_QUEST_ENEMY_AI_MAX_LIFE);
 		//スリーブのセット
-		dataMgr.SetEnemySleeveId( 3000011 );
+		dataMgr.SetEnemySleeveId( DeckData.DEFAULT_SLEEVE_ID );
 
 		GameMgr.GetIns().GetDataMgrIns().LoadEnemyClassData();
 	}

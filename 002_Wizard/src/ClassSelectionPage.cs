@@ -101,7 +101,7 @@ public class ClassSelectionPage : UIBase
 		int level = (practice != null) ? practice.Difficulty : 1;
 		dataMgrIns.SetEnemyCharaId(dataMgrIns.GetCharaPrmByClassId(classId).chara_id);
 		dataMgrIns.SetCurrentEnemyDeckDataFromAIDeck(classId, level, level, 0);
-		dataMgrIns.SetEnemySleeveId(3000011);
+		dataMgrIns.SetEnemySleeveId(DeckData.DEFAULT_SLEEVE_ID);
 		dataMgrIns.LoadEnemyClassData();
 		// A battle on this device, whose manager the battle scene makes anew.
 		GameMgr.GetIns().IsNetworkBattle = false;

@@ -261,7 +261,7 @@ public class DeckCreateMenuUI : MonoBehaviour
         var deckData = new DeckData();
         deckData.SetDeckClassID(Data.DeckDataFromDeckCode.clan_id);  // デッキコードからクラスID取得
         deckData.SetDeckName(string.Empty);
-        deckData.SetDeckSleeveID(3000011);
+        deckData.SetDeckSleeveID(DeckData.DEFAULT_SLEEVE_ID);
         deckData.SetDeckIsComplete(true);
         deckData.SetDeckIsAvailable(true);
         // ToList makes a new list, so the deck does not share the card_ids array.

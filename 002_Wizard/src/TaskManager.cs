@@ -65,13 +65,13 @@ public class TaskManager : MonoBehaviour
 			DeckConventionUpdateTask task = new DeckConventionUpdateTask();
 			// Both modes send the same update arguments; only the task class depends on convention
 			// mode.
-			task.SetParameter(deckNo,classId,0,3000011, string.Empty, true, null);
+			task.SetParameter(deckNo,classId,0,DeckData.DEFAULT_SLEEVE_ID, string.Empty, true, null);
 			StartCoroutine(getNetworkManager().Connect(task, this.deleteOk, BaseTask.OnRequestFailed, BaseTask.OnFailedErrorCode, true, false, true));
 		}
 		else
 		{
 			DeckUpdateTask task = new DeckUpdateTask();
-			task.SetParameter(deckNo,classId,0,3000011, string.Empty, true, null);
+			task.SetParameter(deckNo,classId,0,DeckData.DEFAULT_SLEEVE_ID, string.Empty, true, null);
 			StartCoroutine(getNetworkManager().Connect(task, this.deleteOk, BaseTask.OnRequestFailed, BaseTask.OnFailedErrorCode, true, false, true));
 		}
 	}
@@ -325,7 +325,7 @@ public class TaskManager : MonoBehaviour
 			AreaSelectUI.SELECT_QUEST_ENEMY_AI_LOGIC_LEVEL,
 			AreaSelectUI.SELECT_QUEST_ENEMY_AI_MAX_LIFE);
 		// The enemy always gets the same sleeve id that deckDelete sends.
-		dataMgr.SetEnemySleeveId(3000011);
+		dataMgr.SetEnemySleeveId(DeckData.DEFAULT_SLEEVE_ID);
 		// Called last, after the chara id, deck and sleeve have been set.
 		dataMgr.LoadEnemyClassData();
 	}

@@ -55,7 +55,7 @@ public class deckSelectEnd
         dataMgr.SetPlayerSleeveId(deck.GetDeckSleeveID());
 
         // 敵プレイヤーを固定化
-        dataMgr.SetEnemySleeveId(3000011);
+        dataMgr.SetEnemySleeveId(DeckData.DEFAULT_SLEEVE_ID);
         // The enemy sleeve is fixed for practice whichever deck is chosen.
         dataMgr.SetSelectDefDeck(deck.IsDefaultDeck());
 

@@ -57,7 +57,7 @@ namespace Wizard
                 else
                 {
                     // Fallback sleeve for pack configs that carry no sleeve_id.
-                    config._sleeve_id = 3000011;
+                    config._sleeve_id = DeckData.DEFAULT_SLEEVE_ID;
                 }
 
                 JsonData detailList = packConfig["child_gacha_info"];

@@ -129,7 +129,7 @@ namespace Wizard.CardDestruct
             }
 
             //スリーブを用意.
-            string sleevePath = 3000011.ToString();
+            string sleevePath = DeckData.DEFAULT_SLEEVE_ID.ToString();
             _resourcePathList = new List<string>();
             _resourcePathList.Add(Cute.Toolbox.ResourcesManager.GetAssetTypePath(sleevePath, Cute.ResourcesManager.AssetLoadPathType.SleeveTexture));
 

@@ -298,7 +298,7 @@ namespace Wizard.Battle.Recovery
                 var twoPickData = new DeckData ();
                 twoPickData.SetDeckID (0);
                 twoPickData.SetDeckClassID (user_class);
-                twoPickData.SetDeckSleeveID (3000011);
+                twoPickData.SetDeckSleeveID (DeckData.DEFAULT_SLEEVE_ID);
                 twoPickData.SetDeckName (GameMgr.GetIns ().GetDataMgrIns ().GetClanNameByKey (user_class));
                 twoPickData.SetCardIdList (deck);
                 dataMgr.SetSelectDeckId (twoPickData.GetDeckID ());

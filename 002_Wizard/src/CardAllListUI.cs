@@ -474,10 +474,10 @@ public class CardAllListUI : UIBase
 
 		// Load textures in Asset
 		resourcePathList = new List<string>();
-		resourcePathList.Add(Cute.Toolbox.ResourcesManager.GetAssetTypePath(3000011.ToString(), ResourcesManager.AssetLoadPathType.SleeveTexture, false));
+		resourcePathList.Add(Cute.Toolbox.ResourcesManager.GetAssetTypePath(DeckData.DEFAULT_SLEEVE_ID.ToString(), ResourcesManager.AssetLoadPathType.SleeveTexture, false));
 		
 		yield return StartCoroutine(Cute.Toolbox.ResourcesManager.LoadAssetGroupAsync(resourcePathList));
-		SleeveOriginal.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(3000011.ToString(), ResourcesManager.AssetLoadPathType.SleeveTexture, true));
+		SleeveOriginal.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject<Texture>(Cute.Toolbox.ResourcesManager.GetAssetTypePath(DeckData.DEFAULT_SLEEVE_ID.ToString(), ResourcesManager.AssetLoadPathType.SleeveTexture, true));
 
 		// Cards
 		Cards = new CachingCardBundle(new CardCreator(), AllCardGrid.transform, SleeveOriginal, 0.65f);

@@ -616,7 +616,7 @@ public class TwoPickUI : UIBase
 				// ユーザーデッキにカードをセットする
 				dataMgr.SetCurrentDeckData( userArenaDeck.cardIds );
 				// スリーブ登録
-				dataMgr.SetPlayerSleeveId(3000011);
+				dataMgr.SetPlayerSleeveId(DeckData.DEFAULT_SLEEVE_ID);
 				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.RankMatch);
 			}
 		}

@@ -2272,7 +2272,7 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		uiCardManager.CrateSelectCard(returnObj, CardNums, layer, is2D, onFinish, isDefaultSleeve);
 	}
 
-	public void CardLoadGachaPack(GameObject returnObj, IList<int> CardNums, int layer, bool is2D, int sleeveId = 3000011)
+	public void CardLoadGachaPack(GameObject returnObj, IList<int> CardNums, int layer, bool is2D, int sleeveId = DeckData.DEFAULT_SLEEVE_ID)
 	{
 		StartCoroutine(uiCardManager.CreateGachaCardPack(returnObj, CardNums, layer, is2D, sleeveId));
 	}

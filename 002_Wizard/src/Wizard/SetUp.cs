@@ -233,7 +233,7 @@ namespace Wizard
 				// デフォルトデッキデータ作成
 				DeckData defaultDeck = new DeckData();
 				defaultDeck.SetDeckID(defaultDeckData.class_chara_id);
-				defaultDeck.SetDeckSleeveID(3000011);
+				defaultDeck.SetDeckSleeveID(DeckData.DEFAULT_SLEEVE_ID);
 				defaultDeck.SetDeckName(Data.SystemText.Get("Card_0002"));
 				defaultDeck.SetDeckIsComplete(true);
 				defaultDeck.SetDeckIsAvailable(defaultDeckData.is_available_deck == 0 ? false : true );

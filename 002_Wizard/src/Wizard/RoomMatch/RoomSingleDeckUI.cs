@@ -976,7 +976,7 @@ namespace Wizard.RoomMatch
 				resultDeck.SetDeckClassID(classID);
 				// SetDeckData uses the same fixed sleeve id for 2Pick, so the two values must stay
 				// equal.
-				resultDeck.SetDeckSleeveID(3000011);
+				resultDeck.SetDeckSleeveID(DeckData.DEFAULT_SLEEVE_ID);
 				resultDeck.SetDeckName(GameMgr.GetIns().GetDataMgrIns().GetClanNameByKey(classID));
 				// The card ids are copied into a new list, so edits to the result do not touch
 				// RoomTwoPickInfo.
@@ -1283,7 +1283,7 @@ namespace Wizard.RoomMatch
 					instaceDataMgr.SetSelectDefDeck(false);
 					instaceDataMgr.SetPlayerCharaIdBySkinId(deck.GetSkinId());
 					instaceDataMgr.SetCurrentDeckData(deck.GetCardIdList());
-					instaceDataMgr.SetPlayerSleeveId(3000011);
+					instaceDataMgr.SetPlayerSleeveId(DeckData.DEFAULT_SLEEVE_ID);
 
 					GameMgr.GetIns().GetDataMgrIns()._roomTwoPickDeckData = deck;
 

@@ -122,7 +122,7 @@ public class DeckListMenuUI : UIBase
 		{
 			list.AddRange(dataMgrIns.m_DefaultDeckDataDict.Values);
 		}
-		List<string> list2 = new List<string>();
+		List<string> deckLabels = new List<string>();
 		foreach (DeckData item in list)
 		{
 			if (ActiveClassID != 0 && item.GetDeckClassID() != ActiveClassID)
@@ -130,7 +130,7 @@ public class DeckListMenuUI : UIBase
 				continue;
 			}
 			AddDeckButton(item);
-			list2.Add(item.GetDeckID() + ":" + item.GetDeckName() + "(" + item.GetCardIdList().Count + ")");
+			deckLabels.Add(item.GetDeckID() + ":" + item.GetDeckName() + "(" + item.GetCardIdList().Count + ")");
 		}
 		if (CreateDeckButton != null)
 		{
@@ -142,7 +142,7 @@ public class DeckListMenuUI : UIBase
 			_emptyLabel.gameObject.SetActive(_deckButtons.Count == 0);
 		}
 		RefreshDeckSelectable();
-		Debug.Log("[DeckList] " + string.Join(", ", list2.ToArray()));
+		Debug.Log("[DeckList] " + string.Join(", ", deckLabels.ToArray()));
 	}
 
 	private void AddDeckButton(DeckData deck)

@@ -106,7 +106,7 @@ public class GachaResultBuyCardPack : MonoBehaviour
 		_loadedAssetPathList.AddRange(list);
 		yield return StartCoroutine(resourcesManager.LoadAssetGroupAsync(list));
 		GameObject parent = (_cardRoot != null) ? _cardRoot : base.gameObject;
-		List<string> list2 = new List<string>();
+		List<string> cardLabels = new List<string>();
 		for (int k = start; k < end; k++)
 		{
 			CardPack cardPack = _packList[k];
@@ -126,13 +126,13 @@ public class GachaResultBuyCardPack : MonoBehaviour
 				}
 			};
 			_cardObjs.Add(gameObject);
-			list2.Add(text + "(" + cardPack.rarity + ")");
+			cardLabels.Add(text + "(" + cardPack.rarity + ")");
 		}
 		if (_pageLabel != null)
 		{
 			_pageLabel.text = page + "/" + PageNum;
 		}
-		Debug.Log("[PackResult] page " + page + "/" + PageNum + ": " + string.Join(", ", list2.ToArray()));
+		Debug.Log("[PackResult] page " + page + "/" + PageNum + ": " + string.Join(", ", cardLabels.ToArray()));
 		IsLoading = false;
 	}
 }

@@ -102,11 +102,11 @@ public class Mail : UIBase
 		foreach (MailData mail in data.mail_data_list)
 		{
 			GameObject gameObject = AddRow(_presentRoot, "Present_" + mail.mail_id, mail);
-			GameObject gameObject2 = new GameObject("Receive_" + mail.mail_id);
-			gameObject2.transform.parent = gameObject.transform;
-			gameObject2.transform.localScale = Vector3.one;
+			GameObject receiveButton = new GameObject("Receive_" + mail.mail_id);
+			receiveButton.transform.parent = gameObject.transform;
+			receiveButton.transform.localScale = Vector3.one;
 			string id = mail.mail_id.ToString();
-			EventDelegate.Set(gameObject2.AddComponent<UIButton>().onClick, delegate
+			EventDelegate.Set(receiveButton.AddComponent<UIButton>().onClick, delegate
 			{
 				Receive(new string[1] { id });
 			});

@@ -115,11 +115,11 @@ public class Mission : UIBase
 		}
 		foreach (UserAchievement achievement in data.user_achievement_list)
 		{
-			GameObject gameObject2 = AddRow(_achievementRoot, "Achievement_" + achievement.achievement_id, string.Format("{0}  {1}/{2}", achievement.achieved_message, achievement.progress, achievement.goal));
+			GameObject achievementRow = AddRow(_achievementRoot, "Achievement_" + achievement.achievement_id, string.Format("{0}  {1}/{2}", achievement.achieved_message, achievement.progress, achievement.goal));
 			if (achievement.is_achieved && !achievement.is_received)
 			{
 				UserAchievement target = achievement;
-				AddButton(gameObject2, "Receive_" + achievement.achievement_id, delegate
+				AddButton(achievementRow, "Receive_" + achievement.achievement_id, delegate
 				{
 					ReceiveAchievement(target);
 				});

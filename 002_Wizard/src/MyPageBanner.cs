@@ -468,7 +468,7 @@ public class MyPageBanner : MonoBehaviour {
 							// 候補一覧の作成
 							foreach (var elem in Data.VoteInfo.vote_target_list) {
 								GameObject postButton = GameObject.Instantiate(postPrefab) as GameObject;
-								NguiObjs panelPrefab2 = postButton.GetComponent<NguiObjs>();
+								NguiObjs postObjs = postButton.GetComponent<NguiObjs>();
 								
 								postButton.transform.parent = scrollViewObject.transform;
 								postButton.transform.localScale = postPrefab.transform.localScale;
@@ -476,10 +476,10 @@ public class MyPageBanner : MonoBehaviour {
 								// The candidate key is stored in the button name and read back by
 								// OnSelectPost with int.Parse, so keys must be integers.
 								postButton.name = elem.Key.ToString();
-								panelPrefab2.labels[0].text = elem.Value;
+								postObjs.labels[0].text = elem.Value;
 
 								postButton.gameObject.SetActive(true);
-								panelPrefab2.buttons[0].onClick.Add(new EventDelegate(() => {OnSelectPost(voteId, postButton, OnFinishPost);}));
+								postObjs.buttons[0].onClick.Add(new EventDelegate(() => {OnSelectPost(voteId, postButton, OnFinishPost);}));
 							}
 
 							// Called after all buttons are added, so the scroll view starts at the

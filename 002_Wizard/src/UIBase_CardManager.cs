@@ -242,9 +242,9 @@ public class UIBase_CardManager : MonoBehaviour
 			}
 			for (int i = 0; i < item.Count(); i++)
 			{
-				CardObjData cardObjData2 = CreateCard(returnObj, item.Key, layer, is2D, false);
-				cardObjData2.cardNum = 1;
-				list.Add(cardObjData2);
+				CardObjData cardObjData = CreateCard(returnObj, item.Key, layer, is2D, false);
+				cardObjData.cardNum = 1;
+				list.Add(cardObjData);
 			}
 		}
 		_cardListObjs = SortCardObjList(list);
@@ -306,9 +306,9 @@ public class UIBase_CardManager : MonoBehaviour
 		}
 		gameObject.transform.localPosition = Vector3.zero;
 		gameObject.transform.localScale = Vector3.one;
-		GameObject gameObject2 = AddPart(gameObject, "CardBase", layer);
-		gameObject2.AddComponent<MeshRenderer>().material = _sleeveMaterial;
-		AddPart(gameObject2, "CardBase_Specular", layer).AddComponent<MeshRenderer>();
+		GameObject cardBase = AddPart(gameObject, "CardBase", layer);
+		cardBase.AddComponent<MeshRenderer>().material = _sleeveMaterial;
+		AddPart(cardBase, "CardBase_Specular", layer).AddComponent<MeshRenderer>();
 		AddPart(gameObject, "SpecularUnit", layer).AddComponent<MeshRenderer>();
 		AddPart(gameObject, "SpecularSpell", layer).AddComponent<MeshRenderer>();
 		AddPart(gameObject, "SpecularField", layer).AddComponent<MeshRenderer>();

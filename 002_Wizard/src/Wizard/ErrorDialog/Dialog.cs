@@ -34,12 +34,12 @@ namespace Wizard.ErrorDialog
 				{
 					continue;
 				}
-				string[] array2 = array[i].Split(',');
-				if (array2.Length < 4)
+				string[] columns = array[i].Split(',');
+				if (columns.Length < 4)
 				{
 					continue;
 				}
-				Data data = new Data(array2[0], array2[1], array2[2], Data.ParseAction(array2[3]));
+				Data data = new Data(columns[0], columns[1], columns[2], Data.ParseAction(columns[3]));
 				_dataDict[data.Id] = data;
 			}
 		}

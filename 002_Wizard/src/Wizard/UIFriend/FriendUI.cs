@@ -154,15 +154,15 @@ namespace Wizard.UIFriend
                 _countLabel.text = Data.ReceiveFriendApplyInfo.data.applyList.Count.ToString();
                 foreach (FriendApply apply in Data.ReceiveFriendApplyInfo.data.applyList)
                 {
-                    GameObject row2 = AddRow("ReceiveApply_" + apply.apply_id, apply.user);
+                    GameObject receiveRow = AddRow("ReceiveApply_" + apply.apply_id, apply.user);
                     int applyId = apply.apply_id;
-                    AddButton(row2, "Approve_" + applyId, delegate
+                    AddButton(receiveRow, "Approve_" + applyId, delegate
                     {
                         FriendApplyApproveTask friendApplyApproveTask = new FriendApplyApproveTask();
                         friendApplyApproveTask.SetParameter(applyId);
                         Send(friendApplyApproveTask);
                     });
-                    AddButton(row2, "Reject_" + applyId, delegate
+                    AddButton(receiveRow, "Reject_" + applyId, delegate
                     {
                         FriendApplyRejectTask friendApplyRejectTask = new FriendApplyRejectTask();
                         friendApplyRejectTask.SetParameter(applyId);
@@ -172,14 +172,14 @@ namespace Wizard.UIFriend
                 break;
             case Tab.Send:
                 _countLabel.text = Data.SendFriendApplyInfo.data.remainingApplyCount + "/" + Data.SendFriendApplyInfo.data.sendApplyMaxCount;
-                foreach (FriendApply apply2 in Data.SendFriendApplyInfo.data.applyList)
+                foreach (FriendApply sentApply in Data.SendFriendApplyInfo.data.applyList)
                 {
-                    GameObject row3 = AddRow("SendApply_" + apply2.apply_id, apply2.user);
-                    int applyId2 = apply2.apply_id;
-                    AddButton(row3, "Cancel_" + applyId2, delegate
+                    GameObject sentRow = AddRow("SendApply_" + sentApply.apply_id, sentApply.user);
+                    int sentApplyId = sentApply.apply_id;
+                    AddButton(sentRow, "Cancel_" + sentApplyId, delegate
                     {
                         FriendApplyCancelTask friendApplyCancelTask = new FriendApplyCancelTask();
-                        friendApplyCancelTask.SetParameter(applyId2);
+                        friendApplyCancelTask.SetParameter(sentApplyId);
                         Send(friendApplyCancelTask);
                     });
                 }

@@ -45,12 +45,12 @@ namespace Wizard.Battle.UI
 			// The alert shows when no royal card is in play and either this is the opponent or
 			// their hand holds none. For example, for the opponent with 2 royal cards in hand and
 			// 0 in play, the alert shows.
-			var royalCardList = SelectRoyalCard(_player.HandCardList);
-			var royalCardList2 = SelectRoyalCard(_player.InPlayCards);
+			var handRoyalCards = SelectRoyalCard(_player.HandCardList);
+			var inPlayRoyalCards = SelectRoyalCard(_player.InPlayCards);
             if (_SelfBattlePlayerView.IsTouchable())
 			{
-				int num = royalCardList.Count<BattleCardBase>();
-				if ((!_player.IsPlayer || num <= 0) && royalCardList2.Count<BattleCardBase>() <= 0)
+				int num = handRoyalCards.Count<BattleCardBase>();
+				if ((!_player.IsPlayer || num <= 0) && inPlayRoyalCards.Count<BattleCardBase>() <= 0)
 				{
                     AlertReset("Battle_0453");
                 }
@@ -134,32 +134,32 @@ namespace Wizard.Battle.UI
 		{
             if (_SelfBattlePlayerView.IsTouchable())
             {
-                var royalCardList = SelectRoyalCard(this._player.HandCardList);
-                var royalCardList2 = SelectRoyalCard(this._player.InPlayCards);
+                var handRoyalCards = SelectRoyalCard(this._player.HandCardList);
+                var inPlayRoyalCards = SelectRoyalCard(this._player.InPlayCards);
                 // In-play cards come first. Hand cards are added only for the player, so the
                 // opponent's hand cards never get an icon.
-                var royalCardList3 = Enumerable.ToList<BattleCardBase>(royalCardList2);
+                var iconCards = Enumerable.ToList<BattleCardBase>(inPlayRoyalCards);
                 if (this._player.IsPlayer)
                 {
-                    royalCardList3.AddRange(Enumerable.ToList<BattleCardBase>(royalCardList));
+                    iconCards.AddRange(Enumerable.ToList<BattleCardBase>(handRoyalCards));
                 }
 
                 GameObject icon = null;
                 List<GameObject> objList = new List<GameObject>();
-                for (int i = 0; i < royalCardList3.Count; i++)
+                for (int i = 0; i < iconCards.Count; i++)
                 {
                     /// 必ず子供として付いているなら付け直しても、再生成はしない
-                    icon = royalCardList3[i].BattleCardView.GetChild("RoyalIcon");
+                    icon = iconCards[i].BattleCardView.GetChild("RoyalIcon");
                     // Only newly created icons go to AttachAtlas; existing ones are reused and
                     // reactivated.
                     if (null == icon)
                     {
                         icon = UnityEngine.Object.Instantiate<GameObject>(GameMgr.PrefabMgrIns().Get("UI/Battle/RoyalIcon"));
                         objList.Add(icon);
-                        royalCardList3[i].BattleCardView.AttachChild("RoyalIcon", icon);
+                        iconCards[i].BattleCardView.AttachChild("RoyalIcon", icon);
                     }
-                    this.RoyalIconSpriteChange(royalCardList3[i].Tribe, icon);
-                    this.InitIconTrans(icon, royalCardList3[i].IsInHand);
+                    this.RoyalIconSpriteChange(iconCards[i].Tribe, icon);
+                    this.InitIconTrans(icon, iconCards[i].IsInHand);
                 }
                 UIManager.GetInstance().AttachAtlas(objList);
             }
@@ -168,12 +168,12 @@ namespace Wizard.Battle.UI
 
         void HideIcon()
 		{
-			var royalCardList = SelectRoyalCard(_player.HandCardList);
-			var royalCardList2 = SelectRoyalCard(_player.InPlayCards);
-			var list = Enumerable.ToList<BattleCardBase>(royalCardList2);
+			var handRoyalCards = SelectRoyalCard(_player.HandCardList);
+			var inPlayRoyalCards = SelectRoyalCard(_player.InPlayCards);
+			var list = Enumerable.ToList<BattleCardBase>(inPlayRoyalCards);
 			// Unlike ShowIcon, this covers hand cards on both sides. Cards without a view are
 			// skipped, and icons are deactivated, not destroyed.
-			list.AddRange(Enumerable.ToList<BattleCardBase>(royalCardList));
+			list.AddRange(Enumerable.ToList<BattleCardBase>(handRoyalCards));
 
 			for (int i = 0; i < list.Count; i++)
 			{

@@ -82,10 +82,10 @@ namespace Wizard.UI.Profile
             _mainScript.Lock();
             resourcesManager.StartCoroutine_LoadAssetGroupAsync(list, delegate
             {
-                foreach (KeyValuePair<int, ClassPageItem> item2 in _items)
+                foreach (KeyValuePair<int, ClassPageItem> classItem in _items)
                 {
-                    int skin_id = dataMgrIns.GetCharaPrmByClassId(item2.Key, true).skin_id;
-                    item2.Value.SetCharaTexture(resourcesManager.LoadObject(resourcesManager.GetAssetTypePath(GetCharaTexName(skin_id), ResourcesManager.AssetLoadPathType.ClassCharaProfile, true), true, false) as Texture);
+                    int skin_id = dataMgrIns.GetCharaPrmByClassId(classItem.Key, true).skin_id;
+                    classItem.Value.SetCharaTexture(resourcesManager.LoadObject(resourcesManager.GetAssetTypePath(GetCharaTexName(skin_id), ResourcesManager.AssetLoadPathType.ClassCharaProfile, true), true, false) as Texture);
                 }
                 _mainScript.Unlock();
             }, true);

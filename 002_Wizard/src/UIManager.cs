@@ -850,8 +850,8 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		List<string> list = new List<string>(removeSet.ToList().Count);
 		if (!inResidentMenuFileDelete)
 		{
-			HashSet<AssetBundleNames> loadTargetAssetBundleSet2 = GetLoadTargetAssetBundleSet(GetFileResidentInMenu());
-			removeSet.ExceptWith(loadTargetAssetBundleSet2);
+			HashSet<AssetBundleNames> residentAssetBundleSet = GetLoadTargetAssetBundleSet(GetFileResidentInMenu());
+			removeSet.ExceptWith(residentAssetBundleSet);
 		}
 		foreach (AssetBundleNames item in removeSet)
 		{
@@ -1985,22 +1985,22 @@ public class UIManager : MonoBehaviour, Cute.IManager
 	{
 		_isDestroyedWebView = false;
 		string webViewDialogTitleId = GetWebViewDialogTitleId(webviewtype);
-		DialogBase dialogBase2 = _webViewDialog = CreateDialogClose();
-		dialogBase2.SetSize(DialogBase.Size.XL);
+		DialogBase dialog = _webViewDialog = CreateDialogClose();
+		dialog.SetSize(DialogBase.Size.XL);
 		if (webViewDialogTitleId != null)
 		{
-			dialogBase2.SetTitleLabel(Wizard.Data.SystemText.Get(webViewDialogTitleId));
+			dialog.SetTitleLabel(Wizard.Data.SystemText.Get(webViewDialogTitleId));
 		}
 		else
 		{
-			dialogBase2.SetTitleLabel(string.Empty);
-			dialogBase2.SetTitleLineVisible(visible: false);
-			dialogBase2.CloseOnOff(onoff: false);
+			dialog.SetTitleLabel(string.Empty);
+			dialog.SetTitleLineVisible(visible: false);
+			dialog.CloseOnOff(onoff: false);
 		}
-		dialogBase2.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
-		dialogBase2.SetReturnMsg(base.gameObject, "DestroyWebView", "DestroyWebView", "DestroyWebView", "DestroyWebView");
-		dialogBase2.SetAnchors();
-		dialogBase2.SetPanelDepth(3000);
+		dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
+		dialog.SetReturnMsg(base.gameObject, "DestroyWebView", "DestroyWebView", "DestroyWebView", "DestroyWebView");
+		dialog.SetAnchors();
+		dialog.SetPanelDepth(3000);
 		WebViewScreen webViewScreen = WebViewManager.getInstance().m_WebViewScreen;
 		if (webviewtype == WebViewType.INFO)
 		{
@@ -2012,7 +2012,7 @@ public class UIManager : MonoBehaviour, Cute.IManager
 			webViewScreen.CurBoxCollider.size = Global.WEBVIEW_NORMAL_SIZE;
 			webViewScreen.CurBoxCollider.center = Vector2.zero;
 		}
-		return dialogBase2;
+		return dialog;
 	}
 
 	private string GetWebViewDialogTitleId(WebViewType webviewtype)
@@ -2692,36 +2692,36 @@ public class UIManager : MonoBehaviour, Cute.IManager
 			// Otherwise, it only reports that the account is already linked.
 			if (GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId == Certification.ViewerId.ToString())
 			{
-				DialogBase dialog2 = GetInstance().CreateDialogClose();
+				DialogBase dialog = GetInstance().CreateDialogClose();
 				if (TransitionFromScreen == AccountBase.TransitionOriginalScreen.None_Transition)
 				{
-					dialog2.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-					dialog2.SetTitleLabel(systemText.Get("Account_0020"));
-					dialog2.SetText(systemText.Get("Account_0044"));
+					dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
+					dialog.SetTitleLabel(systemText.Get("Account_0020"));
+					dialog.SetText(systemText.Get("Account_0044"));
 				}
 				else
 				{
-					dialog2.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
-					dialog2.SetButtonText(systemText.Get("Account_0048"));
-					dialog2.SetReturnMsg(base.gameObject, "DisconnectAccountBySocialAccountConfirm", string.Empty, string.Empty, string.Empty);
+					dialog.SetButtonLayout(DialogBase.ButtonLayout.RedBtn_CancelBtn);
+					dialog.SetButtonText(systemText.Get("Account_0048"));
+					dialog.SetReturnMsg(base.gameObject, "DisconnectAccountBySocialAccountConfirm", string.Empty, string.Empty, string.Empty);
 					if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.FACEBOOK)
 					{
-						dialog2.SetTitleLabel(systemText.Get("Account_0059"));
-						dialog2.SetText(string.Format(systemText.Get("Account_0060"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
+						dialog.SetTitleLabel(systemText.Get("Account_0059"));
+						dialog.SetText(string.Format(systemText.Get("Account_0060"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
 					}
 					else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.GOOGLE_PLAY)
 					{
-						dialog2.SetTitleLabel(systemText.Get("Account_0030"));
-						dialog2.SetText(string.Format(systemText.Get("Account_0031"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
+						dialog.SetTitleLabel(systemText.Get("Account_0030"));
+						dialog.SetText(string.Format(systemText.Get("Account_0031"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
 					}
 					else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.GAME_CENTER)
 					{
-						dialog2.SetTitleLabel(systemText.Get("Account_0032"));
-						dialog2.SetText(string.Format(systemText.Get("Account_0033"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
+						dialog.SetTitleLabel(systemText.Get("Account_0032"));
+						dialog.SetText(string.Format(systemText.Get("Account_0033"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
 					}
 				}
-				dialog2.SetSize(DialogBase.Size.M);
-				dialog2.SetPanelDepth(3000);
+				dialog.SetSize(DialogBase.Size.M);
+				dialog.SetPanelDepth(3000);
 			}
 			else if (TransitionFromScreen == AccountBase.TransitionOriginalScreen.None_Transition)
 			{
@@ -2729,25 +2729,25 @@ public class UIManager : MonoBehaviour, Cute.IManager
 			}
 			else
 			{
-				DialogBase dialog2 = GetInstance().CreateDialogClose();
-				dialog2.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_RedBtn);
-				dialog2.SetReturnMsg(base.gameObject, "UpdateAccountBySocialAccountConfirm", "DisconnectAccountBySocialAccountConfirm", "DisconnectAccountBySocialAccountConfirm", string.Empty);
-				dialog2.SetButtonText(systemText.Get("Account_0050"), systemText.Get("Account_0054"));
-				dialog2.SetTitleLabel(systemText.Get("Account_0052"));
+				DialogBase dialog = GetInstance().CreateDialogClose();
+				dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_RedBtn);
+				dialog.SetReturnMsg(base.gameObject, "UpdateAccountBySocialAccountConfirm", "DisconnectAccountBySocialAccountConfirm", "DisconnectAccountBySocialAccountConfirm", string.Empty);
+				dialog.SetButtonText(systemText.Get("Account_0050"), systemText.Get("Account_0054"));
+				dialog.SetTitleLabel(systemText.Get("Account_0052"));
 				if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.FACEBOOK)
 				{
-					dialog2.SetText(string.Format(systemText.Get("Account_0061"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
+					dialog.SetText(string.Format(systemText.Get("Account_0061"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
 				}
 				else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.GOOGLE_PLAY)
 				{
-					dialog2.SetText(string.Format(systemText.Get("Account_0051"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
+					dialog.SetText(string.Format(systemText.Get("Account_0051"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
 				}
 				else if (PressedTransitongButton == CuteNetworkDefine.ACCOUNT_TYPE.GAME_CENTER)
 				{
-					dialog2.SetText(string.Format(systemText.Get("Account_0053"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
+					dialog.SetText(string.Format(systemText.Get("Account_0053"), GetGameDataBySocialAccountTask.ChainedPlayData.ChainedViewerId, GetGameDataBySocialAccountTask.ChainedPlayData.UserName, GetGameDataBySocialAccountTask.ChainedPlayData.UserRank));
 				}
-				dialog2.SetSize(DialogBase.Size.M);
-				dialog2.SetPanelDepth(3000);
+				dialog.SetSize(DialogBase.Size.M);
+				dialog.SetPanelDepth(3000);
 			}
 			return;
 		}
@@ -3148,41 +3148,41 @@ public class UIManager : MonoBehaviour, Cute.IManager
 		{
 			uISprite.color = color;
 		}
-		UITexture[] componentsInChildren = o.GetComponentsInChildren<UITexture>(includeInactive: true);
-		foreach (UITexture uITexture in componentsInChildren)
+		UITexture[] childTextures = o.GetComponentsInChildren<UITexture>(includeInactive: true);
+		foreach (UITexture uITexture in childTextures)
 		{
 			uITexture.color = color;
 		}
-		UISprite[] componentsInChildren2 = o.GetComponentsInChildren<UISprite>(includeInactive: true);
-		foreach (UISprite uISprite2 in componentsInChildren2)
+		UISprite[] childSprites = o.GetComponentsInChildren<UISprite>(includeInactive: true);
+		foreach (UISprite childSprite in childSprites)
 		{
-			uISprite2.color = color;
+			childSprite.color = color;
 		}
-		UIWidget[] componentsInChildren3 = o.GetComponentsInChildren<UIWidget>(includeInactive: true);
-		foreach (UIWidget uIWidget in componentsInChildren3)
+		UIWidget[] childWidgets = o.GetComponentsInChildren<UIWidget>(includeInactive: true);
+		foreach (UIWidget uIWidget in childWidgets)
 		{
 			uIWidget.color = color;
 		}
-		UIButton[] componentsInChildren4 = o.GetComponentsInChildren<UIButton>(includeInactive: true);
-		foreach (UIButton uIButton in componentsInChildren4)
+		UIButton[] childButtons = o.GetComponentsInChildren<UIButton>(includeInactive: true);
+		foreach (UIButton uIButton in childButtons)
 		{
 			uIButton.defaultColor = color;
 			uIButton.disabledColor = color;
 		}
 		// Labels come after the UIWidget pass because UILabel is a UIWidget. Running this loop
 		// earlier would let the widget color overwrite the text color.
-		UILabel[] componentsInChildren5 = o.GetComponentsInChildren<UILabel>(includeInactive: true);
-		foreach (UILabel uILabel in componentsInChildren5)
+		UILabel[] childLabels = o.GetComponentsInChildren<UILabel>(includeInactive: true);
+		foreach (UILabel uILabel in childLabels)
 		{
 			uILabel.color = inColor;
 		}
-		BoxCollider[] componentsInChildren6 = o.GetComponentsInChildren<BoxCollider>(includeInactive: true);
-		foreach (BoxCollider boxCollider in componentsInChildren6)
+		BoxCollider[] childColliders = o.GetComponentsInChildren<BoxCollider>(includeInactive: true);
+		foreach (BoxCollider boxCollider in childColliders)
 		{
 			boxCollider.enabled = !b;
 		}
-		TweenColor[] componentsInChildren7 = o.GetComponentsInChildren<TweenColor>(includeInactive: true);
-		foreach (TweenColor tweenColor in componentsInChildren7)
+		TweenColor[] childTweenColors = o.GetComponentsInChildren<TweenColor>(includeInactive: true);
+		foreach (TweenColor tweenColor in childTweenColors)
 		{
 			// Both ends of every color tween are pinned, so a running tween cannot bring back the
 			// old color.

@@ -137,7 +137,7 @@ namespace Wizard.Battle.View.Vfx
                     _cardView.GameObject,
                     iTween.Hash(
                         "position", m_pos,
-                        "time", (float)0.4f,
+                        "time", 0.4f,
                         "islocal", false,
                         "easetype", iTween.EaseType.easeOutCirc
                     )
@@ -155,7 +155,7 @@ namespace Wizard.Battle.View.Vfx
                         "x", (float)0,
                         "y", (float)176,
                         "z", (float)-80,
-                        "time", (float)0.39f,
+                        "time", 0.39f,
                         "islocal", true,
                         "easetype", iTween.EaseType.easeOutQuad
                     )
@@ -171,7 +171,7 @@ namespace Wizard.Battle.View.Vfx
                         "x", (float)1,
                         "y", (float)1,
                         "z", (float)1,
-                        "time", (float)0.39f,
+                        "time", 0.39f,
                         "islocal", true,
                         "easetype", iTween.EaseType.easeOutExpo
                     )

@@ -184,7 +184,7 @@ namespace Wizard.Battle.View.Vfx
             var rand = firstPos + new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad), 0);
             // Ten points on a quadratic Bezier, starting from the orb, which was spawned at
             // firstPos.
-            var path = MotionUtils.GetBezierQuad(orb.transform.position, rand, destInPlayvec, (int)10);
+            var path = MotionUtils.GetBezierQuad(orb.transform.position, rand, destInPlayvec, 10);
 
             return path;
         }

@@ -127,11 +127,11 @@ public class WindowResize
                 //when the user dragging the window, the call of Screen.SetResolution will produce unknown yellow line lag, we must to delay call it.
                 if (windowWidth < WINDOW_WIDTH_MIN || windowHeight < WINDOW_HEIGHT_MIN)
                 {
-                    // Below the minimum, the size is applied once more on the first frame the
-                    // window stops changing.
-                    _refresh = true;
+                    // Below the minimum, the size is fixed at once, and applied once more on the
+                    // first frame the window stops changing.
+                    SetResolution(windowWidth, windowHeight);
                 }
-                SetResolution(windowWidth, windowHeight);
+                _refresh = true;
             }
             else if (_refresh)
             {

@@ -72,8 +72,8 @@ namespace Wizard.Battle.Touch {
         _lastFocusedCard = focusedCard;
       }
       else if (currentFocusedObject == null) {
-        _lastFocusedCard = null;
         vfx = OnUnfocusTarget.GetAllFuncVfxResults(_lastFocusedCard);
+        _lastFocusedCard = null;
       }
 
       // This is stored every frame so that End can resolve the card that was last under the

@@ -1655,6 +1655,9 @@ public class MyPageUINew : UIBase {
 	
 	protected override void OnDestroy() {
 		UnloadCardMenuTexture();
+		if(maintenanceIns != null) {
+			maintenanceIns.ClearMaintenanceView();
+		}
 		
 		base.OnDestroy();
 	}

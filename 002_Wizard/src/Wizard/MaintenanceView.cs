@@ -31,14 +31,11 @@ namespace Wizard
                 MissionButton = missionBtn;
             }
         }
-        ~MaintenanceView()
-        {
-            ClearMaintenanceView();
-        }
         /// <summary>
         /// クラス消えた！初期化して帰りましょう
+        /// The owner calls this when it is destroyed, on the main thread.
         /// </summary>
-        private void ClearMaintenanceView()
+        public void ClearMaintenanceView()
         {
             // Undoes everything SetMaintenanceDisplay did. Each greyed button gets its grey
             // removed and each created plate is destroyed. Entries that Unity has already

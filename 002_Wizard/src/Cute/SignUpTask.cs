@@ -30,7 +30,7 @@ namespace Cute
             Params.client_type      = Toolbox.DeviceManager.GetDeviceType().ToString();
             Params.os_version       = Toolbox.DeviceManager.GetOsVersion();
             Params.app_version      = Toolbox.DeviceManager.GetAppVersionName();
-            Params.resource_version = Toolbox.DeviceManager.GetOsVersion();
+            Params.resource_version = CustomPreference.GetVersionFolderName();
             this.Params = Params;
         }
 

@@ -142,6 +142,10 @@ namespace Wizard
                 var card = classAndInplayCardList[i];
                 var newCard = new AIEnvironmentCardData(card, this, opponent);
                 ClassAndInplayCardList.Add(newCard);
+                if (card.IsClass)
+                {
+                    Class = newCard;
+                }
             }
         }
     }

@@ -98,11 +98,12 @@ namespace Cute
 
 		public void Play()
 		{
-			// Only starts from ready, paused or stopped; calls while already playing or still
-			// loading do nothing.
+			// Only starts from ready, paused, stopped or finished; calls while already playing or
+			// still loading do nothing.
 			if (IsReady()
 				|| IsPaused()
-				|| IsStopped())
+				|| IsStopped()
+				|| IsFinished())
 			{
 				_camera.enabled = true;
 
@@ -112,7 +113,7 @@ namespace Cute
 		
 		public void Stop()
 		{
-			if (IsPlaying() || IsPaused())
+			if (IsPlaying() || IsPaused() || IsFinished())
 			{
 				_player.Stop();
 			}
